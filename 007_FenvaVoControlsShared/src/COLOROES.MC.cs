@@ -1,0 +1,13 @@
+namespace FenvaVo.Controls.Shared
+{
+/// <summary>
+/// Selects the colour picker palette style.
+/// </summary>
+public enum ColorObjectStyle
+{
+	Standard = 0,
+	Office = 1,
+	Custom = 2,
+}
+
+}

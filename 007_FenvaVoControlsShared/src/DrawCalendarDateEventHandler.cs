@@ -1,0 +1,11 @@
+using System;
+
+namespace FenvaVo.Controls.Shared
+{
+	/// <summary>
+	/// Represents the method that will handle the <see cref="ControlPanelCalendar.DrawDate"/> event.
+	/// </summary>
+	/// <param name="sender">The <see cref="System.Object"/> that triggers this event.</param>
+	/// <param name="e"> The <see cref="System.EventArgs"/> that contains this event data.</param>
+	public delegate void DrawCalendarDateEventHandler(object sender, DrawCalendarElementEventArgs e);
+}
