@@ -8,8 +8,16 @@ namespace FenvaVo.Shared
 	/// <summary>
 	/// CollectionWithEvents is provides a strongly typed collection object that can raises events when collection changed.
 	/// </summary>
-	public class CollectionWithEvents : CollectionBase
+	public class CollectionWithEvents : CollectionBase, IDisposable
 	{
+		/// <summary>
+		/// Drops the event subscribers; derived collections release their items here.
+		/// </summary>
+		public virtual void Dispose()
+		{
+			ClearEvents();
+		}
+
 		#region Public methods
 		/// <summary>
 		/// Occurs in the client when server collection is changed.

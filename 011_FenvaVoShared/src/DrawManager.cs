@@ -2332,8 +2332,8 @@ namespace FenvaVo.Shared
             // FromHbitmap copies the pixels, so the GDI bitmap can be deleted right after.
             bitmap = Image.FromHbitmap(outputBmp);
 
+            Win32API.DeleteDC(dstDC);
             Win32API.DeleteObject(outputBmp);
-            Win32API.DeleteObject(dstDC);
             grph.ReleaseHdc(srcDC);
 
             return bitmap;

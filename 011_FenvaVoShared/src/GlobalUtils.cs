@@ -23,7 +23,7 @@ namespace FenvaVo.Shared
 	/// <summary>
 	/// Summary description for GlobalUtils.
 	/// </summary>
-	public class GlobalUtils : IDisposable
+	public partial class GlobalUtils : IDisposable
 	{
 		#region Constructor, Destructor, Initialization
 		/// <summary>

@@ -278,6 +278,24 @@ namespace FenvaVo.Shared
 			BrushLight = new SolidBrush(colLight);
 		}
 
+		/// <summary>
+		/// Starts with the system fonts and the Marlett symbol font, the border size of the system,
+		/// and the ribbon image scale of the screen resolution (1.0 at 96 dpi).
+		/// </summary>
+		public GlobalVisualData()
+		{
+			this.UseSystemFonts = true;
+			this.MarlettFontName = "Marlett";
+			this.CXBorder = SystemInformation.BorderSize.Width;
+			this.CYBorder = SystemInformation.BorderSize.Height;
+
+			using (Graphics grph = Graphics.FromHwnd(IntPtr.Zero))
+			{
+				GlobalVisualData.m_dblRibbonImageScaleX = grph.DpiX / 96.0;
+				GlobalVisualData.m_dblRibbonImageScaleY = grph.DpiY / 96.0;
+			}
+		}
+
 		private void ReleaseResources()
 		{
 		}

@@ -1,7 +1,6 @@
 namespace FenvaVo.Visualization
 {
     using FenvaVo.Shared;
-    using FenvaVo.Shared.Resources;
     using System;
     using System.Diagnostics.CodeAnalysis;
     using System.Runtime.ExceptionServices;

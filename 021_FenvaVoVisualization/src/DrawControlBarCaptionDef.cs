@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using FenvaVo.Shared;
+using ButtonState = FenvaVo.Shared.ButtonState;
 
 namespace FenvaVo.Visualization {
     /// <summary>

@@ -15,10 +15,10 @@ using FenvaVo.Shared;
         /// </summary>
         public virtual string GetFullStyleAssemblyName() {
             switch (m_Office2007Style) {
-                case Office2007Style.Luna:
+                case Office2007Style.LunaBlue:
                     return "FenvaVo.Visualization.Style.Luna,Version=7.1.10000.0,Culture=neutral,PublicKeyToken=14c5" +
                         "acc2bc42d838";
-                case Office2007Style.Obsidian:
+                case Office2007Style.ObsidianBlack:
                     return "FenvaVo.Visualization.Style.Obsidian,Version=7.1.10000.0,Culture=neutral,PublicKeyToken" +
                         "=f039a9359231c6d9";
                 case Office2007Style.Aqua:
@@ -34,9 +34,9 @@ using FenvaVo.Shared;
         
         public virtual string GetStyleAssemblyName() {
             switch (m_Office2007Style) {
-                case Office2007Style.Luna:
+                case Office2007Style.LunaBlue:
                     return "FenvaVo.Visualization.Style.Luna";
-                case Office2007Style.Obsidian:
+                case Office2007Style.ObsidianBlack:
                     return "FenvaVo.Visualization.Style.Obsidian";
                 case Office2007Style.Aqua:
                     return "FenvaVo.Visualization.Style.Aqua";
@@ -196,7 +196,7 @@ return strRes;
             // buttons that show images and text. Its width is the menu image width plus the margin
             // on both sides. The returned rectangle covers both the column and its separator, and
             // it is empty when nothing is painted.
-            if ((((vd.SmartMode && (vd.ButtonMode == ToolBarButtonMode.ImagesAndText)) 
+            if ((((vd.SmartMode && (vd.ButtonMode == ToolBarButtonMode.Menu)) 
                         && (vd.Highlighted == false)) 
                         && (vd.LargeMode == false))) {
                 
@@ -330,7 +330,7 @@ return strRes;
 
             bMenuOrToolbarMenuButton = (nButtonAnchors != 0);
             
-            bool bIsMenuBarButton = (vd.ButtonMode == ToolBarButtonMode.TextOnly);
+            bool bIsMenuBarButton = (vd.ButtonMode == ToolBarButtonMode.MenuBar);
             int nIndex = 0;
             
             bool bWasSmartMode = vd.SmartMode;
@@ -732,7 +732,7 @@ return strRes;
             // pressed (dropped down), then highlighted; otherwise the menu item border colour is
             // used.
             if ((((vd.Highlighted || vd.IsDroppedDown) || vd.IsDisabled) 
-                        || (vd.ButtonMode == ToolBarButtonMode.ImagesAndText))) {
+                        || (vd.ButtonMode == ToolBarButtonMode.Menu))) {
                 Rectangle rectBorder = vd.RectArea;
                 clr = this.ColorMenuItemBorder;
                 if (vd.IsDisabled) {
@@ -796,7 +796,7 @@ return strRes;
             
             // The edit border follows the same rule as the combo border, without a dropped-down
             // state.
-            if (((vd.Highlighted || vd.Disabled) || (vd.ButtonMode == ToolBarButtonMode.ImagesAndText))) {
+            if (((vd.Highlighted || vd.Disabled) || (vd.ButtonMode == ToolBarButtonMode.Menu))) {
                 Rectangle rectBorder = vd.RectArea;
                 clr = this.ColorMenuItemBorder;
                 if (vd.Disabled) {

@@ -10,7 +10,7 @@ namespace FenvaVo.Visualization
 	/// <summary>
 	/// Provides methods in support of the Office 2007 visual manager classes.
 	/// </summary>
-	public class VisualManager2007 : VisualManager2003
+	public partial class VisualManager2007 : VisualManager2003
 	{				
 		/// <summary>
 		/// Set to false by CleanUp, which marks the manager's drawing resources as released.
@@ -511,9 +511,9 @@ namespace FenvaVo.Visualization
 		{
 			m_loaded = false;
 			
-			// The NONE image state is reset to black here.
+			// The black image state is reset to black here.
 			Color clr = Color.Black;
-			InternalImages.SetColor(IMAGE_STATE.NONE, clr);
+			InternalImages.SetColor(IMAGE_STATE.ImageBlack, clr);
 			
 			// The brush is read into a local and null-checked, so CleanUp does not throw when no
 			// group background brush was ever created.

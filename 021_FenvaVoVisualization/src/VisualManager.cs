@@ -9,8 +9,6 @@ using Microsoft.Win32;
 
 using FenvaVo.Shared;
 using FenvaVo.Shared.Win32;
-using CaptionDef = FenvaVo.Shared.NCPaintEngine.CaptionDef;
-using CapImageState = FenvaVo.Shared.NCPaintEngine.CapImageState;
 using CP = System.Windows.Forms.ControlPaint;
 using ButtonState = FenvaVo.Shared.ButtonState;
 
@@ -732,21 +730,21 @@ namespace FenvaVo.Visualization
 				{
 				default: break;
 
-				case DockingVisualLayout.DockingSide.Top:
+				case DockEdge.Top:
 					g.DrawLine(pen, new Point(rectBtn.Left, rectBtn.Top), new Point(rectBtn.Left, rectBtn.Bottom - 1));
 					g.DrawLine(pen, new Point(rectBtn.Left, rectBtn.Bottom - 1), new Point(rectBtn.Right - 1, rectBtn.Bottom - 1));
 					g.DrawLine(pen, new Point(rectBtn.Right - 1, rectBtn.Top - 1), new Point(rectBtn.Right - 1, rectBtn.Bottom - 1));
 
 					break;
 
-				case DockingVisualLayout.DockingSide.Bottom:
+				case DockEdge.Bottom:
 					g.DrawLine(pen, new Point(rectBtn.Left, rectBtn.Top), new Point(rectBtn.Left, rectBtn.Bottom - 1));
 					g.DrawLine(pen, new Point(rectBtn.Left, rectBtn.Top), new Point(rectBtn.Right - 1, rectBtn.Top));
 					g.DrawLine(pen, new Point(rectBtn.Right - 1, rectBtn.Top),
 						new Point(rectBtn.Right - 1, rectBtn.Bottom - 1));
 					break;
 
-				case DockingVisualLayout.DockingSide.Left:
+				case DockEdge.Left:
 					g.DrawLine(pen, new Point(rectBtn.Left, rectBtn.Top), new Point(rectBtn.Right - 1, rectBtn.Top));
 					g.DrawLine(pen, new Point(rectBtn.Right - 1, rectBtn.Top),
 						new Point(rectBtn.Right - 1, rectBtn.Bottom - 1));
@@ -754,7 +752,7 @@ namespace FenvaVo.Visualization
 						new Point(rectBtn.Left, rectBtn.Bottom - 1));
 					break;
 
-				case DockingVisualLayout.DockingSide.Right:
+				case DockEdge.Right:
 					g.DrawLine(pen, new Point(rectBtn.Left, rectBtn.Top), new Point(rectBtn.Right - 1, rectBtn.Top));
 					g.DrawLine(pen, new Point(rectBtn.Left, rectBtn.Top), new Point(rectBtn.Left, rectBtn.Bottom - 1));
 					g.DrawLine(pen, new Point(rectBtn.Left, rectBtn.Bottom - 1),
@@ -1475,7 +1473,7 @@ namespace FenvaVo.Visualization
 			int dx = (rect.Width - size.Width) / 2;
 
 			Point ptImage = new Point(rect.Left + dx, rect.Top + dy);
-			InternalImages.Draw(vd.Graphics, IMAGES_IDS.IMAGE_DOUBLEARROW, ptImage, IMAGE_STATE.ImageNormal, true);
+			InternalImages.Draw(vd.Graphics, IMAGES_IDS.IMAGE_DOUBLEARROW, ptImage, IMAGE_STATE.ImageBlack, true);
 
 			GC.KeepAlive(this);
 		}
@@ -2654,7 +2652,7 @@ namespace FenvaVo.Visualization
 			// Active and highlighted tab
 			TabItemColorDef clrOuterTabDef = new TabItemColorDef();
 			TabItemColorDef tabItemColor = null;
-			m_tabStripColorsFlat.get_InactiveTabColors(ref tabItemColor);
+			tabItemColor = m_tabStripColorsFlat.InactiveTabColors;
 			clrOuterTabDef = tabItemColor;
 
 			TabBackColorDef clrTabBackDef = new TabBackColorDef(clrBack);
@@ -2701,7 +2699,7 @@ namespace FenvaVo.Visualization
 				OnDrawButtonBorder(vdFull);
 			}
 
-			vd.ImageID = IMAGES_IDS.IMAGE_CLOSE;
+			vd.ImageID = IMAGES_IDS.ImageMdiClose;
 			vd.ParentActive = false;
 			OnDrawInternalImageButton(vd);
 		}
@@ -3599,7 +3597,7 @@ namespace FenvaVo.Visualization
 				}
 
 				InternalImages.Draw(vd.Graphics, vd.ImageID, ptImage,
-					IMAGE_STATE.ImageNormal, vd.IgnoreLargeIconsMode);
+					IMAGE_STATE.ImageBlack, vd.IgnoreLargeIconsMode);
 
 				GC.KeepAlive(this);
 			}
@@ -4502,11 +4500,11 @@ namespace FenvaVo.Visualization
 		/// </summary>
 		public virtual int GetCascadeMenuArrowState(Color clrText, bool hightlight, bool pressed, bool disabled)
 		{
-			IMAGE_STATE state = IMAGE_STATE.ImageNormal;
+			IMAGE_STATE state = IMAGE_STATE.ImageBlack;
 
 			if (disabled)
 			{
-				state = IMAGE_STATE.ImageGrayed;
+				state = IMAGE_STATE.ImageGray;
 			}
 			else if (hightlight)
 			{
@@ -4515,7 +4513,7 @@ namespace FenvaVo.Visualization
 				if ((clrText.R > 128) && (clrText.G > 128) && (clrText.B > 128))
 					state = IMAGE_STATE.ImageWhite;
 				else
-					state = IMAGE_STATE.ImageNormal;
+					state = IMAGE_STATE.ImageBlack;
 			}
 
 			GC.KeepAlive(this);
@@ -4532,7 +4530,7 @@ namespace FenvaVo.Visualization
 			if (GlobalSettings.IsWindows11)
 			{
 				if (GlobalSettings.WindowCornersType == CornersType.Rounded ||
-					GlobalSettings.WindowCornersType == CornersType.Smallrounded)
+					GlobalSettings.WindowCornersType == CornersType.RoundedSmall)
 				{
 					return false;
 				}

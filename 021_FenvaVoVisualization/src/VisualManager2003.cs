@@ -73,7 +73,7 @@ namespace FenvaVo.Visualization
 
 				switch (m_WinXPTheme)
 				{
-					case WinXpColorTheme.Olive:
+					case WinXpColorTheme.homeStead:
 						Color clrStripOpacity = DrawManager.PixelAlpha(clrBase, 120);
 						Color clrBaseMenu = m_pThemeMananger.WinXPGetThemeSysColor(WinXPTheme.Default, 5);
 						Color mixedMenu = DrawManager.SmartMixColors(clrBase, clrBaseMenu, 1.0, 2, 1);
@@ -81,7 +81,7 @@ namespace FenvaVo.Visualization
 						m_visualData.ClrBarFace = mix1;
 						break;
 
-					case WinXpColorTheme.Silver:
+					case WinXpColorTheme.metallic:
 						Color clrMediumBlue = m_pThemeMananger.WinXPGetThemeSysColor(WinXPTheme.Default, 15);
 						Color mix3 = DrawManager.SmartMixColors(clrBase, clrMediumBlue, 0.75, 2, 1);
 						Color menuStartColor = m_pThemeMananger.WinXPGetThemeSysColor(WinXPTheme.Default, 5);
@@ -371,7 +371,7 @@ namespace FenvaVo.Visualization
 
 		public override Rectangle OnFillMenuButtonImageArea(DrawButtonDef vd)
 		{
-			if (vd.SmartMode && vd.ButtonMode == ToolBarButtonMode.XpMenu && !vd.Highlighted && !vd.LargeMode)
+			if (vd.SmartMode && vd.ButtonMode == ToolBarButtonMode.Menu && !vd.Highlighted && !vd.LargeMode)
 			{
 				Rectangle rectArea = vd.RectArea;
 
@@ -1101,7 +1101,7 @@ namespace FenvaVo.Visualization
 			if (GlobalSettings.BitsPerPixel > 8 && !vd.CustomizeDialog)
 			{
 				if (vd.Highlighted || vd.IsDroppedDown || vd.IsDisabled ||
-					vd.ButtonMode == ToolBarButtonMode.XpMenu)
+					vd.ButtonMode == ToolBarButtonMode.Menu)
 				{
 					DrawManager drawManager = new DrawManager(vd.Graphics);
 					try
@@ -1398,11 +1398,11 @@ namespace FenvaVo.Visualization
 				}
 				else
 				{
-					if (vd.ButtonState == FenvaVo.Shared.ButtonState.Pushed)
+					if (vd.ButtonState == FenvaVo.Shared.ButtonState.Pressed)
 					{
 						drawManager.FillGradient(rect, ColorHighlightDnGradientDark, ColorHighlightDnGradientLight, true);
 					}
-					else if (vd.ButtonState == FenvaVo.Shared.ButtonState.Normal)
+					else if (vd.ButtonState == FenvaVo.Shared.ButtonState.Highlighted)
 					{
 						drawManager.FillGradient(rect, ColorHighlightGradientDark, ColorHighlightGradientLight, true);
 					}
@@ -1622,7 +1622,7 @@ namespace FenvaVo.Visualization
 
 				Point pt = rect.Location;
 				InternalImages.Draw(graphics, IMAGES_IDS.IdSmallArrowUp, pt,
-					IMAGE_STATE.ImageNormal, true);
+					IMAGE_STATE.ImageBlack, true);
 
 				GC.KeepAlive(this);
 			}
@@ -1741,14 +1741,14 @@ namespace FenvaVo.Visualization
 
 				// Only the pushed and normal states get a fill; any other state leaves the item's
 				// interior unpainted.
-				if (vd.ButtonState == FenvaVo.Shared.ButtonState.Pushed)
+				if (vd.ButtonState == FenvaVo.Shared.ButtonState.Pressed)
 				{
 					drawManager.FillGradient(rect,
 						ColorHighlightDnGradientLight, ColorHighlightGradientDark, true);
 
 					GC.KeepAlive(this);
 				}
-				else if (vd.ButtonState == FenvaVo.Shared.ButtonState.Normal)
+				else if (vd.ButtonState == FenvaVo.Shared.ButtonState.Highlighted)
 				{
 					drawManager.FillGradient(rect,
 						ColorHighlightGradientDark, ColorHighlightGradientLight, true);
@@ -1766,8 +1766,8 @@ namespace FenvaVo.Visualization
 		{
 			Rectangle rect = vd.RectArea;
 
-			if (vd.ButtonState == FenvaVo.Shared.ButtonState.Normal
-				|| vd.ButtonState == FenvaVo.Shared.ButtonState.Pushed)
+			if (vd.ButtonState == FenvaVo.Shared.ButtonState.Highlighted
+				|| vd.ButtonState == FenvaVo.Shared.ButtonState.Pressed)
 			{
 				DrawManager drawManager = new DrawManager(vd.Graphics);
 				try
@@ -2144,8 +2144,8 @@ namespace FenvaVo.Visualization
 			// joined to their parent button. Otherwise only horizontal bars join.
 			if (GlobalSettings.IsWindows11)
 			{
-				if (GlobalSettings.WindowCornersType == CornersType.rounded
-					|| GlobalSettings.WindowCornersType == CornersType.roundedSmall)
+				if (GlobalSettings.WindowCornersType == CornersType.Rounded
+					|| GlobalSettings.WindowCornersType == CornersType.RoundedSmall)
 				{
 					return false;
 				}

@@ -185,7 +185,7 @@ namespace FenvaVo.Visualization
 			}
 			if (buttonImages != null)
 			{
-				buttonImages.Draw(vd.Graphics, rectArea, buttonIndex, ImageAlignHorz.ImageAlignHorzCenter, ImageAlignVert.ImageAlignVertCenter, Rectangle.Empty, 0xff);
+				buttonImages.Draw(vd.Graphics, rectArea, buttonIndex, ImageAlignHorz.Center, ImageAlignVert.Center, Rectangle.Empty, 0xff);
 			}
 			GC.KeepAlive(this);
 		}

@@ -6,7 +6,6 @@ namespace FenvaVo.Visualization
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
-    using FenvaVo.Shared.Resources;
 
     public partial class VisualManager2007 : VisualManager2003
     {
@@ -20,10 +19,10 @@ namespace FenvaVo.Visualization
             if ( disposing )
             {
                 // The finally block makes sure the renderers below are still released when
-                // DisposeManagedResources throws.
+                // _onDispose throws.
                 try
                 {
-                    this.DisposeManagedResources();
+                    this._onDispose();
                 }
                 finally
                 {

@@ -343,7 +343,7 @@ namespace FenvaVo.Visualization
                     Color img_color = ColorMenuText;
 
                     img_color = GlobalUtils.ReadColorValue(node, GlobalUtils.XmlElement_ImagesColor, img_color);
-                    InternalImages.SetColor(IMAGE_STATE.ISS_NORMLIGHT, img_color);
+                    InternalImages.SetColor(IMAGE_STATE.ImageBlack, img_color);
                 }
                 else if (name == GlobalUtils.XmlElement_BARS)
                 {
@@ -372,7 +372,7 @@ namespace FenvaVo.Visualization
 
                     // The disabled colour is mixed from the general bar gradient before the
                     // toolbar-specific overrides below are applied, so it ignores them.
-                    ColorToolbarDisabled = DrawManager.SmartMixColors(ColorToolBarGradientDark, ColorToolBarGradientLight);
+                    ColorToolbarDisabled = DrawManager.SmartMixColors(ColorToolBarGradientDark, ColorToolBarGradientLight, 1.0, 1, 1);
 
                     ColorToolBarGradientLight = GlobalUtils.ReadColorValue(
                         nodeToolbar, GlobalUtils.XmlElement_GradientLight, ColorToolBarGradientLight);

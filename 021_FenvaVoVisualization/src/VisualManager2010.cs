@@ -8,7 +8,7 @@ namespace FenvaVo.Visualization
 	using System.Xml;
 	using FenvaVo.Shared;
 
-	public class VisualManager2010 : VisualManager2007
+	public partial class VisualManager2010 : VisualManager2007
 	{
 		#region Private Members
 
@@ -177,7 +177,7 @@ namespace FenvaVo.Visualization
 							XmlNode data_RIBBON_CONTEXT_CATEGORY_CAPTION = data_RIBBON_CONTEXT_CATEGORY["CAPTION"];
 							// The loop starts at 1, so the member at index 0 gets no renderers.
 							// The drawing methods look up only colours other than
-							// RibbonContextCategoryColorNone, so every other member must be
+							// RibbonContextCategoryColor.None, so every other member must be
 							// registered here, or the later dictionary lookup throws
 							// KeyNotFoundException.
 							for (int iItem = 1; iItem < strCategoryColorArray.Length; iItem++)
@@ -656,7 +656,7 @@ namespace FenvaVo.Visualization
 			{
 				TypeConverter conv = new EnumConverter(typeof(RibbonContextCategoryColor));
 				RibbonContextCategoryColor ctxColor = (RibbonContextCategoryColor)conv.ConvertFromString((String)tag);
-				if (ctxColor != RibbonContextCategoryColor.RibbonContextCategoryColorNone)
+				if (ctxColor != RibbonContextCategoryColor.None)
 				{
 					// The colour must have been registered in OnUpdateSystemColors, or this
 					// indexer throws.
@@ -704,7 +704,7 @@ namespace FenvaVo.Visualization
 			RibbonContextCategoryColor ctxColor = vd.CategoryColor;
 			// Contextual tabs swap in their own tab renderer and text colours. The glow is used
 			// only on a highlighted contextual tab whose style provides one.
-			if (ctxColor != RibbonContextCategoryColor.RibbonContextCategoryColorNone)
+			if (ctxColor != RibbonContextCategoryColor.None)
 			{
 				ContexCategoryRenderers ctxRenders = this.ContextCategoryRendererCollection[ctxColor];
 				ctrlTab = ctxRenders.CtrlTab;
@@ -1277,7 +1277,7 @@ namespace FenvaVo.Visualization
 			{
 				if (this.m_Office2010Style == Office2010Style.Black)
 				{
-					InternalImages.Draw(vd.Graphics, vd.ImageID, ptImage, IMAGE_STATE.IMAGE_STATE_HIGHLIGHTED, vd.IgnoreLargeIconsMode);
+					InternalImages.Draw(vd.Graphics, vd.ImageID, ptImage, IMAGE_STATE.ImageBlack2, vd.IgnoreLargeIconsMode);
 
 					GC.KeepAlive(this);
 					return;

@@ -201,7 +201,7 @@ namespace FenvaVo.Visualization
 			ColorActiveTabs = colorActiveTabs;
 			Color colorHighlightedTabsText = Color.FromArgb(38, 38, 38);
 			ColorHighlightedTabsText = colorHighlightedTabsText;
-			ImageStateInactiveTabCloseButton = IMAGE_STATE.IMAGE_STATE_ACTIVE;
+			ImageStateInactiveTabCloseButton = IMAGE_STATE.ImageDkGray;
 			// The dark gray variant also overrides the inactive tab text and tab border colours
 			// that were set just above.
 			if (m_Office2013Style == Office2013Style.White)
@@ -227,13 +227,13 @@ namespace FenvaVo.Visualization
 			PenSeparator?.Dispose();
 			PenSeparator = new Pen(colorMenuSeparator);
 			Color color = Color.FromArgb(119, 119, 119);
-			InternalImages.SetColor(IMAGE_STATE.IMAGE_STATE_DISABLED, color);
+			InternalImages.SetColor(IMAGE_STATE.ImageGray, color);
 			// The dark gray variant uses lighter active glyphs than the other variants.
 			Color clr = ((m_Office2013Style != Office2013Style.DarkGray) ? Color.FromArgb(113, 113, 113) : Color.FromArgb(153, 153, 153));
-			InternalImages.SetColor(IMAGE_STATE.IMAGE_STATE_ACTIVE, clr);
-			InternalImages.SetColor(IMAGE_STATE.IMAGE_STATE_HIGHLIGHTED, ColorAccent);
+			InternalImages.SetColor(IMAGE_STATE.ImageDkGray, clr);
+			InternalImages.SetColor(IMAGE_STATE.ImageBlack2, ColorAccent);
 			Color colorWhite = Color.FromArgb(255, 255, 255);
-			InternalImages.SetColor(IMAGE_STATE.IMAGE_STATE_PRESSED, colorWhite);
+			InternalImages.SetColor(IMAGE_STATE.ImageWhite, colorWhite);
 			Color colorRibbonTabs = Color.FromArgb(102, 102, 102);
 			ColorRibbonTabs = colorRibbonTabs;
 			Color colorMenuBorder = DrawManager.ColorMakeLighter(m_visualData.ClrBarDkShadow, 0.0);
@@ -295,13 +295,13 @@ namespace FenvaVo.Visualization
 		public override void OnUpdateCaptionButtonColors()
 		{
 			base.OnUpdateCaptionButtonColors();
-			ImageStateButton = IMAGE_STATE.IMAGE_STATE_ACTIVE;
-			ImageStateHighlgihtedButton = IMAGE_STATE.IMAGE_STATE_HIGHLIGHTED;
-			ImageStatePressedButton = IMAGE_STATE.IMAGE_STATE_HIGHLIGHTED;
-			ImageStateDisabledButton = IMAGE_STATE.IMAGE_STATE_INACTIVE;
-			ImageStateActiveButton = IMAGE_STATE.IMAGE_STATE_ACTIVE;
-			ImageStateFrameCaptionButton = IMAGE_STATE.IMAGE_STATE_DISABLED;
-			ImageStateInactiveFrameCaptionButton = IMAGE_STATE.IMAGE_STATE_INACTIVE;
+			ImageStateButton = IMAGE_STATE.ImageDkGray;
+			ImageStateHighlgihtedButton = IMAGE_STATE.ImageBlack2;
+			ImageStatePressedButton = IMAGE_STATE.ImageBlack2;
+			ImageStateDisabledButton = IMAGE_STATE.ImageLtGray;
+			ImageStateActiveButton = IMAGE_STATE.ImageDkGray;
+			ImageStateFrameCaptionButton = IMAGE_STATE.ImageGray;
+			ImageStateInactiveFrameCaptionButton = IMAGE_STATE.ImageLtGray;
 		}
 
 		public override bool IsDarkTheme()
@@ -351,7 +351,7 @@ namespace FenvaVo.Visualization
 			// on.
 			if (GlobalSettings.IsWindows11)
 			{
-				if (GlobalSettings.WindowCornersType == CornersType.CornersType_DoNotRound || GlobalSettings.WindowCornersType == CornersType.CornersType_Round)
+				if (GlobalSettings.WindowCornersType == CornersType.DoNotRound || GlobalSettings.WindowCornersType == CornersType.Rounded)
 				{
 					return false;
 				}
@@ -810,13 +810,13 @@ namespace FenvaVo.Visualization
 			switch (vd.ID)
 			{
 				case 8:
-					imageId = IMAGES_IDS.IDI_FRAMECAPTION_MINIMIZE;
+					imageId = IMAGES_IDS.ImageMdiMinimize;
 					break;
 				case 9:
-					imageId = (isMaximized ? IMAGES_IDS.IDI_FRAMECAPTION_MAXIMIZED : IMAGES_IDS.IDI_FRAMECAPTION_MAXIMIZE);
+					imageId = (isMaximized ? IMAGES_IDS.ImageMdiRestore : IMAGES_IDS.ImageMdiMaximize);
 					break;
 				case 20:
-					imageId = IMAGES_IDS.IDI_FRAMECAPTION_CLOSE;
+					imageId = IMAGES_IDS.ImageMdiClose;
 					break;
 				default:
 					return;
@@ -864,18 +864,18 @@ namespace FenvaVo.Visualization
 			int num2 = (rectArea.Height - size.Height) / 2;
 			int num3 = (rectArea.Width - size.Width) / 2;
 			Point location = new Point(rectArea.Left + num3, rectArea.Top + num2);
-			IMAGE_STATE imageState = IMAGE_STATE.IMAGE_STATE_NORMAL;
+			IMAGE_STATE imageState = IMAGE_STATE.ImageBlack;
 			// A disabled launcher is drawn with the active glyph colour, and a hovered or pressed
 			// one with the accent glyph colour.
 			if (vd.IsDisabled)
 			{
-				imageState = IMAGE_STATE.IMAGE_STATE_ACTIVE;
+				imageState = IMAGE_STATE.ImageDkGray;
 			}
 			else if (flag || vd.Pressed)
 			{
-				imageState = IMAGE_STATE.IMAGE_STATE_HIGHLIGHTED;
+				imageState = IMAGE_STATE.ImageBlack2;
 			}
-			InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_IMAGE_RIBBON_DIALOG_BOX_LAUNCHER, location, imageState, true);
+			InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_RIBBON_LAUNCH_BUTTON, location, imageState, true);
 		}
 
 		public override void OnDrawButtonGroupBorder(VisualizationDefBase vd)
@@ -1001,10 +1001,10 @@ namespace FenvaVo.Visualization
 			bool isMenuItem = flag && GlobalUtils.IsInstanceOfType(vd.ButtonParent, ObjectName.PopupMenuBarName, false) && !GlobalUtils.IsInstanceOfType(vd.ButtonParent, ObjectName.PalettePopupMenuBarName, false);
 			bool isInstanceOfType = GlobalUtils.IsInstanceOfType(vd.ButtonParent, ObjectName.RibbonQATName, false);
 			// A real popup-menu item is a menu button whose parent is a popup menu bar but not a
-			// palette popup. ActiveX items there are grown upward by one pixel.
+			// palette popup. Menu-mode items there are grown upward by one pixel.
 			if (isMenuItem)
 			{
-				if (vd.ButtonMode == ToolBarButtonMode.ActiveX)
+				if (vd.ButtonMode == ToolBarButtonMode.Menu)
 				{
 					rectArea.Y--;
 					rectArea.Height++;
@@ -1240,8 +1240,8 @@ namespace FenvaVo.Visualization
 			}
 			switch (resizeType)
 			{
-				case PopupMenuResizeType.PopupResizeType_Down:
-				case PopupMenuResizeType.PopupResizeType_Up:
+				case PopupMenuResizeType.ResizeLB:
+				case PopupMenuResizeType.ResizeLT:
 				{
 					Rectangle rectArea4 = vd.RectArea;
 					// The up and down resize handle is a centred row of seven 2x2 dots, 5 pixels
@@ -1264,7 +1264,7 @@ namespace FenvaVo.Visualization
 					while (--num7 > 0);
 					break;
 				}
-				case PopupMenuResizeType.PopupResizeType_Right:
+				case PopupMenuResizeType.ResizeRT:
 				{
 					// The side and corner handles sit in a 10x10 box at the right edge and are
 					// built from 2x2 dots 4 pixels apart.
@@ -1282,7 +1282,7 @@ namespace FenvaVo.Visualization
 					vd.Graphics.FillRectangle(solidBrush, rect2);
 					break;
 				}
-				case PopupMenuResizeType.PopupResizeType_Both:
+				case PopupMenuResizeType.ResizeRB:
 				{
 					rect.Size = new Size(10, 10);
 					Rectangle rectArea8 = vd.RectArea;
@@ -1779,21 +1779,21 @@ namespace FenvaVo.Visualization
 				vd.Graphics.DrawRectangle(pen, rectArea);
 				if (vd.Checked)
 				{
-					IMAGE_STATE imageState = IMAGE_STATE.IMAGE_STATE_ACTIVE;
+					IMAGE_STATE imageState = IMAGE_STATE.ImageDkGray;
 					if (IsDarkTheme())
 					{
-						imageState = IMAGE_STATE.IMAGE_STATE_NORMAL;
+						imageState = IMAGE_STATE.ImageBlack;
 					}
 					// A disabled box shows the active glyph colour, and hover shows the accent
 					// glyph colour. Each later check overrides the one before it.
 					bool isDisabled = vd.IsDisabled;
 					if (isDisabled)
 					{
-						imageState = IMAGE_STATE.IMAGE_STATE_ACTIVE;
+						imageState = IMAGE_STATE.ImageDkGray;
 					}
 					if (vd.Highlighted && !isDisabled)
 					{
-						imageState = IMAGE_STATE.IMAGE_STATE_HIGHLIGHTED;
+						imageState = IMAGE_STATE.ImageBlack2;
 					}
 					Size size = InternalImages.GetSize(true);
 					int num = size.Height / 2;
@@ -1973,20 +1973,20 @@ namespace FenvaVo.Visualization
 			// ends. The whole button area is painted first, and the marker is drawn over it.
 			switch (dockSide)
 			{
-				case DockEdge.DockEdge_Top:
+				case DockEdge.Top:
 					rectArea.Height = 6;
 					rectArea.Inflate(-3, 0);
 					break;
-				case DockEdge.DockEdge_Bottom:
+				case DockEdge.Bottom:
 					rectArea.Y = rectArea.Bottom - 6;
 					rectArea.Height = 6;
 					rectArea.Inflate(-3, 0);
 					break;
-				case DockEdge.DockEdge_Left:
+				case DockEdge.Left:
 					rectArea.Width = 6;
 					rectArea.Inflate(0, -3);
 					break;
-				case DockEdge.DockEdge_Right:
+				case DockEdge.Right:
 					rectArea.X = rectArea.Right - 6;
 					rectArea.Width = 6;
 					rectArea.Inflate(0, -3);

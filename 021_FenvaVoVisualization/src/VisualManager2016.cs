@@ -217,40 +217,40 @@ namespace FenvaVo.Visualization
         /// </summary>
         public override void OnUpdateCaptionButtonColors()
         {
-            // The state used for the normal button is HIGHLIGHTED, and for highlighted and pressed
-            // it is PRESSED. Each visual state is drawn one step stronger than its name.
-            ImageStateButton = FenvaVo.Shared.IMAGE_STATE.HIGHLIGHTED;
-            ImageStateHighlgihtedButton = FenvaVo.Shared.IMAGE_STATE.PRESSED;
-            ImageStatePressedButton = FenvaVo.Shared.IMAGE_STATE.PRESSED;
-            ImageStateDisabledButton = FenvaVo.Shared.IMAGE_STATE.FLAT;
-            ImageStateActiveButton = FenvaVo.Shared.IMAGE_STATE.PRESSED;
+            // The state used for the normal button is ImageBlack2, and for highlighted and pressed
+            // it is ImageWhite. Each visual state is drawn one step stronger than its name.
+            ImageStateButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack2;
+            ImageStateHighlgihtedButton = FenvaVo.Shared.IMAGE_STATE.ImageWhite;
+            ImageStatePressedButton = FenvaVo.Shared.IMAGE_STATE.ImageWhite;
+            ImageStateDisabledButton = FenvaVo.Shared.IMAGE_STATE.ImageGray;
+            ImageStateActiveButton = FenvaVo.Shared.IMAGE_STATE.ImageWhite;
 
-            ImageStateFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.HOT;
-            ImageStateInactiveFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.FLAT;
-            ImageStateHighlightedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.HIGHLIGHTED;
-            ImageStatePressedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.HIGHLIGHTED;
+            ImageStateFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageDkGray;
+            ImageStateInactiveFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageGray;
+            ImageStateHighlightedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack2;
+            ImageStatePressedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack2;
 
-            // Colorful draws active frame caption buttons in the NORMAL image whether idle,
+            // Colorful draws active frame caption buttons in the ImageBlack image whether idle,
             // highlighted or pressed.
             if (m_Office2016Style == Office2016Style.Colorful)
             {
-                ImageStateFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
-                ImageStateHighlightedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
-                ImageStatePressedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
+                ImageStateFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
+                ImageStateHighlightedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
+                ImageStatePressedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
             }
 
-            // DarkGray also flattens the regular button states to NORMAL. Inactive caption buttons
-            // use the HIGHLIGHTED image.
+            // DarkGray also flattens the regular button states to ImageBlack. Inactive caption buttons
+            // use the ImageBlack2 image.
             if (m_Office2016Style == Office2016Style.DarkGray)
             {
-                ImageStateInactiveFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.HIGHLIGHTED;
-                ImageStateFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
-                ImageStateHighlightedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
-                ImageStatePressedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
+                ImageStateInactiveFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack2;
+                ImageStateFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
+                ImageStateHighlightedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
+                ImageStatePressedFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
 
-                ImageStateHighlgihtedButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
-                ImageStatePressedButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
-                ImageStateButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
+                ImageStateHighlgihtedButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
+                ImageStatePressedButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
+                ImageStateButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
             }
 
         }
@@ -430,12 +430,12 @@ namespace FenvaVo.Visualization
                         if (vd.SysButtons != null)
                         {
                             // The White style without a ribbon temporarily draws caption buttons
-                            // in the NORMAL state. The previous state is restored afterwards, so
+                            // in the ImageBlack state. The previous state is restored afterwards, so
                             // other painting is unaffected.
                             FenvaVo.Shared.IMAGE_STATE savedState = ImageStateFrameCaptionButton;
                             if (!vd.RibbonPresent && m_Office2016Style == Office2016Style.White)
                             {
-                                ImageStateFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.NORMAL;
+                                ImageStateFrameCaptionButton = FenvaVo.Shared.IMAGE_STATE.ImageBlack;
                             }
 
                             foreach (FrameCaptionButtonDef definition in vd.SysButtons)
@@ -1374,7 +1374,7 @@ namespace FenvaVo.Visualization
             // is dropped down while the elements are hidden.
             bool isActive = vd.Active && (!vd.RibbonHideElements || vd.IsDroppedDown);
             bool isHighlighted = vd.Highlighted && !vd.IsDroppedDown;
-            bool hasCategoryColor = vd.CategoryColor != RibbonPageColor.NoPageColor;
+            bool hasCategoryColor = vd.CategoryColor != FenvaVo.Shared.RibbonContextCategoryColor.None;
             // Pressed tabs get the category fill before the state-based painting below.
             if (vd.Pressed)
             {
@@ -1960,16 +1960,16 @@ namespace FenvaVo.Visualization
                 bool flag = false;
                 object tag = vd.Tag;
                 // When the Tag is set, it must be a boxed bool, or the cast throws. Only Colorful
-                // uses it, to draw the HOT image.
+                // uses it, to draw the ImageDkGray image.
                 if (tag != null)
                 {
                     flag = (bool)tag;
                 }
 
-                FenvaVo.Shared.IMAGE_STATE paneNormal = Shared.IMAGE_STATE.NORMAL;
+                FenvaVo.Shared.IMAGE_STATE paneNormal = Shared.IMAGE_STATE.ImageBlack;
                 if (flag && m_Office2016Style == Office2016Style.Colorful)
                 {
-                    paneNormal = Shared.IMAGE_STATE.HOT;
+                    paneNormal = Shared.IMAGE_STATE.ImageDkGray;
                 }
                 if (bMinimized)
                 {
@@ -2613,16 +2613,16 @@ namespace FenvaVo.Visualization
             }
             else
             {
-                // Enabled checks use the HOT image, highlighted ones SELECTED, and disabled ones
-                // FLAT.
-                FenvaVo.Shared.IMAGE_STATE flat = FenvaVo.Shared.IMAGE_STATE.HOT;
+                // Enabled checks use the ImageDkGray image, highlighted ones ImageLtGray, and disabled
+                // ones ImageGray.
+                FenvaVo.Shared.IMAGE_STATE flat = FenvaVo.Shared.IMAGE_STATE.ImageDkGray;
                 if (vd.IsDisabled)
                 {
-                    flat = FenvaVo.Shared.IMAGE_STATE.FLAT;
+                    flat = FenvaVo.Shared.IMAGE_STATE.ImageGray;
                 }
                 else if (vd.Highlighted)
                 {
-                    flat = FenvaVo.Shared.IMAGE_STATE.SELECTED;
+                    flat = FenvaVo.Shared.IMAGE_STATE.ImageLtGray;
                 }
                 FenvaVo.Shared.InternalImages.Draw(vd.Graphics, checkType, pointCheck, flat, true);
                 GC.KeepAlive(this);

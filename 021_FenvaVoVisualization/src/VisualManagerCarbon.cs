@@ -330,29 +330,29 @@ namespace FenvaVo.Visualization
 								if (colorsNode != null)
 								{
 									clrImagesStandard = GlobalUtils.ReadColorValue(colorsNode, "Black", clrImagesStandard);
-									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageStateNormal, clrImagesStandard);
+									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageBlack, clrImagesStandard);
 
 									// Black2 only feeds the default for Gray; no image state is
 									// set from it directly.
 									clrImagesStandard = GlobalUtils.ReadColorValue(colorsNode, "Black2", clrImagesStandard);
 									clrImagesStandard = GlobalUtils.ReadColorValue(colorsNode, "Gray", clrImagesStandard);
-									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageStateGray, clrImagesStandard);
+									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageGray, clrImagesStandard);
 
 									clrImagesStandard = GlobalUtils.ReadColorValue(colorsNode, "LtGray", clrImagesStandard);
-									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageStateLightGray, clrImagesStandard);
+									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageLtGray, clrImagesStandard);
 
 									clrImagesStandard = GlobalUtils.ReadColorValue(colorsNode, "White", clrImagesStandard);
-									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageStateWhite, clrImagesStandard);
+									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageWhite, clrImagesStandard);
 
 									clrImagesStandard = GlobalUtils.ReadColorValue(colorsNode, "DkGray", clrImagesStandard);
-									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageStateDarkGray, clrImagesStandard);
+									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageDkGray, clrImagesStandard);
 								}
 								else
 								{
 									// Without a COLORS node only the normal glyph state is
 									// recolored; the other states keep their previous colors.
 									clrImagesStandard = GlobalUtils.ReadColorValue(firstChild, "ImagesColor", clrImagesStandard);
-									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageStateNormal, clrImagesStandard);
+									FenvaVo.Shared.InternalImages.SetColor(IMAGE_STATE.ImageBlack, clrImagesStandard);
 								}
 							}
 						}
@@ -805,13 +805,13 @@ namespace FenvaVo.Visualization
 				CtrlMiniSysBtn.Draw(vd.Graphics, rect, ID);
 
 				// support draw caption icon state ...
-				state = IMAGE_STATE.ImageStateWhite;
+				state = IMAGE_STATE.ImageWhite;
 
 				// Only an idle button that asks for gray inactive images is grayed; any hover or
 				// press keeps white.
 				if (!vd.Highlighted && !bPressed && !bDropDown && vd.GrayInactiveImage)
 				{
-					state = IMAGE_STATE.ImageStateGray;
+					state = IMAGE_STATE.ImageGray;
 				}
 
 				bBigIcon = vd.IgnoreLargeIconsMode;
@@ -875,7 +875,7 @@ namespace FenvaVo.Visualization
 						 && !vd.Highlighted)
 					{
 						InternalImages.Draw(vd.Graphics, vd.ImageID,
-							 ptImage, IMAGE_STATE.ImageStateNormal, ignoreLargeIconsMode);
+							 ptImage, IMAGE_STATE.ImageBlack, ignoreLargeIconsMode);
 					}
 					else
 					{
@@ -1015,15 +1015,15 @@ namespace FenvaVo.Visualization
 			 [MarshalAs(UnmanagedType.U1)]bool pressed,
 			 [MarshalAs(UnmanagedType.U1)]bool disabled)
 		{
-			IMAGE_STATE state = IMAGE_STATE.ImageStateWhite;
+			IMAGE_STATE state = IMAGE_STATE.ImageWhite;
 
 			if (disabled)
 			{
-				state = IMAGE_STATE.ImageStateGray;
+				state = IMAGE_STATE.ImageGray;
 			}
 			else if (hightlight)
 			{
-				state = IMAGE_STATE.ImageStateNormal;
+				state = IMAGE_STATE.ImageBlack;
 			}
 
 			// Returned as an integer image state: gray when disabled, normal when highlighted,
@@ -1286,7 +1286,7 @@ namespace FenvaVo.Visualization
 
 			// Inactive tabe item:
 
-			m_tabStripColorsWinXPButtons.get_InactiveTabColors(ref inactiveTabItemColors);
+			inactiveTabItemColors = m_tabStripColorsWinXPButtons.InactiveTabColors;
 			tabItemColors.op_Assign(inactiveTabItemColors);
 			tabItemColors.ForeColor = clrInactiveText;
 
@@ -1294,7 +1294,7 @@ namespace FenvaVo.Visualization
 			m_tabStripColorsWinXPButtons.InactiveTabColors = inactiveTabItemColors;
 
 			// Highlighted tab item
-			m_tabStripColorsWinXPButtons.get_HighlightedTabColors(ref highlightedTabItemColors);
+			highlightedTabItemColors = m_tabStripColorsWinXPButtons.HighlightedTabColors;
 			tabItemColors.op_Assign(highlightedTabItemColors);
 			tabItemColors.ForeColor = clrHotText;
 
@@ -1303,7 +1303,7 @@ namespace FenvaVo.Visualization
 
 
 			// Selected tab item
-			m_tabStripColorsWinXPButtons.get_SelectedTabColors(ref selectedTabItemColors);
+			selectedTabItemColors = m_tabStripColorsWinXPButtons.SelectedTabColors;
 			tabItemColors.op_Assign(selectedTabItemColors);
 			tabItemColors.ForeColor = clrSelText;
 
@@ -1327,7 +1327,7 @@ namespace FenvaVo.Visualization
 
 			// Inactive tabe item:
 
-			m_tabStripColorsFlat.get_InactiveTabColors(ref inactiveTabItemColors);
+			inactiveTabItemColors = m_tabStripColorsFlat.InactiveTabColors;
 			tabItemColors.op_Assign(inactiveTabItemColors);
 			tabItemColors.ForeColor = clrText;
 
@@ -1335,7 +1335,7 @@ namespace FenvaVo.Visualization
 			m_tabStripColorsFlat.InactiveTabColors = inactiveTabItemColors;
 
 			// Highlighted tab item
-			m_tabStripColorsFlat.get_HighlightedTabColors(ref highlightedTabItemColors);
+			highlightedTabItemColors = m_tabStripColorsFlat.HighlightedTabColors;
 			tabItemColors.op_Assign(highlightedTabItemColors);
 			tabItemColors.ForeColor = clrText;
 
@@ -1344,7 +1344,7 @@ namespace FenvaVo.Visualization
 
 
 			// Selected tab item
-			m_tabStripColorsFlat.get_SelectedTabColors(ref selectedTabItemColors);
+			selectedTabItemColors = m_tabStripColorsFlat.SelectedTabColors;
 			tabItemColors.op_Assign(selectedTabItemColors);
 			tabItemColors.ForeColor = clrText;
 
@@ -1448,7 +1448,7 @@ namespace FenvaVo.Visualization
 			// --------------------
 
 			if (vd.Highlighted || vd.IsDroppedDown || vd.IsDisabled ||
-				 vd.ButtonMode == ToolBarButtonMode.PopupMenuMode)
+				 vd.ButtonMode == ToolBarButtonMode.Menu)
 			{
 				rect = vd.RectArea;
 
@@ -1509,8 +1509,8 @@ namespace FenvaVo.Visualization
 					break;
 			}
 
-			// Unhandled hit tests give ImageNone.
-			return IMAGES_IDS.ImageNone;
+			// Unhandled hit tests give Undefined.
+			return IMAGES_IDS.Undefined;
 
 		}
 		#endregion

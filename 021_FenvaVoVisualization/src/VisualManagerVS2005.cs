@@ -67,7 +67,7 @@ namespace FenvaVo.Visualization
             // Cleared here because it is only recomputed on displays above 8 bits per pixel. On
             // low-colour displays it stays Empty instead of keeping a value from an earlier call.
             ColorPressedButtonBorder = Color.Empty;
-            if (theme != WinXpColorTheme.WINXP_SILVER)
+            if (theme != WinXpColorTheme.metallic)
             {
                 DefaultWinXPColors = false;
             }
@@ -111,15 +111,15 @@ namespace FenvaVo.Visualization
                 ColorCustomizeButtonGradientLight = DrawManager.SmartMixColors(
                     ColorCustomizeButtonGradientDark, m_visualData.ClrBarFace, 1.5, 1, 1);
 
-                if (theme == WinXpColorTheme.WINXP_BLUE ||
-                    theme == WinXpColorTheme.WINXP_OLIVE_GREEN)
+                if (theme == WinXpColorTheme.luna ||
+                    theme == WinXpColorTheme.homeStead)
                 {
                     Color clrBar;
 
                     clrGradientDark = DrawManager.PixelAlpha(ColorToolBarGradientDark, 83);
                     ColorToolBarGradientDark = clrGradientDark;
 
-                    clrBar = m_pThemeMananger.WinXPGetThemeSysColor(WinXPTheme.WINXP_ACTIVE, 5);
+                    clrBar = m_pThemeMananger.WinXPGetThemeSysColor(WinXPTheme.Default, 5);
 
                     clrToolBarGradientLight = DrawManager.SmartMixColors(
                         GetBaseThemeColor(), clrBar, 1, 3, 2);
@@ -127,7 +127,7 @@ namespace FenvaVo.Visualization
                     ColorToolBarGradientLight = clrToolBarGradientLight;
                 }
 
-                if (theme == WinXpColorTheme.WINXP_BLUE)
+                if (theme == WinXpColorTheme.luna)
                 {
                     ColorCustomizeButtonGradientDark =
                         DrawManager.PixelAlpha(ColorCustomizeButtonGradientDark, 90);
@@ -138,7 +138,7 @@ namespace FenvaVo.Visualization
                     ColorToolBarBottomLine = clrToolBarBottomLine;
 
                 }
-                else if (theme == WinXpColorTheme.WINXP_OLIVE_GREEN)
+                else if (theme == WinXpColorTheme.homeStead)
                 {
                     Color color;
                     color = DrawManager.PixelAlpha(ColorToolBarBottomLine, 110);
@@ -154,7 +154,7 @@ namespace FenvaVo.Visualization
                     color = DrawManager.PixelAlpha(ColorHighlightDn, 124);
                     ColorHighlight = color;
                     color = DrawManager.PixelAlpha(m_pThemeMananger.WinXPGetThemeSysColor(
-                        WinXPTheme.WINXP_ACTIVE, 27), 98);
+                        WinXPTheme.Default, 27), 98);
                     ColorHighlightChecked = color;
 
                     // This method can run again whenever the system colours change. The old
@@ -168,18 +168,18 @@ namespace FenvaVo.Visualization
                     BrushHighlightDn = new SolidBrush(ColorHighlightDn);
                     BrushHighlightChecked = new SolidBrush(ColorHighlightChecked);
                 }
-                else if (theme != WinXpColorTheme.WINXP_SILVER)
+                else if (theme != WinXpColorTheme.metallic)
                 {
                     // Another color theme
                     ColorToolBarBottomLine = ColorToolBarGradientDark;
                 }
 
                 clrBarBkgnd = DrawManager.PixelAlpha(ColorBarBkgnd, 107);
-                clrColor = m_pThemeMananger.WinXPGetThemeSysColor(WinXPTheme.WINXP_ACTIVE, 13);
+                clrColor = m_pThemeMananger.WinXPGetThemeSysColor(WinXPTheme.Default, 13);
                 clrHighlightDn = clrColor;
 
-                if (theme == WinXpColorTheme.WINXP_BLUE ||
-                    theme == WinXpColorTheme.WINXP_OLIVE_GREEN)
+                if (theme == WinXpColorTheme.luna ||
+                    theme == WinXpColorTheme.homeStead)
                 {
                     Color clrColorGradientLight;
                     Color clrColorGradientDark;
@@ -241,7 +241,7 @@ namespace FenvaVo.Visualization
             double dblLightK;
             // This tests m_WinXPTheme, not the local theme. Only Blue brightens the special
             // caption mix, by a factor of 1.61.
-            if (m_WinXPTheme == WinXpColorTheme.WINXP_BLUE)
+            if (m_WinXPTheme == WinXpColorTheme.luna)
                 dblLightK = 1.61;
             else
                 dblLightK = 1.0;
@@ -304,7 +304,7 @@ namespace FenvaVo.Visualization
             {
                 switch (vd.DockSide)
                 {
-                    case eButtonDockSide.BUTTON_DOCK_LEFT:
+                    case DockEdge.Left:
                         {
                             graphics.DrawLine(pen, rectAround.Left, rectAround.Top,
                                 rectAround.Left, rectAround.Bottom - 3);
@@ -318,7 +318,7 @@ namespace FenvaVo.Visualization
                                 rectAround.Right - 1, rectAround.Top);
                         }
                         break;
-                    case eButtonDockSide.BUTTON_DOCK_TOP:
+                    case DockEdge.Top:
                         {
                             graphics.DrawLine(pen, rectAround.Left, rectAround.Bottom,
                                 rectAround.Left, rectAround.Top + 2);
@@ -333,7 +333,7 @@ namespace FenvaVo.Visualization
                         }
                         break;
 
-                    case eButtonDockSide.BUTTON_DOCK_RIGHT:
+                    case DockEdge.Right:
                         {
                             graphics.DrawLine(pen, rectAround.Left, rectAround.Top,
                                 rectAround.Right - 3, rectAround.Top);
@@ -347,7 +347,7 @@ namespace FenvaVo.Visualization
                                 rectAround.Left, rectAround.Bottom - 1);
                         }
                         break;
-                    case eButtonDockSide.BUTTON_DOCK_BOTTOM:
+                    case DockEdge.Bottom:
                         {
                             graphics.DrawLine(pen, rectAround.Right - 1, rectAround.Top,
                                 rectAround.Left + 2, rectAround.Top);
@@ -461,9 +461,9 @@ namespace FenvaVo.Visualization
                 }
 
                 // Active caption
-                if (theme != WinXpColorTheme.WINXP_BLUE &&
-                    theme != WinXpColorTheme.WINXP_OLIVE_GREEN &&
-                    theme != WinXpColorTheme.WINXP_SILVER)
+                if (theme != WinXpColorTheme.luna &&
+                    theme != WinXpColorTheme.homeStead &&
+                    theme != WinXpColorTheme.metallic)
                 {
                     vd.Graphics.FillRectangle(m_visualData.BrushActiveCaption, rectCaption);
                     GC.KeepAlive(this);
@@ -531,14 +531,14 @@ namespace FenvaVo.Visualization
 
             if (vd.IsDisabled)
             {
-                imageState = IMAGE_STATE.IMAGESTATE_DISABLED;
+                imageState = IMAGE_STATE.ImageGray;
             }
             else
             {
-                imageState = IMAGE_STATE.IMAGESTATE_NORMAL;
+                imageState = IMAGE_STATE.ImageBlack;
                 if (vd.Pressed)
                 {
-                    imageState = IMAGE_STATE.IMAGESTATE_PRESSED;
+                    imageState = IMAGE_STATE.ImageWhite;
                 }
             }
 
@@ -654,7 +654,7 @@ namespace FenvaVo.Visualization
             // Setup VS2005 tabstrip colors:
             colorActive = new TabItemColorDef();
             TabItemColorDef tmp = null;
-            m_tabStripColorsVS2005.get_InactiveTabColors(ref tmp);
+            tmp = m_tabStripColorsVS2005.InactiveTabColors;
             colorActive.op_Assign(tmp);
             WinXpColorTheme theme;
             theme = m_pThemeMananger.GetStandardWinXPTheme(true);
@@ -662,9 +662,9 @@ namespace FenvaVo.Visualization
             // keep the inactive background copied from the default set.
             switch (theme)
             {
-                case WinXpColorTheme.WINXP_BLUE:
-                case WinXpColorTheme.WINXP_OLIVE_GREEN:
-                case WinXpColorTheme.WINXP_SILVER:
+                case WinXpColorTheme.luna:
+                case WinXpColorTheme.homeStead:
+                case WinXpColorTheme.metallic:
                     {
                         TabBackColorDef colorActiveBack;
                         colorActiveBack = new TabBackColorDef(ColorTabItemStart, ColorTabItemFinish, true);
@@ -776,11 +776,11 @@ namespace FenvaVo.Visualization
                 // interior untouched.
                 switch (vd.ButtonState)
                 {
-                    case FenvaVo.Shared.ButtonState.ButtonStateChecked:
+                    case FenvaVo.Shared.ButtonState.Checked:
                         vd.Graphics.FillRectangle(BrushHighlightChecked, rect);
                         break;
 
-                    case FenvaVo.Shared.ButtonState.ButtonStateHot:
+                    case FenvaVo.Shared.ButtonState.Highlighted:
                         vd.Graphics.FillRectangle(BrushHighlight, rect);
                         break;
                 }
@@ -868,8 +868,8 @@ namespace FenvaVo.Visualization
                     // The menu overrides apply only to Blue and Olive Green. The checked-item
                     // override also applies only when the caller passes BrushHighlightDn, so other
                     // highlight brushes still reach the base fill.
-                    if (theme == WinXpColorTheme.WINXP_BLUE ||
-                        theme == WinXpColorTheme.WINXP_OLIVE_GREEN)
+                    if (theme == WinXpColorTheme.luna ||
+                        theme == WinXpColorTheme.homeStead)
                     {
                         bool isMenuParent;
                         isMenuParent = vdButton.IsInstanceOfType(ObjectName.ToolbarMenuButtonName, false);

@@ -59,8 +59,8 @@ namespace FenvaVo.Visualization
 			}
 			BrushMenuLight = new SolidBrush(ColorMenuLight);
 
-			m_pThemeMananger.WinXPGetThemeColor(FenvaVo.Shared.WinXPTheme.WINXP_REBAR, 0, 0, 3805, ref ColorToolBarGradientLight);
-			m_pThemeMananger.WinXPGetThemeColor(FenvaVo.Shared.WinXPTheme.WINXP_REBAR, 0, 0, 3811, ref ColorToolBarGradientDark);
+			m_pThemeMananger.WinXPGetThemeColor(FenvaVo.Shared.WinXPTheme.Toolbar, 0, 0, 3805, ref ColorToolBarGradientLight);
+			m_pThemeMananger.WinXPGetThemeColor(FenvaVo.Shared.WinXPTheme.Toolbar, 0, 0, 3811, ref ColorToolBarGradientDark);
 
 			// The bar's dark colour is a weighted mix of the toolbar's dark and light theme
 			// colours rather than either one.
@@ -104,7 +104,7 @@ namespace FenvaVo.Visualization
 
 			// The fixed gutter colours only apply to the blue theme at more than 8 bits per pixel
 			// and when OS colours are off.
-			if (GlobalSettings.BitsPerPixel <= 8 || theme != WinXpColorTheme.WinXpBlue || m_OSColors)
+			if (GlobalSettings.BitsPerPixel <= 8 || theme != WinXpColorTheme.luna || m_OSColors)
 			{
 				base.OnFillBarBackground(vd);
 				return;
@@ -168,7 +168,7 @@ namespace FenvaVo.Visualization
 		{				
 			WinXpColorTheme theme = m_pThemeMananger.GetStandardWinXPTheme(true);
 		
-			if (GlobalSettings.BitsPerPixel <= 8 || theme != WinXpColorTheme.WinXpBlue)
+			if (GlobalSettings.BitsPerPixel <= 8 || theme != WinXpColorTheme.luna)
 			{
 				base.OnHighlightRarelyUsedMenuItems(vd);
 				return;
@@ -267,7 +267,7 @@ namespace FenvaVo.Visualization
 			}
 
 			WinXpColorTheme theme = m_pThemeMananger.GetStandardWinXPTheme(true);
-			bool winXPBlue = theme == WinXpColorTheme.WinXpBlue;
+			bool winXPBlue = theme == WinXpColorTheme.luna;
 			Color clrDark = winXPBlue ? WINXPBLUE_GRADIENT_DARK : ColorHighlightGradientDark;
 			Color clrLight = winXPBlue ? WINXPBLUE_GRADIENT_LIGHT : ColorHighlightGradientLight;
 			Color clrBorder = winXPBlue ? WINXPBLUE_MENUITEM_BORDER : ColorHighlightGradientDark;
@@ -494,16 +494,16 @@ namespace FenvaVo.Visualization
 			m_tabStripColorsVS2005.BackColors = backColors0;
 
 			TabItemColorDef currentInactiveTabColors = null;
-			m_tabStripColorsVS2005.get_InactiveTabColors(ref currentInactiveTabColors);
+			currentInactiveTabColors = m_tabStripColorsVS2005.InactiveTabColors;
 			inactiveTabColors.op_Assign(currentInactiveTabColors);
 
 			WinXpColorTheme tm = m_pThemeMananger.GetStandardWinXPTheme(true);
 
 			// On the three standard themes the inactive tab back comes from a theme window colour
 			// and a lightened copy of it.
-			if (tm == WinXpColorTheme.WinXpBlue || tm == WinXpColorTheme.WinXpOlive || tm == WinXpColorTheme.WinXpSilver)
+			if (tm == WinXpColorTheme.luna || tm == WinXpColorTheme.homeStead || tm == WinXpColorTheme.metallic)
 			{
-				Color clr = m_pThemeMananger.WinXPGetThemeSysColor(WinXPTheme.WINXP_WINDOW, 2);
+				Color clr = m_pThemeMananger.WinXPGetThemeSysColor(WinXPTheme.menu, 2);
 				Color clrLight = DrawManager.PixelAlpha(clr, 120);
 
 				TabBackColorDef backColors = new TabBackColorDef(clr, clrLight, true);

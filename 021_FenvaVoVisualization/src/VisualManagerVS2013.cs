@@ -8,7 +8,6 @@ using System.Drawing.Imaging;
 using System.Runtime.ExceptionServices;
 using FenvaVo.Shared;
 using FenvaVo.Shared.Win32;
-using FenvaVo.Visualization.Design;
 
 namespace FenvaVo.Visualization
 {
@@ -358,36 +357,36 @@ namespace FenvaVo.Visualization
 
         /// <summary>
         /// Order matters. The defaults are set first, the Blue block then overrides four of them,
-        /// and the switch applies last. In Light, pressed ends up IMAGE_PRESSED; in Dark, the
-        /// normal, highlighted and frame states end up highlighted.
+        /// and the switch applies last. In Light, pressed ends up ImageWhite; in Dark, the
+        /// normal, highlighted and frame states end up ImageWhite.
         /// </summary>
         public virtual void OnUpdateCaptionButtonColors()
         {
-            ImageStateButton        = IMAGE_STATE.IMAGE_NORMAL;
-            ImageStateHighlgihtedButton = IMAGE_STATE.IMAGE_NORMAL;
-            ImageStatePressedButton     = IMAGE_STATE.IMAGE_HIGHLIGHTED;
-            ImageStateDisabledButton    = IMAGE_STATE.IMAGE_DISABLED;
-            ImageStateActiveButton      = IMAGE_STATE.IMAGE_HIGHLIGHTED;
-            ImageStateFrameCaptionButton = IMAGE_STATE.IMAGE_NORMAL;
+            ImageStateButton        = IMAGE_STATE.ImageBlack;
+            ImageStateHighlgihtedButton = IMAGE_STATE.ImageBlack;
+            ImageStatePressedButton     = IMAGE_STATE.ImageWhite;
+            ImageStateDisabledButton    = IMAGE_STATE.ImageGray;
+            ImageStateActiveButton      = IMAGE_STATE.ImageWhite;
+            ImageStateFrameCaptionButton = IMAGE_STATE.ImageBlack;
 
             if (m_VS2013Style == VisualStudio2013Style.Blue)
             {
-                ImageStateHighlgihtedButton = IMAGE_STATE.IMAGE_NORMAL;
-                ImageStateActiveButton = IMAGE_STATE.IMAGE_NORMAL;
-                ImageStatePressedButton = IMAGE_STATE.IMAGE_NORMAL;
-                ImageStateButton = IMAGE_STATE.IMAGE_HIGHLIGHTED;
+                ImageStateHighlgihtedButton = IMAGE_STATE.ImageBlack;
+                ImageStateActiveButton = IMAGE_STATE.ImageBlack;
+                ImageStatePressedButton = IMAGE_STATE.ImageBlack;
+                ImageStateButton = IMAGE_STATE.ImageWhite;
             }
 
             switch (m_VS2013Style)
             {
                 case VisualStudio2013Style.Light:
-                    ImageStatePressedButton = IMAGE_STATE.IMAGE_PRESSED;
+                    ImageStatePressedButton = IMAGE_STATE.ImageWhite;
                     break;
 
                 case VisualStudio2013Style.Dark:
-                    ImageStateButton            = IMAGE_STATE.IMAGE_HIGHLIGHTED;
-                    ImageStateHighlgihtedButton = IMAGE_STATE.IMAGE_HIGHLIGHTED;
-                    ImageStateFrameCaptionButton = IMAGE_STATE.IMAGE_HIGHLIGHTED;
+                    ImageStateButton            = IMAGE_STATE.ImageWhite;
+                    ImageStateHighlgihtedButton = IMAGE_STATE.ImageWhite;
+                    ImageStateFrameCaptionButton = IMAGE_STATE.ImageWhite;
                     break;
             }
         }
@@ -414,24 +413,24 @@ namespace FenvaVo.Visualization
 
             switch (edge)
             {
-                case DockEdge.DE_TOP:
+                case DockEdge.Top:
                     rect.Height = 6;
                     rect.Inflate(-3, 0);
                     break;
 
-                case DockEdge.DE_BOTTOM:
+                case DockEdge.Bottom:
                     rect.Y = rect.Bottom - 6;
                     rect.Height = 6;
                     rect.Inflate(-3, 0);
                     break;
 
-                case DockEdge.DE_RIGHT:
+                case DockEdge.Right:
                     rect.X = rect.Right - 6;
                     rect.Width = 6;
                     rect.Inflate(0, -3);
                     break;
 
-                case DockEdge.DE_LEFT:
+                case DockEdge.Left:
                     rect.Width = 6;
                     rect.Inflate(0, -3);
                     break;
@@ -750,7 +749,7 @@ namespace FenvaVo.Visualization
 
             if (VisualManager.CurrentVisualStyle == VisualStyle.VisualStudio2013_Dark)
             {
-                using (SolidBrush brush = new SolidBrush(vm.m_visualData.ClrBarFace))
+                using (SolidBrush brush = new SolidBrush(vm.VisualData.ClrBarFace))
                 {
                     Rectangle rect = vd.RectArea;
                     vd.Graphics.FillRectangle(brush, rect);
@@ -875,7 +874,7 @@ namespace FenvaVo.Visualization
             {
                 return;
             }
-            else if (bMenuBtnMainMenuMode && vd.ButtonMode == ToolBarButtonMode.BTN_UPDOWN)
+            else if (bMenuBtnMainMenuMode && vd.ButtonMode == ToolBarButtonMode.Menu)
             {
                 // Up-down main-menu buttons grow one pixel upward, so the highlight meets the menu
                 // bar edge.
@@ -2075,22 +2074,22 @@ namespace FenvaVo.Visualization
                     return;
 
                 case 8:
-                    imageID = IMAGES_IDS.IDI_CAPTIONBUTTON_CLOSE;
+                    imageID = IMAGES_IDS.ImageMdiClose;
                     break;
 
                 case 9:
                     if (bZoomed)
                     {
-                        imageID = IMAGES_IDS.IDI_CAPTIONBUTTON_RESTORE;
+                        imageID = IMAGES_IDS.ImageMdiRestore;
                     }
                     else
                     {
-                        imageID = IMAGES_IDS.IDI_CAPTIONBUTTON_MAXIMIZE;
+                        imageID = IMAGES_IDS.ImageMdiMaximize;
                     }
                     break;
 
                 case 20:
-                    imageID = IMAGES_IDS.IDI_CAPTIONBUTTON_MINIMIZE;
+                    imageID = IMAGES_IDS.ImageMdiMinimize;
                     break;
             }
 
@@ -2238,13 +2237,13 @@ namespace FenvaVo.Visualization
             {
                 Point ptImage = new Point(rBounds.Left, rBounds.Top);
 
-                InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_EXPANDING_BOX_MINUS, ptImage, IMAGE_STATE.IMAGE_DISABLED, true);
+                InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_EXPANDING_BOX_MINUS, ptImage, IMAGE_STATE.ImageGray, true);
             }
             else
             {
                 Point ptImage = new Point(rBounds.Left, rBounds.Top);
 
-                InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_EXPANDING_BOX_PLUS, ptImage, IMAGE_STATE.IMAGE_DISABLED, true);
+                InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_EXPANDING_BOX_PLUS, ptImage, IMAGE_STATE.ImageGray, true);
             }
         }
 
@@ -2366,7 +2365,7 @@ namespace FenvaVo.Visualization
             using (DrawManager dm = new DrawManager(vd.Graphics))
             {
                 Rectangle rectTab = vd.RectArea;
-                ControlVisualDef visDef = vd;
+                DrawRibbonCategoryTabDef visDef = vd;
                 Pen penBorder = PenSeparator;
 
                 int bright = visDef.TruncateRatio;
@@ -2658,11 +2657,11 @@ namespace FenvaVo.Visualization
             // grayed state.
             if (!bHighlighted && !vd.Pressed)
             {
-                InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_RIBBON_LAUNCH_BUTTON, point, IMAGE_STATE.IMAGE_DISABLED, true);
+                InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_RIBBON_LAUNCH_BUTTON, point, IMAGE_STATE.ImageGray, true);
             }
             else
             {
-                InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_RIBBON_LAUNCH_BUTTON, point, IMAGE_STATE.IMAGE_GRAYED, true);
+                InternalImages.Draw(vd.Graphics, IMAGES_IDS.IDI_RIBBON_LAUNCH_BUTTON, point, IMAGE_STATE.ImageDkGray, true);
             }
         }
 

@@ -962,7 +962,7 @@ namespace FenvaVo.Visualization
 
             // Priority order: checked-and-hot takes the checked colour, checked otherwise the
             // pressed colour; unchecked states take the pressed or normal highlight.
-            if (vd.ButtonState == ButtonState.Hot || vd.ButtonState == ButtonState.Pressed ||
+            if (vd.ButtonState == ButtonState.Highlighted || vd.ButtonState == ButtonState.Pressed ||
                 vd.Checked)
             {
                 Brush brushHighlight;
@@ -980,7 +980,7 @@ namespace FenvaVo.Visualization
                 {
                     Brush brushHighlight2;
 
-                    if (vd.ButtonState == ButtonState.Hot)
+                    if (vd.ButtonState == ButtonState.Highlighted)
                     {
                         brushHighlight2 = this.BrushHighlightChecked;
                     }
@@ -1235,7 +1235,7 @@ namespace FenvaVo.Visualization
 
                 // Top and bottom resize bars centre a square gripper; side bars put it at the
                 // right end. Its size equals the bar's inner height.
-                if (resizeType == PopupMenuResizeType.Bottom || resizeType == PopupMenuResizeType.Top)
+                if (resizeType == PopupMenuResizeType.ResizeLB || resizeType == PopupMenuResizeType.ResizeLT)
                 {
                     int offset = (rect.Width - rect.Height) / 2;
                     rectGripper = new Rectangle(rect.X + offset, rect.Top, rect.Height, rect.Height);
@@ -1303,7 +1303,7 @@ namespace FenvaVo.Visualization
         /// </summary>
         public override Color GetToolbarButtonTextColor(DrawButtonDef vd)
         {
-            if (vd.ButtonState == ButtonState.Hot)
+            if (vd.ButtonState == ButtonState.Highlighted)
             {
                 // Hot buttons that are pressed or checked use the highlight text colour, except
                 // quick-customize buttons.
@@ -1664,18 +1664,18 @@ namespace FenvaVo.Visualization
             {
                 switch (vd.MenuToButtonAlignment)
                 {
-                    case MenuBarButtonAlignment.VerticalAboveButton:
+                    case System.Windows.Forms.DockStyle.Top:
                         rect.Y = rect.Y - num;
                         rect.Height = rect.Height + num;
                         break;
-                    case MenuBarButtonAlignment.VerticalUnderButton:
+                    case System.Windows.Forms.DockStyle.Bottom:
                         rect.Height = rect.Height + num;
                         break;
-                    case MenuBarButtonAlignment.HorizontalLeftButton:
+                    case System.Windows.Forms.DockStyle.Left:
                         rect.X = rect.X - num;
                         rect.Width = rect.Width + num;
                         break;
-                    case MenuBarButtonAlignment.HorizontalRightButton:
+                    case System.Windows.Forms.DockStyle.Right:
                         rect.Width = rect.Width + num;
                         break;
                 }

@@ -107,7 +107,10 @@ namespace FenvaVo.Visualization
 		Office2016_Colorful,
 		Office2016_DarkGray,
 		Office2016_White,
-		Custom
+		Custom,
+		ExplorerDenali,
+		// Not set: a command object without a style of its own.
+		None
 	};
 
 	// Accent colors
