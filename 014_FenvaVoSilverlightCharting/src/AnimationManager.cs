@@ -4,6 +4,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media.Animation;
+using AnimationType = FenvaVo.Silverlight.Common.AnimationStyle;
 
 #endregion
 

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
+using AnimationType = FenvaVo.Silverlight.Common.AnimationStyle;
 
 namespace FenvaVo.Silverlight.Charting
 {

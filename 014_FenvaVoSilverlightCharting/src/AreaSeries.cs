@@ -62,7 +62,7 @@ namespace FenvaVo.Silverlight.Charting
             PathGeometry pg = new PathGeometry();
             // Stacked series with a stack type not recognized by IsStackedSeries get an empty
             // geometry.
-            if (_dataSeries.ActualStackType == StackType.None)
+            if (_dataSeries.ActualStackType == ChartStackType.Normal)
             {
                 CollectAreaPointsSimple(ref pg, minIndex, maxIndex, isPolar);
             }

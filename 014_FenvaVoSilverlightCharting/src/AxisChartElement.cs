@@ -302,7 +302,7 @@ namespace FenvaVo.Silverlight.Charting
 		/// </summary>
 		public void ApplyFontToTextBlock(ref TextBlock tb, TextBlockType type)
 		{
-			if (type == TextBlockType.Axis)
+			if (type == TextBlockType.AxisLabel)
 			{
 				tb.FontFamily = this.AxisLabelFontFamily;
 				tb.FontSize = this.AxisLabelFontSize;

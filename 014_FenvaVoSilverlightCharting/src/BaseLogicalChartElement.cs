@@ -48,7 +48,16 @@ namespace FenvaVo.Silverlight.Charting
         /// </summary>
         public static readonly DependencyProperty ElementFormatProperty =
             DependencyProperty.Register("ElementFormat", typeof(SeriesChartElement), typeof(LogicalSeriesChartElement),
-                new PropertyMetadata(new SeriesChartElement(), OnElementFormatChanged));
+                new PropertyMetadata(null, OnElementFormatChanged));
+
+        /// <summary>
+        /// Each series and data point gets its own format object; a default value of the property would be one
+        /// object shared by all of them.
+        /// </summary>
+        protected LogicalSeriesChartElement()
+        {
+            ElementFormat = new SeriesChartElement();
+        }
 
         /// <summary>
         /// Dependency property change callback for the element

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using FenvaVo.Silverlight.Charting.Helpers;
 using System.Resources;
 
 namespace FenvaVo.Silverlight.Charting

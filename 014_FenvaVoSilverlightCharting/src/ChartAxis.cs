@@ -844,6 +844,7 @@ namespace FenvaVo.Silverlight.Charting
         {
             label = null;
             ProvideAxisDisplayLabelEventArgs ev = new ProvideAxisDisplayLabelEventArgs(axisValue);
+            OnRaiseProvideAxisDisplayLabelEvent(ev);
 
             label = ev.AxisDisplayLabel;
             return (ev.Handled);

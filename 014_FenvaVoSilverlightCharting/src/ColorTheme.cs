@@ -151,7 +151,7 @@ namespace FenvaVo.Silverlight.Charting
                 {
                     StreamReader sr = new StreamReader(info.Stream);
                     String xaml = sr.ReadToEnd();
-                    object controlTemplate = XamlReader.Load(xaml);
+                    object controlTemplate = XamlReader.Parse(xaml);
                     if (controlTemplate != null && controlTemplate is ResourceDictionary)
                         theme = (ColorThemeDefinition)((ResourceDictionary)controlTemplate)[key];
 

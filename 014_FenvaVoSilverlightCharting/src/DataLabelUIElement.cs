@@ -101,7 +101,7 @@ namespace FenvaVo.Silverlight.Charting
 					StreamReader sr = new StreamReader(sri.Stream);
 					string xaml = sr.ReadToEnd();
 
-					object obj = System.Windows.Markup.XamlReader.Load(xaml);
+					object obj = System.Windows.Markup.XamlReader.Parse(xaml);
 
 					if (obj != null && obj is ResourceDictionary)
 					{

@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using FenvaVo.Silverlight.Common;
+using AnimationType = FenvaVo.Silverlight.Common.AnimationStyle;
 
 namespace FenvaVo.Silverlight.Charting
 {
@@ -1408,7 +1409,7 @@ namespace FenvaVo.Silverlight.Charting
                 // after Default.
                 if (_stackType != SeriesStackType.Default) return (ChartStackType)(Convert.ToInt32(_stackType) - 1);
 
-                if (_parentChart == null) return ChartStackType.Simple;
+                if (_parentChart == null) return ChartStackType.Normal;
 
                 return _parentChart.DefaultStackType;
             }

@@ -317,10 +317,10 @@ namespace FenvaVo.Silverlight.Charting
             // gives 5.
             double len = Math.Min(sizeLegend.Width / 2, sizeLegend.Height / 2);
 
-            // An explicit Visible on the point wins. Default falls back to ShowDataMarkers, and
+            // An explicit Visible on the point wins. UseElementSetting falls back to ShowDataMarkers, and
             // the series entry (null dp) uses ShowDataMarkers alone.
             if ((dp != null && ((dp.DataMarkerVisibility == DataMarkerVisibility.Visible) ||
-                ((dp.DataMarkerVisibility == DataMarkerVisibility.Default) && (_dataSeries.ShowDataMarkers) ))) ||
+                ((dp.DataMarkerVisibility == DataMarkerVisibility.UseElementSetting) && (_dataSeries.ShowDataMarkers) ))) ||
                 ((dp == null && _dataSeries.ShowDataMarkers == true))) // Create marker
             {
                 DataMarkerUIElement du = new DataMarkerUIElement();

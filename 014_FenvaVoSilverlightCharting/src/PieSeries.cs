@@ -88,11 +88,11 @@ namespace FenvaVo.Silverlight.Charting
 
 				label.ArrangeUIElements(rect);
 
-				// A point-level Visible always wins; DefaultTrigger defers to the series setting,
+				// A point-level Visible always wins; UseElementSetting defers to the series setting,
 				// and anything else hides the label.
 				DataLabelVisibility vis = dp.GetRelatedDataPoint().DataLabelVisibility;
 				label.Visible = vis == DataLabelVisibility.Visible ||
-						(vis == DataLabelVisibility.DefaultTrigger && this._dataSeries.ActualDataLabelVisibility == DataLabelVisibility.Visible);
+						(vis == DataLabelVisibility.UseElementSetting && this._dataSeries.ActualDataLabelVisibility == DataLabelVisibility.Visible);
 			}
 		}
 

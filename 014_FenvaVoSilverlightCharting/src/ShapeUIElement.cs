@@ -62,7 +62,7 @@ namespace FenvaVo.Silverlight.Charting
         {
             UIElement uiElement = this.LayoutRoot;
 
-            if( mode == UIUpdateMode.AddItem )
+            if( mode == UIUpdateMode.Add )
             {
                 // Add is idempotent, and a hidden element is not added.
                 if( !uiElements.Contains(uiElement) && this.Visible )

@@ -489,7 +489,8 @@ namespace FenvaVo.Silverlight.Gauges
 
 						double dblMargin = DrawTextBeforeTicks ? 6 : 2 * Math.Max(3, dblTickMarkSize);
 
-						double dblOffset = dblRadius - dblMargin - Math.Abs(cosa) * text.ActualWidth / 2.0 - 2.0;
+						text.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+						double dblOffset = dblRadius - dblMargin - Math.Abs(cosa) * text.DesiredSize.Width / 2.0 - 2.0;
 						Point ptOffset = new Point(cosa * dblOffset, -sina * dblOffset);
 
 						// With centered alignment, a margin moves the element by half its value,

@@ -77,12 +77,12 @@ namespace FenvaVo.Silverlight.Gauges
         }
 
         /// <summary>
-        /// Animates To (or From when animateTo is false) to the given value. AnimationStyle.None
+        /// Animates To (or From when animateTo is false) to the given value. AnimationStyle.NoAnimation
         /// assigns To directly, even when animateTo is false.
         /// </summary>
         public void AnimateRange(double value, bool animateTo = true, AnimationStyle style = AnimationStyle.BounceEaseOut_4)
         {
-            if (style == AnimationStyle.None)
+            if (style == AnimationStyle.NoAnimation)
             {
                 To = value;
                 return;

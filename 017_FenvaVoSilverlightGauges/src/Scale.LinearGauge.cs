@@ -165,7 +165,7 @@ namespace FenvaVo.Silverlight.Gauges
             if (_ThermometerStyle && !bWholeScale)
             {
                 dblStartWidth = Math.Min(dblStartWidth, MajorTickMarkSize);
-                dblFinishWidth = Math.Min(dblStartWidth, MajorTickMarkSize);
+                dblFinishWidth = Math.Min(dblFinishWidth, MajorTickMarkSize);
             }
 
             if (impl._isVertical)
@@ -278,7 +278,7 @@ namespace FenvaVo.Silverlight.Gauges
                 TranslateTransform oldTranform = polygon1.RenderTransform as TranslateTransform;
                 // Animation continues from the existing TranslateTransform; without one, or with
                 // animation off, a new transform jumps straight to the target.
-                if (oldTranform == null || !useAnimation || pointer.AnimationStyle == AnimationStyle.None)
+                if (oldTranform == null || !useAnimation || pointer.AnimationStyle == AnimationStyle.NoAnimation)
                 {
                     TranslateTransform transform = new TranslateTransform();
 
@@ -416,6 +416,7 @@ namespace FenvaVo.Silverlight.Gauges
                         tb.Text = GetTextLabel(val);
                         tb.HorizontalAlignment = HorizontalAlignment.Left;
                         tb.VerticalAlignment = VerticalAlignment.Top;
+                        tb.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 
 						double dblOfs = 0;
 						// With no major tick marks, labels are pushed past the coloured ranges
@@ -433,18 +434,18 @@ namespace FenvaVo.Silverlight.Gauges
 							dblLeft += dblOfs;
 							if (DrawTextBeforeTicks)
 							{
-								dblLeft -= tb.ActualWidth + 4;
+								dblLeft -= tb.DesiredSize.Width + 4;
 							}
 							else
 							{
 								dblLeft += 4;
 							}
 
-                            dblTop -= tb.ActualHeight / 2 + 1;
+                            dblTop -= tb.DesiredSize.Height / 2 + 1;
                         }
                         else
                         {
-                            dblLeft -= tb.ActualWidth / 2;
+                            dblLeft -= tb.DesiredSize.Width / 2;
 							dblTop += dblOfs;
 
 							if (DrawTextBeforeTicks)

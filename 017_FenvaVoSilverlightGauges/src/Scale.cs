@@ -828,11 +828,13 @@ namespace FenvaVo.Silverlight.Gauges
 				if (hasLabel)
 				{
 					text.Text = GetTextLabel(pos);
+					// WPF sizes a TextBlock only when it is measured (Silverlight at once).
+					text.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 
 					// Takes the maximum over all labels, so the result is the widest label and the
 					// tallest label. These two need not come from the same text.
-					_sizeMaxLabel.Width = Math.Max(_sizeMaxLabel.Width, text.ActualWidth);
-					_sizeMaxLabel.Height = Math.Max(_sizeMaxLabel.Height, text.ActualHeight);
+					_sizeMaxLabel.Width = Math.Max(_sizeMaxLabel.Width, text.DesiredSize.Width);
+					_sizeMaxLabel.Height = Math.Max(_sizeMaxLabel.Height, text.DesiredSize.Height);
 				}
 			}
 		}

@@ -124,7 +124,7 @@ namespace FenvaVo.Silverlight.Planner
         {
             switch (offset)
             {
-                case CalendarIntervalOffset.None: break;
+                case CalendarIntervalOffset.Default: break;
                 case CalendarIntervalOffset.Day: date -= new TimeSpan(1, 0, 0, 0); break;
                 case CalendarIntervalOffset.Week: date -= new TimeSpan(7, 0, 0, 0); break;
                 // Month step clamps the day to the target month's length, e.g. 31 March goes to 28
@@ -162,7 +162,7 @@ namespace FenvaVo.Silverlight.Planner
         {
             switch (offset)
             {
-                case CalendarIntervalOffset.None: break;
+                case CalendarIntervalOffset.Default: break;
                 case CalendarIntervalOffset.Day: date += new TimeSpan(1, 0, 0, 0); break;
                 case CalendarIntervalOffset.Week: date += new TimeSpan(7, 0, 0, 0); break;
                 // Same clamping as PreviousInterval: 31 January goes to the last day of February.

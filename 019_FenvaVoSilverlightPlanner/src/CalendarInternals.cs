@@ -118,6 +118,9 @@ namespace FenvaVo.Silverlight.Planner
             tb.Text = text;
             tb.TextAlignment = TextAlignment.Left;
             tb.TextWrapping = TextWrapping.NoWrap;
+            // Silverlight sizes a text block as soon as its text is set; WPF does it in a layout pass.
+            tb.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            tb.Arrange(new Rect(tb.DesiredSize));
 
             // oldRect keeps the requested size and ends up as the clip area in the text block's
             // own coordinates.

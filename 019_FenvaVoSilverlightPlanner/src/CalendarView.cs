@@ -242,7 +242,7 @@ namespace FenvaVo.Silverlight.Planner
 			DateTime dateEnd = _dateStart + _duration;
 
 			// If we went into, for example, from last day of last month in trailing week...
-			if (Math.Abs(dateEnd.Month - _dateStart.Month) == 1 &&
+			if ((dateEnd.Month - _dateStart.Month + 12) % 12 == 1 &&
 				_dateStart.Day != 1 &&
 				dateEnd.Day < DateTime.DaysInMonth(dateEnd.Year, dateEnd.Month))
 			{
@@ -342,6 +342,8 @@ namespace FenvaVo.Silverlight.Planner
 					foreach (Rect rect in _viewRects)
 					{
 						tb.Text = vTestDate.ToString(strFmt);
+						tb.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+						tb.Arrange(new Rect(tb.DesiredSize));
 						vTestDate += dtsOneDay;
 
 						// Measure code like following

@@ -175,6 +175,7 @@ namespace FenvaVo.Silverlight.Planner
 
       if (_calendar != null)
       {
+        _calendar.SelectedDate = Date;
         _calendar.SelectedDateChanged += OnSelectedDateChanged;
         _calendar.SelectedDateClicked += OnSelectedDateClicked;
       }

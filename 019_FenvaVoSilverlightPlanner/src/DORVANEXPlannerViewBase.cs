@@ -409,7 +409,7 @@ namespace FenvaVo.Silverlight.Planner
 		return (_planner != null) ? _planner.GetOptions() : null;
 	}
 	
-	protected PlannerColors GetColors()
+	protected PlannerColorTheme GetColors()
 	{
 		return (_planner != null) ? _planner.Colors : null;
 	}
@@ -474,6 +474,8 @@ namespace FenvaVo.Silverlight.Planner
 				foreach (ViewRect rect in _viewRects)
 				{
 					label.Text = date.ToString (fmt0);
+					label.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+					label.Arrange(new Rect(label.DesiredSize));
 					date += oneDay;
 
 					if (rect.Rect.Width < label.ActualWidth + 2 * _textPaddingHorz)

@@ -69,7 +69,7 @@ namespace FenvaVo.Silverlight.Planner
                 {
                     var reader = new StreamReader(resourceInfo.Stream);
                     string s = reader.ReadToEnd();
-                    object xaml = XamlReader.Load(s);
+                    object xaml = XamlReader.Parse(s);
                     if (xaml != null &&
                         xaml is ResourceDictionary &&
                         (((ResourceDictionary)xaml)[key] is PlannerColorTheme))

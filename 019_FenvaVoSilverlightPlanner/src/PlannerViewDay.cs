@@ -122,9 +122,9 @@ namespace FenvaVo.Silverlight.Planner
             //------------------------
             // Check "SelectedDate":
             //------------------------
-            if (options.TimeScale == PlannerTimeScale.FifteenMinuts)
+            if (options.TimeScale == PlannerTimeScale.TimeScale60)
             {
-                // At the fifteen-minute scale, a selection that is not on the hour is moved back
+                // At the sixty-minute scale, a selection that is not on the hour is moved back
                 // to the top of its hour.
                 if (SelectedDate.Minute != 0)
                 {

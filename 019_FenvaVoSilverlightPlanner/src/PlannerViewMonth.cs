@@ -65,7 +65,7 @@ namespace FenvaVo.Silverlight.Planner
 			// Five weeks that start before the 1st and end before the month's last day leave days
 			// out, so the view grows to six weeks (42 days). Example: a month of 31 days starting
 			// on Saturday with a Sunday start of the week.
-			if (Math.Abs(dtEnd.Month - _dateStart.Month) == 1
+			if ((dtEnd.Month - _dateStart.Month + 12) % 12 == 1
 				&& _dateStart.Day != 1
 				&& dtEnd.Day < DateTime.DaysInMonth(dtEnd.Year, dtEnd.Month))
 			{

@@ -48,6 +48,7 @@ namespace FenvaVo.Silverlight.Planner
     public void Query(DateTime dateStart, DateTime dateFinish, ref DateCollection collection)
     {
       collection.Clear();
+      CorrectStart();
       var date = DateStart;
       if ((date <= dateStart) && (date <= dateFinish))
         date = GetSiblingEventDay(dateStart);

@@ -60,6 +60,7 @@ namespace FenvaVo.Silverlight.Common
         /// <summary>
         /// sine анимация.
         /// </summary>
-        Sine
+        Sine,
+        BounceEaseOut_4
     }
 }

@@ -8,7 +8,7 @@ namespace FenvaVo.Silverlight.Common
     /// <summary>
     /// Реализует функции - утилиты для работы с математикой.
     /// </summary>
-    public class MathUtils
+    public static class MathUtils
     {
         /// <summary>
         /// Переводит град в рад.
@@ -35,7 +35,7 @@ namespace FenvaVo.Silverlight.Common
         /// </summary>
         /// <param name="val">double - округляемое число.</param>
         /// <returns>int - округленное число.</returns>
-        public static int dorvanex_round(double val)
+        public static int dorvanex_round(this double val)
         {
             // Halves round toward positive infinity. For example, 2.5 gives 3 and -2.5 gives -2;
             // 2.3 gives 2 and -2.7 gives -3.
@@ -49,7 +49,7 @@ namespace FenvaVo.Silverlight.Common
         /// <param name="low">Значение нижней границы.</param>
         /// <param name="high">Значение верхней границы.</param>
         /// <returns>double - ограниченное значение.</returns>
-        public static double dorvanex_clamp(double value, double low, double high)
+        public static double dorvanex_clamp(this double value, double low, double high)
         {
             return (value < low) ? low : (value > high) ? high : value;
         }
@@ -220,7 +220,7 @@ namespace FenvaVo.Silverlight.Common
         /// <param name="width">Горизонтальное приращение.</param>
         /// <param name="height">Вертикальное приращение.</param>
         /// <returns>Расширенный прямоугольник.</returns>
-        public static Rect dorvanex_inflate_rect(Rect rect, double width, double height)
+        public static Rect dorvanex_inflate_rect(this Rect rect, double width, double height)
         {
             // The left and top edges move out by the amount even when the size is clamped below.
             rect.X -= width;
@@ -255,7 +255,7 @@ namespace FenvaVo.Silverlight.Common
         /// <param name="rect">Прямоугольник.</param>
         /// <param name="pt">Проверяемая точка.</param>
         /// <returns>В прямоугольнике точка или нет.</returns>
-        public static bool dorvanex_pt_in_rect(Rect rect, Point pt)
+        public static bool dorvanex_pt_in_rect(this Rect rect, Point pt)
         {
             return dorvanex_in_range(pt.X, rect.Left, rect.Right) && dorvanex_in_range(pt.Y, rect.Top, rect.Bottom);
         }
@@ -265,7 +265,7 @@ namespace FenvaVo.Silverlight.Common
         /// </summary>
         /// <param name="rect">Рассматриваемый прямоугольник.</param>
         /// <returns>true, если прямоугольник пуст, иначе false.</returns>
-        public static bool dorvanex_rect_is_empty(Rect rect)
+        public static bool dorvanex_rect_is_empty(this Rect rect)
         {
             // Zero-width or zero-height rectangles also count as empty, not only Rect.Empty.
             return rect.IsEmpty || rect.Width == 0 || rect.Height == 0;

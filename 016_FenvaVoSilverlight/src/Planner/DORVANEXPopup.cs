@@ -24,7 +24,19 @@ namespace FenvaVo.Silverlight.Planner
         /// <summary>
         /// В родительское окно можно переключится без закрытия всплывающего.
         /// </summary>
-        Modeless
+        Modeless,
+        /// <summary>
+        /// Модальное окно (то же, что Modal).
+        /// </summary>
+        Window = Modal,
+        /// <summary>
+        /// Модальное окно с раскладкой справа налево.
+        /// </summary>
+        WindowRTL,
+        /// <summary>
+        /// Всплывающее окно (то же, что Modeless).
+        /// </summary>
+        Popup = Modeless
     }
 
     /// <summary>
@@ -253,10 +265,12 @@ namespace FenvaVo.Silverlight.Planner
             _popup.Closed += OnPopupClosed;
 
             Grid grid = new Grid();
+            if (Style == DORVANEXPopupStyle.WindowRTL)
+                grid.FlowDirection = FlowDirection.RightToLeft;
             _popup.Child = grid;
 
             //создаем канву
-            if (Style == DORVANEXPopupStyle.Modal ||
+            if (Style != DORVANEXPopupStyle.Modeless ||
                IsCanvasEnabled)
             {
                 // The canvas sits first in the grid, behind the content. It fills the page and
@@ -264,7 +278,7 @@ namespace FenvaVo.Silverlight.Planner
                 _canvas = new Canvas();
 
                 //модальное окно - затемняем фон
-                if (Style == DORVANEXPopupStyle.Modal)
+                if (Style != DORVANEXPopupStyle.Modeless)
                     _canvas.Background = (Brush)Application.Current.Resources["PhoneSemitransparentBrush"];
                 else
                     _canvas.Background = (Brush)Application.Current.Resources["TransparentBrush"];
