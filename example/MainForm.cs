@@ -4,12 +4,31 @@ using System.Windows.Forms;
 namespace FenvaVo.Example
 {
     /// <summary>The example's one window: it holds the library's controls, created as a user of the library would.</summary>
-    public class MainForm : Form
+    public partial class MainForm : Form
     {
+        readonly TabControl m_parts = new TabControl { Dock = DockStyle.Fill };
+
         public MainForm()
         {
             Text = "FenvaVo controls";
             ClientSize = new Size(1000, 700);
+            Controls.Add(m_parts);
+            AddControlsShared(Page("Shared controls"));
+            AddSharedStyles(Page("Visual styles"));
+            AddTabStrip(Page("Tab strip"));
+            AddPropertyList(Page("Property list"));
+            AddTasksPane(Page("Tasks pane"));
+            AddToolbox(Page("Toolbox"));
+            AddOutlookBar(Page("Outlook bar"));
+            AddGrid(Page("Grid"));
+        }
+
+        /// <summary>A page of the window for one part's controls.</summary>
+        Control Page(string text)
+        {
+            TabPage page = new TabPage(text) { AutoScroll = true };
+            m_parts.TabPages.Add(page);
+            return page;
         }
     }
 }

@@ -131,7 +131,7 @@ namespace FenvaVo.Controls.Grid
                         else
                         {
                             ControlPaint.DrawBorder3D(grph, rectContent);
-                            ControlPaint.DrawComboButton(grph, rectDropDown, ButtonState.Normal);
+                            ControlPaint.DrawComboButton(grph, rectDropDown, System.Windows.Forms.ButtonState.Normal);
                         }
                     }
 

@@ -14,10 +14,26 @@ namespace FenvaVo.Controls.Grid
 		{
 		}
 
+		/// <summary>
+		/// A field chooser listing the hidden columns of grid; dragging one onto the grid shows it.
+		/// </summary>
+		public FieldChooser(GridControl grid) : this()
+		{
+			m_grid = grid;
+			m_listFields = new ListBox();
+			grid.ColumnCollection.CollectionChanged += new FenvaVo.Shared.CollectionChangedHandler(ColumnCollectionChanged);
+			grid.ColumnCollection.ItemPropertyChanged += new FenvaVo.Shared.PropertyChangedHandler(ColumnPropertyChanged);
+		}
+
 		public static int FieldChooserItemVertPadding = 3;
 
 		private void ReleaseManagedResources()
 		{
+			if (m_grid != null)
+			{
+				m_grid.ColumnCollection.CollectionChanged -= new FenvaVo.Shared.CollectionChangedHandler(ColumnCollectionChanged);
+				m_grid.ColumnCollection.ItemPropertyChanged -= new FenvaVo.Shared.PropertyChangedHandler(ColumnPropertyChanged);
+			}
 		}
 
 		/// <summary>

@@ -379,6 +379,19 @@ public class GridColumn : Component, INotifyPropertyChanged
 		}
 	}
 
+	/// <summary>
+	/// The sort glyph of the header: IdSmallArrowUp while sorted (its direction follows
+	/// SortedAZ), Undefined otherwise.
+	/// </summary>
+	[Browsable(false)]
+	public FenvaVo.Shared.IMAGES_IDS SortImage
+	{
+		get
+		{
+			return Sorted ? FenvaVo.Shared.IMAGES_IDS.IdSmallArrowUp : FenvaVo.Shared.IMAGES_IDS.Undefined;
+		}
+	}
+
 	bool m_enableRedrawCellContentOnStateChange;
 	[DefaultValue(false)]
 	[Description("Gets or sets a value that indicates that a cell located in this column should be redrawn when the state of a cell is changed (pressed, highlighted).")]

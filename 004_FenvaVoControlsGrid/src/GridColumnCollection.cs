@@ -59,7 +59,7 @@ namespace FenvaVo.Controls.Grid
             }
         }
 
-        public override void OnInsertComplete(int index, object value)
+        protected override void OnInsertComplete(int index, object value)
         {
             base.OnInsertComplete(index, value);
             GridColumn gridColumn = value as GridColumn;
@@ -68,7 +68,7 @@ namespace FenvaVo.Controls.Grid
             GC.KeepAlive(this);
         }
 
-        public override void OnRemoveComplete(int index, object value)
+        protected override void OnRemoveComplete(int index, object value)
         {
             base.OnRemoveComplete(index, value);
         }

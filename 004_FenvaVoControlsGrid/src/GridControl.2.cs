@@ -123,14 +123,14 @@ namespace FenvaVo.Controls.Grid
 			}
 
 			if (VisualManager.CurrentVisualStyle == VisualStyle.Office2003
-				|| VisualManager.CurrentVisualStyle == VisualStyle.OfficeXp
-				|| VisualManager.CurrentVisualStyle == VisualStyle.Obsidian
-				|| VisualManager.CurrentVisualStyle == VisualStyle.Aqua)
+				|| VisualManager.CurrentVisualStyle == VisualStyle.OfficeXP
+				|| VisualManager.CurrentVisualStyle == VisualStyle.Office2007_Obsidian
+				|| VisualManager.CurrentVisualStyle == VisualStyle.Office2007_Aqua)
 			{
 				GlobalVisualData gvd = VisualManager.GetInstance().VisualData;
 				// OfficeXp gets a flat header face, the other styles a gradient from highlight to
 				// face.
-				if (VisualManager.CurrentVisualStyle != VisualStyle.OfficeXp)
+				if (VisualManager.CurrentVisualStyle != VisualStyle.OfficeXP)
 				{
 					HeaderVisualStyle.BackColor.StartColor = gvd.ClrBarHilite;
 					HeaderVisualStyle.BackColor.EndColor = gvd.ClrBarFace;

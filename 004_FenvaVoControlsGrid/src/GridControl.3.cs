@@ -84,7 +84,7 @@ namespace FenvaVo.Controls.Grid
 			if (m_rectGridArea.Contains(e.Location))
 			{
 				cellPart = CellPart.None;
-				cell = CellFromPoint(e.Location, out cellPart);
+				cell = CellFromPoint(e.Location, ref cellPart);
 
 				Debug.Assert((cell != null && cellPart != CellPart.None) || (
 							 cell == null && cellPart == CellPart.None));
@@ -94,7 +94,7 @@ namespace FenvaVo.Controls.Grid
 				if (cellPart == CellPart.Content)
 				{
 					bool needSkip = false;
-					onMouseDown = cell.OnMouseDown(e, out needSkip);
+					onMouseDown = cell.OnMouseDown(e, ref needSkip);
 					if (onMouseDown)
 					{
 						SetPressedCell(cell);
@@ -115,7 +115,7 @@ namespace FenvaVo.Controls.Grid
 			}
 
 			if (m_rectSelectAllArea.Contains(e.Location) && EnableSelectAllArea
-						&& SelectionType != GridSelectionType.NoSelection)
+						&& SelectionType != GridSelectionType.None)
 			{
 				SelectAll();
 			}
@@ -130,9 +130,9 @@ namespace FenvaVo.Controls.Grid
 				}
 
 				CellPart part = CellPart.None;
-				int index;
+				int index = 0;
 
-				GridColumn column = ColumnFromPoint(e.Location, out part, out index, false);
+				GridColumn column = ColumnFromPoint(e.Location, ref part, ref index, false);
 				if (column != null)
 				{
 					m_dragHeaderMode = HeaderDragMode.DragGroup;
@@ -158,10 +158,10 @@ namespace FenvaVo.Controls.Grid
 				CellPart partHeader = CellPart.None;
 				if (m_rectHeader.Contains(e.Location))
 				{
-					int index;
-					Debug.Assert(Columns.VisibleCount > 0);
+					int index = 0;
+					Debug.Assert(m_visibleColumns.Count > 0);
 
-					GridColumn column = ColumnFromPoint(e.Location, out partHeader, out index, false);
+					GridColumn column = ColumnFromPoint(e.Location, ref partHeader, ref index, false);
 
 					if (column == null)
 					{
@@ -245,7 +245,7 @@ namespace FenvaVo.Controls.Grid
 
 							// The selection was already cleared above, and
 							// m_enableSelectionChangedEvent is left false on this path.
-							if (SelectionType == GridSelectionType.NoSelection)
+							if (SelectionType == GridSelectionType.None)
 							{
 								return ;
 							}
@@ -316,7 +316,7 @@ namespace FenvaVo.Controls.Grid
 
 					Capture = true;
 					m_hotPoint = e.Location;
-					m_trackColumnHeader = 1 ;
+					m_trackColumnHeader = HeaderTrackState.Pressed ;
 
 					// Without live resizing, two XOR drag lines mark the column's edges, and the
 					// maximum width is bounded by the grid area.
@@ -373,7 +373,7 @@ namespace FenvaVo.Controls.Grid
 				{
 					if (m_rectLeftMargin.Contains(e.Location))
 					{
-						Cell marginCell = MarginCellFromPoint(e.Location, out partHeader);
+						Cell marginCell = MarginCellFromPoint(e.Location, ref partHeader);
 
 						if (marginCell == null)
 						{
@@ -433,12 +433,12 @@ namespace FenvaVo.Controls.Grid
 
 							case CellPart.Interior: // Left rect of the row header
 							case CellPart.Content: // Row header cell
-								if (SelectionType == GridSelectionType.NoSelection)
+								if (SelectionType == GridSelectionType.None)
 								{
 									return ;
 								}
 
-								Debug.Assert(m_marginCells.Count > 0 && SelectionType != GridSelectionType.ColumnRange);
+								Debug.Assert(m_marginCells.Count > 0 && SelectionType != GridSelectionType.None);
 								GridSelectionRange oldRange = new GridSelectionRange(this,
 																CurrentSelection);
 
@@ -488,7 +488,7 @@ namespace FenvaVo.Controls.Grid
 					}
 
 					cellPart = CellPart.None;
-					cell = CellFromPoint(e.Location, out cellPart);
+					cell = CellFromPoint(e.Location, ref cellPart);
 
 					// A left press on a group's expand box toggles that group and refocuses it,
 					// then returns without touching the selection.
@@ -512,7 +512,7 @@ namespace FenvaVo.Controls.Grid
 					// landed on the cell that was already focused.
 					bool focusUnchanged = (newFocus == FocusedItemLocation);
 
-					if (SelectionType != GridSelectionType.NoSelection)
+					if (SelectionType != GridSelectionType.None)
 					{
 						if (bShift)
 						{

@@ -117,7 +117,7 @@ namespace FenvaVo.Controls.Grid
 						}
 					}
 
-					if (SelectionFillStyle == GridSelectionFillStyle.AlphaBlend &&
+					if (SelectionFillStyle == GridSelectionFillStyle.AlphaBlended &&
 						(cell.State & CellState.Selected) != 0 && cell != m_editedCell)
 					{
 						OnDrawGridCellSelection(grph, cell);
@@ -511,7 +511,7 @@ namespace FenvaVo.Controls.Grid
 			if (args.Handled)
 				return;
 
-			if (SelectionBorderAppearance == GridSelectionBorderAppearance.None)
+			if (SelectionBorderAppearance == GridSelectionBorderAppearance.NoBorder)
 				return;
 
 			if (SelectionBorderAppearance == GridSelectionBorderAppearance.Inverted)
@@ -671,13 +671,13 @@ namespace FenvaVo.Controls.Grid
 				case GridDataType.Color:
 					cell = new ColorCell(this, columnIndex, rowIndex);
 					break;
-				case GridDataType.FontBrowser:
+				case GridDataType.Font:
 					cell = new FontBrowserCell(this, columnIndex, rowIndex);
 					break;
-				case GridDataType.FolderBrowser:
+				case GridDataType.FolderPath:
 					cell = new FolderBrowserCell(this, columnIndex, rowIndex);
 					break;
-				case GridDataType.FileBrowser:
+				case GridDataType.FilePath:
 					cell = new FileBrowserCell(this, columnIndex, rowIndex);
 					break;
 				case GridDataType.SpinButton:
@@ -686,13 +686,13 @@ namespace FenvaVo.Controls.Grid
 				case GridDataType.PasswordEdit:
 					cell = new PasswordEditCell(this, columnIndex, rowIndex);
 					break;
-				case GridDataType.DateTime:
+				case GridDataType.Date:
 					cell = new DateTimeCell(this, columnIndex, rowIndex);
 					break;
 				case GridDataType.MaskEdit:
 					cell = new MaskEditCell(this, columnIndex, rowIndex);
 					break;
-				case GridDataType.ImageText:
+				case GridDataType.ImageAndText:
 					cell = new ImageTextCell(this, columnIndex, rowIndex);
 					break;
 				default:

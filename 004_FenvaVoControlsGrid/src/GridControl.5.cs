@@ -650,46 +650,42 @@ namespace FenvaVo.Controls.Grid
 				case VisualStyle.Office2003:
 					resourceName = "Office2003";
 					break;
-				case VisualStyle.VS2005:
+				case VisualStyle.VisualStudio2005:
 					resourceName = "VS2005";
 					break;
 				// Older style names map onto their equivalent theme resources, so several enum
 				// values share one resource.
-				case VisualStyle.Luna:
-				case VisualStyle.Office2007Blue:
+				case VisualStyle.Office2007_Luna:
 					resourceName = "Office2007Blue";
 					break;
-				case VisualStyle.Obsidian:
-				case VisualStyle.Office2007Black:
+				case VisualStyle.Office2007_Obsidian:
 					resourceName = "Office2007Black";
 					break;
-				case VisualStyle.Office2007Aqua:
+				case VisualStyle.Office2007_Aqua:
 					resourceName = "Office2007Aqua";
 					break;
-				case VisualStyle.Silver:
-				case VisualStyle.Office2007Silver:
+				case VisualStyle.Office2007_Silver:
 					resourceName = "Office2007Silver";
 					break;
 				case VisualStyle.Carbon:
 					resourceName = "Carbon";
 					break;
-				case VisualStyle.VS2013Light:
-				case VisualStyle.Office2013DoNotUse:
+				case VisualStyle.VisualStudio2013_Light:
 					resourceName = "VS2013Light";
 					break;
-				case VisualStyle.VS2013Dark:
+				case VisualStyle.VisualStudio2013_Dark:
 					resourceName = "VS2013Dark";
 					break;
-				case VisualStyle.Office2013_2016White:
+				case VisualStyle.Office2013_White:
 					resourceName = "Office2013-2016White";
 					break;
-				case VisualStyle.Office2013Light:
+				case VisualStyle.Office2013_LightGray:
 					resourceName = "Office2013Light";
 					break;
-				case VisualStyle.Office2013Dark:
+				case VisualStyle.Office2013_DarkGray:
 					resourceName = "Office2013Dark";
 					break;
-				case VisualStyle.Office2016Colorful:
+				case VisualStyle.Office2016_Colorful:
 					resourceName = "Office2016Colorful";
 					break;
 				case VisualStyle.Office2016_DarkGray:

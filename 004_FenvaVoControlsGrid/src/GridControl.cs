@@ -551,7 +551,7 @@ namespace FenvaVo.Controls.Grid
 				GridSelectionRange range = new GridSelectionRange(this);
 				// Focusing a merged item selects its whole merged block.
 				if (item != null && 
-					item.CellMergeInfo.MergeType != GridCellMergeType.NoMerge) {
+					item.CellMergeInfo.MergeType != GridCellMergeType.None) {
 					range.Start = item.CellMergeInfo.LeftTop;
 					range.End = item.CellMergeInfo.RightBottom;
 				}
@@ -947,7 +947,7 @@ namespace FenvaVo.Controls.Grid
 				// to the original one, then repeat the procedure
 				for(int i = 0; i < m_mergedCells.Count; i++) {
 					GridDataItem dataItem = (GridDataItem)m_mergedCells[i];
-					GridCellMergeInfo info = dataItem.CellMergeInfo;
+					MergeInfo info = dataItem.CellMergeInfo;
 
 					Rectangle rectCell = info.ToRectangle();
 					if (rectCell.IntersectsWith(rect))

@@ -596,7 +596,7 @@ namespace FenvaVo.Controls.Grid
                     }
                     else
                     {
-                        ToolTipControl.RemoveAll();
+                        ToolTipControl?.RemoveAll();
                     }
 
                     GC.KeepAlive(this);
@@ -696,7 +696,7 @@ namespace FenvaVo.Controls.Grid
                         {
                             if (curCell != null)
                             {
-                                if (BeginEditType != BeginEditType.None &&
+                                if (BeginEditType != BeginEditType.ReadOnly &&
                                     curCell.IsEditableText && !curCell.ReadOnly && 
                                     part == CellPart.Content &&
                                     ((CustomCursors & CustomCursorType.IBeam) != 0))

@@ -173,6 +173,26 @@ namespace FenvaVo.Controls.Grid
 
 		#region Constructors/Destructors
 
+		/// <summary>
+		/// Creates an empty container; rows added to RowCollection join the sort cache and groups.
+		/// </summary>
+		public GridData()
+		{
+			m_rows = new RowCollection(this);
+			m_sortedRows = new ArrayList();
+			m_groupIndex = new FenvaVo.Shared.CollectionWithEvents();
+			m_groupDataIndexes = new FenvaVo.Shared.CollectionWithEvents();
+			m_rootNodes = new ArrayList();
+			m_visibleRows = new ArrayList();
+			m_virtualRow = new GridDataRow();
+			HideFilteredRows = true;
+			SingleFilterMode = true;
+
+			m_rows.CollectionChanged += new FenvaVo.Shared.CollectionChangedHandler(this.RowCollectionChanged);
+			m_rows.ItemPropertyChanged += new FenvaVo.Shared.PropertyChangedHandler(this.RowPropertyChanged);
+			m_groupDataIndexes.CollectionChanged += new FenvaVo.Shared.CollectionChangedHandler(this.GroupDataIndexesCollectionChanged);
+		}
+
 		private void destructor()
 		{
 			this.m_rows.CollectionChanged -= new FenvaVo.Shared.CollectionChangedHandler(this.RowCollectionChanged);
@@ -510,6 +530,46 @@ namespace FenvaVo.Controls.Grid
 		#endregion
 
 		#region Sort Methods
+		/// <summary>
+		/// Sorts the rows by the item at dataIndex without moving data: the order goes to the sort
+		/// cache that GetSortedRow reads. In group mode the groups and their rows are sorted instead.
+		/// The new row stays last.
+		/// </summary>
+		public void Sort(int dataIndex, bool ascending)
+		{
+			if (IsGroupMode)
+			{
+				GroupNode root = new GroupNode(-1, null, -1, null);
+				root.ChildrenList.AddRange(m_rootNodes);
+				SortGroupNode(root, dataIndex, ascending);
+				m_rootNodes.Clear();
+				m_rootNodes.AddRange(root.ChildrenList);
+				root.ChildrenList.Clear();
+				RebuildIndex();
+				return;
+			}
+
+			ClearSort();
+			GridDataRow newRow = null;
+			for (int i = 0; i < m_rows.Count; i++)
+			{
+				GridDataRow row = m_rows[i];
+				if (row.IsNewRow)
+					newRow = row;
+				else
+					m_sortedRows.Add(new SortableItem(row.ItemCollection[dataIndex], row));
+			}
+
+			using (GridSort gridSort = new GridSort(this, m_sortedRows, ascending))
+			{
+				gridSort.Sort();
+			}
+
+			if (newRow != null)
+				m_sortedRows.Add(new SortableItem(null, newRow));
+			m_sortedColumnIndex = dataIndex;
+		}
+
 		/// <summary>
 		/// Sorts the specified group.
 		/// </summary>

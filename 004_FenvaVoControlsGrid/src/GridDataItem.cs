@@ -134,7 +134,7 @@ namespace FenvaVo.Controls.Grid
 				get
 				{
 					bool result;
-					if (m_data == null && m_visualStyle == null && m_mergeInfo.MergeType == MergeType.NotMerged) 
+					if (m_data == null && m_visualStyle == null && m_mergeInfo.MergeType == GridCellMergeType.None) 
 					{
 						result = true;
 					} 
@@ -585,7 +585,7 @@ namespace FenvaVo.Controls.Grid
 				{
 					info.AddValue("VisualStyle", m_visualStyle, typeof(GridCellVisualStyle));
 				}
-				if ((m_mergeInfo != null) && (m_mergeInfo.MergeType != MergeType.NotMerged))
+				if ((m_mergeInfo != null) && (m_mergeInfo.MergeType != GridCellMergeType.None))
 				{
 					info.AddValue("MergeInfo", m_mergeInfo, typeof(MergeInfo));
 				}

@@ -80,7 +80,7 @@ namespace FenvaVo.Controls.Grid
             }
 		}
 
-        public override void OnInsertComplete(int index, object value)
+        protected override void OnInsertComplete(int index, object value)
         {
             base.OnInsertComplete(index, value);
             GridDataItem item = value as GridDataItem;
@@ -92,12 +92,12 @@ namespace FenvaVo.Controls.Grid
             GC.KeepAlive(this);
         }
 
-        public override void OnRemoveComplete(int index, object value)
+        protected override void OnRemoveComplete(int index, object value)
         {
             base.OnRemoveComplete(index, value);
         }
 
-        public override void OnValidate(object value)
+        protected override void OnValidate(object value)
         {
         }
 

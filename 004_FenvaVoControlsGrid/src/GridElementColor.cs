@@ -102,7 +102,7 @@ namespace FenvaVo.Controls.Grid
 
 			// Default fill mode is left out for the same reason; adding new fields needs the same
 			// skip-and-check pair on both sides.
-			if (this._fillMode != GridElementFillMode.Default)
+			if (this._fillMode != GridElementFillMode.NotSet)
 			{
 	            {
 	                GridElementFillMode fillMode = this._fillMode;
@@ -221,7 +221,7 @@ namespace FenvaVo.Controls.Grid
                 // EndColor and Angle are ignored here, so an instance with only those set still
                 // counts as empty.
                 return (this._startColor.IsEmpty 
-		        	&& this._fillMode == GridElementFillMode.Default);
+		        	&& this._fillMode == GridElementFillMode.NotSet);
             }
         }
         

@@ -30,7 +30,7 @@ namespace FenvaVo.Controls.Grid
             rectContent.Width--;
 
             if (Style.BackColor != null && !Style.BackColor.IsEmpty &&
-                Style.BackColor.FillMode != GridElementFillMode.NoFill && Style.BackColor.FillMode != GridElementFillMode.None)
+                Style.BackColor.FillMode != GridElementFillMode.NoFill && Style.BackColor.FillMode != GridElementFillMode.NotSet)
             {
                 m_grid.FillCellBackground(grph, rectContent, CellState.Normal, Style, false);
             }

@@ -371,9 +371,9 @@ namespace FenvaVo.Controls.Grid
 				if (!dataItem.ShowText)
 					sizeText = Size.Empty;
 
-				// General alignment is treated as bottom-left when placing the combined image and
+				// An unset alignment is treated as bottom-left when placing the combined image and
 				// text block.
-				if (align == GridContentAlignmentFlags.General)
+				if (align == GridContentAlignmentFlags.NotSet)
 					align = GridContentAlignmentFlags.BottomLeft;
 
 				Size recSize = new Size();

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using FenvaVo.Shared;
 using FenvaVo.Visualization;
+using ButtonState = System.Windows.Forms.ButtonState;
 
 namespace FenvaVo.Controls.Grid
 {

@@ -163,9 +163,9 @@ namespace FenvaVo.Controls.Grid
 					// Overfloat text
 					GridContentAlignmentFlags align = Style.ContentAlignment;
 
-					// General alignment is treated as bottom-left, so such text spills to the
+					// An unset alignment is treated as bottom-left, so such text spills to the
 					// right.
-					if (align == GridContentAlignmentFlags.General)
+					if (align == GridContentAlignmentFlags.NotSet)
 						align = GridContentAlignmentFlags.BottomLeft;
 
 					if ((align & GridContentAlignmentFlags.Left) != 0)

@@ -138,7 +138,7 @@ namespace FenvaVo.Controls.OutlookBar
             m_ToolbarHeight = 28;
             m_isLook2003 = true;
             m_useGlobalVisualManager = false;
-            m_visualStyle = VisualStyle.Office2003Luna;
+            m_visualStyle = VisualStyle.Office2003;
             m_SplitterHeight = 8;
             m_rectSplitterArea = new Rectangle(0, 0, 0, 0);
             m_bTrackMode = false;

@@ -7,6 +7,7 @@ using System.ComponentModel.Design.Serialization;
 using FenvaVo.Shared;
 using System.Windows.Forms.Design;
 using FenvaVo.Shared.Design;
+using FenvaVo.Controls.Shared.Design;
 using System.Drawing.Design;
 using System.Collections;
 
@@ -70,7 +71,7 @@ namespace FenvaVo.Controls.OutlookBar
 					switch ( m.Msg ) 
 					{
 						//  Left Button Down
-						case (int) DORVANEXWin32.WM.LBUTTONDOWN:
+						case (int) WM.LBUTTONDOWN:
 						{
      						// The low word of LParam is the x coordinate; shifting left then right
      						// by 16 sign-extends it, so points left of or above the client area
@@ -147,8 +148,8 @@ namespace FenvaVo.Controls.OutlookBar
 						}				  
 						// Both right-button down and up open the menu at the cursor in screen
 						// coordinates, and neither reaches the base designer.
-						case (int) DORVANEXWin32.WM.RBUTTONUP:
-						case (int) DORVANEXWin32.WM.RBUTTONDOWN:
+						case (int) WM.RBUTTONUP:
+						case (int) WM.RBUTTONDOWN:
 						{
 							Point globalPoint = Control.MousePosition;
 							contextOutlookBarMenuStrip2.Show(globalPoint);
@@ -156,7 +157,7 @@ namespace FenvaVo.Controls.OutlookBar
 						}
 						// Left-button up goes to the control so a button click started above can
 						// finish.
-						case (int) DORVANEXWin32.WM.LBUTTONUP:
+						case (int) WM.LBUTTONUP:
 						{
 							DefWndProc(ref m);
 							break;

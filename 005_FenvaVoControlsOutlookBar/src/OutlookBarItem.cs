@@ -1003,14 +1003,14 @@ IsClone=(bool)info.GetBoolean("IsClone");
 			Image img=DisplayImage;
 
 			//get the state
-			FenvaVo.Shared.ButtonState state=FenvaVo.Shared.ButtonState.Normal;
+			FenvaVo.Shared.ButtonState state=FenvaVo.Shared.ButtonState.Inactive;
 			// Pressed or checked draws as pressed; otherwise highlighting draws as hilited, and
 			// the default is normal.
 			if (!Pressed && !Checked) 
 			{
 				if (Highlighted)
 				{
-					state=FenvaVo.Shared.ButtonState.Hilited;
+					state=FenvaVo.Shared.ButtonState.Highlighted;
 				}
 			}
 			else

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Xml;
 using System.IO;
 using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
 using System.Drawing.Design;
 using System.Drawing.Imaging;
 using FenvaVo.Controls.Shared;
@@ -35,7 +36,7 @@ namespace FenvaVo.Controls.OutlookBar
 		private int m_Margin = 8;
 		private int m_nPageIndex = -1;
 		private int m_ItemsOffset = 4;
-		private VisualStyle m_visualStyle = VisualStyle.Auto;
+		private VisualStyle m_visualStyle = VisualStyle.Default;
 		private bool m_useGlobalVisualManager = false;
 		private OutlookScrollButton m_ButtonScrollUp;
 		private OutlookScrollButton m_ButtonScrollDown;		
@@ -156,7 +157,7 @@ namespace FenvaVo.Controls.OutlookBar
             m_transparentColor = Color.Fuchsia;
             HighlightMode = CommandPanelHighlightMode.PressedRect;
             m_useGlobalVisualManager = false;
-            m_visualStyle = VisualStyle.Auto;
+            m_visualStyle = VisualStyle.Default;
             // The pane subscribes to a process-wide notifier, and Init runs again on each
             // deserialization, so every such call adds one more handler and each locale change is
             // then handled once more per call.

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
 using FenvaVo.Shared;
+using FenvaVo.Controls.Shared;
 
 namespace FenvaVo.Controls.OutlookBar
 {
@@ -71,7 +72,7 @@ namespace FenvaVo.Controls.OutlookBar
                 if (pane != null)
                 {
                     Point ptScreen;
-                    if (m.Msg == WinMsg.WM_LBUTTONDOWN || m.Msg == WinMsg.WM_LBUTTONUP)
+                    if (m.Msg == (int)User32Api.WindowMessage.WM_LBUTTONDOWN || m.Msg == (int)User32Api.WindowMessage.WM_LBUTTONUP)
                     {
                         // LParam packs client coordinates as two signed 16-bit halves; casting to
                         // short keeps negative values, e.g. 0xFFFF0005 gives x=5, y=-1.
@@ -97,13 +98,13 @@ namespace FenvaVo.Controls.OutlookBar
                             return;
                         }
                     }
-                    else if (m.Msg == WinMsg.WM_MOUSEMOVE)
+                    else if (m.Msg == (int)User32Api.WindowMessage.WM_MOUSEMOVE)
                     {
                         // Mouse moves are swallowed entirely, so no hover or drag feedback reaches
                         // the pane or the base designer at design time.
                         return;
                     }
-                    else if (m.Msg == WinMsg.WM_RBUTTONDOWN || m.Msg == WinMsg.WM_RBUTTONUP)
+                    else if (m.Msg == (int)User32Api.WindowMessage.WM_RBUTTONDOWN || m.Msg == (int)User32Api.WindowMessage.WM_RBUTTONUP)
                     {
                         short x = (short)m.LParam.ToInt32();
                         short y = (short)(m.LParam.ToInt32() >> 16);
@@ -135,7 +136,7 @@ namespace FenvaVo.Controls.OutlookBar
                         // host's own context menu from also appearing.
                         return;
                     }
-                    else if (m.Msg == WinMsg.WM_LBUTTONDBLCLK)
+                    else if (m.Msg == (int)User32Api.WindowMessage.WM_LBUTTONDBLCLK)
                     {
                         short x = (short)m.LParam.ToInt32();
                         short y = (short)(m.LParam.ToInt32() >> 16);

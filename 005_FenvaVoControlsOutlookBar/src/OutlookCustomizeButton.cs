@@ -57,11 +57,11 @@ namespace FenvaVo.Controls.OutlookBar
 
     public override void OnDraw(Graphics graphics, Rectangle rect)
     {
-      var buttonState = ButtonState.Normal;
+      var buttonState = ButtonState.Inactive;
       if (this.Pressed)
         buttonState = ButtonState.Pressed;
       else if (this.Highlighted)
-        buttonState = ButtonState.Hot;
+        buttonState = ButtonState.Highlighted;
       var rect1 = rect;
       rect1.Inflate(1, 1);
       if (this.OutlookBar != null)

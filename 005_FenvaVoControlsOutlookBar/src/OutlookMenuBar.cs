@@ -250,7 +250,7 @@ namespace FenvaVo.Controls.OutlookBar
         /// Left empty on purpose: layout is driven by AdjustLayout. Resizing must not trigger it
         /// again, because AdjustLayout itself sets Width and Height.
         /// </summary>
-        public override void OnSizeChanged(System.EventArgs e)
+        protected override void OnSizeChanged(System.EventArgs e)
         {
         }
 
@@ -365,7 +365,7 @@ namespace FenvaVo.Controls.OutlookBar
         /// Background is filled by the shared visual manager with fixed toolbar metrics: 16x16
         /// images and 22x22 buttons, horizontal, not customizing.
         /// </summary>
-        public override void OnPaintBackground(PaintEventArgs e)
+        protected override void OnPaintBackground(PaintEventArgs e)
         {
             ControlVisualDef pDef;
 
@@ -402,7 +402,7 @@ namespace FenvaVo.Controls.OutlookBar
         /// Base painting runs first so the items are drawn before the 2-pixel border goes on top of
         /// them.
         /// </summary>
-        public override void OnPaint(PaintEventArgs e)
+        protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
 
@@ -446,7 +446,7 @@ namespace FenvaVo.Controls.OutlookBar
         /// <summary>
         /// Escape closes the host popup. Up and Down move the highlight. Other keys are ignored.
         /// </summary>
-        public override void OnKeyDown(KeyEventArgs e)
+        protected override void OnKeyDown(KeyEventArgs e)
         {
             OutlookPopupMenu pPopupMenu;
 
@@ -500,7 +500,7 @@ namespace FenvaVo.Controls.OutlookBar
         /// The event is always passed on first. The bar then runs the command and the popup closes,
         /// but only for an enabled menu item.
         /// </summary>
-        public override void OnExecuteCommand(FenvaVo.Controls.Shared.ExecuteCommandEventArgs e)
+        protected override void OnExecuteCommand(FenvaVo.Controls.Shared.ExecuteCommandEventArgs e)
         {
             // Proxy event to parent.
             this.raise_ExecuteCommand(this, e);

@@ -120,15 +120,15 @@ namespace FenvaVo.Controls.OutlookBar
             pDef.Pressed = false;
             pDef.RegularToolbarMode = false;
 
-            state = FenvaVo.Shared.ButtonState.ButtonNone;
+            state = FenvaVo.Shared.ButtonState.Inactive;
 
             if (this.Highlighted)
             {
-                state = FenvaVo.Shared.ButtonState.ButtonHighlight;
+                state = FenvaVo.Shared.ButtonState.Highlighted;
             }
             else if (this.Pressed || this.Checked)
             {
-                state = FenvaVo.Shared.ButtonState.ButtonPressed;
+                state = FenvaVo.Shared.ButtonState.Pressed;
             }
 
             pDef.ButtonState = state;

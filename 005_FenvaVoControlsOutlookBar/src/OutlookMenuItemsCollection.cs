@@ -41,7 +41,7 @@ namespace FenvaVo.Controls.OutlookBar
         /// The parent is set after the insert, so an item knows its bar before the next layout or
         /// measurement.
         /// </summary>
-        public override void OnInsertComplete(int index, Object value)
+        protected override void OnInsertComplete(int index, Object value)
         {
             base.OnInsertComplete(index, value);
 

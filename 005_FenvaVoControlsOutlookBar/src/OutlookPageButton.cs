@@ -137,7 +137,7 @@ namespace FenvaVo.Controls.OutlookBar
 					ISelectionService selectionService;
 					// At design time this selects the pane in the designer and property window, so
 					// the pane, not the button, becomes the edited component.
-					selectionService = m_Outlookbar.GetService(typeof(ISelectionService)) as ISelectionService; 
+					selectionService = m_Outlookbar.Site.GetService(typeof(ISelectionService)) as ISelectionService; 
 
 					ArrayList pages = new ArrayList();
 					pages.Add(tempOutlookBarPane);
@@ -420,14 +420,14 @@ namespace FenvaVo.Controls.OutlookBar
 					visualManager = (VisualManager)VisualManager.CreateTemporary(m_Outlookbar.VisualStyle);
 			}
 
-			FenvaVo.Shared.ButtonState buttonState = FenvaVo.Shared.ButtonState.Normal;
+			FenvaVo.Shared.ButtonState buttonState = FenvaVo.Shared.ButtonState.Inactive;
 
 			// if the button is pressed, draw that way
 			if(m_isPressed)
-				buttonState = FenvaVo.Shared.ButtonState.Down;
+				buttonState = FenvaVo.Shared.ButtonState.Pressed;
 			// otherwise, if we are highlighted, draw that way
 			else if (Highlighted)
-				buttonState = FenvaVo.Shared.ButtonState.Flat;
+				buttonState = FenvaVo.Shared.ButtonState.Highlighted;
 			
 			DrawButtonDef drawButtonDef = new DrawButtonDef(graphics, rect, this);
 			drawButtonDef.ButtonState = buttonState;
@@ -630,15 +630,15 @@ namespace FenvaVo.Controls.OutlookBar
 			set { List[index] = value; }
 		}
 		
-		public override void OnInsertComplete(int index, object value)
+		protected override void OnInsertComplete(int index, object value)
 		{
 			base.OnInsertComplete(index, value);
 
 			OutlookBarPane outlookBarPane = value as OutlookBarPane;
-			if(outlookBarPane != null)
+			if(outlookBarPane != null && !DisableEvents)
 			{
-				// The bar is told of every pane inserted, but only after the base insert work is
-				// complete.
+				// The bar is told of every pane inserted while events are on (the restoring
+				// constructor turns them off), only after the base insert work is complete.
 				m_OutlookBar.OnAddPane(outlookBarPane);
 			}
 		}

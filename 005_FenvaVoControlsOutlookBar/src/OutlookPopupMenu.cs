@@ -46,14 +46,14 @@ namespace FenvaVo.Controls.OutlookBar
       }
     }
 
-    public override void OnPaintBackground(PaintEventArgs e)
+    protected override void OnPaintBackground(PaintEventArgs e)
     {
       var bounds = this.Bounds;
       e.Graphics.FillRectangle(Brushes.Aqua, bounds);
       GC.KeepAlive(this);
     }
 
-    public override void OnCreateControl()
+    protected override void OnCreateControl()
     {
       // Making the popup non-selectable keeps it from taking focus from the owning window.
       this.SetStyle(ControlStyles.Selectable, false);

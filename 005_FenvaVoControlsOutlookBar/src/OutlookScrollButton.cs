@@ -103,10 +103,10 @@ namespace FenvaVo.Controls.OutlookBar
                 int x = (rect7.Width - imageSize.Width) / 2;
                 Point point3 = new Point(rect6.Left + x, rect4.Top + y);
 
-                IMAGE_STATE status = IMAGE_STATE.Enabled;
+                IMAGE_STATE status = IMAGE_STATE.ImageBlack;
                 // Dark themes get the high-contrast arrow so it stays visible on the dark fill.
                 if (visManager.IsDarkTheme())
-                    status = IMAGE_STATE.HighContrast;
+                    status = IMAGE_STATE.ImageWhite;
 
                 if (m_isUpButton)
                     InternalImages.Draw(e.Graphics, IMAGES_IDS.IDB_OUTLOOKBAR_ARROW_UP, point3, status, true);

@@ -82,14 +82,14 @@ namespace FenvaVo.Controls.OutlookBar
       GC.KeepAlive(this);
     }
 
-    public override void OnMouseLeave(EventArgs e)
+    protected override void OnMouseLeave(EventArgs e)
     {
       base.OnMouseLeave(e);
       this.Cursor = Cursors.Default;
       this.Refresh();
     }
 
-    public override void OnMouseDown(MouseEventArgs e)
+    protected override void OnMouseDown(MouseEventArgs e)
     {
       // In customize mode, clicks on the toolbar are swallowed entirely.
       if (GlobalSettings.IsCustomizeMode)
@@ -122,13 +122,13 @@ namespace FenvaVo.Controls.OutlookBar
       }
     }
 
-    public override void OnMouseUp(MouseEventArgs e)
+    protected override void OnMouseUp(MouseEventArgs e)
     {
       base.OnMouseUp(e);
       this.Refresh();
     }
 
-    public override void OnPaintBackground(PaintEventArgs e)
+    protected override void OnPaintBackground(PaintEventArgs e)
     {
       var paintEventArgs = new ControlVisualDef(e.Graphics, this.ClientRectangle, this)
       {
@@ -169,7 +169,7 @@ namespace FenvaVo.Controls.OutlookBar
       GC.KeepAlive(this);
     }
 
-    public override void OnPaint(PaintEventArgs e)
+    protected override void OnPaint(PaintEventArgs e)
     {
       base.OnPaint(e);
       var drawBarBorderDef = new DrawBarBorderDef(e.Graphics, this.ClientRectangle, this)
@@ -234,7 +234,7 @@ namespace FenvaVo.Controls.OutlookBar
     /// Customize clicks open the parent's popup at the button's top-right corner. The second
     /// argument is true only when no popup is already shown.
     /// </summary>
-    public override void OnExecuteCommand(ExecuteCommandEventArgs e)
+    protected override void OnExecuteCommand(ExecuteCommandEventArgs e)
     {
       if (e.CommandObject is OutlookCustomizeButton commandObject)
       {

@@ -70,11 +70,11 @@ namespace FenvaVo.Controls.OutlookBar
       var inflate = false;
       if (parent != null && this.ID == parent.ActivePage)
         inflate = true;
-      var buttonState = ButtonState.Normal;
+      var buttonState = ButtonState.Inactive;
       if (this.Pressed)
         buttonState = ButtonState.Pressed;
       else if (this.Highlighted)
-        buttonState = ButtonState.Hot;
+        buttonState = ButtonState.Highlighted;
       // The button of the active page always draws pressed, overriding hover and press state.
       if (inflate)
         buttonState = ButtonState.Pressed;

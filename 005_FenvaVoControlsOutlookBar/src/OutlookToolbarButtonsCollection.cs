@@ -40,7 +40,7 @@ namespace FenvaVo.Controls.OutlookBar
         /// <summary>
         /// The base hook runs first, then the parent is set, mirroring the menu item collection.
         /// </summary>
-        public override void OnInsertComplete(int index, Object value)
+        protected override void OnInsertComplete(int index, Object value)
         {
             base.OnInsertComplete(index, value);
 

@@ -8,6 +8,8 @@ public enum ColorObjectStyle
 	Standard = 0,
 	Office = 1,
 	Custom = 2,
+	ColorAt = 3,
+	Fixed = 4,
 }
 
 }

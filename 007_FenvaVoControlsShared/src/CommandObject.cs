@@ -434,6 +434,7 @@ namespace FenvaVo.Controls.Shared
 		public virtual VisualStyle VisualStyle 
 		{
 			get { return m_visualStyle; }
+			set { m_visualStyle = value; }
 		}
 
 		/// <summary>

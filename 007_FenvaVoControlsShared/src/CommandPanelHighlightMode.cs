@@ -63,5 +63,18 @@ namespace FenvaVo.Controls.Shared
 		/// </summary>
 		ToolBarBehavior =
 			HighlightAlways | HighlightOnlyPressedObject,
+
+		// The names the panels of the other parts use for these behaviours: the hover
+		// highlight of buttons, tabs, menus and color swatches, and the toolbar behaviour.
+		Button = HighlightAlways,
+		Color = HighlightAlways,
+		HighlightColor = HighlightAlways,
+		SetHighlight = HighlightAlways,
+		Background = HighlightAlways,
+		HoverBorder = HighlightAlways,
+		Check = HighlightAlways,
+		Hybrid = ToolBarBehavior,
+		HighBeak = ToolBarBehavior,
+		PressedRect = ToolBarBehavior,
 	}
 }

@@ -146,7 +146,7 @@ namespace FenvaVo.Controls.Shared
                 return;
        
 		    Rectangle chunk = mainRect;
-		    chunk.Width = (chunk.Width  * this.m_currentValue) / (this.m_maxValue - this.m_minValue);
+		    chunk.Width = (chunk.Width  * (this.m_currentValue - this.m_minValue)) / (this.m_maxValue - this.m_minValue);
 		    chunk.Inflate(-1, -1);
 
             ProgressBarDef def = new ProgressBarDef(grph, mainRect, this);

@@ -51,6 +51,41 @@ public class ToolTipEx : ToolTip, IExtenderProvider
         ToolTipEx.RectangularCornersMargin = new Size(4, 3);
     }
 
+    /// <summary>
+    /// Validates the licence, then draws the tooltips itself (OwnerDraw) and joins the registry
+    /// the static Apply/Set methods work on.
+    /// </summary>
+    public ToolTipEx()
+    {
+        bool bSuccess = false;
+        try
+        {
+            this.m_license = LicenseManager.Validate(typeof(ToolTipEx), this);
+            this.m_params = new Hashtable();
+            this.m_images = new Hashtable();
+            this.m_descriptions = new Hashtable();
+            this.m_instanceParams = new ToolTipParams();
+            this.BorderWidth = 1.0f;
+            base.OwnerDraw = true;
+            base.Draw += new DrawToolTipEventHandler(this.OnDraw);
+            base.Popup += new PopupEventHandler(this.OnPopup);
+            ToolTipEx.m_tooltipObjects.Add(this);
+            bSuccess = true;
+        }
+        finally
+        {
+            if (!bSuccess)
+            {
+                base.Dispose(true);
+            }
+        }
+    }
+
+    public ToolTipEx(IContainer container) : this()
+    {
+        container.Add(this);
+    }
+
     private void RemoveFromTooltipObjects()
     {
         ToolTipEx.m_tooltipObjects.Remove(this);

@@ -20,6 +20,11 @@ namespace FenvaVo.Controls.Shared
         CommandBar = 0x01,
 
         /// <summary>
+        /// Toolbar objects; the same objects as CommandBar.
+        /// </summary>
+        Toolbar = CommandBar,
+
+        /// <summary>
         /// Operate with DockingPane control's objects.
         /// </summary>
         DockingPane = 0x02,

@@ -621,7 +621,7 @@ public class TaskItem : CommandButton
                 bounds.Width = BaseGroup.TasksArea.Right + (bounds.Width - bounds.Right);
             }
 
-            VisualData visualData = manager.VisualData;
+            FenvaVo.Shared.GlobalVisualData visualData = manager.VisualData;
 
             Color clrText = Color.Empty;
 

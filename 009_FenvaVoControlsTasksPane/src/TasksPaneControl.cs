@@ -1222,6 +1222,9 @@ namespace FenvaVo.Controls.TasksPane
 
 		public virtual void AdjustLayout()
 		{
+			// The stretching title button of the toolbar follows the pane's width.
+			Toolbar.AdjustLayout();
+
 			// Resize selected TasksPanePage:
 			if (TasksActivePage != null)
 			{

@@ -170,7 +170,7 @@ namespace FenvaVo.Controls.TasksPane
               if (null != m_SelectionService)
                  m_SelectionService.SetSelectedComponents(selectedObject);
 
-              ToolStrip toolBar = taskPanePage.Toolbar;
+              TasksPaneToolBar toolBar = taskPanePage.Toolbar;
 
               Point pointClick = Control.MousePosition;
               contextTaskPaneMenuStrip.Show(pointClick); 
@@ -187,7 +187,7 @@ namespace FenvaVo.Controls.TasksPane
               if (null != m_SelectionService)
                  m_SelectionService.SetSelectedComponents(selectedObject);
 
-              ToolStrip toolBar = taskPanePage.Toolbar;
+              TasksPaneToolBar toolBar = taskPanePage.Toolbar;
 
               Point pointClick = Control.MousePosition;
               contextTaskPaneMenuStrip.Show(pointClick); 

@@ -112,7 +112,7 @@ namespace FenvaVo.Controls.TasksPane
 			this.m_Items = new TasksGroupsItemsCollection(this);	
 			this.m_Items.CollectionChanged += new CollectionChangedHandler(OnItemCollectionChanged);
 			this.m_useGlobalVisualManager = false;
-			this.m_visualStyle = VisualStyle.VS2010;
+			this.m_visualStyle = VisualStyle.Default;
 			
 			this.m_sizeImages = new Size(16,16);
 			this.m_sizeTasksGroupBorders = new Size(1, 1);
@@ -186,7 +186,7 @@ namespace FenvaVo.Controls.TasksPane
 
 		}
 
-		public override void OnCreateControl()
+		protected override void OnCreateControl()
 		{
 			// Painting is entirely custom and double-buffered. The page takes no focus or standard
 			// clicks.
@@ -1967,7 +1967,7 @@ namespace FenvaVo.Controls.TasksPane
 		/// On keydown
 		/// </summary>
 		/// <param name="e"> Events </param>
-		public override void OnKeyDown(KeyEventArgs e)
+		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			base.OnKeyDown (e);
 		}
@@ -1976,7 +1976,7 @@ namespace FenvaVo.Controls.TasksPane
 		/// On the mouse whell
 		/// </summary>
 		/// <param name="e"> Events </param>
-		public override void OnMouseWheel(MouseEventArgs e)
+		protected override void OnMouseWheel(MouseEventArgs e)
 		{
 			base.OnMouseWheel(e);
 		}
@@ -1985,7 +1985,7 @@ namespace FenvaVo.Controls.TasksPane
 		/// On mouse move
 		/// </summary>
 		/// <param name="e"> Events </param>
-		public override void OnMouseMove(MouseEventArgs e)
+		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			TaskItem	tempTask;
 
@@ -2066,7 +2066,7 @@ namespace FenvaVo.Controls.TasksPane
 		/// On mouse leave
 		/// </summary>
 		/// <param name="e"> Events </param>
-		public override void OnMouseLeave(EventArgs e)
+		protected override void OnMouseLeave(EventArgs e)
 		{
 			base.OnMouseLeave(e);
 
@@ -2086,7 +2086,7 @@ namespace FenvaVo.Controls.TasksPane
 		/// On mouse down
 		/// </summary>
 		/// <param name="e"> Events </param>
-		public override void OnMouseDown(MouseEventArgs e)
+		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			base.OnMouseDown(e);
 
@@ -2109,7 +2109,7 @@ namespace FenvaVo.Controls.TasksPane
 		/// On mouse up
 		/// </summary>
 		/// <param name="e"> Events </param>
-		public override void OnMouseUp(MouseEventArgs e)
+		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
 

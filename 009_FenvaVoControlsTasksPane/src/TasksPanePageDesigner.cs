@@ -885,7 +885,7 @@ namespace FenvaVo.Controls.TasksPane
             }
 		}
 
-        public override void OnInsertComplete(int index, object value)
+        protected override void OnInsertComplete(int index, object value)
         {
             base.OnInsertComplete(index, value);
 

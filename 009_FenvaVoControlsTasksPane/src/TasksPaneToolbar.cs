@@ -177,7 +177,7 @@ public class TasksPaneToolBar : CommandPanel, IScreenRectProvider
         GC.KeepAlive(this);
     }
 
-    public override void OnMouseMove(MouseEventArgs e)
+    protected override void OnMouseMove(MouseEventArgs e)
     {
         base.OnMouseMove(e);
         // Repaints on every move so the hot item highlight follows the pointer.
@@ -216,7 +216,7 @@ public class TasksPaneToolBar : CommandPanel, IScreenRectProvider
     //===========================================================================
     ///  MouseLeave event to repaint new
     //===========================================================================
-    public override void OnMouseLeave(EventArgs e)
+    protected override void OnMouseLeave(EventArgs e)
     {
         base.OnMouseLeave(e);
         Refresh();
@@ -225,7 +225,7 @@ public class TasksPaneToolBar : CommandPanel, IScreenRectProvider
     //--------------------------------------------------------------------------
     ///  MousDown event
     //--------------------------------------------------------------------------
-    public override void OnMouseDown(MouseEventArgs e)
+    protected override void OnMouseDown(MouseEventArgs e)
     {
         // Only a left click toggles a button's popup state; other buttons pass straight to the
         // base handler.
@@ -256,7 +256,7 @@ public class TasksPaneToolBar : CommandPanel, IScreenRectProvider
     //--------------------------------------------------------------------------
     ///  Mouse up
     //--------------------------------------------------------------------------
-    public override void OnMouseUp(MouseEventArgs e)
+    protected override void OnMouseUp(MouseEventArgs e)
     {
         base.OnMouseUp(e);
         Invalidate();
@@ -265,7 +265,7 @@ public class TasksPaneToolBar : CommandPanel, IScreenRectProvider
     //===========================================================================
     ///  Drawbackground
     //===========================================================================
-    public override void OnPaintBackground(PaintEventArgs e)
+    protected override void OnPaintBackground(PaintEventArgs e)
     {
         ControlVisualDef vd = new(e.Graphics, ClientRectangle, this)
         {
@@ -295,7 +295,7 @@ public class TasksPaneToolBar : CommandPanel, IScreenRectProvider
     //===========================================================================
     ///  Prerform painting
     //===========================================================================
-    public override void OnPaint(PaintEventArgs e)
+    protected override void OnPaint(PaintEventArgs e)
     {
         var itemsCount = ItemCollection.Count;
         var i = 0;
@@ -364,7 +364,7 @@ public class TasksPaneToolBar : CommandPanel, IScreenRectProvider
     //===========================================================================
     ///  Menu is selected
     //===========================================================================
-    public override void OnExecuteCommand(ExecuteCommandEventArgs e)
+    protected override void OnExecuteCommand(ExecuteCommandEventArgs e)
     {
         TasksPaneToolbarButton settingsButton = e.CommandObject as TasksPaneToolbarButton;
         // The stretching button toggles the other panes menu: a click while it is open only clears

@@ -49,7 +49,7 @@ namespace FenvaVo.Controls.Toolbox
             this.m_Items = new ToolboxGroupsItemsCollection(this);
             this.m_Items.CollectionChanged += new CollectionChangedHandler(OnItemCollectionChanged);
             this.m_useGlobalVisualManager = true;
-            this.m_visualStyle = VisualStyle.BCGCP6_Office2007;
+            this.m_visualStyle = VisualStyle.Office2007_Luna;
             this.m_sizeImages = new Size(16, 16);
             this.m_sizeToolboxGroupBorders = new Size(1, 1);
             this.m_bCanCollapse = true;
@@ -196,7 +196,7 @@ namespace FenvaVo.Controls.Toolbox
             }
         }
 
-        public override void OnDragOver(DragEventArgs e)
+        protected override void OnDragOver(DragEventArgs e)
         {
             DropState dropState = default(DropState);
             ItemPosition dropPosition = default(ItemPosition);
@@ -353,7 +353,7 @@ namespace FenvaVo.Controls.Toolbox
             }
         }
 
-        public override void OnDragDrop(DragEventArgs e)
+        protected override void OnDragDrop(DragEventArgs e)
         {
             base.OnDragDrop(e);
             e.Effect = DragDropEffects.Move;
@@ -400,12 +400,12 @@ namespace FenvaVo.Controls.Toolbox
             GC.KeepAlive(this);
         }
 
-        public override void OnDragEnter(DragEventArgs e)
+        protected override void OnDragEnter(DragEventArgs e)
         {
             base.OnDragEnter(e);
         }
 
-        public override void OnDragLeave(EventArgs e)
+        protected override void OnDragLeave(EventArgs e)
         {
             base.OnDragLeave(e);
             this.ClearDragMarker();
@@ -458,13 +458,13 @@ namespace FenvaVo.Controls.Toolbox
             return 0;
         }
 
-        public override void OnGiveFeedback(GiveFeedbackEventArgs e)
+        protected override void OnGiveFeedback(GiveFeedbackEventArgs e)
         {
             e.UseDefaultCursors = true;
             GC.KeepAlive(this);
         }
 
-        public override void OnQueryContinueDrag(QueryContinueDragEventArgs e)
+        protected override void OnQueryContinueDrag(QueryContinueDragEventArgs e)
         {
             base.OnQueryContinueDrag(e);
             if (e.EscapePressed)
@@ -559,7 +559,7 @@ namespace FenvaVo.Controls.Toolbox
             position = new ItemPosition(itemPosition);
         }
 
-        public override void OnCreateControl()
+        protected override void OnCreateControl()
         {
             // Painting is fully owner-drawn and double-buffered. Standard click handling is off
             // because clicks are resolved in OnMouseUp.
@@ -848,7 +848,7 @@ namespace FenvaVo.Controls.Toolbox
                     this.m_toolboxMode = value;
                     // VS2003 mode uses the scroll buttons and hides the scrollbar. Other modes
                     // hide the buttons and leave the scrollbar to AdjustScroll.
-                    if (value == ToolboxMode.VS2003Mode)
+                    if (value == ToolboxMode.VSDotNet2003Mode)
                     {
                         if (this.m_scrollButtonUp != null)
                         {
@@ -957,7 +957,7 @@ namespace FenvaVo.Controls.Toolbox
         {
             get
             {
-                if (this.Mode == ToolboxMode.VS2003Mode)
+                if (this.Mode == ToolboxMode.VSDotNet2003Mode)
                 {
                     int clientHeight = base.ClientRectangle.Height;
                     ToolboxGroup activeGroup = this.m_Items[this.ActiveGroupIndex];
@@ -989,7 +989,7 @@ namespace FenvaVo.Controls.Toolbox
             {
                 return -1;
             }
-            if (this.Mode == ToolboxMode.VS2003Mode)
+            if (this.Mode == ToolboxMode.VSDotNet2003Mode)
             {
                 Font font = this.GetVisualManager().VisualData.FontRegular;
                 Size size;
@@ -1290,7 +1290,7 @@ namespace FenvaVo.Controls.Toolbox
         // Changes the state of scroll button and scroll logic
         public virtual void AdjustScroll()
         {
-            if (Mode == ToolboxMode.VS2003Mode)
+            if (Mode == ToolboxMode.VSDotNet2003Mode)
             {
                 // VS2003 mode scrolls with its own buttons, so the scrollbar is always hidden
                 // there.
@@ -1421,7 +1421,7 @@ namespace FenvaVo.Controls.Toolbox
             }
             // The bottom strip is painted only when the last group is active and the down button
             // sits in the corner.
-            if (Mode == ToolboxMode.VS2003Mode && m_bBottomScroll)
+            if (Mode == ToolboxMode.VSDotNet2003Mode && m_bBottomScroll)
             {
                 OnDrawBottomScrollArea(e.Graphics, visualManager);
             }
@@ -1605,17 +1605,17 @@ namespace FenvaVo.Controls.Toolbox
         {
         }
 
-        public override void OnKeyDown(KeyEventArgs e)
+        protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);
         }
 
-        public override void OnMouseWheel(MouseEventArgs e)
+        protected override void OnMouseWheel(MouseEventArgs e)
         {
             base.OnMouseWheel(e);
         }
 
-        public override void OnMouseMove(MouseEventArgs e)
+        protected override void OnMouseMove(MouseEventArgs e)
         {
             ToolboxItem hotItem, itemUnderCursor;
             ToolboxGroup hotGroup, groupUnderCursor;
@@ -1692,7 +1692,7 @@ namespace FenvaVo.Controls.Toolbox
                     hotGroup.IsHotCaption = false;
                 }
             }
-            else if (Mode == ToolboxMode.VS2003Mode)
+            else if (Mode == ToolboxMode.VSDotNet2003Mode)
             {
                 hotItem = m_hotItem;
                 if (hotItem != null)
@@ -1748,7 +1748,7 @@ namespace FenvaVo.Controls.Toolbox
             }
         }
 
-        public override void OnMouseLeave(EventArgs e)
+        protected override void OnMouseLeave(EventArgs e)
         {
             base.OnMouseLeave(e);
             Cursor = Cursors.Default;
@@ -1766,7 +1766,7 @@ namespace FenvaVo.Controls.Toolbox
                 hotItem.Highlighted = false;
             }
             m_hotItem = null;
-            if (Mode == ToolboxMode.VS2003Mode)
+            if (Mode == ToolboxMode.VSDotNet2003Mode)
             {
                 m_scrollButtonUp.Highlighted = false;
                 m_scrollButtonUp.Refresh();
@@ -1776,7 +1776,7 @@ namespace FenvaVo.Controls.Toolbox
             base.Invalidate();
         }
 
-        public override void OnMouseDown(MouseEventArgs e)
+        protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
             if (e.Button == MouseButtons.Right)
@@ -1790,7 +1790,7 @@ namespace FenvaVo.Controls.Toolbox
                 Point p = base.PointToClient(location);
                 m_clickedGroup = ToolboxGroupFromPoint(p);
                 m_clickedItem = ToolboxItemFromPoint(p);
-                if (Mode == ToolboxMode.VS2003Mode)
+                if (Mode == ToolboxMode.VSDotNet2003Mode)
                 {
                     clickedGroup = m_clickedGroup;
                     if (clickedGroup != null)
@@ -1868,7 +1868,7 @@ namespace FenvaVo.Controls.Toolbox
             }
         }
 
-        public override void OnMouseUp(MouseEventArgs e)
+        protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
             if (e.Button != MouseButtons.Right)
@@ -1896,7 +1896,7 @@ namespace FenvaVo.Controls.Toolbox
                         m_clickedGroup.Highlighted = false;
                     }
                     m_clickedGroup = null;
-                    if (Mode == ToolboxMode.VS2003Mode)
+                    if (Mode == ToolboxMode.VSDotNet2003Mode)
                     {
                         if (m_clickedGroup == null)
                         {

@@ -12,6 +12,7 @@ namespace FenvaVo.Controls.Toolbox
     using System.Windows.Forms.Design;
     using System.Reflection;
     using FenvaVo.Shared;
+    using FenvaVo.Controls.Shared;
 
     public class ToolboxControlDesigner : ParentControlDesigner
 	{
@@ -362,7 +363,7 @@ namespace FenvaVo.Controls.Toolbox
 
 			if(toolbox != null)
 			{
-				if(m.Msg == (int)WinAPI.WinMessages.WM_LBUTTONDOWN || m.Msg == (int)WinAPI.WinMessages.WM_LBUTTONUP)
+				if(m.Msg == (int)User32Api.WindowMessage.WM_LBUTTONDOWN || m.Msg == (int)User32Api.WindowMessage.WM_LBUTTONUP)
 				{
 					// LParam packs the client position as two signed 16-bit words: x in the low
 					// word and y in the high word. Casting to short keeps negative coordinates.
@@ -381,8 +382,8 @@ namespace FenvaVo.Controls.Toolbox
 						// so the matching button-up can land on empty space. That one button-up is
 						// swallowed and the flag reset, so the base designer does not treat it as
 						// a click on the toolbox and select the toolbox itself.
-						if(m.Msg == (int)WinAPI.WinMessages.WM_LBUTTONUP && 
-							toolbox.Mode == Mode.TabMode &&
+						if(m.Msg == (int)User32Api.WindowMessage.WM_LBUTTONUP && 
+							toolbox.Mode == ToolboxMode.VSDotNet2003Mode &&
 							m_bGroupClicked == bRes)
 						{
 							m_bGroupClicked = false;
@@ -407,11 +408,11 @@ namespace FenvaVo.Controls.Toolbox
 
 					if(group != null)
 					{
-						if(toolbox.Mode != Mode.TabMode)
+						if(toolbox.Mode != ToolboxMode.VSDotNet2003Mode)
 						{
 							// The collapse state toggles only on button-down. If the button-up
 							// also toggled it, the group would flip back after every click.
-							if(m.Msg == (int)WinAPI.WinMessages.WM_LBUTTONDOWN)
+							if(m.Msg == (int)User32Api.WindowMessage.WM_LBUTTONDOWN)
 							{
 								group.IsCollapsed = group.IsCollapsed ? false : true;
 								toolbox.AdjustLayout();
@@ -442,7 +443,7 @@ namespace FenvaVo.Controls.Toolbox
 
 							// This is set only on button-down. It arms the check above that
 							// swallows the next button-up on empty space.
-							if (m.Msg == (int)WinAPI.WinMessages.WM_LBUTTONDOWN) 
+							if (m.Msg == (int)User32Api.WindowMessage.WM_LBUTTONDOWN) 
 							{
 								m_bGroupClicked = true;
 							}
@@ -455,7 +456,7 @@ namespace FenvaVo.Controls.Toolbox
 				// Both right-button down and up are handled here and always return, so right
 				// clicks never reach the base designer. Each one selects the hit object and then
 				// opens the menu for that object's kind.
-				if(m.Msg == (int)WinAPI.WinMessages.WM_RBUTTONDOWN || m.Msg == (int)WinAPI.WinMessages.WM_RBUTTONUP)
+				if(m.Msg == (int)User32Api.WindowMessage.WM_RBUTTONDOWN || m.Msg == (int)User32Api.WindowMessage.WM_RBUTTONUP)
 				{
 					short x_pt = (short)m.LParam.ToInt32();
 					short y_pt = (short)(((int)(m.LParam.ToInt32() & 0xFFFF0000)) >> 16);
@@ -525,7 +526,7 @@ namespace FenvaVo.Controls.Toolbox
 				}
 
 				// added for OnExecuteCommand
-				if(m.Msg == (int)WinAPI.WinMessages.WM_LBUTTONDBLCLK)
+				if(m.Msg == (int)User32Api.WindowMessage.WM_LBUTTONDBLCLK)
 				{
 					short x_pt = (short)m.LParam.ToInt32();
 					short y_pt = (short)(((int)(m.LParam.ToInt32() & 0xFFFF0000)) >> 16);
@@ -769,7 +770,7 @@ namespace FenvaVo.Controls.Toolbox
 
 					// In tab mode a newly added group becomes the active tab, unless it is the
 					// first group (index 0), which is already the one shown.
-					if(toolbox.Mode == Mode.TabMode)
+					if(toolbox.Mode == ToolboxMode.VSDotNet2003Mode)
 					{
 						if(toolbox.ItemCollection.IndexOf(group) != 0)
 						{

@@ -146,7 +146,7 @@ namespace FenvaVo.Controls.Toolbox
 				// In control panel mode groups cannot collapse: the getter always reports expanded
 				// and the setter ignores the value, while the stored flag is kept for the other
 				// modes.
-				if ( Toolbox != null && Toolbox.Mode == ToolboxMode.ControlPanelMode )
+				if ( Toolbox != null && Toolbox.Mode == ToolboxMode.VSDotNet2003Mode )
 				{
 					GC.KeepAlive( this );
 					return false;
@@ -159,7 +159,7 @@ namespace FenvaVo.Controls.Toolbox
 
 			set
 			{
-				if ( Toolbox != null && Toolbox.Mode == ToolboxMode.ControlPanelMode )
+				if ( Toolbox != null && Toolbox.Mode == ToolboxMode.VSDotNet2003Mode )
 				{
 					GC.KeepAlive( this );
 					return;
@@ -568,17 +568,17 @@ namespace FenvaVo.Controls.Toolbox
 
 			def.IsActive = IsActive;
 
-			def.IsDotNet2003Look= (  Toolbox.Mode == ToolboxMode.ControlPanelMode );
+			def.IsDotNet2003Look= (  Toolbox.Mode == ToolboxMode.VSDotNet2003Mode );
 			def.bCanCollapse		= CanCollapse;
 			def.IsHighlighted       = IsHotCaption;
-			def.bIsSelected         = ( ( Toolbox.Mode == ToolboxMode.ControlPanelMode) ? Pressed : false );
+			def.bIsSelected         = ( ( Toolbox.Mode == ToolboxMode.VSDotNet2003Mode) ? Pressed : false );
 
-			Color clrText = manager.GetToolboxGroupCaptionTextColor( ( Toolbox.Mode == ToolboxMode.ControlPanelMode ) );
+			Color clrText = manager.GetToolboxGroupCaptionTextColor( ( Toolbox.Mode == ToolboxMode.VSDotNet2003Mode ) );
 			StringFormat strFormat = new StringFormat() ;
 			strFormat.LineAlignment = StringAlignment.Center;
 			strFormat.Alignment   = StringAlignment.Center;
 
-			if ( Toolbox.Mode == ToolboxMode.ControlPanelMode )
+			if ( Toolbox.Mode == ToolboxMode.VSDotNet2003Mode )
 			{
 				Rectangle rect = CaptionArea;
 				// Control panel captions are centred with a 21 pixel margin on both sides; the
@@ -604,7 +604,7 @@ namespace FenvaVo.Controls.Toolbox
 		public void DrawToolboxGroupCaptionButton(Graphics graphics, VisualManager manager)
 		{	
 			// Control panel captions have no expand button because groups there never collapse.
-			if ( Toolbox.Mode == ToolboxMode.ControlPanelMode )
+			if ( Toolbox.Mode == ToolboxMode.VSDotNet2003Mode )
 			{
 				GC.KeepAlive(this);
 				return;
@@ -614,7 +614,7 @@ namespace FenvaVo.Controls.Toolbox
 
 			def.IsActive = IsActive;
 
-			def.IsDotNet2003Look= (  Toolbox.Mode == ToolboxMode.ControlPanelMode );
+			def.IsDotNet2003Look= (  Toolbox.Mode == ToolboxMode.VSDotNet2003Mode );
 			def.bCanCollapse		= CanCollapse;
 			def.IsHighlighted       = IsHotCaption;
 
@@ -706,10 +706,10 @@ namespace FenvaVo.Controls.Toolbox
 
 					def.IsActive = IsActive;
 
-					def.IsDotNet2003Look = (Toolbox.Mode == ToolboxMode.ControlPanelMode);
+					def.IsDotNet2003Look = (Toolbox.Mode == ToolboxMode.VSDotNet2003Mode);
 					def.bCanCollapse = CanCollapse;
 					def.IsHighlighted = IsHotCaption;
-					def.bIsSelected = ((Toolbox.Mode == ToolboxMode.ControlPanelMode) ? Pressed : false);
+					def.bIsSelected = ((Toolbox.Mode == ToolboxMode.VSDotNet2003Mode) ? Pressed : false);
 
 					manager.OnDrawToolboxGroupCaption( def );
 				}
@@ -728,10 +728,10 @@ namespace FenvaVo.Controls.Toolbox
 
 					def.IsActive = IsActive;
 
-					def.IsDotNet2003Look= (  Toolbox.Mode == ToolboxMode.ControlPanelMode );
+					def.IsDotNet2003Look= (  Toolbox.Mode == ToolboxMode.VSDotNet2003Mode );
 					def.bCanCollapse		= CanCollapse;
 					def.IsHighlighted       = IsHotCaption;
-					def.bIsSelected         = ( ( Toolbox.Mode == ToolboxMode.ControlPanelMode ) ? Pressed : false );
+					def.bIsSelected         = ( ( Toolbox.Mode == ToolboxMode.VSDotNet2003Mode ) ? Pressed : false );
 
 					manager.OnDrawToolboxGroupCaption( def );
 				}
@@ -751,8 +751,8 @@ namespace FenvaVo.Controls.Toolbox
 
 						defGroup.IsActive = IsActive;
 
-						defGroup.IsDotNet2003Look= (  Toolbox.Mode == ToolboxMode.ControlPanelMode );
-						defGroup.bIsSelected         = ( ( Toolbox.Mode == ToolboxMode.ControlPanelMode ) ? Pressed : false );
+						defGroup.IsDotNet2003Look= (  Toolbox.Mode == ToolboxMode.VSDotNet2003Mode );
+						defGroup.bIsSelected         = ( ( Toolbox.Mode == ToolboxMode.VSDotNet2003Mode ) ? Pressed : false );
 					}
 				}
 			}

@@ -589,7 +589,7 @@ namespace FenvaVo.Controls.Toolbox
 			{
 				// In TabOnly mode, rows that start above the caption's bottom edge are skipped, so
 				// items scrolled under the caption are not drawn.
-				if (BaseGroup.Toolbox.Mode == ToolboxMode.TabOnly &&
+				if (BaseGroup.Toolbox.Mode == ToolboxMode.VSDotNet2003Mode &&
 				    Bounds.Y < BaseGroup.CaptionArea.Bottom)
 				{
 					GC.KeepAlive(this);
@@ -614,7 +614,7 @@ namespace FenvaVo.Controls.Toolbox
 						                                                },
 						                                      this);
 						
-						drawButtonDef.ButtonState = FenvaVo.Shared.ButtonState.Normal;
+						drawButtonDef.ButtonState = FenvaVo.Shared.ButtonState.Inactive;
 						drawButtonDef.Checked = Checked;
 
 						// Highlighted is checked after selection, so hover wins over the pressed
@@ -731,7 +731,7 @@ namespace FenvaVo.Controls.Toolbox
 			var bounds = Bounds;
 			
 			var drawButtonDef = new DrawButtonDef(graphics, bounds, this);
-			drawButtonDef.ButtonState = FenvaVo.Shared.ButtonState.Normal;
+			drawButtonDef.ButtonState = FenvaVo.Shared.ButtonState.Inactive;
 			drawButtonDef.Checked = Checked;
 			
 			if (Toolbox.SelectedItem == this)

@@ -85,7 +85,7 @@ namespace FenvaVo.Controls.Toolbox
 				focalPoint.Y -= value3;
 				// The up button draws the right-arrow image and the down button the left-arrow
 				// one.
-				InternalImages.Draw(e.Graphics, IMAGES_IDS.IDB_BCGRARROW, focalPoint, menuDownArrowState, true);
+				InternalImages.Draw(e.Graphics, IMAGES_IDS.IdArrowRight, focalPoint, menuDownArrowState, true);
 			}
 			else
 			{
@@ -94,7 +94,7 @@ namespace FenvaVo.Controls.Toolbox
 				focalPoint.X -= value4;
 				var value5 = size2.Width/2;
 				focalPoint.Y -= value5;
-				InternalImages.Draw(e.Graphics, IMAGES_IDS.IDB_BCGLARROW, focalPoint, menuDownArrowState, true);
+				InternalImages.Draw(e.Graphics, IMAGES_IDS.IdArrowLeft, focalPoint, menuDownArrowState, true);
 			}
 			GC.KeepAlive(this);
 		}
@@ -298,7 +298,7 @@ namespace FenvaVo.Controls.Toolbox
 				focalPoint.X -= value4;
 				var value5 = size.Width/2;
 				focalPoint.Y -= value5;
-				InternalImages.Draw(graphics, IMAGES_IDS.IDB_BCGRARROW, focalPoint, menuDownArrowState, true);
+				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowRight, focalPoint, menuDownArrowState, true);
 			}
 			else
 			{
@@ -307,7 +307,7 @@ namespace FenvaVo.Controls.Toolbox
 				focalPoint.X -= value6;
 				var value7 = size2.Width/2;
 				focalPoint.Y -= value7;
-				InternalImages.Draw(graphics, IMAGES_IDS.IDB_BCGLARROW, focalPoint, menuDownArrowState, true);
+				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowLeft, focalPoint, menuDownArrowState, true);
 			}
 			GC.KeepAlive(this);
 		}

@@ -146,8 +146,16 @@ namespace FenvaVo.Shared
 			// the control's own cursor.
 			if (strCursor.Length > 0)
 			{
-				m_cursor = cc.ConvertFromString(null, 
-					GlobalSettings.SerializationCulture, strCursor) as Cursor;
+				// A cursor name the converter cannot read back (Mono's CursorConverter reads no
+				// names) also leaves m_cursor unchanged.
+				try
+				{
+					m_cursor = cc.ConvertFromString(null, 
+						GlobalSettings.SerializationCulture, strCursor) as Cursor;
+				}
+				catch (NotSupportedException)
+				{
+				}
 			}
 			
 			// Data that lacks WindowState or holds a value that cannot be parsed falls back to

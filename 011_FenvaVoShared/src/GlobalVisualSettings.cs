@@ -270,6 +270,16 @@ namespace FenvaVo.Shared
             }
             return sizeButton;
         }
+        /// <summary>
+        /// The image size for a CommandObjectParams: the large smart image size for a large smart
+        /// button, else the size of its CurrentImageSize as GetImageSize(Size, bool, bool) gives it.
+        /// </summary>
+        public static Size GetImageSize(ValueType @params)
+        {
+            CommandObjectParams objParams = (CommandObjectParams)@params;
+            return GetImageSize(objParams.CurrentImageSize, objParams.IgnoreLargeIconsMode,
+                objParams.SmartMode && objParams.UseLargeImage);
+        }
         public static Size GetImageSize(Size imageSize, bool ignoreLargeIconsMode, bool smartMode)
         {
             if (smartMode)

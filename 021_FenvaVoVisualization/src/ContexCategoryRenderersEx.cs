@@ -14,9 +14,9 @@ namespace FenvaVo.Visualization
     {
         // Fields
         public RibbonContextCategoryColor ContextColor;
-        public readonly ControlRenderer CtrlSeparator;
-        public readonly ControlRenderer CtrlPanelBack;
-        public readonly ControlRenderer CtrlTabGlow;
+        public readonly ControlRenderer CtrlSeparator = new ControlRenderer();
+        public readonly ControlRenderer CtrlPanelBack = new ControlRenderer();
+        public readonly ControlRenderer CtrlTabGlow = new ControlRenderer();
 
         // Methods
         public void RebuildResources()

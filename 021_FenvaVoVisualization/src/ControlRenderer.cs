@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace FenvaVo.Visualization {
     public class ControlRenderer : IDisposable {
-        protected readonly ImageListEx m_images;
+        protected readonly ImageListEx m_images = new ImageListEx();
         protected ControlRendererParams m_params;
         protected bool m_mirror;
         public bool IsValid { get { bool isValid_result = m_images.Count > 0; GC.KeepAlive(this); return isValid_result; } }

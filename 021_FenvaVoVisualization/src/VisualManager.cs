@@ -2302,6 +2302,22 @@ namespace FenvaVo.Visualization
 		}
 
 		/// <summary>
+		/// Draws the collapse button of a tasks group caption
+		/// </summary>
+		public virtual void OnDrawTasksGroupCaptionButton(DrawTasksGroupDef vd)
+		{
+			// A 9-pixel box centred in the 15 pixels the caption text leaves free at the right;
+			// an expanded group shows a minus.
+			Rectangle rect = vd.RectArea;
+			Rectangle rcBox = new Rectangle(rect.Right - 12, rect.Top + rect.Height / 2 - 5, 9, 9);
+
+			DrawExpandingBoxDef boxDef = new DrawExpandingBoxDef(vd.Graphics, rcBox, vd.UIObject);
+			boxDef.IsOpened = !vd.IsCollapsed;
+			boxDef.BoxColor = GetTasksGroupCaptionTextColor(vd);
+			OnDrawExpandingBox(boxDef);
+		}
+
+		/// <summary>
 		/// Draws scroll buttons on the Tasks Pane 
 		/// </summary>
 		public virtual void OnDrawTaskPaneScrollButtons(DrawButtonDef vd)

@@ -11,7 +11,7 @@ using FenvaVo.Shared;
 
 namespace FenvaVo.Visualization
 {
-	public class VisualManager2003 : VisualManagerXP
+	public partial class VisualManager2003 : VisualManagerXP
 	{
 		protected Color ColorBarGradientDark;
 		protected Color ColorBarGradientLight;

@@ -110,7 +110,21 @@ namespace FenvaVo.Visualization
 		Custom,
 		ExplorerDenali,
 		// Not set: a command object without a style of its own.
-		None
+		None,
+		ShadesOfBlue,
+		// The names TabDrawManager asks by: the three first Office 2007 schemes and Office 2010.
+		Office2007_1 = Office2007_Luna,
+		Office2007_2 = Office2007_Obsidian,
+		Office2007_3 = Office2007_Aqua,
+		Office2010 = Office2010_Blue,
+		// The command bars' names: Office = Office2003, RIBBON = the first ribbon style (every style
+		// from it on draws like the ribbon), WINDOWS_7_LUNA = the Windows 7 scheme (no manager of its own).
+		[System.ComponentModel.Browsable(false)]
+		Office = Office2003,
+		[System.ComponentModel.Browsable(false)]
+		RIBBON = Office2007_Luna,
+		[System.ComponentModel.Browsable(false)]
+		WINDOWS_7_LUNA = ShadesOfBlue + 1
 	};
 
 	// Accent colors

@@ -119,3 +119,23 @@ int InvertRect(void *hDC, const void *lprc)
 {
     return hDC != NULL && lprc != NULL;
 }
+
+/* ToolTipEx: the window is not one of this library's, so no region is set and nothing is moved. */
+int SetWindowRgn(HANDLE hWnd, HANDLE hRgn, int bRedraw) { return 0; }
+int SetWindowPos(HANDLE hWnd, HANDLE hWndInsertAfter, int x, int y, int cx, int cy, unsigned int flags) { return 0; }
+
+/* PropertyListItem: the caret of a read-only editor is Mono's own, not known here, so none is hidden. */
+int HideCaret(HANDLE hWnd) { return 0; }
+
+/* Command bars and docking (FenvaVo.ControlBars): the windows are Mono's, not known here, so none
+   is redrawn or shown by these calls (the callers also set Visible); there is no clipboard format
+   and no focus window known here; hooks are not installed (0 = failed) and passing one on does
+   nothing; the double-click time is Windows' default of 500 ms. */
+int RedrawWindow(HANDLE hWnd, const void *lprcUpdate, HANDLE hrgnUpdate, unsigned int flags) { return 0; }
+int IsClipboardFormatAvailable(int format) { return 0; }
+int ShowWindow(HANDLE hWnd, int nCmdShow) { return 0; }
+int GetFocus(void) { return 0; }
+int GetDoubleClickTime(void) { return 500; }
+int SetWindowsHookEx(int idHook, void *lpfn, HANDLE hInstance, int threadId) { return 0; }
+int UnhookWindowsHookEx(int hHook) { return 0; }
+int CallNextHookEx(int hHook, int nCode, HANDLE wParam, HANDLE lParam) { return 0; }

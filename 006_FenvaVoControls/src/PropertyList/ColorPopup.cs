@@ -81,7 +81,7 @@ namespace FenvaVo.Controls.PropertyList
 		/// Pushes the remembered choices into the child selectors before they are created, so each
 		/// list can highlight its earlier colour.
 		/// </summary>
-		public override void OnCreateControl()
+		protected override void OnCreateControl()
 		{
 			base.OnCreateControl();
 

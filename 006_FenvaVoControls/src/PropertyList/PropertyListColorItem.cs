@@ -22,8 +22,8 @@ namespace FenvaVo.Controls.PropertyList
 			{
 				ItemName    = name;
 				Value       = color;
-				Description = description;
 				CreateSimpleProperty();
+				Description = description;
 
 				flag = true;
 			}

@@ -14,7 +14,7 @@ namespace FenvaVo.Controls.PropertyList
 			get { return true; }
 		}
 
-		private readonly FontDialog  m_fontDialog;
+		private readonly FontDialog  m_fontDialog = new FontDialog();
 
 		private void subDispose()
 		{

@@ -145,9 +145,7 @@ namespace FenvaVo.Controls.PropertyList
 			}
 			set
 			{
-                // The first name is never stored through this setter, because m_name starts out
-                // null.
-                if (m_name != null && m_name.CompareTo(value) != 0)
+                if (string.Compare(m_name, value) != 0)
 				{
                     m_name = value;
 
@@ -949,7 +947,7 @@ namespace FenvaVo.Controls.PropertyList
 
 					if (!GlobalSettings.DesignMode)
 					{
-						if (m_parentPropList.ContainsFocus())
+						if (m_parentPropList.ContainsFocus)
 						{
 							graphics.FillRectangle(VisualManager.GetInstance().VisualData.BrushHilite, rectFill);
 							clrText = VisualManager.GetInstance().VisualData.ClrTextHilite;
@@ -1328,7 +1326,7 @@ namespace FenvaVo.Controls.PropertyList
 
 			// In this visual style the colors set here override the read-only background set just
 			// above.
-			if (VisualManager.CurrentVisualStyle == VisualStyle.VS2012Light)
+			if (VisualManager.CurrentVisualStyle == VisualStyle.VisualStudio2013_Light)
 			{
 				edit.BackColor = m_parentPropList.UseControlBarColors ?
 					VisualManager.GetInstance().VisualData.ClrBarFace :

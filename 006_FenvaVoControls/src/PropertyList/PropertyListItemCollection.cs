@@ -164,7 +164,7 @@ namespace FenvaVo.Controls.PropertyList
         /// <param name="index">Index where the element is inserted</param>
         /// <param name="value">New element inserted</param>
         //---------------------------------------------------------------------
-        public override void OnInsertComplete(int index, object value)
+        protected override void OnInsertComplete(int index, object value)
         {
             // Insert and Add both pass through List, so this hook is where added or inserted
             // entries get their owner. Values that are not PropertyListItem are stored unlinked.

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 
 using FenvaVo.Shared;
 using FenvaVo.Controls.TabStrip;
+using WindowsMessages = FenvaVo.Controls.Shared.User32Api.WindowMessage;
 
 namespace FenvaVo.Controls.Design
 {

@@ -8,6 +8,7 @@ using System.Drawing;
 
 using FenvaVo.Shared;
 using FenvaVo.Controls.TabStrip;
+using WindowsMessages = FenvaVo.Controls.Shared.User32Api.WindowMessage;
 
 namespace FenvaVo.Controls.Design
 {

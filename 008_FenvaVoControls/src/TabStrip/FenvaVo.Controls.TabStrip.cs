@@ -16,6 +16,7 @@ namespace FenvaVo.Controls.TabStrip
 		Compressed,
 		Multirow,
 		Reverse,
+		None,
 	}
 	public enum TrackTabItemState
 	{

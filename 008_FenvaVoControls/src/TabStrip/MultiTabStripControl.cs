@@ -19,6 +19,25 @@ namespace FenvaVo.Controls.TabStrip
     private readonly System.Windows.Forms.Panel m_controlArea;
     private TabStrip[] m_tabStrips;
 
+    /// <summary>
+    /// Creates the four tab strips, each docked to its own side, and the content area between them
+    /// </summary>
+    public MultiTabStripControl()
+    {
+      this.m_leftTabStrip = new TabStrip();
+      this.m_rightTabStrip = new TabStrip();
+      this.m_bottomTabStrip = new TabStrip();
+      this.m_topTabStrip = new TabStrip();
+      this.m_controlArea = new System.Windows.Forms.Panel();
+      this.m_tabStrips = new TabStrip[] { m_leftTabStrip, m_rightTabStrip, m_bottomTabStrip, m_topTabStrip };
+
+      DockStyle[] sides = { DockStyle.Left, DockStyle.Right, DockStyle.Bottom, DockStyle.Top };
+      for ( int i=0; i<4; i++ )
+      {
+        this.m_tabStrips[i].DockAlignment = sides[i];
+        this.m_tabStrips[i].Dock = sides[i];
+      }
+    }
     private void Clean()
     {
     }

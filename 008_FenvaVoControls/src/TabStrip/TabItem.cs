@@ -842,7 +842,7 @@ namespace FenvaVo.Controls.TabStrip
         /// <summary>
         /// GetService for Object override.
         /// </summary>
-        protected override object GetService(Type serviceType)
+        public new object GetService(Type serviceType)
         {
             return base.GetService(serviceType);
         }

@@ -13,7 +13,6 @@ using FenvaVo.Shared.Win32;
 using FenvaVo.Shared;
 
 using FenvaVo.Visualization;
-using FenvaVo.Visualization.Toolbars;
 
 using System.Runtime.ExceptionServices;
 
@@ -147,6 +146,50 @@ namespace FenvaVo.Controls.TabStrip
 		private TabStripCommandPanel m_commandPanel;
 		private bool				m_handleCloseCommand;
 		private bool				m_initializing;
+		/// <summary>
+		/// Creates an empty strip docked at the top: its tab collection, whose changes it follows,
+		/// the paddings and margins the layout reads, and the defaults its properties declare.
+		/// </summary>
+		public TabStrip()
+		{
+			bool constructed = false;
+			try
+			{
+				m_tabs = new TabItemCollection();
+				m_tabs.CollectionChanged += new CollectionChangedHandler(OnTabItemCollectionChanged);
+				m_tabs.ItemPropertyChanged += new PropertyChangedHandler(OnTabItemCollectionItemPropertyChanged);
+
+				m_dockAlignment				= DockStyle.Top;
+				m_visualStyle				= VisualManager.CurrentVisualStyle;
+				m_tabAreaPadding			= new Padding(0, 2, 0, 1);
+				m_tabItemPadding			= new Padding(4, 2, 4, 2);
+				m_textMargin				= 3;
+				m_rightImageMargin			= 3;
+				m_commandPanelMargin		= 2;
+				m_tabCloseButtonSize		= 13;
+				m_tabCloseButtonOffset		= m_tabCloseButtonSize + 2;
+				m_tabCloseButtonVertMargin	= 2;
+				m_scrollStep				= 20;
+				m_scrollToActive			= true;
+				m_textFormatFlags			= TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix;
+				m_activateTabOnRightClick	= true;
+				m_handleCloseCommand		= true;
+				m_showLeftImages			= true;
+				m_showRightImages			= true;
+				m_bIsDefaultAutoColor		= true;
+				m_fontBold					= new Font(this.Font, FontStyle.Bold);
+
+				SetStyle(ControlStyles.ResizeRedraw, true);
+				constructed = true;
+			}
+			finally
+			{
+				if (!constructed)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
 		private void ReleaseItems()
 		{
 			int iItem;
@@ -1748,7 +1791,7 @@ return retVal;
 		
 		private void OnCommandPanelExecuteCommand(object sender, ExecuteCommandEventArgs e)
 		{
-			switch(e.CommandID)
+			switch((TabStripCommand)e.CommandID)
 			{
 				case TabStripCommand.Close:
 					OnClose();

@@ -27,6 +27,8 @@ namespace FenvaVo.Controls.TabStrip
 		/// </devdoc>
 		public TabStripCommandPanel()
 		{
+			// The buttons take the size of their internal images.
+			PreferredObjectSize = System.Drawing.Size.Empty;
 		}
 		#endregion
 
@@ -50,6 +52,32 @@ namespace FenvaVo.Controls.TabStrip
 				}
 			else
 				base.Dispose (disposing);
+		}
+
+		/// <summary>
+		/// Takes the size of the visible buttons, in a row on a horizontal strip and in a column
+		/// on a vertical one, and lays them out. A new size lays the strip out again.
+		/// </summary>
+		public override void AdjustLayout()
+		{
+			System.Drawing.Size size = System.Drawing.Size.Empty;
+			for (int ii = 0; ii < m_commandButtons.Count; ii++)
+			{
+				CommandButton button = m_commandButtons [ii] as CommandButton;
+				if (button == null || !button.Visible)
+					continue;
+				System.Drawing.Size one = button.OnCalculateSize (PreferredObjectSize);
+				if (IsHorizontal)
+					size = new System.Drawing.Size (size.Width + one.Width, Math.Max (size.Height, one.Height));
+				else
+					size = new System.Drawing.Size (Math.Max (size.Width, one.Width), size.Height + one.Height);
+			}
+			Columns = IsHorizontal ? 0 : 1;
+			bool resized = Size != size;
+			Size = size;
+			base.AdjustLayout ();
+			if (resized)
+				AdjustParentLayout ();
 		}
 
 		/// <devdoc>
@@ -105,6 +133,22 @@ namespace FenvaVo.Controls.TabStrip
 			// Only the ScrollBack button is checked, so this reports true whenever that one button
 			// exists, whether or not any other scroll button does.
 			get {return FindButton(TabStripCommand.ScrollBack) != null;}
+			set
+			{
+				// The scroll buttons go before the close button.
+				if (value == true)
+				{
+					InsertCommandButton (0, IMAGES_IDS.IdArrowLeft, TabStripCommand.ScrollBack);
+					InsertCommandButton (1, IMAGES_IDS.IdArrowRight, TabStripCommand.ScrollForward);
+				}
+				else
+				{
+					RemoveCommandButton (TabStripCommand.ScrollBack);
+					RemoveCommandButton (TabStripCommand.ScrollForward);
+				}
+
+				AdjustParentLayout ();
+			}
 		}
 
 		/// <summary>
@@ -116,7 +160,7 @@ namespace FenvaVo.Controls.TabStrip
 			{
 				// When the panel is not hosted in a TabStrip, the orientation falls back to
 				// vertical.
-				TabStrip strip = Parent as TabStrip;
+				TabStrip strip = ParentContainer as TabStrip;
 				if (strip != null)
 					return strip.IsHorizontal;
 
@@ -229,7 +273,7 @@ namespace FenvaVo.Controls.TabStrip
 		/// </summary>
 		public void AdjustParentLayout()
 		{
-			TabStrip strip = Parent as TabStrip;
+			TabStrip strip = ParentContainer as TabStrip;
 			if (strip != null)
 			{
 				// Layout is recomputed before invalidating so the repaint uses the new button set;

@@ -11,6 +11,14 @@ namespace FenvaVo.Shared.Win32
 		public const int AC_SRC_OVER = 0x00;
 		public const int AC_SRC_ALPHA = 0x01;
 
+		/// <summary>
+		/// Window messages sent with SendMessage.
+		/// </summary>
+		public enum WMessages
+		{
+			WM_NCACTIVATE = 0x0086
+		}
+
 		// user32
 		[DllImport("user32.dll")]
 		public static extern IntPtr WindowFromPoint(POINT pt);
@@ -18,6 +26,12 @@ namespace FenvaVo.Shared.Win32
 		public static extern int PostMessage(IntPtr hWnd, int msg, int wParam, int lParam);
 		[DllImport("user32.dll")]
 		public static extern int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam);
+		[DllImport("user32.dll", EntryPoint = "SendMessage")]
+		public static extern IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+		[DllImport("user32.dll")]
+		public static extern int RedrawWindow(IntPtr hWnd, IntPtr lprcUpdate, IntPtr hrgnUpdate, uint flags);
+		[DllImport("user32.dll")]
+		public static extern int IsClipboardFormatAvailable(int format);
 		[DllImport("user32.dll")]
 		public static extern int GetWindowLong(IntPtr hWnd, GWLIndex nIndex);
 		[DllImport("user32.dll")]

@@ -8,9 +8,15 @@ namespace FenvaVo.Shared.Win32
 	/// </summary>
 	public enum HitTest
 	{
+		// HTNOWHERE, HTCLIENT, HTCAPTION.
+		Nowhere = 0,
+		Client = 1,
+		Caption = 2,
 		MaximizeHoverButton = 9,
 		CloseHoverButton = 20,
-		HelpHoverButton = 21
+		HelpHoverButton = 21,
+		// Not a Windows code: over the tabs of a docking pane's tab group.
+		CoverTabs = 0x100
 	}
 
 	[Flags]
@@ -33,7 +39,8 @@ namespace FenvaVo.Shared.Win32
 
 	public enum GWLIndex
 	{
-		GWL_STYLE = -16
+		GWL_STYLE = -16,
+		Style = GWL_STYLE
 	}
 
 	public enum TernaryRasterOperations

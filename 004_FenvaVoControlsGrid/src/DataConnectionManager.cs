@@ -1,0 +1,82 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace FenvaVo.Controls.Grid
+{
+	/// <summary>
+	/// Binds a DBGrid to its data source through a CurrencyManager and reloads the grid when
+	/// the source is set or reset.
+	/// </summary>
+	public class DataConnectionManager
+	{
+		private readonly DBGrid m_owner;
+		private BindingContext m_bindingContext;
+
+		public DataConnectionManager(DBGrid owner)
+		{
+			m_owner = owner;
+		}
+
+		public object DataSource { get; private set; }
+
+		public CurrencyManager CurrencyManager { get; private set; }
+
+		private BindingContext Context
+		{
+			get
+			{
+				if (m_owner.BindingContext != null)
+					return m_owner.BindingContext;
+				if (m_bindingContext == null)
+					m_bindingContext = new BindingContext();
+				return m_bindingContext;
+			}
+		}
+
+		/// <summary>
+		/// Binds to dataSource (and the sub-list dataMember) and loads its columns and rows;
+		/// a null source unbinds.
+		/// </summary>
+		public void SetDataConnection(object dataSource, string dataMember)
+		{
+			if (CurrencyManager != null)
+				CurrencyManager.ListChanged -= new ListChangedEventHandler(ListChanged);
+
+			DataSource = dataSource;
+			CurrencyManager = null;
+			if (dataSource == null)
+				return;
+
+			CurrencyManager = (CurrencyManager)Context[dataSource, dataMember ?? ""];
+			CurrencyManager.ListChanged += new ListChangedEventHandler(ListChanged);
+			if (m_owner.Site == null || !m_owner.Site.DesignMode)
+				m_owner.RefreshColumnsAndRows();
+		}
+
+		/// <summary>
+		/// True when the owner's DataMember names no list of newSource.
+		/// </summary>
+		public bool ShouldChangeDataMember(object newSource)
+		{
+			string member = m_owner.DataMember;
+			if (newSource == null || string.IsNullOrEmpty(member))
+				return false;
+			try
+			{
+				BindingManagerBase manager = Context[newSource, member];
+				return manager == null;
+			}
+			catch (ArgumentException)
+			{
+				return true;
+			}
+		}
+
+		private void ListChanged(object sender, ListChangedEventArgs e)
+		{
+			if (e.ListChangedType == ListChangedType.Reset)
+				m_owner.RefreshColumnsAndRows();
+		}
+	}
+}

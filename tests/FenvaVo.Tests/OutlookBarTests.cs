@@ -1,0 +1,372 @@
+using System;
+using System.CodeDom;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using FenvaVo.Controls.OutlookBar;
+using Xunit;
+
+namespace FenvaVo.Tests
+{
+	public class OutlookBarTests
+	{
+		static readonly string[] Names = { "Mail", "Calendar", "Contacts", "Tasks" };
+
+		// A bar of four panes ("Mail", "Calendar", "Contacts", "Tasks"), two items each, docked in a
+		// shown 200 x 500 form, as a user builds it.
+		static OutlookBarControl Build(out Form form)
+		{
+			TestLicense.Grant();
+			form = new Form { ClientSize = new Size(200, 500), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) };
+			OutlookBarControl bar = new OutlookBarControl();
+			bar.Dock = DockStyle.Fill;
+			form.Controls.Add(bar);
+			form.Show();
+			foreach (string name in Names)
+			{
+				OutlookBarPane pane = new OutlookBarPane();
+				pane.Text = name;
+				foreach (string text in new[] { "Inbox", "Sent" })
+				{
+					OutlookBarItem item = new OutlookBarItem();
+					item.Text = name + " " + text;
+					pane.ItemCollection.Add(item);
+				}
+				bar.OutlookPanes.Add(pane);
+			}
+			bar.ActivePage = 0;
+			Application.DoEvents();
+			return bar;
+		}
+
+		static void Mouse(Control control, string name, Point pt)
+		{
+			typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
+				.Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0) });
+		}
+
+		// A left click as Windows delivers it: press, release, then Click.
+		static void Click(Control control, Point pt)
+		{
+			Mouse(control, "OnMouseDown", pt);
+			Mouse(control, "OnMouseUp", pt);
+			typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+		}
+
+		static Point Center(Rectangle r) => new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
+
+		static OutlookToolBar ToolBar(OutlookBarControl bar) =>
+			(OutlookToolBar)typeof(OutlookBarControl).GetField("m_toolbar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar);
+
+		static Bitmap Caption(OutlookBarControl bar)
+		{
+			Bitmap whole = new Bitmap(bar.Width, bar.Height);
+			bar.DrawToBitmap(whole, new Rectangle(Point.Empty, bar.Size));
+			return whole.Clone(new Rectangle(0, 0, bar.Width, 28), whole.PixelFormat);
+		}
+
+		static bool Same(Bitmap a, Bitmap b)
+		{
+			for (int x = 0; x < a.Width; x++)
+				for (int y = 0; y < a.Height; y++)
+					if (a.GetPixel(x, y) != b.GetPixel(x, y))
+						return false;
+			return true;
+		}
+
+		static Rectangle Splitter(OutlookBarControl bar) =>
+			(Rectangle)typeof(OutlookBarControl).GetField("m_rectSplitterArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar);
+
+		static OutlookToolbarButton ToolButton(OutlookBarControl bar, int pane) =>
+			ToolBar(bar).ItemCollection.Cast<OutlookToolbarButton>().Single(b => !(b is OutlookCustomizeButton) && b.ID == pane);
+
+		[Fact]
+		public void PageButtonSelectsPaneAndItemClickIsReported()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				Bitmap mailCaption = Caption(bar);
+				OutlookPageButtonClickEventArgs pageClick = null;
+				OutlookItemClickEventArgs itemClick = null;
+				bar.OutlookPageButtonClick += (s, e) => pageClick = e;
+				bar.OutlookItemClick += (s, e) => itemClick = e;
+
+				OutlookBarPane calendar = bar.OutlookPanes[1];
+				Click(calendar.ParentButton, new Point(20, 5));
+				Application.DoEvents();
+
+				Assert.Same(calendar.ParentButton, pageClick.PageButton);
+				Assert.Equal(1, bar.ActivePage);
+				Assert.True(calendar.Height > 100);
+				Assert.Equal(0, bar.OutlookPanes[0].Height);
+				// The caption now draws "Calendar"; with the pane renamed "Mail" it matches the first.
+				Assert.False(Same(mailCaption, Caption(bar)));
+				calendar.Text = "Mail";
+				Assert.True(Same(mailCaption, Caption(bar)));
+
+				OutlookBarItem sent = (OutlookBarItem)calendar.ItemCollection[1];
+				Point pt = Center(sent.TextBounds);
+				Mouse(calendar, "OnMouseDown", pt);
+				Mouse(calendar, "OnMouseUp", pt);
+				Assert.Same(sent, itemClick.Item);
+			}
+		}
+
+		[Fact]
+		public void SplitterAndCustomizeMenuMoveButtonsToTheToolbarAndBack()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				Assert.Equal(4, bar.VisiblePageButtons);
+				OutlookBarPane tasks = bar.OutlookPanes[3];
+				Assert.False(ToolButton(bar, 3).Visible);
+
+				// Dragging the splitter down by more than one button hides the last big button; the
+				// pane moves to the toolbar row.
+				Rectangle splitter = Splitter(bar);
+				Mouse(bar, "OnMouseDown", new Point(50, splitter.Y + 2));
+				Mouse(bar, "OnMouseMove", new Point(50, splitter.Y + 2 + tasks.ParentButton.ButtonHeight + 8));
+				Mouse(bar, "OnMouseUp", new Point(50, splitter.Y + 2 + tasks.ParentButton.ButtonHeight + 8));
+				Assert.Equal(3, bar.VisiblePageButtons);
+				Assert.Equal(0, tasks.ParentButton.Height);
+				OutlookToolbarButton tasksButton = ToolButton(bar, 3);
+				Assert.True(tasksButton.Visible && !tasksButton.Bounds.IsEmpty);
+
+				// The toolbar button selects its pane.
+				OutlookToolBar toolbar = ToolBar(bar);
+				Mouse(toolbar, "OnMouseDown", Center(tasksButton.Bounds));
+				Mouse(toolbar, "OnMouseUp", Center(tasksButton.Bounds));
+				Assert.Equal(3, bar.ActivePage);
+				Assert.True(tasks.Height > 100);
+
+				// The customize button opens the menu; "Show More Buttons" brings the big button back.
+				OutlookCustomizeButton customize = toolbar.ItemCollection.OfType<OutlookCustomizeButton>().Single();
+				Mouse(toolbar, "OnMouseDown", Center(customize.Bounds));
+				Mouse(toolbar, "OnMouseUp", Center(customize.Bounds));
+				Assert.True(bar.m_customizeMenu.Visible);
+				Assert.Equal("Show More Buttons", bar.menuItem1.Text);
+				Assert.True(bar.menuItem1.Enabled);
+				bar.menuItem1.PerformClick();
+				bar.m_customizeMenu.Close();
+				Assert.Equal(4, bar.VisiblePageButtons);
+				Assert.True(tasks.ParentButton.Height > 0);
+				Assert.False(ToolButton(bar, 3).Visible);
+			}
+		}
+
+		// Opens the customize button's own popup (OutlookPopupMenu holding an OutlookMenuBar) and
+		// clicks the menu item with the given ID.
+		static void ClickMenuItem(OutlookBarControl bar, int id)
+		{
+			OutlookCustomizeButton customize = ToolBar(bar).ItemCollection.OfType<OutlookCustomizeButton>().Single();
+			customize.ShowPopupMenu();
+			Assert.True(customize.HasPopup);
+			OutlookPopupMenu popup = Application.OpenForms.OfType<OutlookPopupMenu>().Last();
+			OutlookMenuBar menu = popup.Controls.OfType<OutlookMenuBar>().Single();
+			OutlookMenuItem item = menu.ItemCollection.Cast<OutlookMenuItem>().Single(i => i.ID == id);
+			Mouse(menu, "OnMouseDown", Center(item.Bounds));
+			Mouse(menu, "OnMouseUp", Center(item.Bounds));
+			Assert.False(customize.HasPopup);
+			popup.Dispose();
+		}
+
+		// Runs the given steps on the navigation pane dialog once it is shown modally.
+		static void OnNavigationPane(Action<OutlookNavigationPane> steps)
+		{
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				OutlookNavigationPane dialog = Application.OpenForms.OfType<OutlookNavigationPane>().FirstOrDefault();
+				if (dialog != null && dialog.Visible)
+				{
+					timer.Dispose();
+					steps(dialog);
+				}
+			};
+			timer.Start();
+		}
+
+		static Button DialogButton(Form dialog, string text) => dialog.Controls.OfType<Button>().Single(b => b.Text == text);
+
+		[Fact]
+		public void MenuBarShowsFewerButtonsAndNavigationPaneHidesAndRestoresPanes()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				ClickMenuItem(bar, OutlookBarControl.ShowFewerButtonID);
+				Assert.Equal(3, bar.VisiblePageButtons);
+				Assert.Equal(0, bar.OutlookPanes[3].ParentButton.Height);
+
+				// "Navigation Pane Options...": unchecking Calendar and moving Tasks up hides
+				// Calendar's button and puts Tasks before Contacts.
+				OnNavigationPane(dialog =>
+				{
+					Assert.Equal("Navigation Pane Settings", dialog.Text);
+					CheckedListBox list = dialog.Controls.OfType<CheckedListBox>().Single();
+					list.SetItemChecked(1, false);
+					list.SelectedIndex = 3;
+					DialogButton(dialog, "Move Up").PerformClick();
+					DialogButton(dialog, "OK").PerformClick();
+				});
+				ClickMenuItem(bar, OutlookBarControl.ShowNavigationPaneButtonID);
+				Assert.Equal(new[] { "Mail", "Calendar", "Tasks", "Contacts" }, bar.OutlookPanes.Cast<OutlookBarPane>().Select(p => p.Text));
+				OutlookBarPane calendar = bar.OutlookPanes[1];
+				Assert.True(calendar.Hidden);
+				Assert.Equal(Size.Empty, calendar.ParentButton.Size);
+				Assert.Equal(3, bar.GetActualPaneCount());
+
+				// Reset checks every pane again.
+				OnNavigationPane(dialog =>
+				{
+					DialogButton(dialog, "Reset").PerformClick();
+					DialogButton(dialog, "OK").PerformClick();
+				});
+				ClickMenuItem(bar, OutlookBarControl.ShowNavigationPaneButtonID);
+				Assert.False(calendar.Hidden);
+				Assert.True(calendar.ParentButton.Height > 0);
+			}
+		}
+
+		[Fact]
+		public void LayoutIsSavedAndRestored()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			MemoryStream saved = new MemoryStream();
+			using (form)
+			{
+				bar.OutlookPanes[2].Text = "People";
+				((OutlookBarItem)bar.OutlookPanes[2].ItemCollection[0]).Text = "Friends";
+				bar.OutlookPanes[1].Hidden = true;
+				bar.ActivePage = 2;
+				new BinaryFormatter().Serialize(saved, bar);
+			}
+
+			OutlookBarControl restored = Build(out form);
+			using (form)
+			{
+				saved.Position = 0;
+				restored.Recreate((OutlookBarControl)new BinaryFormatter().Deserialize(saved));
+				Assert.Equal(new[] { "Mail", "Calendar", "People", "Tasks" }, restored.OutlookPanes.Cast<OutlookBarPane>().Select(p => p.Text));
+				Assert.Equal("Friends", ((OutlookBarItem)restored.OutlookPanes[2].ItemCollection[0]).Text);
+				Assert.True(restored.OutlookPanes[1].Hidden);
+				Assert.Equal(2, restored.ActivePage);
+				Assert.True(restored.OutlookPanes[2].Height > 100);
+			}
+		}
+
+		// The designer's serialization manager, reduced to what the serializers ask of it: the
+		// serializer of the control's base type, which records the statements it is given.
+		sealed class Manager : IDesignerSerializationManager
+		{
+			public readonly Recorder Base = new Recorder();
+			public object GetSerializer(Type objectType, Type serializerType) => Base;
+			public ContextStack Context => null;
+			public PropertyDescriptorCollection Properties => null;
+			public event ResolveNameEventHandler ResolveName { add { } remove { } }
+			public event EventHandler SerializationComplete { add { } remove { } }
+			public void AddSerializationProvider(IDesignerSerializationProvider provider) { }
+			public object CreateInstance(Type type, System.Collections.ICollection arguments, string name, bool addToContainer) => null;
+			public object GetInstance(string name) => null;
+			public string GetName(object value) => null;
+			public Type GetType(string typeName) => null;
+			public void RemoveSerializationProvider(IDesignerSerializationProvider provider) { }
+			public void ReportError(object errorInformation) { }
+			public void SetName(object instance, string name) { }
+			public object GetService(Type serviceType) => null;
+		}
+
+		sealed class Recorder : CodeDomSerializer
+		{
+			public CodeStatementCollection Statements;
+			public override object Deserialize(IDesignerSerializationManager manager, object codeObject)
+			{
+				Statements = (CodeStatementCollection)codeObject;
+				return null;
+			}
+		}
+
+		static CodeAssignStatement Assign(string property) =>
+			new CodeAssignStatement(new CodePropertyReferenceExpression(new CodeVariableReferenceExpression("pane"), property), new CodePrimitiveExpression(1));
+
+		[Fact]
+		public void PaneSerializerDropsTheHiddenPropertiesWhenLoading()
+		{
+			CodeStatementCollection code = new CodeStatementCollection();
+			foreach (string property in new[] { "Text", "BackColor", "ItemsOffset", "BorderStyle", "Font", "AlwaysSelectOnMouseUp" })
+				code.Add(Assign(property));
+			Manager manager = new Manager();
+			new OutlookBarPaneSerializer().Deserialize(manager, code);
+			Assert.Equal(new[] { "Text", "ItemsOffset" },
+				manager.Base.Statements.Cast<CodeAssignStatement>().Select(a => ((CodePropertyReferenceExpression)a.Left).PropertyName));
+		}
+
+		[Fact]
+		public void ClassicStyleStacksButtonsAroundTheActivePaneWithoutToolbar()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				bar.VisualStyle = FenvaVo.Visualization.VisualStyle.OfficeXP;
+				bar.ActivePage = 1;
+				Assert.False(bar.IsOffice2003CompatibleStyle());
+				Assert.Equal(Rectangle.Empty, ToolBar(bar).Bounds);
+				int h = bar.OutlookPanes[0].ParentButton.Height;
+				Assert.Equal(new[] { 0, h, bar.Height - 2 * h, bar.Height - h },
+					bar.OutlookPanes.Cast<OutlookBarPane>().Select(p => p.ParentButton.Top));
+				Assert.Equal(new Rectangle(0, 2 * h, bar.Width, bar.Height - 4 * h), bar.OutlookPanes[1].Bounds);
+
+				bar.VisualStyle = FenvaVo.Visualization.VisualStyle.VisualStudio2005;
+				Assert.True(bar.IsOffice2003CompatibleStyle());
+				Assert.True(ToolBar(bar).Visible && ToolBar(bar).Bottom == bar.Height);
+			}
+		}
+
+		[Fact]
+		public void CustomizeMenuListsPanesTheToolbarCannotShow()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				bar.Dock = DockStyle.Left;
+				bar.Width = 60;
+				while (bar.CanShowFewerPageButtons())
+					bar.ProcessMenuCommand(OutlookBarControl.ShowFewerButtonID, null);
+				// 60 pixels hold the customize button and one pane button; the other three panes
+				// are offered by the menu.
+				Assert.Equal(new[] { true, false, false, false }, Enumerable.Range(0, 4).Select(i => !ToolButton(bar, i).Bounds.IsEmpty));
+				bar.ShowCustomizePopupMenu(bar.PointToScreen(Point.Empty), true);
+				ToolStripItem[] panes = bar.m_customizeMenu.Items.Cast<ToolStripItem>().Where(i => i.Tag != null).ToArray();
+				Assert.Equal(new[] { "Tasks", "Contacts", "Calendar" }, panes.Select(i => i.Text));
+				Assert.False(bar.menuItem2.Enabled);
+				// The menu reports the chosen item as a click on the strip.
+				typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(bar.m_customizeMenu, new object[] { new ToolStripItemClickedEventArgs(panes[1]) });
+				bar.m_customizeMenu.Close();
+				Assert.Equal(2, bar.ActivePage);
+			}
+		}
+
+		[Fact]
+		public void SetPanesOrderRefusesAnOrderOfAnotherLength()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				Assert.False(bar.SetPanesOrder(new System.Collections.ArrayList { 1, 0 }));
+				Assert.Equal(Names, bar.OutlookPanes.Cast<OutlookBarPane>().Select(p => p.Text));
+				Assert.True(bar.SetPanesOrder(new System.Collections.ArrayList { 3, 2, 1, 0 }));
+				Assert.Equal(Enumerable.Reverse(Names), bar.OutlookPanes.Cast<OutlookBarPane>().Select(p => p.Text));
+				Assert.Equal(Enumerable.Reverse(Names), bar.OutlookButtons.Cast<OutlookPageButton>().Select(b => b.Text));
+			}
+		}
+	}
+}
