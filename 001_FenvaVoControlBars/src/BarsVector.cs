@@ -63,7 +63,7 @@ public class DockParams
 	public DockParams()
 	{
 		bar = null;
-		edge = FenvaVo.Shared.DockEdge.DockEdge_Top;
+		edge = FenvaVo.Shared.DockEdge.Top;
 		dockRow = 0;
 	}
 }

@@ -437,7 +437,7 @@ namespace FenvaVo.ControlBars
             }
 
 #pragma warning disable CS0168 // The variable 'pHighlightedObject' is declared but never used
-			GalleryCommandObject pHighlightedObject = pControl.HighlightedObject;
+			GalleryCommandObject pHighlightedObject = pControl.HighlightedObject as GalleryCommandObject;
 #pragma warning restore CS0168 // The variable 'pHighlightedObject' is declared but never used
 
             // Marking the event handled stops the base gallery from painting the default look over
@@ -944,7 +944,7 @@ namespace FenvaVo.ControlBars
             return (Rectangle.Empty);
         }
 
-        protected override int GetExtraWidth()
+        public override int GetExtraWidth()
         {
             return 0;
         }

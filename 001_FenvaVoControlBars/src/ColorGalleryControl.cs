@@ -74,7 +74,7 @@ namespace FenvaVo.ControlBars
 		/// Arrow keys move the highlight among swatches; e.Handled left false lets the parent menu
 		/// move focus to its own commands instead.
 		/// </summary>
-		public override void OnKeyDown(
+		protected override void OnKeyDown(
 			System.Windows.Forms.KeyEventArgs e)
 		{
 			e.Handled = false;
@@ -787,7 +787,7 @@ namespace FenvaVo.ControlBars
 		/// when the gallery item is clicked
 		/// </summary>
 		/// <param name="e"></param>
-		public override void OnExecuteCommand(
+		protected override void OnExecuteCommand(
 			ExecuteCommandEventArgs e)
 		{
 			if (Mode == GalleryMode.Vertical)

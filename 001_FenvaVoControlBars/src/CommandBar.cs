@@ -14,7 +14,7 @@ using SharedUtils = FenvaVo.Shared;
 namespace FenvaVo.ControlBars
 {
 	[ToolboxItem(false)]
-	public class CommandBar : FenvaVo.Controls.Shared.CommandPanel, System.Runtime.Serialization.ISerializable
+	public partial class CommandBar : FenvaVo.Controls.Shared.CommandPanel, System.Runtime.Serialization.ISerializable
 	{
 		private CommandBarManager m_commandBarManager = null;
 
@@ -689,7 +689,7 @@ namespace FenvaVo.ControlBars
 		}
 
 		[Browsable (false)]
-		public override Size DefaultSize
+		protected override Size DefaultSize
 		{
 			get
 			{
@@ -2391,7 +2391,7 @@ namespace FenvaVo.ControlBars
 			}
 		}
 
-		public override object GetService(System.Type serviceType)
+		public new object GetService(System.Type serviceType)
 		{
 			return base.GetService(serviceType);
 		}
@@ -3517,7 +3517,7 @@ namespace FenvaVo.ControlBars
 					// If toggle checkbox, change the hash table state, check all hashed commands.
 					ToolbarCheckBoxButton pCheckBox;
 					pCheckBox = button as ToolbarCheckBoxButton;
-					if (pCheckBox != (FenvaVo.Controls.Shared.ToolbarCheckBoxButton) null && pCheckBox.Enabled)
+					if (pCheckBox != (ToolbarCheckBoxButton) null && pCheckBox.Enabled)
 					{
 						ArrayList list0;
 						list0 = pCheckBox.CmdBarManager.CmdManager.ObjectsFromCommand(pCheckBox.ID);
@@ -3528,7 +3528,7 @@ namespace FenvaVo.ControlBars
 							System.Object item0;
 							item0 = list0[i];
 							ToolbarButton pButton = item0 as ToolbarButton;
-							if (pButton != (FenvaVo.Controls.Shared.ToolbarButton) null)
+							if (pButton != (ToolbarButton) null)
 							{
 								byte temp0;
 								if (pButton.Checked == (bool) false)
@@ -3544,7 +3544,7 @@ namespace FenvaVo.ControlBars
 
 				if (popupMenu0 != (FenvaVo.ControlBars.PopupMenuBar) null)
 				{
-					if (SelectedButton != (FenvaVo.Controls.Shared.ToolbarButton) null)
+					if (SelectedButton != (ToolbarButton) null)
 						((System.IDisposable) SelectedButton).Dispose();
 				}
 			}

@@ -263,7 +263,7 @@ namespace FenvaVo.ControlBars
 
 		public virtual DockEdge	GetDockEdge()
 		{
-			return DockEdge.Undefined;
+			return DockEdge.None;
 		}
 
 		public virtual bool ExplicitExclude()

@@ -219,7 +219,7 @@ namespace FenvaVo.ControlBars
 					CommandEntry entry = (CommandEntry)enu.Value;
 					// The first entry found wins. If a shortcut is assigned to several commands,
 					// the one returned depends on hashtable order.
-					if(entry.HasShortcut(obj, userShortcut) == true)
+					if(entry.HasShortcut(obj, userShortcut) != null)
 					{
 						return entry;
 					}

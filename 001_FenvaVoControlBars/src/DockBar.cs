@@ -132,7 +132,7 @@ namespace FenvaVo.ControlBars
 
 		public bool IsHorizontal 
 		{
-			get { return((DockEdge == DockEdge.DECK_EDGE_TOP || DockEdge == DockEdge.DECK_EDGE_BOTTOM));}
+			get { return((DockEdge == DockEdge.Top || DockEdge == DockEdge.Bottom));}
 		}
 
 		public int FloatOffset 
@@ -488,13 +488,13 @@ namespace FenvaVo.ControlBars
 				{
 					switch(DockEdge)
 					{
-						case DockEdge.DECK_EDGE_TOP:
+						case DockEdge.Top:
 						{
 							rect.Y = offset;
 							rect.Height = testRow.Height;
 							break;
 						}
-						case DockEdge.DECK_EDGE_BOTTOM:
+						case DockEdge.Bottom:
 						{
 							// Bottom rows are stacked upward from the bottom edge. With a client
 							// height of 60, offset 26 and a row height of 24, Y = 10.
@@ -506,14 +506,14 @@ namespace FenvaVo.ControlBars
 							}
 							break;
 						}
-						case DockEdge.DECK_EDGE_LEFT:
+						case DockEdge.Left:
 						{
 							rect.X = offset;
 							// On vertical edges a row's Height is its thickness along X.
 							rect.Width = testRow.Height;
 							break;
 						}
-						case DockEdge.DECK_EDGE_RIGHT:
+						case DockEdge.Right:
 						{
 							rect.X = rect.Right - offset - testRow.Height;
 							rect.Width = testRow.Height;
@@ -564,29 +564,29 @@ namespace FenvaVo.ControlBars
 		{
 			switch(DockEdge)
 			{
-				case DockEdge.DECK_EDGE_TOP:
+				case DockEdge.Top:
 				{
 					this.Height += size;
 					break;
 				}
-				case DockEdge.DECK_EDGE_BOTTOM:
+				case DockEdge.Bottom:
 				{
 					this.Height += size;
 					break;
 				}
-				case DockEdge.DECK_EDGE_LEFT:
+				case DockEdge.Left:
 				{
 					this.Width += size;
 					break;
 				}
-				case DockEdge.DECK_EDGE_RIGHT:
+				case DockEdge.Right:
 				{
 					this.Width += size;
 					break;
 				}
 			}
 
-			if (DockEdge != FenvaVo.Shared.DockEdge.DECK_EDGE_LEFT && DockEdge != FenvaVo.Shared.DockEdge.DECK_EDGE_TOP)
+			if (DockEdge != FenvaVo.Shared.DockEdge.Left && DockEdge != FenvaVo.Shared.DockEdge.Top)
 			{
 				for(int i=(rowIndex - 1); i >= 0; i--)
 				{
@@ -641,7 +641,7 @@ namespace FenvaVo.ControlBars
 					int diffX;
 					// The sign is flipped for bottom and right docks so that diffX and diffY point
 					// the same way relative to the docking edge on every edge.
-					if(DockEdge != DockEdge.DECK_EDGE_LEFT && DockEdge != DockEdge.DECK_EDGE_TOP)
+					if(DockEdge != DockEdge.Left && DockEdge != DockEdge.Top)
 					{
 						Point np = m_trackedCommandBar.TrackingHotPoint;
 						diffY = (np.Y - newY);
@@ -679,11 +679,11 @@ namespace FenvaVo.ControlBars
 							bool outerRow;
 							if(beforeCurrent)
 							{
-								outerRow = (DockEdge == DockEdge.DECK_EDGE_LEFT || DockEdge == DockEdge.DECK_EDGE_TOP);
+								outerRow = (DockEdge == DockEdge.Left || DockEdge == DockEdge.Top);
 							}
 							else
 							{
-								outerRow = (DockEdge == DockEdge.DECK_EDGE_BOTTOM || DockEdge == DockEdge.DECK_EDGE_RIGHT);
+								outerRow = (DockEdge == DockEdge.Bottom || DockEdge == DockEdge.Right);
 							}
 							DockTrackedCommandBar(BarToAdd, null, outerRow);
 						}

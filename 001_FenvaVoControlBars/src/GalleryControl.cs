@@ -224,6 +224,10 @@ namespace FenvaVo.ControlBars
             {
                 return m_mode;
             }
+            set
+            {
+                m_mode = value;
+            }
         }
 
         [Category("Behavior in menu mode")]

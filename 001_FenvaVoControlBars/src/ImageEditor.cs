@@ -19,7 +19,7 @@ namespace FenvaVo.ControlBars
 	/// This is a modal dialog for editing a small toolbar image. It hosts the editing area, a
 	/// 20-color palette and a 3-column tools panel, and it owns and disposes them.
 	/// </summary>
-	public class ImageEditor : System.Windows.Forms.Form
+	public partial class ImageEditor : System.Windows.Forms.Form
 	{
 		public Bitmap EditedImage
 		{

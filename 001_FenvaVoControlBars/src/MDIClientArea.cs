@@ -9,7 +9,7 @@ namespace FenvaVo.ControlBars
 	/// Summary description for MDIClientArea.
 	/// </summary>
 	[System.ComponentModel.ToolboxItem(false)]
-	public class MDIClientArea : System.Windows.Forms.Panel, System.Windows.Forms.IMessageFilter
+	public partial class MDIClientArea : System.Windows.Forms.Panel, System.Windows.Forms.IMessageFilter
 	{
 		#region FIELDS
 		/// <summary>

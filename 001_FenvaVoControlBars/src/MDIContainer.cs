@@ -347,8 +347,14 @@ namespace FenvaVo.ControlBars
                 {
                     // The document is moved into the page area and filled, so it always occupies
                     // the space AdjustLayout leaves beside the tab strip.
-                    item.RelatedControl.Parent = m_pageArea;
-                    item.RelatedControl.Dock = System.Windows.Forms.DockStyle.Fill;
+                    // A document form that is still a top-level window (an MDI child under Mono,
+                    // which cannot leave its MdiClient) stays where it is; it is still a tab.
+                    form = item.RelatedControl as System.Windows.Forms.Form;
+                    if (form == null || !form.TopLevel)
+                    {
+                        item.RelatedControl.Parent = m_pageArea;
+                        item.RelatedControl.Dock = System.Windows.Forms.DockStyle.Fill;
+                    }
                     item.RelatedControl.GotFocus += new System.EventHandler(OnTabbedDocumentGotFocus);
                     item.RelatedControl.Disposed += new System.EventHandler(OnTabbedDocumentDisposed);
                     item.RelatedControl.VisibleChanged += new System.EventHandler(OnTabbedDocumentVisibleChanged);

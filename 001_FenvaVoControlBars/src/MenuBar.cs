@@ -178,7 +178,7 @@ namespace FenvaVo.ControlBars
 		/// This property specifies the default size of a MenuBar.
 		/// </summary>
 		/// <value>The default size of a MenuBar</value>
-		public override Size DefaultSize
+		protected override Size DefaultSize
 		{
 			get
 			{

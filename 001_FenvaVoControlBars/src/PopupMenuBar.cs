@@ -13,7 +13,7 @@ using FenvaVo.Visualization;
 namespace FenvaVo.ControlBars
 {
 	[ToolboxItem(false)]
-    public class PopupMenuBar : Toolbar, IMessageFilter
+    public partial class PopupMenuBar : Toolbar, IMessageFilter
 	{
 		public static int ShowAllDelay = 2000;
 		public static int ScrollDelay = 80;
@@ -1469,7 +1469,7 @@ namespace FenvaVo.ControlBars
 				return null;
 			}
 
-			ToolbarButtonCollection buttons = parent.ItemCollection;
+			ToolbarButtonCollection buttons = (ToolbarButtonCollection)parent.ItemCollection;
 			for (int i = 0; i < buttons.Count; i++)
 			{
 				ToolbarMenuButton menuButton = buttons[i] as ToolbarMenuButton;

@@ -490,7 +490,7 @@ namespace FenvaVo.ControlBars
 			if (m_parentCommandBar != null && CanResize)
 			{
 				Control c = m_embeddedControl;
-				if (c != null && c.AutoSize == false && !this.Toolbar.IsAltCustomization())
+				if (c != null && c.AutoSize == false && !Toolbar.IsAltCustomization())
 				{
 					// The resize grip is the last three pixels, from Right-2 to Right inclusive.
 					// It is offered only for controls that do not size themselves and only outside
@@ -553,7 +553,7 @@ namespace FenvaVo.ControlBars
 			{
 				return true;
 			}
-			bool result = !IsCustomizeMode() && !this.Toolbar.IsAltCustomization();
+			bool result = !IsCustomizeMode() && !Toolbar.IsAltCustomization();
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -565,7 +565,7 @@ namespace FenvaVo.ControlBars
 			{
 				return true;
 			}
-			bool result = !IsCustomizeMode() && !this.Toolbar.IsAltCustomization();
+			bool result = !IsCustomizeMode() && !Toolbar.IsAltCustomization();
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -781,11 +781,13 @@ namespace FenvaVo.ControlBars
 				// the button and starts 3 below Bounds.Top.
 				int per =  (VertBorderOffset + VertPadding)*2 + 2;
 				// For example, with a width of 200, nOffset 4, label offset 50 and padding 0,
-				// extraWidth = 200-8-50 = 142, and the control starts at x 54. The width passed is
-				// Bounds.Left + extraWidth.
+				// extraWidth = 200-8-50 = 142, and the control starts 54 right of the button's left
+				// edge.
 				int extraWidth = Bounds.Width - nOffset * 2 - labelOffset - padding;
 				int t = VertBorderOffset + Bounds.Top;
-				Rectangle r = new Rectangle(nOffset + labelOffset + padding, t + VertPadding + 1, Bounds.Left + extraWidth,
+				// The control is a child of the bar, so its rectangle is in the bar's coordinates:
+				// it starts at the button's left edge plus the offsets.
+				Rectangle r = new Rectangle(Bounds.Left + nOffset + labelOffset + padding, t + VertPadding + 1, extraWidth,
 											 Bounds.Height - per);
 
 				GC.KeepAlive(this);
@@ -797,9 +799,9 @@ namespace FenvaVo.ControlBars
 				int per = (VertBorderOffset + VertPadding) * 2 + 2;
 				int l = VertBorderOffset + Bounds.Left;
 
-				Rectangle r = new Rectangle(l + VertPadding + 1, nOffset + labelOffset + padding,
+				Rectangle r = new Rectangle(l + VertPadding + 1, Bounds.Top + nOffset + labelOffset + padding,
 											 Bounds.Width - per,
-											 Bounds.Top + extraHeight);
+											 extraHeight);
 				GC.KeepAlive(this);
 				return r;
 			}

@@ -2309,7 +2309,10 @@ namespace FenvaVo.ControlBars
                     int id = m_cachedID;
                     if (id != -1) {
                         // This reruns the ID setter now that GetCommandManager returns a manager,
-                        // so the command entry is created or joined at this point.
+                        // so the command entry is created or joined at this point. The cached
+                        // value is also the plain ID, which is cleared first so the setter sees a
+                        // change and registers the command.
+                        base.ID = -1;
                         ID = id;
                         CommandName = m_cachedCommandName;
                     }
@@ -3211,7 +3214,7 @@ namespace FenvaVo.ControlBars
             return false;
         }
 
-        protected virtual int GetExtraWidth()
+        public virtual int GetExtraWidth()
         {
             return 0;
         }
@@ -3416,7 +3419,7 @@ namespace FenvaVo.ControlBars
             GC.KeepAlive(this);
         }
 
-        public override object GetService(Type service)
+        public new object GetService(Type service)
         {
             return base.GetService(service);
         }
@@ -3857,10 +3860,10 @@ namespace FenvaVo.ControlBars
                 }
                 if (ButtonMode == ToolBarButtonMode.Menu && SmartMode && !LargeIconsDelimiterMode && !LargeIconArea) {
                     // Draw small button for menu item (menu buttons in ribbon are similar to toolbars.
-                    DrawButtonDef dnd = new DrawButtonDef(graphics, rect, this);
-                    dnd.SmartMode = true;
-                    dnd.ButtonMode = ToolBarButtonMode.Menu;
-                    VisualManager.GetInstance().OnFillMenuButtonImageArea(dnd);
+                    DrawButtonDef dndSeparator = new DrawButtonDef(graphics, rect, this);
+                    dndSeparator.SmartMode = true;
+                    dndSeparator.ButtonMode = ToolBarButtonMode.Menu;
+                    VisualManager.GetInstance().OnFillMenuButtonImageArea(dndSeparator);
                 }
                 GC.KeepAlive(this);
                 return;

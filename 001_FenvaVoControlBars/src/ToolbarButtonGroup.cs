@@ -240,7 +240,7 @@ namespace FenvaVo.ControlBars
 				AdjustRect(); 
 				Rectangle sz = this.ButtonGroup.Bounds;
 				this.ButtonGroup.OnDraw(grph, sz);
-				if( this.IsCustomizeMode() || this.Toolbar.IsAltCustomization() )
+				if( this.IsCustomizeMode() || Toolbar.IsAltCustomization() )
 				{
 					this.OnDrawCustomizeSelection(grph,bounds);
 				}
@@ -376,7 +376,7 @@ namespace FenvaVo.ControlBars
 
 			// Width is reset to the panel's preferred width, which puts the item back in its
 			// default (unstretched) mode.
-			hl = this.ButtonGroup.Width; // just to make sure we're in default mode
+			Width = this.ButtonGroup.Width; // just to make sure we're in default mode
 			this.WidthOnPopupMenu = this.ButtonGroup.Width;
 			this.AdjustRect();
  

@@ -20,7 +20,7 @@ namespace FenvaVo.ControlBars
    [ToolboxItem(false),
    Designer(typeof(ToolbarSpinButtonDesigner)),
    Serializable]
-	public class ToolbarSpinButton : SmartEditBoxButton, ISerializable
+	public partial class ToolbarSpinButton : SmartEditBoxButton, ISerializable
 	{
       private bool m_isMouseOverButtonUp;
       private bool m_isMouseOverButtonDown;
@@ -778,7 +778,7 @@ namespace FenvaVo.ControlBars
       }
 
 
-      protected override int GetExtraWidth()
+      public override int GetExtraWidth()
       {
          int nExtraWidth = 0;
          if (SmartMode)

@@ -45,6 +45,8 @@ namespace FenvaVo.ControlBars
 		/// Restores the base state first, then the slider value; a stored width of zero falls back
 		/// to the default width so the button never lays out with no size.
 		/// </summary>
+		private const int cnstDefaultWidth = 100;
+
 		private void FromSerializationInfo(SerializationInfo info, StreamingContext context)
 		{
 			base.FromSerializationInfo(info, context);

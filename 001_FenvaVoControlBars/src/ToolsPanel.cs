@@ -10,7 +10,7 @@ using FenvaVo.Shared.LicManager;
 
 namespace FenvaVo.ControlBars
 {
-	internal class ToolsPanel : CommandPanel
+	internal partial class ToolsPanel : CommandPanel
 	{
 		public static int ImageEditorNumToolButtons = 9;
 		readonly CollectionWithEvents m_toolCollection;

@@ -7,7 +7,7 @@ using System.Runtime.ExceptionServices;
 
 namespace FenvaVo.ControlBars
 {
-	public class Tracker : IDisposable
+	public partial class Tracker : IDisposable
 	{
 		private Control m_trackedControl;
 		private DockManager m_dockManager;

@@ -40,7 +40,7 @@ namespace FenvaVo.ControlBars.Design
 			}
 		}
 
-		public override void OnMouseUp(MouseEventArgs e)
+		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			ToolbarButton toolbarButton;
 			Point throughCoordinates = new Point(e.X, e.Y);
