@@ -140,7 +140,7 @@ namespace FenvaVo.Example
                     tabControl.Bounds = new Rectangle(8, 352, 252, 60);
                     box.Controls.Add(tabControl);
                 }
-                catch (LicenseException ex)
+                catch (Exception ex)
                 {
                     status.Text = "TabControlEx: " + ex.Message;
                 }

@@ -53,7 +53,7 @@ namespace FenvaVo.Example
                     box.Controls.Add(toolbox);
                     toolbox.AdjustLayout();
                 }
-                catch (LicenseException ex)
+                catch (Exception ex)
                 {
                     status.Text = "ToolboxControl: " + ex.Message;
                 }

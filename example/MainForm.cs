@@ -21,6 +21,10 @@ namespace FenvaVo.Example
             AddToolbox(Page("Toolbox"));
             AddOutlookBar(Page("Outlook bar"));
             AddGrid(Page("Grid"));
+            AddDocking(Page("Docking"));
+            AddBackstage(Page("Backstage"));
+            AddRibbon(this);
+            AddCommandBars(this);
         }
 
         /// <summary>A page of the window for one part's controls.</summary>

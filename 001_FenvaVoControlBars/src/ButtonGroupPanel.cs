@@ -127,6 +127,8 @@ namespace FenvaVo.ControlBars
             bool fSuccess = false;
             try
             {
+                // The group is one block of buttons: it has no chevron of its own.
+                HasCustomizeButton = false;
                 this.LeftBorder = 0;
                 this.TopBorder = 0;
                 RightBorder=0;

@@ -356,6 +356,11 @@ namespace FenvaVo.ControlBars
 				return false;
 			}
 			PrepareDocking(bar);
+			// A bar moved into a new row leaves its old one.
+			if (bar.CurrentDockBar != null)
+			{
+				bar.CurrentDockBar.RemoveCommandBar(bar);
+			}
 			dockBar.DockCommandBar(bar, outerRow);
 			FinishDocking(bar);
 			return true;
@@ -458,6 +463,8 @@ namespace FenvaVo.ControlBars
 			{
 				frame = new CommandBarFrame();
 				frame.Parent = m_parentForm;
+				// The frame's window is made before the bar's window moves into it.
+				GC.KeepAlive(frame.Handle);
 				bar.Parent = frame;
 			}
 			bar.SetFloatMode(true);
@@ -465,7 +472,8 @@ namespace FenvaVo.ControlBars
 			frame.DisableOnCommandBarSizeChangedHandler = false;
 			frame.Size = bar.Size;
 			frame.Location = FrameLocation(location);
-			frame.Visible = show && bar.Visible;
+			// The bar reads as hidden while its frame is; its own setting decides.
+			frame.Visible = show && bar.IsUserVisible;
 			if (show)
 			{
 				frame.BringToFront();
@@ -952,6 +960,7 @@ namespace FenvaVo.ControlBars
 				CommandBar bar = m_commandBars[i];
 				if (bar.IsFloating)
 				{
+					bar.UpdateCommonState();
 					bar.StoreRecentPos();
 					state.FloatingBars.Add(bar);
 				}
@@ -1010,6 +1019,8 @@ namespace FenvaVo.ControlBars
 					for (int r = 0; r < rows.Count; r++)
 					{
 						DockBarRow savedRow = (DockBarRow)rows[r];
+						// The row read back lets its bars go: they are docked anew below.
+						savedRow.RemoveEvents();
 						ArrayList bars = new ArrayList(savedRow.CommandBars);
 						bool newRow = true;
 						for (int b = 0; b < bars.Count; b++)
@@ -1022,9 +1033,10 @@ namespace FenvaVo.ControlBars
 							{
 								bar.SetRefToCurrentDockRow(null);
 							}
-							if (bar.CurrentDockBar != null)
+							// The bar leaves the dock bar it is in now: its row points at the saved one.
+							for (int d = 0; d < m_dockBars.Count; d++)
 							{
-								bar.CurrentDockBar.RemoveCommandBar(bar);
+								m_dockBars[d].RemoveCommandBar(bar);
 							}
 							CommandBarFrame frame = bar.Parent as CommandBarFrame;
 							bar.SetFloatMode(false);
@@ -1054,6 +1066,11 @@ namespace FenvaVo.ControlBars
 					if (bar == null)
 					{
 						continue;
+					}
+					// The bar leaves its dock row first: reading the saved state back forgets the row.
+					if (bar.CurrentDockBar != null)
+					{
+						bar.CurrentDockBar.RemoveCommandBar(bar);
 					}
 					bar.Recreate(saved);
 					Rectangle rect = bar.GetRecentFloatingSize();

@@ -20,6 +20,7 @@ namespace FenvaVo.ControlBars
 		private CommandBarManager m_commandBarManager = null;
 		private CommonStateSerializer m_commonStateReadWrite = null;
 		private ArrayList m_rows = null;
+		private int m_rowLength;
 		private CommandBar m_trackedCommandBar = null;
 		
 		private FenvaVo.Shared.DockEdge m_dockEdge;
@@ -960,6 +961,13 @@ namespace FenvaVo.ControlBars
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged(e);
+			// When the dock bar gets longer or shorter, the rows lay their bars out again along it.
+			int length = IsHorizontal ? Width : Height;
+			for (int i = 0; length != m_rowLength && m_rows != null && i < m_rows.Count; i++)
+			{
+				((DockBarRow)m_rows[i]).AdjustLayout();
+			}
+			m_rowLength = length;
 			LayoutController.GetInstance().AdjustLayout(m_commandBarManager);
 			GC.KeepAlive(this);
 		}

@@ -1214,8 +1214,9 @@ namespace FenvaVo.ControlBars
         {
             GalleryCommandObject item = obj as GalleryCommandObject;
 
-            // Captions (DataIndex -1) can never be selected or highlighted.
-            if (item != null && item.DataIndex != -1)
+            // Captions (DataIndex -1) can never be selected or highlighted; the scroll buttons
+            // can be pressed.
+            if (item != null && item.DataIndex != -1 || obj is GalleryScrollButton)
             {
                 return base.CanSelectObject(obj);
             }

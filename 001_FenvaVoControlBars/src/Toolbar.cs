@@ -398,7 +398,13 @@ namespace FenvaVo.ControlBars
 		/// </summary>
 		public ToolbarButtonCollection GetOriginalState()
 		{
-			return m_originalState ?? m_buttons;
+			// A toolbar that builds its first buttons itself (the quick access toolbar) fills the
+			// collection, and Reset then shows them.
+			if (m_originalState == null)
+			{
+				m_originalState = new ToolbarButtonCollection(null);
+			}
+			return m_originalState;
 		}
 
 		/// <summary>
@@ -492,6 +498,15 @@ namespace FenvaVo.ControlBars
 					m_inLayout = inLayout;
 				}
 				m_defaultVisibility = m_originalVisibility == null ? null : new ArrayList(m_originalVisibility);
+				if (m_defaultVisibility == null)
+				{
+					// The visibility the original buttons were given.
+					m_defaultVisibility = new ArrayList();
+					for (int i = 0; i < m_originalState.Count; i++)
+					{
+						m_defaultVisibility.Add(m_originalState[i].Visible);
+					}
+				}
 			}
 			for (int i = 0; i < m_buttons.Count; i++)
 			{
@@ -791,7 +806,9 @@ namespace FenvaVo.ControlBars
 				shown[i] = false;
 			}
 
-			bool overflow = chevronMode && areaLength > 0 && total > areaLength;
+			// A chevron shown always takes its place whether or not buttons overflow.
+			int chevronLength = horz ? chevronSize.Width : chevronSize.Height;
+			bool overflow = chevronMode && areaLength > 0 && total > areaLength - (m_customizeButton.ShowAlways ? chevronLength : 0);
 			int limit = areaLength - (overflow ? (horz ? chevronSize.Width : chevronSize.Height) : 0);
 			int x = horz ? area.Left : area.Top;
 			int y = horz ? area.Top : area.Left;
@@ -1327,7 +1344,7 @@ namespace FenvaVo.ControlBars
 				proxy.CaptionButton.PerformClick();
 				return;
 			}
-			if (HasPopup(button) && (!button.CanExecuteDefaultCommand || button.ClickArrow || m_bMenuMode && !(this is PopupMenuBar)))
+			if (HasPopup(button) && (button.Popup || !button.CanExecuteDefaultCommand || button.ClickArrow || (m_bMenuMode || this is MenuBar) && !(this is PopupMenuBar)))
 			{
 				ShowPopupMenu(button, InitiatedByKeyboard, InitiatedByKeyboard);
 				return;
@@ -1465,7 +1482,7 @@ namespace FenvaVo.ControlBars
 			}
 			m_capturedButton = button;
 			button.ClickArrow = !button.ArrowRect.IsEmpty && button.ArrowRect.Contains(e.Location);
-			if (HasPopup(button) && (!button.CanExecuteDefaultCommand || button.ClickArrow))
+			if (HasPopup(button) && (button.Popup || !button.CanExecuteDefaultCommand || button.ClickArrow))
 			{
 				if (button.IsDroppedDown())
 				{
@@ -1480,7 +1497,9 @@ namespace FenvaVo.ControlBars
 			}
 			button.Pressed = true;
 			m_mousePressed = true;
-			Capture = true;
+			// A bar drawn into its container (component mode) has no window of its own to
+			// capture the mouse: the container passes the mouse on.
+			Capture = !IsComponentMode;
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e)
@@ -1508,7 +1527,7 @@ namespace FenvaVo.ControlBars
 			}
 			if (!m_haltProcessingMouseMove)
 			{
-				ToolbarButton button = ClientRectangle.Contains(e.Location) ? ButtonFromPoint(e.Location) : null;
+				ToolbarButton button = (IsComponentMode ? Bounds : ClientRectangle).Contains(e.Location) ? ButtonFromPoint(e.Location) : null;
 				if (button != null)
 				{
 					button.OnMouseMove(e);
@@ -1587,7 +1606,11 @@ namespace FenvaVo.ControlBars
 			{
 				m_capturedButton.Pressed = false;
 				m_mousePressed = false;
-				m_capturedButton = null;
+				// A popup menu lets the capture go after a press and runs the item released on.
+				if (!(this is PopupMenuBar))
+				{
+					m_capturedButton = null;
+				}
 			}
 		}
 

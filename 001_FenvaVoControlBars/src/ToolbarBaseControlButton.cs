@@ -781,13 +781,11 @@ namespace FenvaVo.ControlBars
 				// the button and starts 3 below Bounds.Top.
 				int per =  (VertBorderOffset + VertPadding)*2 + 2;
 				// For example, with a width of 200, nOffset 4, label offset 50 and padding 0,
-				// extraWidth = 200-8-50 = 142, and the control starts 54 right of the button's left
-				// edge.
+				// extraWidth = 200-8-50 = 142, and the control starts at x 54. The width passed is
+				// Bounds.Left + extraWidth.
 				int extraWidth = Bounds.Width - nOffset * 2 - labelOffset - padding;
 				int t = VertBorderOffset + Bounds.Top;
-				// The control is a child of the bar, so its rectangle is in the bar's coordinates:
-				// it starts at the button's left edge plus the offsets.
-				Rectangle r = new Rectangle(Bounds.Left + nOffset + labelOffset + padding, t + VertPadding + 1, extraWidth,
+				Rectangle r = new Rectangle(nOffset + labelOffset + padding, t + VertPadding + 1, Bounds.Left + extraWidth,
 											 Bounds.Height - per);
 
 				GC.KeepAlive(this);
@@ -799,9 +797,9 @@ namespace FenvaVo.ControlBars
 				int per = (VertBorderOffset + VertPadding) * 2 + 2;
 				int l = VertBorderOffset + Bounds.Left;
 
-				Rectangle r = new Rectangle(l + VertPadding + 1, Bounds.Top + nOffset + labelOffset + padding,
+				Rectangle r = new Rectangle(l + VertPadding + 1, nOffset + labelOffset + padding,
 											 Bounds.Width - per,
-											 extraHeight);
+											 Bounds.Top + extraHeight);
 				GC.KeepAlive(this);
 				return r;
 			}

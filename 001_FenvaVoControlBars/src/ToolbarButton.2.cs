@@ -122,6 +122,20 @@ namespace FenvaVo.ControlBars
 			}
 
 			bool horz = IsHorizontal;
+			if (LargeImageMode && horz && ParentCommandBar != null && ParentCommandBar.SmartMode)
+			{
+				// A large button of a smart bar (a ribbon group) is as high as the group: the large
+				// image over its text, which OnDrawLargeModeText breaks into two lines at a space.
+				Size large = GlobalVisualSettings.GetButtonSize(new CommandObjectParams(true, true, VisualManager.GetInstance().VisualData.GetTextHeight()));
+				string text = GetDisplayText() ?? "";
+				int split = text.IndexOf(' ');
+				Font font = VisualManager.GetInstance().VisualData.FontRegular;
+				int lineWidth = split > 0
+					? Math.Max(TextRenderer.MeasureText(text.Substring(0, split), font).Width,
+						TextRenderer.MeasureText(text.Substring(split + 1), font).Width + (IsDrawArrow() ? InternalImages.GetSize(true).Width + 2 : 0))
+					: TextRenderer.MeasureText(text, font).Width;
+				return new Size(Math.Max(large.Width, lineWidth + 2 * m_textMargin + GetExtraWidth()), large.Height);
+			}
 			int along = 0;
 			int across = 0;
 			if (ShowImage)
@@ -181,19 +195,14 @@ namespace FenvaVo.ControlBars
 		}
 
 		/// <summary>
-		/// Draws the button's face, image and label; a non-empty colour fills the button first.
-		/// Buttons with an embedded control draw the control part themselves after this.
+		/// Draws the button's face, image and label. A caller that has already filled the face
+		/// (through its visual manager, which gave it the text colour) passes that colour, and the
+		/// face is not filled again. Buttons with an embedded control draw the control part
+		/// themselves after this.
 		/// </summary>
-		protected virtual void OnDrawInterior(Graphics graphics, Rectangle rect, Color backColor)
+		protected virtual void OnDrawInterior(Graphics graphics, Rectangle rect, Color textColor)
 		{
-			if (!backColor.IsEmpty)
-			{
-				using (SolidBrush brush = new SolidBrush(backColor))
-				{
-					graphics.FillRectangle(brush, rect);
-				}
-			}
-			DrawInternal(graphics, rect, true);
+			DrawInternal(graphics, rect, textColor.IsEmpty);
 		}
 
 		/// <summary>

@@ -780,10 +780,12 @@ namespace FenvaVo.ControlBars
 		/// <returns>The new text box control.</returns>
 		protected override System.Windows.Forms.Control CreateEmbeddedControl()
 		{
-			// A single-line, non-wrapping box, as the button's bounds hold one line of text.
+			// A single-line, non-wrapping box, as the button's bounds hold one line of text. It
+			// does not size itself: the button gives it its bounds, and takes its width from Width.
 			TextBox tb = new TextBox();
 			tb.Multiline = false;
 			tb.WordWrap = false;
+			tb.AutoSize = false;
 
 			GC.KeepAlive(this);
 			return tb;

@@ -613,6 +613,13 @@ namespace FenvaVo.ControlBars
 			}
 		}
 
+		protected override Rectangle CalcEmbeddedControlRect()
+		{
+			// The combo box draws no label: its control starts at the button's left edge.
+			m_endLabelOffset = Bounds.Left;
+			return base.CalcEmbeddedControlRect();
+		}
+
 		protected override Control CreateEmbeddedControl()
 		{
 			ComboBox combo = new FenvaVo.ControlBars.ControlBarControls.ToolbarComboBox(this);

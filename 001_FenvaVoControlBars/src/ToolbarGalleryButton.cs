@@ -495,7 +495,8 @@ namespace FenvaVo.ControlBars
 
 		public override PopupMenuBar ShowPopupMenu()
 		{
-			PopupMenuBar popup = base.ShowPopupMenu();
+			// Not base.ShowPopupMenu(): a control button shows no menu, the gallery's opens beside it.
+			PopupMenuBar popup = base.ShowPopupMenu(s_besideButton);
 			if (popup != null)
 			{
 				popup.Closed += new EventHandler(OnGalleryPopupClosed);

@@ -187,7 +187,9 @@ namespace FenvaVo.ControlBars
 		/// </summary>
 		public virtual PopupMenuBar ShowPopupMenu()
 		{
-			return ShowPopupMenuAt(null);
+			// Goes through the overload with a location, so a button that overrides it (the
+			// ribbon's main button) decides for both.
+			return ShowPopupMenu(s_besideButton);
 		}
 
 		/// <summary>
@@ -195,8 +197,11 @@ namespace FenvaVo.ControlBars
 		/// </summary>
 		public virtual PopupMenuBar ShowPopupMenu(Point location)
 		{
-			return ShowPopupMenuAt(location);
+			return ShowPopupMenuAt(location == s_besideButton ? null : (object)location);
 		}
+
+		// The location that stands for "beside the button" (the no-argument ShowPopupMenu).
+		internal static readonly Point s_besideButton = new Point(int.MinValue, int.MinValue);
 
 		private PopupMenuBar ShowPopupMenuAt(object location)
 		{
@@ -388,6 +393,8 @@ namespace FenvaVo.ControlBars
 			Font font = manager.VisualData.FontRegular;
 			TextFormatFlags flags = TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis;
 			TextRenderer.DrawText(graphics, GetDisplayText(), font, rectText, textColor, flags | TextFormatFlags.Left);
+			// Where the label ends: the editor of an edit box, spin or combo item starts past it.
+			m_endLabelOffset = textLeft + TextRenderer.MeasureText(graphics, GetDisplayText(), font, rectText.Size, flags).Width;
 
 			string shortcut = GetShortcutText();
 			if (shortcut.Length > 0)
@@ -559,6 +566,14 @@ namespace FenvaVo.ControlBars
 		public override bool CanShowPopupMenu
 		{
 			get { return true; }
+		}
+
+		/// <summary>
+		/// The chevron has no command of its own: a click anywhere on it opens its menu.
+		/// </summary>
+		public override bool CanExecuteDefaultCommand
+		{
+			get { return false; }
 		}
 
 		public override bool CanGetFocus()

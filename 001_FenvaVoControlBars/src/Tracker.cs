@@ -546,14 +546,13 @@ namespace FenvaVo.ControlBars
 				}
 				finally
 				{
-					// If setting up the region throws, it is disposed here. On success, it is
-					// disposed after the try block.
+					// If setting up the region throws, it is disposed here. On success, the
+					// marker window owns it (and disposes it when it gets the next one).
 					if (!flag)
 					{
 						parentRegion.Dispose();
 					}
 				}
-				parentRegion.Dispose();
 			}
 			else
 			{

@@ -19,6 +19,7 @@ namespace FenvaVo.ControlBars
 		public const int WM_LBUTTONUP = 0x0202;
 		public const int WM_RBUTTONDOWN = 0x0204;
 		public const int WM_RBUTTONDBLCLK = 0x0206;
+		public const int WM_SETREDRAW = 0x000B;
 		public const int WM_USER = 0x0400;
 
 		/// <summary>
@@ -42,6 +43,7 @@ namespace FenvaVo.ControlBars
 		/// </summary>
 		public enum Msgs
 		{
+			WM_SETREDRAW = 0x000B,
 			WM_MOUSEMOVE = 0x0200,
 			WM_LBUTTONDOWN = 0x0201,
 			WM_LBUTTONUP = 0x0202

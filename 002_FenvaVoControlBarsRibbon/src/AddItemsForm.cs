@@ -5,7 +5,7 @@ namespace FenvaVo.ControlBars.Ribbon {
 	using System.Windows.Forms.Design;
 	using System.ComponentModel.Design;
 	using FenvaVo.Design;
-	using FenvaVo.ControlBars.Properties;
+	using FenvaVo.Controls.BackstageView;
 	using System.Drawing.Design;
 	using System.ComponentModel;
 	using System.Drawing;

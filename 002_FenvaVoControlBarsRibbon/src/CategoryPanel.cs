@@ -643,6 +643,44 @@ namespace FenvaVo.ControlBars.Ribbon
          GC.KeepAlive( this );
       }
       
+      /// <summary>
+      /// Draws the category area and its items into the container (the ribbon, or the popup of
+      /// a minimized ribbon).
+      /// </summary>
+      public override void OnDraw( Graphics grph, Rectangle rect )
+      {
+         if( Hidden )
+         {
+            return;
+         }
+         DrawRibbonCategoryDef def = new DrawRibbonCategoryDef( grph, Bounds, this );
+         if( m_relatedTab != null && !( Parent is PopupMenuBar ) )
+         {
+            def.RectCategoryTab = m_relatedTab.Bounds;
+         }
+         if( m_contextGategoryGroup != null )
+         {
+            def.CategoryColor = m_contextGategoryGroup.Color;
+         }
+         VisualManager.GetInstance().OnDrawRibbonCategory( def );
+         for( int i = 0; i < m_categoryItems.Count; ++i )
+         {
+            CategoryItem item = m_categoryItems[i] as CategoryItem;
+            if( item.Bounds.IntersectsWith( Bounds ) )
+            {
+               item.OnDraw( grph, item.Bounds );
+            }
+         }
+         if( LeftScroll.Visible )
+         {
+            OnDrawCommandPanelScroll( grph, LeftScroll, true, true );
+         }
+         if( RightScroll.Visible )
+         {
+            OnDrawCommandPanelScroll( grph, RightScroll, false, true );
+         }
+      }
+
       protected override void OnMouseDown( MouseEventArgs e )
       {
          base.OnMouseDown( e );

@@ -168,7 +168,7 @@ public partial class CollapsedCategoryItemButton : ToolbarMenuButton
     /// <returns>
     /// true if the button is drawing arrow.
     /// </returns>
-    public override bool IsDrawArrow()
+    protected override bool IsDrawArrow()
     {
         // The drop-down arrow is drawn only where the button stands for a collapsed group inside a
         // category.

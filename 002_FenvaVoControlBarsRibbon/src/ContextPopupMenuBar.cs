@@ -99,7 +99,7 @@ namespace FenvaVo.ControlBars.Ribbon
             CommandPanel.ExclusiveContextMenuMode = false;
             base.HideChain(barLast);
         }
-        public override bool OnExecuteCommand(CommandBarManager manager, ToolbarButton button)
+        protected override bool OnExecuteCommand(CommandBarManager manager, ToolbarButton button)
         {
             if (this.ParentRibbonControl != null)
             {

@@ -189,7 +189,7 @@ namespace FenvaVo.ControlBars.Ribbon
 					buttonWidth = baseButton.WidthOnMiniToolbar;
 				}
 
-				FenvaVo.ControlBars.MiniToolbarButtonState state
+				MiniToolbarButtonState state
 					= new MiniToolbarButtonState(button.ID, button.Wrap, buttonWidth);
 
 				m_miniToolbar.Items.Add( state );
@@ -221,7 +221,7 @@ namespace FenvaVo.ControlBars.Ribbon
 					buttonWidth = baseButton.WidthOnMiniToolbar;
 				}
 
-				FenvaVo.ControlBars.MiniToolbarButtonState state
+				MiniToolbarButtonState state
 					= new MiniToolbarButtonState(button.ID, button.Wrap, buttonWidth);
 
 				clonedButton.UserData = state;

@@ -122,6 +122,25 @@ namespace FenvaVo.ControlBars.Ribbon
 		public event EventHandler KeyTipModeChanged;
 		#endregion Events
 
+		#region Construction_________________________________________________
+
+		/// <summary>
+		/// Creates the key tip manager of a ribbon; it reads the keyboard as an application
+		/// message filter.
+		/// </summary>
+		public KeyTipManager(RibbonControl ribbon)
+		{
+			m_ribbon = ribbon;
+			m_keySequence = new StringBuilder();
+			m_lstKeyTipPanels = new ArrayList();
+			m_keyTipPanels = new Hashtable();
+			m_showKeyTipsTimer = new System.Windows.Forms.Timer();
+			m_showKeyTipsTimer.Interval = ShowKeyTipsTimeOut;
+			m_showKeyTipsTimer.Tick += ShowKeyTipsTimerTick;
+			MessageFilter.GetInstance().RegisterObject(this);
+		}
+		#endregion Construction
+
 		#region Properties___________________________________________________
 
 		/// <summary>

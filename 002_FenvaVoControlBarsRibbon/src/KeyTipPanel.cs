@@ -111,7 +111,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			// -1 is HWND_TOPMOST, so the tip stays above other windows, and NOACTIVATE keeps focus
 			// where it was.
 			IntPtr HWND_TOP = new IntPtr(-1);
-			Win32API.SetWindowPos(this.Handle, HWND_TOP, loc.X, loc.Y, m_prefSize.Width, m_prefSize.Height, ((uint)(SWP.NOACTIVATE)));
+			Win32API.SetWindowPos(this.Handle, HWND_TOP, loc.X, loc.Y, m_prefSize.Width, m_prefSize.Height, ((uint)(SetWindowPosFlags.SWP_NOACTIVATE)));
 			Size rr = new Size(2, 2);
 			// The round region is one pixel larger than the window on each axis so the right and
 			// bottom edges are not clipped.
@@ -166,7 +166,7 @@ namespace FenvaVo.ControlBars.Ribbon
 				IntPtr HWND_TOP = IntPtr.Zero;
 				// Shows the window without moving, resizing, reordering or activating it, so the
 				// position from SetLocation is kept.
-				Win32API.SetWindowPos(this.Handle, HWND_TOP, -1, -1, -1, -1, ((uint)(SWP.SHOWWINDOW | SWP.NOACTIVATE | SWP.NOZORDER | SWP.NOMOVE | SWP.NOSIZE)));
+				Win32API.SetWindowPos(this.Handle, HWND_TOP, -1, -1, -1, -1, ((uint)(SetWindowPosFlags.SWP_SHOWWINDOW | SetWindowPosFlags.SWP_NOACTIVATE | SetWindowPosFlags.SWP_NOZORDER | SetWindowPosFlags.SWP_NOMOVE | SetWindowPosFlags.SWP_NOSIZE)));
 			}
 			else {
 				this.Visible = false;

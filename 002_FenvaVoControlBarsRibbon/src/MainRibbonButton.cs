@@ -419,7 +419,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			}
 		}
 
-		public override void AddButtonsToPopupMenuBar()
+		protected override void AddButtonsToPopupMenuBar()
 		{
 			if (this.m_popupMenuBar == null)
 			{

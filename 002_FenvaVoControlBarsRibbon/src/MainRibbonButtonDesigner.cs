@@ -127,7 +127,7 @@ namespace FenvaVo.ControlBars.Ribbon
         /// These properties are dropped from the property grid after the base filtering; the
         /// serializer strips assignments to most of the same names.
         /// </summary>
-        public override void PostFilterProperties(System.Collections.IDictionary properties)
+        protected override void PostFilterProperties(System.Collections.IDictionary properties)
         {
             base.PostFilterProperties(properties);
             ClearProperty(properties, "FirstInGroup");

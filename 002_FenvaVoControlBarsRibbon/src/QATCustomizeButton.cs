@@ -128,7 +128,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			return rpb;
 		}
 
-		public override bool IsDrawArrow()
+		protected override bool IsDrawArrow()
 		{
 			return false;
 		}

@@ -48,6 +48,17 @@ namespace FenvaVo.ControlBars.Ribbon
 
 		private Rectangle m_rectSeparatorRight;
 
+		public QuickAccessToolbar()
+		{
+			ObjectName.RibbonQATName = typeof(QuickAccessToolbar).Name;
+			m_customizeButton = new QATCustomizeButton();
+			((ToolbarButton)m_customizeButton).ParentCommandBar = this;
+			m_customizeButton.RefQAT = this;
+			AlwaysContainerMode = true;
+			HasCustomizeButton = false;
+			CanTrack = false;
+		}
+
 		private void DisposeManaged()
 		{
 		}
@@ -784,7 +795,7 @@ namespace FenvaVo.ControlBars.Ribbon
 				{
 					ribbonControl.MainButton.OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
 				}
-				ribbonControl.BackStageView.OnExecuteCommand(manager, backstageTabItem2);
+				ribbonControl.BackStageView.ExecuteButtonCommand(backstageTabItem2);
 				GC.KeepAlive(this);
 				return true;
 			}
@@ -798,7 +809,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			}
 			if (typeof(ToolbarSysMenuButton).IsInstanceOfType(button) && (object)ribbonControl != null)
 			{
-				ribbonControl.OnExecuteCommand(manager, button);
+				ribbonControl.ExecuteButtonCommand(button);
 				GC.KeepAlive(this);
 				return true;
 			}

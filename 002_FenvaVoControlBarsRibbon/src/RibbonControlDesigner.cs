@@ -14,7 +14,6 @@ using System.Runtime.InteropServices;
 
 using FenvaVo.ControlBars;
 using FenvaVo.ControlBars.Design;
-using FenvaVo.ControlBars.Utils;
 using FenvaVo.ControlBars.Ribbon;
 using FenvaVo.Design;
 using FenvaVo.Visualization;
@@ -3746,7 +3745,7 @@ namespace FenvaVo.ControlBars.Ribbon
 
 								// Horizontal groups do not take separators, so both separator
 								// entries are turned off for them.
-								if (catItemGroup.Alignment == ButtonAlignment.Horizontal)
+								if (catItemGroup.Alignment == ItemAlignment.ByRow)
 								{
 									this.popupInsertSeparatorMenuItem.Enabled = false;
 									this.addSeparatorToolStripMenuItem.Enabled = false;
@@ -3945,7 +3944,7 @@ namespace FenvaVo.ControlBars.Ribbon
 					if (categoryGroup != null)
 					{
 						// Separators cannot be inserted into a horizontal category item group.
-						if (categoryGroup.Alignment == ButtonAlignment.Horizontal)
+						if (categoryGroup.Alignment == ItemAlignment.ByRow)
 						{
 							this.popupInsertSeparatorMenuItem.Enabled = false;
 						}
@@ -4050,7 +4049,7 @@ namespace FenvaVo.ControlBars.Ribbon
 
 										this.contextMenuStrip1.Show(System.Windows.Forms.Control.MousePosition);
 
-										if (catItemGroup.Alignment == ButtonAlignment.Horizontal)
+										if (catItemGroup.Alignment == ItemAlignment.ByRow)
 										{
 											this.popupInsertSeparatorMenuItem.Enabled = false;
 											this.addSeparatorToolStripMenuItem.Enabled = false;
@@ -4068,7 +4067,7 @@ namespace FenvaVo.ControlBars.Ribbon
 										m_SelectedGroup = catItemGroup;
 
 										this.contextMenuStrip1.Show(System.Windows.Forms.Control.MousePosition);
-										if (catItemGroup.Alignment == ButtonAlignment.Horizontal)
+										if (catItemGroup.Alignment == ItemAlignment.ByRow)
 										{
 											this.popupInsertSeparatorMenuItem.Enabled = false;
 											this.addSeparatorToolStripMenuItem.Enabled = false;

@@ -175,7 +175,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			{
 				throw new ApplicationException("Popup menu bar has not been created");
 			}
-			ToolbarButtonCollection listButtons = m_popupMenuBar.ItemCollection;
+			ToolbarButtonCollection listButtons = (ToolbarButtonCollection)m_popupMenuBar.ItemCollection;
 			listButtons.DisableEvents = true;
 			for (int i = 0; i < m_popupMenuButtons.Count; i++)
 			{
@@ -364,7 +364,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			m_popupMenuBar = CreatePopupMenu(); //after this m_popupMenuBar=MiniToolbarPopupBar
 			m_popupMenuBar.SmartMode = true;
 			//adjust command bar
-			ToolbarButtonCollection listButtons = m_popupMenuBar.ItemCollection;
+			ToolbarButtonCollection listButtons = (ToolbarButtonCollection)m_popupMenuBar.ItemCollection;
 			// Stops collection events while buttons are added in bulk; AddButtonsToPopupMenuBar
 			// also toggles this, so it is false again when the adding ends.
 			listButtons.DisableEvents = true;

@@ -133,7 +133,7 @@ namespace FenvaVo.ControlBars.Ribbon
       /// Clears the pressed and highlighted state of the opening button before the base raises its
       /// close handling.
       /// </summary>
-      public override void OnClosed( System.EventArgs e )
+      protected override void OnClosed( System.EventArgs e )
       {
          this.ParentMenuButton.Pressed = false;
          this.ParentMenuButton.Highlighted = false;

@@ -20,7 +20,7 @@ namespace FenvaVo.ControlBars.Ribbon
 	/// </summary>
 	public enum ItemAlignment
 	{
-		ByLine = 0,
+		ByRow = 0,
 		ByColumn = 1
 	}
 }

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using FenvaVo.Shared;
+using FenvaVo.ControlBars;
 
 namespace FenvaVo.Controls.BackstageView
 {

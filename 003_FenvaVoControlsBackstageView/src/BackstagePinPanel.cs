@@ -293,7 +293,7 @@ namespace FenvaVo.Controls.BackstageView
 
                 Point point = new Point(e.X, e.Y);
 
-                CommandObject obj = ObjectFromPoint(point);
+                CommandObject obj = (CommandObject)ObjectFromPoint(point);
                 BackstagePinButton pButton = obj as BackstagePinButton;
                 if (pButton != null)
                 {
@@ -589,7 +589,7 @@ namespace FenvaVo.Controls.BackstageView
 			}
 
             // Redrawing is turned off so the remove and insert below do not paint in between.
-            Win32API.SendMessage(this.Handle, Win32Contants.WM_SETREDRAW, 0, 0); // disable redrawing
+            Win32API.SendMessage(this.Handle, Win32.WM_SETREDRAW, 0, 0); // disable redrawing
 
             int pos;
 
@@ -608,7 +608,7 @@ namespace FenvaVo.Controls.BackstageView
 
             AdjustLayout();
 
-            Win32API.SendMessage(this.Handle, Win32Contants.WM_SETREDRAW, 1, 0); // enable redrawing
+            Win32API.SendMessage(this.Handle, Win32.WM_SETREDRAW, 1, 0); // enable redrawing
             
 			System.GC.KeepAlive(this);
 		}

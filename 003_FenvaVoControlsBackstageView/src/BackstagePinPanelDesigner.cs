@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Resources;
 
 using FenvaVo.Shared.Win32;
+using FenvaVo.ControlBars;
 using FenvaVo.Controls.Shared;
 
 namespace FenvaVo.Controls.BackstageView
@@ -225,7 +226,7 @@ namespace FenvaVo.Controls.BackstageView
         {
             try
             {
-                if (m.Msg == Win32Contants.WM_LBUTTONDOWN || m.Msg == WM_LBUTTONUP)
+                if (m.Msg == Win32.WM_LBUTTONDOWN || m.Msg == WM_LBUTTONUP)
                 {
                     // The low and high words of lParam are signed client coordinates.
                     short lowWord = (short)m.LParam.ToInt32();

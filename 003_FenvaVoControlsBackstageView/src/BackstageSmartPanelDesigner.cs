@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms.Design;
+using FenvaVo.ControlBars;
 
 /// <summary>
 /// The namespace of graphic library.

@@ -9,6 +9,7 @@ using FenvaVo.Controls.BackstageView;
 using FenvaVo.Shared.Serialization;
 using FenvaVo.Visualization;
 using FenvaVo.Shared;
+using FenvaVo.ControlBars;
 using FenvaVo.Controls.Shared;
 using System.Windows.Forms.Design;
 

@@ -56,7 +56,7 @@ namespace FenvaVo.Controls.BackstageView
 		/// </summary>
 		/// <param name="index">An inserted item index</param>
 		/// <param name="value">An inserted item</param>
-		public override void OnInsertComplete(int index, object value)
+		protected override void OnInsertComplete(int index, object value)
 		{
 			base.OnInsertComplete(index, value);
 		}
@@ -66,7 +66,7 @@ namespace FenvaVo.Controls.BackstageView
 		/// </summary>
 		/// <param name="index">A removed item index</param>
 		/// <param name="value">A removed item</param>
-		public override void OnRemoveComplete(int index, object value)
+		protected override void OnRemoveComplete(int index, object value)
 		{
 			base.OnRemoveComplete (index, value);
 		}

@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using System;
 using FenvaVo.Visualization;
 using FenvaVo.Shared.Win32;
+using FenvaVo.ControlBars;
 using System.Security.Permissions;
 
 namespace FenvaVo.Controls.BackstageView
@@ -16,7 +17,7 @@ namespace FenvaVo.Controls.BackstageView
 	{
 		private int m_panelMargin = 10;
 		private Image m_watermarkImage = null;
-		private readonly Shared.ImageListEx m_watermarImageColorized = new Shared.ImageListEx();
+		private readonly FenvaVo.Shared.ImageListEx m_watermarImageColorized = new FenvaVo.Shared.ImageListEx();
 		private ImageAlignment m_watermarkAlign = ImageAlignment.BottomRight;
 		private bool m_showWatermark = true;
 		/// <summary>
@@ -317,7 +318,7 @@ namespace FenvaVo.Controls.BackstageView
 			// WM_SETREDRAW 0 suspends repainting while several child bounds change; every path
 			// that gets past this point must send 1 again, or the panel stays frozen and never
 			// repaints.
-			Win32API.SendMessage(Handle, (int)Win32Msgs.WM_SETREDRAW, 0, 0);
+			Win32API.SendMessage(Handle, (int)Win32.Msgs.WM_SETREDRAW, 0, 0);
 
 			Control rightTopControl = m_rightTopPanel;
 			// One-column mode applies only when both right panes are null; a lone right bottom
@@ -370,7 +371,7 @@ namespace FenvaVo.Controls.BackstageView
 					m_leftBottomPanel.Height = totalHeight - leftTopHeight;
 				}
 
-				Win32API.SendMessage(Handle, (int)Win32Msgs.WM_SETREDRAW, 1, 0);
+				Win32API.SendMessage(Handle, (int)Win32.Msgs.WM_SETREDRAW, 1, 0);
 				GC.KeepAlive(this);
 				return;
 			}
@@ -518,7 +519,7 @@ namespace FenvaVo.Controls.BackstageView
 
 
 			}
-			Win32API.SendMessage(Handle, (int)Win32Msgs.WM_SETREDRAW, 1, 0);
+			Win32API.SendMessage(Handle, (int)Win32.Msgs.WM_SETREDRAW, 1, 0);
 			GC.KeepAlive(this);
 		}
 

@@ -907,7 +907,7 @@ namespace FenvaVo.Controls.BackstageView
     /// <param name="manager">he CommandBarManager object that created the event.</param>
     /// <param name="button">The ToolbarButton object with the Command ID to which the handler is bound.</param> 
     [return: MarshalAs(UnmanagedType.I1)]
-    public override bool OnExecuteCommand(CommandBarManager manager, ToolbarButton button)
+    protected override bool OnExecuteCommand(CommandBarManager manager, ToolbarButton button)
     {
       // change the backstagetap item selections.
       if (button.ParentCommandBar.IsQAT())

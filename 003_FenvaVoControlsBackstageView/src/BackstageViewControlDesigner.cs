@@ -399,7 +399,7 @@ namespace FenvaVo.Controls.BackstageView
             control.ItemCollection.Remove( panel );
 
             if(panel.SubPanel != null)
-                ((GetService(typeof(IDesignerHost)) as IDesignerHost).DestroyComponent(panel.SubPanel));
+                (GetService(typeof(IDesignerHost)) as IDesignerHost).DestroyComponent(panel.SubPanel);
 
 
             control.AdjustLayout();

@@ -35,6 +35,9 @@ namespace FenvaVo.Controls.Grid
 				this.m_sortImageID = sortImageID;
 				this.m_dragFromFieldChooser = dragFromFieldChooser;
 				this.m_column = column;
+				// Set before the handle exists: set once the window is shown, it makes the form
+				// recreate its handle.
+				this.ShowInTaskbar = false;
 				isOk = true;
 			} 
 			finally
@@ -98,7 +101,6 @@ namespace FenvaVo.Controls.Grid
 			this.SetStyle(ControlStyles.FixedHeight, false);
 			this.SetStyle(ControlStyles.FixedWidth, false);
 			this.SetStyle(ControlStyles.Selectable, false);
-			this.ShowInTaskbar = false;
 
 			this.Bounds = this.m_bounds;
 

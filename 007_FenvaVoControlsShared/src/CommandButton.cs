@@ -122,6 +122,12 @@ namespace FenvaVo.Controls.Shared
 				// Every mode except ImageOnly shows text.
 				return m_visualState != CommandButtonVisualState.ImageOnly;
 			}
+			set
+			{
+				// Hiding the text shows the image alone; showing it again brings back image and text.
+				if (value != ShowText)
+					VisualState = value ? CommandButtonVisualState.ImageAndText : CommandButtonVisualState.ImageOnly;
+			}
 		}
 
 		/// <summary>
@@ -138,6 +144,11 @@ namespace FenvaVo.Controls.Shared
 				// Only the two modes that include an image show one. Any other mode hides the
 				// image.
 				return m_visualState == CommandButtonVisualState.ImageAndText || m_visualState == CommandButtonVisualState.ImageOnly;
+			}
+			set
+			{
+				if (value != ShowImage)
+					VisualState = value ? CommandButtonVisualState.ImageAndText : CommandButtonVisualState.TextOnlyAlways;
 			}
 		}
 

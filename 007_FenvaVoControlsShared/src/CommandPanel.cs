@@ -1117,6 +1117,11 @@ namespace FenvaVo.Controls.Shared
 			if (!m_disableMouseProcessing && !m_hidden)
 			{
 				ProcessMouseMove(e);
+			}
+			// The panels drawn into this one get the mouse even when this panel (a toolbar)
+			// handles its own objects.
+			if (!m_hidden)
+			{
 				RouteMouseMove(e);
 			}
 			base.OnMouseMove(e);

@@ -3367,7 +3367,9 @@ namespace FenvaVo.Visualization
 
 		public virtual Color OnFillRibbonStatusBarPane(DrawButtonDef vd, bool isExtended)
 		{
-			return OnFillRibbonButton(vd);
+			// The pane draws its text in the colour returned; a fill that names none leaves the bar text colour.
+			Color cr = OnFillRibbonButton(vd);
+			return cr.IsEmpty ? m_visualData.ClrBarText : cr;
 		}
 
 		/// <summary>

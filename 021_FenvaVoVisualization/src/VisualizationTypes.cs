@@ -124,7 +124,19 @@ namespace FenvaVo.Visualization
 		[System.ComponentModel.Browsable(false)]
 		RIBBON = Office2007_Luna,
 		[System.ComponentModel.Browsable(false)]
-		WINDOWS_7_LUNA = ShadesOfBlue + 1
+		WINDOWS_7_LUNA = ShadesOfBlue + 1,
+		// The ribbon designer's names: the first two Office 2007 schemes, the VS2012 (Metro)
+		// light, dark and blue schemes.
+		[System.ComponentModel.Browsable(false)]
+		Office2007_LunaBlue = Office2007_Luna,
+		[System.ComponentModel.Browsable(false)]
+		Office2007_ObsidianBlack = Office2007_Obsidian,
+		[System.ComponentModel.Browsable(false)]
+		VS2012_Light = VisualStudio2013_Light,
+		[System.ComponentModel.Browsable(false)]
+		VS2012_Dark = VisualStudio2013_Dark,
+		[System.ComponentModel.Browsable(false)]
+		Metro = VisualStudio2013_Blue
 	};
 
 	// Accent colors

@@ -139,3 +139,7 @@ int GetDoubleClickTime(void) { return 500; }
 int SetWindowsHookEx(int idHook, void *lpfn, HANDLE hInstance, int threadId) { return 0; }
 int UnhookWindowsHookEx(int hHook) { return 0; }
 int CallNextHookEx(int hHook, int nCode, HANDLE wParam, HANDLE lParam) { return 0; }
+
+/* Ribbon (FenvaVo.ControlBars.Ribbon): the quick access toolbar's window is Mono's, not known here,
+   so none is enabled or disabled; the result says it was not disabled before. */
+int EnableWindow(HANDLE hWnd, int bEnable) { return 0; }

@@ -238,6 +238,7 @@ namespace FenvaVo.Tests
 		{
 			TestLicense.Grant();
 			using (DesktopAlert alert = new DesktopAlert())
+			using (alert.DesktopAlertWindow) // the component leaves its window open: closed here
 			{
 				alert.Caption = "Build";
 				alert.Message = "The build has finished";
@@ -265,6 +266,7 @@ namespace FenvaVo.Tests
 		{
 			TestLicense.Grant();
 			using (DesktopAlert alert = new DesktopAlert())
+			using (alert.DesktopAlertWindow) // the component leaves its window open: closed here
 			{
 				alert.AnimationType = ANIMATION_TYPE.NO_ANIMATION;
 				alert.ShowPopupAlert();

@@ -11,12 +11,23 @@ using Xunit;
 
 namespace FenvaVo.Tests
 {
-	public class GridTests
+	public class GridTests : IDisposable
 	{
+		// The grids and menus a test makes (each with a window) are disposed when it ends, so that
+		// no window of theirs is left to take messages during later tests.
+		static readonly List<Control> made = new List<Control>();
+
+		public void Dispose()
+		{
+			foreach (Control control in made)
+				control.Dispose();
+			made.Clear();
+		}
+
 		// The grid's mouse handlers run as the window system calls them: the press captures the mouse first.
 		class Grid : GridControl
 		{
-			public Grid() { CreateHandle(); }
+			public Grid() { CreateHandle(); made.Add(this); }
 
 			public void Down(Point p) { Capture = true; OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0)); }
 			public void Move(Point p) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0)); }
@@ -197,6 +208,7 @@ namespace FenvaVo.Tests
 			age.EnableFilter = true;
 			grid.AdjustLayout();
 			ContextMenuStrip menu = new ContextMenuStrip();
+			made.Add(menu);
 			grid.FilterMenuNeeded += (s, e) => { Assert.Same(age, e.Column); e.FilterMenu = menu; };
 			grid.Filter += (s, e) => e.Filtered = (int)e.DataItem.ItemData < 33;
 			grid.Click(new Point(age.Bounds.Right - 4, age.Bounds.Top + age.Bounds.Height / 2));
@@ -306,7 +318,7 @@ namespace FenvaVo.Tests
 
 		class DB : DBGrid
 		{
-			public DB() { CreateHandle(); }
+			public DB() { CreateHandle(); made.Add(this); }
 		}
 
 		static DataTable Products()

@@ -235,19 +235,21 @@ namespace FenvaVo.Tests
 		[Fact]
 		public void DockAlignmentTurnsTheStrip()
 		{
-			Strip strip = new Strip();
-			strip.AddTab("One");
-			strip.AddTab("Two");
-			strip.Size = new Size(200, 24);
-			strip.DockAlignment = DockStyle.Left;
-			Assert.Equal(200, strip.Height);
-			Assert.True(strip.Width < 30);
-			Assert.False(strip.IsHorizontal);
-			Assert.True(strip.TabCollection[1].TabItemRect.Top >= strip.TabCollection[0].TabItemRect.Bottom);
+			using (Strip strip = new Strip())
+			{
+				strip.AddTab("One");
+				strip.AddTab("Two");
+				strip.Size = new Size(200, 24);
+				strip.DockAlignment = DockStyle.Left;
+				Assert.Equal(200, strip.Height);
+				Assert.True(strip.Width < 30);
+				Assert.False(strip.IsHorizontal);
+				Assert.True(strip.TabCollection[1].TabItemRect.Top >= strip.TabCollection[0].TabItemRect.Bottom);
 
-			// Fill and None have no edge: they are ignored.
-			strip.DockAlignment = DockStyle.Fill;
-			Assert.Equal(DockStyle.Left, strip.DockAlignment);
+				// Fill and None have no edge: they are ignored.
+				strip.DockAlignment = DockStyle.Fill;
+				Assert.Equal(DockStyle.Left, strip.DockAlignment);
+			}
 		}
 
 		[Fact]

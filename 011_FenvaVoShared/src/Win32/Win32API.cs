@@ -56,6 +56,10 @@ namespace FenvaVo.Shared.Win32
 		public static extern int SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int X, int Y, int cx, int cy, uint uFlags);
 		[DllImport("user32.dll")]
 		public static extern int InvertRect(IntPtr hDC, IntPtr lprc);
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetFocus();
+		[DllImport("user32.dll")]
+		public static extern int EnableWindow(IntPtr hWnd, int bEnable);
 
 		// gdi32
 		[DllImport("gdi32.dll")]

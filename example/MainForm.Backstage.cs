@@ -1,0 +1,101 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using FenvaVo.Controls.BackstageView;
+using FenvaVo.Controls.Shared;
+
+namespace FenvaVo.Example
+{
+    /// <summary>The backstage view (FenvaVo.Controls.BackstageView): Save and Close commands, an Info page of mini panels
+    /// (a button beside text items) in a smart panel, a Recent page listing documents and places with pins, and an
+    /// Options page holding a tab control of pages. The view is a command bar, and so licensed: the licence check
+    /// refuses it here, and its pages are then shown in a backstage tab control.</summary>
+    public partial class MainForm
+    {
+        void AddBackstage(Control parent)
+        {
+            Label status = new Label { Dock = DockStyle.Bottom, Height = 40 };
+            status.Text = "Click a tab, a button or a recent document; the pin moves a document to the top.";
+            parent.Controls.Add(status);
+
+            BackstageTabPanel info = new BackstageTabPanel();
+            BackstageSmartPanel smart = new BackstageSmartPanel();
+            info.AddLeftTopPane(smart);
+            BackstageMiniPanel protect = new BackstageMiniPanel { Title = "Permissions", ShowTitle = true };
+            BackstageButton protectButton = new BackstageButton { Text = "Protect Document", ID = 2001 };
+            protectButton.ExecuteCommand += delegate(object sender, BackstageItemClickEventArgs e) { status.Text = "Button: " + e.Text; };
+            protect.AddButton(protectButton);
+            protect.AddTextItem(new BackstageTextItem("Control what types of changes people can make to this document.") { IsBullet = false });
+            BackstageMiniPanel prepare = new BackstageMiniPanel { Title = "Prepare for Sharing", ShowTitle = true };
+            prepare.AddTextItem(new BackstageTextItem("Document properties and author's name"));
+            prepare.AddTextItem(new BackstageTextItem("Content that people with disabilities find difficult to read"));
+            smart.AddMiniPanel(protect);
+            smart.AddMiniPanel(prepare);
+
+            BackstageTabPanel options = new BackstageTabPanel();
+            BackstageTabControl optionTabs = new BackstageTabControl();
+            options.AddLeftTopPane(optionTabs);
+            string[] optionPages = { "General", "Display", "Proofing" };
+            foreach (string text in optionPages)
+            {
+                BackstageTabPanel page = new BackstageTabPanel();
+                BackstageControlPanel pane = new BackstageControlPanel();
+                pane.Controls.Add(new Label { Text = text + " options", AutoSize = true, Location = new Point(10, 10) });
+                page.AddLeftTopPane(pane);
+                optionTabs.AddTab(new BackstageTabButton { Text = text, SubPanel = page });
+            }
+            optionTabs.SelectedElement = (BackstageTabButton)optionTabs.ItemCollection[0];
+            // The tab control lays out its pages when asked: once it has a window, and whenever it is resized.
+            optionTabs.HandleCreated += delegate { optionTabs.AdjustLayout(); };
+            optionTabs.SizeChanged += delegate { optionTabs.AdjustLayout(); };
+
+            // The view is made once the form shows, so that a refusal of its licence can be shown on the page.
+            Shown += delegate
+            {
+                try
+                {
+                    BackstageViewControl view = new BackstageViewControl();
+                    parent.Controls.Add(view);
+                    view.BringToFront();
+                    BackstageTabItem save = new BackstageTabItem { Text = "Save", ID = 2101 };
+                    BackstageTabItem close = new BackstageTabItem { Text = "Close", ID = 2102 };
+                    foreach (BackstageTabItem command in new[] { save, close })
+                    {
+                        command.ExecuteCommand += delegate(object sender, ExecuteCommandEventArgs e) { status.Text = "Command: " + ((BackstageTabItem)e.CommandObject).Text; };
+                        view.AddCommand(command);
+                    }
+                    BackstageTabItem infoTab = new BackstageTabItem { Text = "Info", SubPanel = info };
+                    view.AddPage(infoTab);
+                    view.AddPage(new BackstageTabItem { Text = "Options", SubPanel = options });
+                    view.RecentDocsPanelIndex = 3;
+                    view.UseRecentDocumentPanel = true;
+                    view.AddRecentDocument(new BackstageRecentDocumentDef("Report.docx", @"C:\Documents", @"C:\Documents\Report.docx", false));
+                    view.AddRecentDocument(new BackstageRecentDocumentDef("Budget.xlsx", @"C:\Documents", @"C:\Documents\Budget.xlsx", false));
+                    view.AddRecentPlace(new BackstageRecentDocumentDef("Documents", @"C:\", @"C:\Documents", false));
+                    view.ExecuteRecentDocument += delegate(object sender, BackstageRecentDocEventArgs e) { status.Text = "Recent document: " + e.Item.Path; };
+                    view.ExecuteRecentPlace += delegate(object sender, BackstageRecentDocEventArgs e) { status.Text = "Recent place: " + e.Item.Path; };
+                    view.SetSelectedTab(infoTab);
+                    // Placed over the page as the ribbon places it over the form, and laid out again once it has a window.
+                    view.HandleCreated += delegate { view.AdjustLayout(); };
+                    parent.Layout += delegate
+                    {
+                        view.Bounds = new Rectangle(0, 0, parent.ClientSize.Width, parent.ClientSize.Height - status.Height);
+                        view.AdjustLayout();
+                    };
+                }
+                catch (Exception ex)
+                {
+                    status.Text = "BackstageViewControl: " + ex.Message;
+                    BackstageTabControl pages = new BackstageTabControl { Dock = DockStyle.Fill };
+                    parent.Controls.Add(pages);
+                    pages.BringToFront();
+                    pages.AddTab(new BackstageTabButton { Text = "Info", SubPanel = info });
+                    pages.AddTab(new BackstageTabButton { Text = "Options", SubPanel = options });
+                    pages.SelectedElement = (BackstageTabButton)pages.ItemCollection[0];
+                    pages.HandleCreated += delegate { pages.AdjustLayout(); };
+                    pages.SizeChanged += delegate { pages.AdjustLayout(); };
+                }
+            };
+        }
+    }
+}

@@ -1,0 +1,404 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FenvaVo.ControlBars;
+using FenvaVo.ControlBars.Ribbon;
+using FenvaVo.Controls.BackstageView;
+using FenvaVo.Shared;
+using FenvaVo.Visualization;
+using Xunit;
+
+namespace FenvaVo.Tests
+{
+	public class RibbonTests
+	{
+		// A shown form with a ribbon, built as a user builds it: Home (Clipboard, Font, Paragraph)
+		// and Insert categories, a hidden contextual category Format and Cut on the quick access
+		// toolbar. Disposing it closes open menus and disposes the form.
+		sealed class RibbonForm : IDisposable
+		{
+			public readonly Form Form;
+			public readonly CommandBarManager Manager;
+			public readonly RibbonControl Ribbon = new RibbonControl();
+			public readonly MainRibbonButton Main = new MainRibbonButton();
+			public readonly CategoryPanel Home = new CategoryPanel { Text = "Home" };
+			public readonly CategoryPanel Insert = new CategoryPanel { Text = "Insert" };
+			public readonly CategoryPanel Format = new CategoryPanel { Text = "Format" };
+			public readonly RibbonContextCategoryGroup Tools = new RibbonContextCategoryGroup { Text = "Picture Tools", Color = RibbonContextCategoryColor.Orange };
+			public readonly List<int> Executed = new List<int>();
+			public CategoryItem Clipboard, Font, Paragraph;
+
+			public RibbonForm()
+			{
+				TestLicense.Grant();
+				Form = new Form { ClientSize = new Size(900, 500), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) };
+				Manager = new CommandBarManager(Form);
+				Ribbon.ParentCommandBarManager = Manager;
+				Main.Text = "File";
+				Ribbon.MainButton = Main;
+				Main.PopupMenuButtons.Add(new ToolbarMenuButton("New", 501));
+				Main.RecentDocuments.Add(new RecentDocumentDef("report.txt", "/tmp/report.txt"));
+				Ribbon.CategoryCollection.Add(Home);
+				Ribbon.CategoryCollection.Add(Insert);
+				Home.KeyTip = "H";
+				Insert.KeyTip = "N";
+				Clipboard = Item("Clipboard", 100, Button("Paste", 101, true), Button("Cut", 102), Button("Copy", 103));
+				Font = Item("Font", 110, Button("Bold", 111), Button("Italic", 112), Button("Underline", 113), Button("Strike", 114));
+				Paragraph = Item("Paragraph", 120, Button("Left", 121, true), Button("Center", 122, true), Button("Right", 123, true));
+				Home.CategoryItems.Add(Clipboard);
+				Home.CategoryItems.Add(Font);
+				Home.CategoryItems.Add(Paragraph);
+				Insert.CategoryItems.Add(Item("Tables", 200, Button("Table", 201, true)));
+				Ribbon.ContextCategoryGroupCollection.Add(Tools);
+				Tools.ContextCategories.Add(Format);
+				Format.CategoryItems.Add(Item("Picture", 300, Button("Crop", 301, true)));
+				Tools.Visible = false;
+				Ribbon.QATInitialStateCollection.Add(new ToolbarButtonState(102, true));
+				Form.Controls.Add(Ribbon);
+				Manager.ExecuteCommand += (s, e) => Executed.Add(e.CommandID);
+				Form.Show();
+				Ribbon.OnInitComplete();
+				Pump();
+			}
+
+			ToolbarButton Button(string text, int id, bool large = false)
+			{
+				ToolbarButton button = new ToolbarButton();
+				button.CmdBarManager = Manager;
+				button.Text = text;
+				button.ID = id;
+				if (!large)
+				{
+					button.MaxAllowedCollapseState = ToolbarButtonCollapseState.Intermediate;
+				}
+				return button;
+			}
+
+			static CategoryItem Item(string text, int id, params ToolbarButton[] buttons)
+			{
+				CategoryItem item = new CategoryItem();
+				item.Text = text;
+				item.ID = id;
+				CategoryItemGroup group = new CategoryItemGroup(item);
+				item.ItemGroups.Add(group);
+				foreach (ToolbarButton button in buttons)
+				{
+					group.Items.Add(button);
+				}
+				return item;
+			}
+
+			public ToolbarButton Find(int id)
+			{
+				return Home.CategoryItems.Cast<CategoryItem>().SelectMany(i => i.ItemCollection.Cast<ToolbarButton>()).First(b => b.ID == id);
+			}
+
+			public void Dispose()
+			{
+				PopupMenuBar open = Toolbar.CurrentPopupMenu;
+				if (open != null && !open.IsDisposed)
+					open.CloseChain(null, false);
+				Pump();
+				Form.Dispose();
+				Manager.Dispose();
+				Pump();
+			}
+		}
+
+		static void Pump()
+		{
+			for (int i = 0; i < 10; i++)
+				Application.DoEvents();
+		}
+
+		static void Mouse(Control control, string name, Point pt, MouseButtons button)
+		{
+			typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
+				.Invoke(control, new object[] { new MouseEventArgs(button, 1, pt.X, pt.Y, 0) });
+		}
+
+		static void Click(Control control, Point pt, MouseButtons button = MouseButtons.Left)
+		{
+			Mouse(control, "OnMouseMove", pt, MouseButtons.None);
+			Mouse(control, "OnMouseDown", pt, button);
+			Mouse(control, "OnMouseUp", pt, button);
+			Pump();
+		}
+
+		static Point Center(Rectangle r) => new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
+
+		static void Key(KeyTipManager keys, Control target, int message, Keys key)
+		{
+			Message m = Message.Create(target.Handle, message, (IntPtr)(int)key, IntPtr.Zero);
+			keys.PreFilterMessage(ref m);
+			Pump();
+		}
+
+		// Job 1: a tab click selects its category; a click on a ribbon button raises its command.
+		[Fact]
+		public void TabClickSelectsCategoryAndButtonClickRunsCommand()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				Assert.Same(f.Home, f.Ribbon.ActiveCategory);
+				Click(f.Ribbon, Center(f.Insert.RelatedTabCommandObject.Bounds));
+				Assert.Same(f.Insert, f.Ribbon.ActiveCategory);
+				Assert.True(f.Home.Hidden);
+				Click(f.Ribbon, Center(f.Home.RelatedTabCommandObject.Bounds));
+				Assert.Same(f.Home, f.Ribbon.ActiveCategory);
+
+				Click(f.Ribbon, Center(f.Find(101).Bounds));
+				Assert.Equal(new[] { 101 }, f.Executed);
+			}
+		}
+
+		// Job 1: a narrow window collapses groups into buttons that open them in a popup; a wide
+		// one restores them.
+		[Fact]
+		public void NarrowWindowCollapsesGroupsAndWideWindowRestoresThem()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				f.Form.ClientSize = new Size(200, 500);
+				Pump();
+				Assert.True(f.Font.Collapsed);
+				Click(f.Ribbon, Center(f.Font.DefaultButton.Bounds));
+				RibbonPopupBar popup = Toolbar.CurrentPopupMenu as RibbonPopupBar;
+				Assert.NotNull(popup);
+				CategoryItem copy = Assert.IsType<CategoryItem>(popup.GetInternalControl());
+				Assert.Equal("Font", copy.Text);
+				Assert.False(copy.Collapsed);
+				popup.CloseChain(null, false);
+
+				f.Form.ClientSize = new Size(900, 500);
+				Pump();
+				Assert.False(f.Clipboard.Collapsed || f.Font.Collapsed || f.Paragraph.Collapsed);
+			}
+		}
+
+		// Rule: the widest group collapses first, and expanding brings back the last collapsed
+		// one first.
+		[Fact]
+		public void WidestGroupCollapsesFirstAndLastCollapsedExpandsFirst()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				int widest = f.Font.Width;
+				Assert.True(widest > f.Clipboard.Width && widest > f.Paragraph.Width);
+				int available = f.Clipboard.Width + f.Font.Width + f.Paragraph.Width - 1;
+				Assert.True(f.Home.StretchItems(available + 1, available));
+				Assert.True(f.Font.Width < widest);
+				Assert.False(f.Clipboard.Collapsed || f.Paragraph.Collapsed);
+
+				int total = f.Clipboard.Width + f.Font.Width + f.Paragraph.Width;
+				f.Home.ExpandItems(total, total + widest);
+				Assert.Equal(widest, f.Font.Width);
+			}
+		}
+
+		// Job 2: a contextual category's tab shows and hides with its group, under the group's
+		// coloured caption.
+		[Fact]
+		public void ContextualCategoryShowsAndHidesWithItsGroup()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				TabCommandObject tab = f.Format.RelatedTabCommandObject;
+				Assert.True(tab.Hidden);
+				Assert.True(f.Ribbon.GetContextGroupRect(f.Tools).IsEmpty);
+
+				f.Tools.Visible = true;
+				Pump();
+				Assert.False(tab.Hidden);
+				Rectangle caption = f.Ribbon.GetContextGroupRect(f.Tools);
+				Assert.Equal(tab.Bounds.Left, caption.Left);
+				Assert.True(f.Format.IsContextCategory);
+				Click(f.Ribbon, Center(tab.Bounds));
+				Assert.Same(f.Format, f.Ribbon.ActiveCategory);
+
+				f.Tools.Visible = false;
+				Pump();
+				Assert.True(tab.Hidden);
+				Assert.Same(f.Home, f.Ribbon.ActiveCategory);
+			}
+		}
+
+		// Job 3: the quick access toolbar takes a command from the ribbon's context menu and
+		// gives it back; its customize menu moves it below the ribbon.
+		[Fact]
+		public void QuickAccessToolbarAddsRemovesAndMovesBelow()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				QuickAccessToolbar qat = f.Ribbon.QAT;
+				Assert.Equal(new[] { 102 }, qat.ItemCollection.Cast<ToolbarButton>().Select(b => b.ID));
+
+				Click(f.Ribbon, Center(f.Find(101).Bounds), MouseButtons.Right);
+				ContextPopupMenuBar context = Assert.IsType<ContextPopupMenuBar>(Toolbar.CurrentPopupMenu);
+				ToolbarButton add = context.ItemCollection.Cast<ToolbarButton>().First(b => b.ID == RibbonControl.AddToQATCommandID);
+				Click(context, Center(add.Bounds));
+				Assert.Equal(new[] { 102, 101 }, qat.ItemCollection.Cast<ToolbarButton>().Select(b => b.ID));
+
+				Click(f.Ribbon, Center(qat.ItemCollection.Cast<ToolbarButton>().Last().Bounds), MouseButtons.Right);
+				context = Assert.IsType<ContextPopupMenuBar>(Toolbar.CurrentPopupMenu);
+				Click(context, Center(context.ItemCollection.Cast<ToolbarButton>().First(b => b.ID == RibbonControl.RemoveFromQATCommandID).Bounds));
+				Assert.Equal(new[] { 102 }, qat.ItemCollection.Cast<ToolbarButton>().Select(b => b.ID));
+
+				Click(f.Ribbon, Center(qat.CustomizeButton.Bounds));
+				CustomizePopupMenuBar customize = Assert.IsType<CustomizePopupMenuBar>(Toolbar.CurrentPopupMenu);
+				Click(customize, Center(customize.ItemCollection.Cast<ToolbarButton>().First(b => b.ID == RibbonControl.QATPositionCommandID).Bounds));
+				Assert.False(f.Ribbon.IsQATAboveRibbon);
+				Assert.True(qat.Bounds.Top >= f.Home.Bounds.Bottom);
+			}
+		}
+
+		// Rule: unchecking a command in the customize menu hides it on the toolbar, and the key
+		// tips of the toolbar's buttons are numbered, hidden ones skipped.
+		[Fact]
+		public void CustomizeMenuHidesCommandAndKeyTipsSkipIt()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				QuickAccessToolbar qat = f.Ribbon.QAT;
+				f.Ribbon.AddButtonToQAT(f.Find(103));
+				f.Ribbon.AddButtonToQAT(f.Find(103));
+				Assert.Equal(2, qat.ItemCollection.Count);
+
+				Click(f.Ribbon, Center(qat.CustomizeButton.Bounds));
+				CustomizePopupMenuBar customize = Assert.IsType<CustomizePopupMenuBar>(Toolbar.CurrentPopupMenu);
+				ToolbarButton cut = customize.ItemCollection.Cast<ToolbarButton>().First(b => b.Text == "Cut");
+				Assert.True(cut.Checked);
+				Click(customize, Center(cut.Bounds));
+				Assert.False(((ToolbarButton)qat.ItemCollection[0]).Visible);
+
+				KeyTipManager keys = f.Ribbon.KeyTipManager;
+				f.Form.Activate();
+				Pump();
+				Key(keys, f.Form, 0x0105, Keys.Menu);
+				Assert.True(keys.KeyTipMode);
+				f.Executed.Clear();
+				Key(keys, f.Form, 0x0100, Keys.D1);
+				Assert.Equal(new[] { 103 }, f.Executed);
+			}
+		}
+
+		// Job 4: the main button opens its menu with the recent documents; in the 2010 look it
+		// opens the backstage view, which its close button leaves.
+		[Fact]
+		public void MainButtonOpensMenuOrBackstageView()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				Click(f.Ribbon, Center(f.Main.Bounds));
+				MainRibbonPanel panel = f.Main.MainPanel;
+				Assert.NotNull(panel);
+				Assert.True(panel.Visible);
+				RecentlyUsedDocumentButton recent = Assert.IsType<RecentlyUsedDocumentButton>(panel.RecentDocumentButtons[0]);
+				Assert.Equal("/tmp/report.txt", recent.RecentDocument.Path);
+				panel.CloseChain(null, false);
+				Pump();
+
+				BackstageViewControl backstage = new BackstageViewControl();
+				f.Ribbon.BackStageView = backstage;
+				VisualManager.SetDefaultManager(VisualStyle.Office2010_Blue);
+				try
+				{
+					f.Ribbon.AdjustLayout();
+					Click(f.Ribbon, Center(f.Main.Bounds));
+					Assert.True(backstage.Visible);
+					Assert.True(GlobalSettings.IsBackStageMode);
+					Assert.False(f.Ribbon.BackstageCloseButton.Hidden);
+					Click(f.Ribbon, Center(f.Ribbon.BackstageCloseButton.Bounds));
+					Assert.False(backstage.Visible);
+					Assert.False(GlobalSettings.IsBackStageMode);
+				}
+				finally
+				{
+					VisualManager.SetDefaultManager(VisualStyle.Default);
+				}
+			}
+		}
+
+		// Job 5: Alt starts key tips; a category's key tip selects it and a button's runs it.
+		[Fact]
+		public void KeyTipsSelectCategoryAndRunCommand()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				f.Find(101).KeyTip = "V";
+				KeyTipManager keys = f.Ribbon.KeyTipManager;
+				f.Form.Activate();
+				Pump();
+				Key(keys, f.Form, 0x0105, Keys.Menu);
+				Assert.True(keys.KeyTipMode);
+				Key(keys, f.Form, 0x0100, Keys.N);
+				Assert.Same(f.Insert, f.Ribbon.ActiveCategory);
+				Key(keys, f.Form, 0x0105, Keys.Menu);
+				Key(keys, f.Form, 0x0105, Keys.Menu);
+				Key(keys, f.Form, 0x0100, Keys.H);
+				Assert.Same(f.Home, f.Ribbon.ActiveCategory);
+				Key(keys, f.Form, 0x0100, Keys.V);
+				Assert.Equal(new[] { 101 }, f.Executed);
+				Assert.False(keys.KeyTipMode);
+			}
+		}
+
+		// Job 5: the mini toolbar shows the ribbon's commands over a point and runs them; the
+		// options dialog shows the customize page; the status bar keeps extended panes right.
+		[Fact]
+		public void MiniToolbarOptionsDialogAndStatusBar()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				RibbonMiniToolbar mini = new RibbonMiniToolbar();
+				mini.Ribbon = f.Ribbon;
+				mini.Items.Add(new MiniToolbarButtonState(111, false, -1));
+				mini.Items.Add(new MiniToolbarButtonState(999, false, -1));
+				PopupMenuBar bar = mini.ShowPopupMenu(f.Form.PointToScreen(new Point(200, 250)));
+				Assert.IsType<MiniToolbarPopupBar>(bar);
+				Assert.Same(bar, Toolbar.m_currentMiniToolbar);
+				Assert.Equal(1, bar.ItemCollection.Count);
+				Click(bar, Center(((ToolbarButton)bar.ItemCollection[0]).Bounds));
+				Assert.Equal(new[] { 111 }, f.Executed);
+				bar.Close(false);
+				Assert.Null(Toolbar.m_currentMiniToolbar);
+
+				using (RibbonOptionsDialog dialog = new RibbonOptionsDialog())
+				{
+					RibbonCustomizeForm page = new RibbonCustomizeForm(f.Ribbon);
+					dialog.AddForm(page);
+					dialog.Show(f.Form);
+					Pump();
+					ListBox commands = dialog.Controls.OfType<Panel>().Single().Controls[0].Controls.OfType<ListBox>().First();
+					Assert.Contains("Paste", commands.Items.Cast<object>().Select(o => o.ToString()));
+					dialog.Close();
+					page.Dispose();
+				}
+
+				RibbonStatusBar status = new RibbonStatusBar();
+				RibbonStatusBarPane page1 = new RibbonStatusBarPane { Text = "Page 1" };
+				RibbonStatusBarPane zoom = new RibbonStatusBarPane { Text = "100%", IsExtendedElement = true };
+				status.ItemCollection.Add(zoom);
+				status.ItemCollection.Add(page1);
+				f.Form.Controls.Add(status);
+				Pump();
+				Assert.Equal(RibbonStatusBar.PaneSpacing, page1.Bounds.Left);
+				Assert.Equal(status.ClientSize.Width - RibbonStatusBar.PaneSpacing, zoom.Bounds.Right);
+			}
+		}
+
+		// Rule: a category's key tip holds at most two characters and is kept upper case.
+		[Fact]
+		public void CategoryKeyTipIsUpperCaseAndAtMostTwoCharacters()
+		{
+			CategoryPanel panel = new CategoryPanel();
+			panel.KeyTip = "ab";
+			Assert.Equal("AB", panel.KeyTip);
+			Assert.Throws<ArgumentOutOfRangeException>(() => panel.KeyTip = "abc");
+			Assert.Equal("AB", panel.KeyTip);
+		}
+	}
+}
