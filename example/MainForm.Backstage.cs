@@ -9,7 +9,8 @@ namespace FenvaVo.Example
     /// <summary>The backstage view (FenvaVo.Controls.BackstageView): Save and Close commands, an Info page of mini panels
     /// (a button beside text items) in a smart panel, a Recent page listing documents and places with pins, and an
     /// Options page holding a tab control of pages. The view is a command bar, and so licensed: the licence check
-    /// refuses it here, and its pages are then shown in a backstage tab control.</summary>
+    /// refuses it here, and its pages are then shown in a backstage tab control. The view draws its tabs in the
+    /// Office 2010 and later visual styles.</summary>
     public partial class MainForm
     {
         void AddBackstage(Control parent)
@@ -17,37 +18,8 @@ namespace FenvaVo.Example
             Label status = new Label { Dock = DockStyle.Bottom, Height = 40 };
             status.Text = "Click a tab, a button or a recent document; the pin moves a document to the top.";
             parent.Controls.Add(status);
-
             BackstageTabPanel info = new BackstageTabPanel();
-            BackstageSmartPanel smart = new BackstageSmartPanel();
-            info.AddLeftTopPane(smart);
-            BackstageMiniPanel protect = new BackstageMiniPanel { Title = "Permissions", ShowTitle = true };
-            BackstageButton protectButton = new BackstageButton { Text = "Protect Document", ID = 2001 };
-            protectButton.ExecuteCommand += delegate(object sender, BackstageItemClickEventArgs e) { status.Text = "Button: " + e.Text; };
-            protect.AddButton(protectButton);
-            protect.AddTextItem(new BackstageTextItem("Control what types of changes people can make to this document.") { IsBullet = false });
-            BackstageMiniPanel prepare = new BackstageMiniPanel { Title = "Prepare for Sharing", ShowTitle = true };
-            prepare.AddTextItem(new BackstageTextItem("Document properties and author's name"));
-            prepare.AddTextItem(new BackstageTextItem("Content that people with disabilities find difficult to read"));
-            smart.AddMiniPanel(protect);
-            smart.AddMiniPanel(prepare);
-
             BackstageTabPanel options = new BackstageTabPanel();
-            BackstageTabControl optionTabs = new BackstageTabControl();
-            options.AddLeftTopPane(optionTabs);
-            string[] optionPages = { "General", "Display", "Proofing" };
-            foreach (string text in optionPages)
-            {
-                BackstageTabPanel page = new BackstageTabPanel();
-                BackstageControlPanel pane = new BackstageControlPanel();
-                pane.Controls.Add(new Label { Text = text + " options", AutoSize = true, Location = new Point(10, 10) });
-                page.AddLeftTopPane(pane);
-                optionTabs.AddTab(new BackstageTabButton { Text = text, SubPanel = page });
-            }
-            optionTabs.SelectedElement = (BackstageTabButton)optionTabs.ItemCollection[0];
-            // The tab control lays out its pages when asked: once it has a window, and whenever it is resized.
-            optionTabs.HandleCreated += delegate { optionTabs.AdjustLayout(); };
-            optionTabs.SizeChanged += delegate { optionTabs.AdjustLayout(); };
 
             // The view is made once the form shows, so that a refusal of its licence can be shown on the page.
             Shown += delegate
@@ -92,10 +64,48 @@ namespace FenvaVo.Example
                     pages.AddTab(new BackstageTabButton { Text = "Info", SubPanel = info });
                     pages.AddTab(new BackstageTabButton { Text = "Options", SubPanel = options });
                     pages.SelectedElement = (BackstageTabButton)pages.ItemCollection[0];
-                    pages.HandleCreated += delegate { pages.AdjustLayout(); };
-                    pages.SizeChanged += delegate { pages.AdjustLayout(); };
+                    LayOutTabs(pages);
                 }
+                // The pages are filled once they stand in the view (or the tab control).
+                FillBackstagePages(info, options, status);
             };
+        }
+
+        static void FillBackstagePages(BackstageTabPanel info, BackstageTabPanel options, Label status)
+        {
+            BackstageSmartPanel smart = new BackstageSmartPanel();
+            info.AddLeftTopPane(smart);
+            BackstageMiniPanel protect = new BackstageMiniPanel { Title = "Permissions", ShowTitle = true };
+            BackstageButton protectButton = new BackstageButton { Text = "Protect Document", ID = 2001 };
+            protectButton.ExecuteCommand += delegate(object sender, BackstageItemClickEventArgs e) { status.Text = "Button: " + e.Text; };
+            protect.AddButton(protectButton);
+            protect.AddTextItem(new BackstageTextItem("Control what types of changes people can make to this document.") { IsBullet = false });
+            BackstageMiniPanel prepare = new BackstageMiniPanel { Title = "Prepare for Sharing", ShowTitle = true };
+            prepare.AddTextItem(new BackstageTextItem("Document properties and author's name"));
+            prepare.AddTextItem(new BackstageTextItem("Content that people with disabilities find difficult to read"));
+            smart.AddMiniPanel(protect);
+            smart.AddMiniPanel(prepare);
+
+            BackstageTabControl optionTabs = new BackstageTabControl();
+            options.AddLeftTopPane(optionTabs);
+            foreach (string text in new[] { "General", "Display", "Proofing" })
+            {
+                BackstageTabPanel page = new BackstageTabPanel();
+                optionTabs.AddTab(new BackstageTabButton { Text = text, SubPanel = page });
+                BackstageControlPanel pane = new BackstageControlPanel();
+                page.AddLeftTopPane(pane);
+                pane.Controls.Add(new Label { Text = text + " options", AutoSize = true, Location = new Point(10, 10) });
+            }
+            optionTabs.SelectedElement = (BackstageTabButton)optionTabs.ItemCollection[0];
+            LayOutTabs(optionTabs);
+        }
+
+        // A tab control lays out its pages when asked: now, once it has a window, and whenever it is resized.
+        static void LayOutTabs(BackstageTabControl tabs)
+        {
+            tabs.HandleCreated += delegate { tabs.AdjustLayout(); };
+            tabs.SizeChanged += delegate { tabs.AdjustLayout(); };
+            tabs.AdjustLayout();
         }
     }
 }

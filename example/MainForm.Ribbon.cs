@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using FenvaVo.ControlBars;
@@ -13,8 +14,18 @@ namespace FenvaVo.Example
     {
         void AddRibbon(Form form)
         {
-            CommandBarManager manager = new CommandBarManager(form);
-            RibbonControl ribbon = new RibbonControl();
+            CommandBarManager manager = LayoutController.GetInstance().GetCommandBarMananger(form) as CommandBarManager ?? new CommandBarManager(form);
+            RibbonControl ribbon;
+            try
+            {
+                ribbon = new RibbonControl();
+            }
+            catch (Exception ex)
+            {
+                // The licence check refuses the ribbon (its command bar's tooltip is licensed): say so on a page.
+                Page("Ribbon").Controls.Add(new Label { Text = "RibbonControl: " + ex.Message, AutoSize = true, Location = new Point(8, 8) });
+                return;
+            }
             ribbon.ParentCommandBarManager = manager;
 
             MainRibbonButton main = new MainRibbonButton();

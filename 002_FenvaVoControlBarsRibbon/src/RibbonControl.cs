@@ -894,7 +894,13 @@ namespace FenvaVo.ControlBars.Ribbon
 			Form form = FindForm();
 			if (form != null && !string.IsNullOrEmpty(form.Text))
 			{
-				int left = m_qatAboveRibbon ? m_qat.Bounds.Right + 8 : 8;
+				// The title stands right of the quick access toolbar and the contextual group captions.
+				int left = m_qatAboveRibbon ? m_qat.Bounds.Right : 0;
+				for (int i = 0; i < m_contextGroups.Count; i++)
+				{
+					left = Math.Max(left, GetContextGroupRect((RibbonContextCategoryGroup)m_contextGroups[i]).Right);
+				}
+				left += 8;
 				NcPaintDef def = new NcPaintDef(grph, new Rectangle(left, m_rectCaption.Top, Math.Max(0, m_rectCaption.Width - left), m_rectCaption.Height), this);
 				def.CaptionText = form.Text;
 				def.Active = m_active;

@@ -98,7 +98,11 @@ namespace FenvaVo.ControlBars.Ribbon
       protected override void OnMouseUp( MouseEventArgs e )
       {
          RouteMouseUp( e );
-         base.OnMouseUp( e );
+         // A command run by the hosted panel closes (and disposes) the popup.
+         if( !IsDisposed )
+         {
+            base.OnMouseUp( e );
+         }
       }
       
       public override bool PreFilterMessage( ref Message m )

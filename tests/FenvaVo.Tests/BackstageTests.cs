@@ -81,6 +81,8 @@ namespace FenvaVo.Tests
 			return new BackstageTabItem { Text = text, SubPanel = new BackstageTabPanel() };
 		}
 
+		// Job 1: a tab click shows its page; a command click raises the command and closes the
+		// backstage through the ribbon.
 		[Fact]
 		public void Tab_click_shows_its_page_and_command_click_runs_and_closes()
 		{

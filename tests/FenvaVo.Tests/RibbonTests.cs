@@ -22,18 +22,21 @@ namespace FenvaVo.Tests
 		{
 			public readonly Form Form;
 			public readonly CommandBarManager Manager;
-			public readonly RibbonControl Ribbon = new RibbonControl();
+			public readonly RibbonControl Ribbon;
 			public readonly MainRibbonButton Main = new MainRibbonButton();
-			public readonly CategoryPanel Home = new CategoryPanel { Text = "Home" };
-			public readonly CategoryPanel Insert = new CategoryPanel { Text = "Insert" };
-			public readonly CategoryPanel Format = new CategoryPanel { Text = "Format" };
+			public readonly CategoryPanel Home, Insert, Format;
 			public readonly RibbonContextCategoryGroup Tools = new RibbonContextCategoryGroup { Text = "Picture Tools", Color = RibbonContextCategoryColor.Orange };
 			public readonly List<int> Executed = new List<int>();
 			public CategoryItem Clipboard, Font, Paragraph;
 
 			public RibbonForm()
 			{
+				// The bars' tooltips are licensed: the grant comes before any bar is made.
 				TestLicense.Grant();
+				Ribbon = new RibbonControl();
+				Home = new CategoryPanel { Text = "Home" };
+				Insert = new CategoryPanel { Text = "Insert" };
+				Format = new CategoryPanel { Text = "Format" };
 				Form = new Form { ClientSize = new Size(900, 500), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) };
 				Manager = new CommandBarManager(Form);
 				Ribbon.ParentCommandBarManager = Manager;
