@@ -17,10 +17,7 @@ namespace FenvaVo.Example
 
         void AddControlsShared(Control parent)
         {
-            GroupBox box = new GroupBox();
-            box.Text = "FenvaVo.Controls.Shared";
-            box.Bounds = new Rectangle(8, 8, 480, 420);
-            parent.Controls.Add(box);
+            GroupBox box = AddGroup(parent, "FenvaVo.Controls.Shared", new Rectangle(8, 8, 480, 420));
 
             m_sharedStatus = new Label();
             m_sharedStatus.Bounds = new Rectangle(8, 392, 464, 20);
@@ -45,14 +42,7 @@ namespace FenvaVo.Example
             CommandPanel panel = new CommandPanel();
             panel.Bounds = new Rectangle(8, 48, 220, 34);
             panel.ObjectAreaPadding = new Padding(4);
-            IMAGES_IDS[] images = { IMAGES_IDS.IdArrowLeft, IMAGES_IDS.IdArrowRight, IMAGES_IDS.ImageMdiClose };
-            for (int i = 0; i < images.Length; i++)
-            {
-                CommandButton button = new CommandButton();
-                button.ID = i + 1;
-                button.InternalImageID = images[i];
-                panel.ItemCollection.Add(button);
-            }
+            AddArrowButtons(panel);
             OtherButton other = new OtherButton();
             other.ID = 10;
             other.Text = "Other";

@@ -16,10 +16,7 @@ namespace FenvaVo.Example
 
         void AddGrid(Control parent)
         {
-            GroupBox box = new GroupBox();
-            box.Text = "FenvaVo.Controls.Grid";
-            box.Bounds = new Rectangle(8, 8, 984, 256);
-            parent.Controls.Add(box);
+            GroupBox box = AddGroup(parent, "FenvaVo.Controls.Grid", new Rectangle(8, 8, 984, 256));
 
             TabControl tabs = new TabControl();
             tabs.Bounds = new Rectangle(8, 18, 820, 210);

@@ -13,10 +13,7 @@ namespace FenvaVo.Example
     {
         void AddPropertyList(Control parent)
         {
-            GroupBox box = new GroupBox();
-            box.Text = "FenvaVo.Controls.PropertyList";
-            box.Bounds = new Rectangle(8, 8, 268, 420);
-            parent.Controls.Add(box);
+            GroupBox box = AddGroup(parent, "FenvaVo.Controls.PropertyList", new Rectangle(8, 8, 268, 420));
 
             Label status = new Label();
             status.Bounds = new Rectangle(8, 392, 252, 20);

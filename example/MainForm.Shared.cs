@@ -12,10 +12,7 @@ namespace FenvaVo.Example
     {
         void AddSharedStyles(Control parent)
         {
-            GroupBox box = new GroupBox();
-            box.Text = "FenvaVo.Shared visual styles";
-            box.Bounds = new Rectangle(8, 8, 240, 256);
-            parent.Controls.Add(box);
+            GroupBox box = AddGroup(parent, "FenvaVo.Shared visual styles", new Rectangle(8, 8, 240, 256));
 
             VisualStyle[] styles = { VisualStyle.Office2007_Luna, VisualStyle.VisualStudio2013_Dark };
             string[] names = { "Office 2007 Luna", "Visual Studio 2013 Dark" };
@@ -30,16 +27,22 @@ namespace FenvaVo.Example
                 panel.VisualStyle = styles[s];
                 panel.Bounds = new Rectangle(8, 40 + s * 110, 224, 80);
                 panel.ObjectAreaPadding = new Padding(6);
-                IMAGES_IDS[] images = { IMAGES_IDS.IdArrowLeft, IMAGES_IDS.IdArrowRight, IMAGES_IDS.ImageMdiClose };
-                for (int i = 0; i < images.Length; i++)
-                {
-                    CommandButton button = new CommandButton();
-                    button.ID = i + 1;
-                    button.InternalImageID = images[i];
-                    panel.ItemCollection.Add(button);
-                }
+                AddArrowButtons(panel);
                 box.Controls.Add(panel);
                 panel.AdjustLayout();
+            }
+        }
+
+        /// <summary>Adds command buttons with IDs 1 to 3 showing the left and right arrows and the close cross.</summary>
+        static void AddArrowButtons(CommandPanel panel)
+        {
+            IMAGES_IDS[] images = { IMAGES_IDS.IdArrowLeft, IMAGES_IDS.IdArrowRight, IMAGES_IDS.ImageMdiClose };
+            for (int i = 0; i < images.Length; i++)
+            {
+                CommandButton button = new CommandButton();
+                button.ID = i + 1;
+                button.InternalImageID = images[i];
+                panel.ItemCollection.Add(button);
             }
         }
     }

@@ -14,10 +14,7 @@ namespace FenvaVo.Example
     {
         void AddTabStrip(Control parent)
         {
-            GroupBox box = new GroupBox();
-            box.Text = "FenvaVo.Controls.TabStrip";
-            box.Bounds = new Rectangle(8, 8, 268, 420);
-            parent.Controls.Add(box);
+            GroupBox box = AddGroup(parent, "FenvaVo.Controls.TabStrip", new Rectangle(8, 8, 268, 420));
 
             Label status = new Label();
             status.Bounds = new Rectangle(8, 352, 252, 60);

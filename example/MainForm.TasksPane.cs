@@ -13,10 +13,7 @@ namespace FenvaVo.Example
     {
         void AddTasksPane(Control parent)
         {
-            GroupBox box = new GroupBox();
-            box.Text = "FenvaVo.Controls.TasksPane";
-            box.Bounds = new Rectangle(8, 8, 240, 420);
-            parent.Controls.Add(box);
+            GroupBox box = AddGroup(parent, "FenvaVo.Controls.TasksPane", new Rectangle(8, 8, 240, 420));
 
             Label status = new Label();
             status.Bounds = new Rectangle(8, 352, 224, 60);

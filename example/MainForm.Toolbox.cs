@@ -13,10 +13,7 @@ namespace FenvaVo.Example
     {
         void AddToolbox(Control parent)
         {
-            GroupBox box = new GroupBox();
-            box.Text = "FenvaVo.Controls.Toolbox";
-            box.Bounds = new Rectangle(8, 8, 220, 420);
-            parent.Controls.Add(box);
+            GroupBox box = AddGroup(parent, "FenvaVo.Controls.Toolbox", new Rectangle(8, 8, 220, 420));
 
             Label status = new Label();
             status.Bounds = new Rectangle(8, 352, 204, 60);

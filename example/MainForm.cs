@@ -34,5 +34,15 @@ namespace FenvaVo.Example
             m_parts.TabPages.Add(page);
             return page;
         }
+
+        /// <summary>A group box of one part's controls on a page.</summary>
+        static GroupBox AddGroup(Control parent, string text, Rectangle bounds)
+        {
+            GroupBox box = new GroupBox();
+            box.Text = text;
+            box.Bounds = bounds;
+            parent.Controls.Add(box);
+            return box;
+        }
     }
 }

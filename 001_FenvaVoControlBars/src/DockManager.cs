@@ -1468,17 +1468,7 @@ namespace FenvaVo.ControlBars
 				{
 					continue;
 				}
-				ArrayList panes = frame.Panes;
-				for (int j = 0; j < panes.Count; j++)
-				{
-					DockingPane pane = (DockingPane)panes[j];
-					if (pane != exclude && pane.Visible && pane.Parent != null
-						&& pane.Parent.RectangleToScreen(pane.Bounds).Contains(screenPoint))
-					{
-						return pane;
-					}
-				}
-				return frame;
+				return PaneFromPoint(frame.Panes, screenPoint, exclude) ?? (Control)frame;
 			}
 			for (int i = 0; i < m_sites.Count; i++)
 			{
@@ -1487,15 +1477,27 @@ namespace FenvaVo.ControlBars
 				{
 					continue;
 				}
-				ArrayList panes = site.Panes;
-				for (int j = 0; j < panes.Count; j++)
+				DockingPane pane = PaneFromPoint(site.Panes, screenPoint, exclude);
+				if (pane != null)
 				{
-					DockingPane pane = (DockingPane)panes[j];
-					if (pane != exclude && pane.Visible && pane.Parent != null
-						&& pane.Parent.RectangleToScreen(pane.Bounds).Contains(screenPoint))
-					{
-						return pane;
-					}
+					return pane;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Gets the visible pane of the list under a screen point, leaving out exclude.
+		/// </summary>
+		private static DockingPane PaneFromPoint(ArrayList panes, Point screenPoint, Control exclude)
+		{
+			for (int i = 0; i < panes.Count; i++)
+			{
+				DockingPane pane = (DockingPane)panes[i];
+				if (pane != exclude && pane.Visible && pane.Parent != null
+					&& pane.Parent.RectangleToScreen(pane.Bounds).Contains(screenPoint))
+				{
+					return pane;
 				}
 			}
 			return null;
@@ -1744,13 +1746,7 @@ namespace FenvaVo.ControlBars
 					object[] saved = (object[])state.Sites[i];
 					DockEdge edge = (DockEdge)saved[0];
 					DockingTable table = (DockingTable)saved[2];
-					if (table == null)
-					{
-						continue;
-					}
-					table.FixUpDockingInfo(this);
-					table.Normalize();
-					if (table.NumberOfVisibleObjects() == 0)
+					if (!FixUpSavedTable(table))
 					{
 						continue;
 					}
@@ -1771,13 +1767,7 @@ namespace FenvaVo.ControlBars
 				{
 					FloatingWindowState saved = (FloatingWindowState)state.Floating[i];
 					DockingTable table = saved.Layout;
-					if (table == null)
-					{
-						continue;
-					}
-					table.FixUpDockingInfo(this);
-					table.Normalize();
-					if (table.NumberOfVisibleObjects() == 0)
+					if (!FixUpSavedTable(table))
 					{
 						continue;
 					}
@@ -1874,6 +1864,20 @@ namespace FenvaVo.ControlBars
 			{
 				throw new SerializationException("The saved docking state does not match the panes of the form.");
 			}
+		}
+
+		/// <summary>
+		/// Joins a table read by LoadState to the live panes; tells whether it has any to show.
+		/// </summary>
+		private bool FixUpSavedTable(DockingTable table)
+		{
+			if (table == null)
+			{
+				return false;
+			}
+			table.FixUpDockingInfo(this);
+			table.Normalize();
+			return table.NumberOfVisibleObjects() > 0;
 		}
 
 		public void LoadState(string fileName)

@@ -484,8 +484,7 @@ namespace FenvaVo.ControlBars
 				{
 					return Rectangle.Empty;
 				}
-				Size size = CaptionButtonSize;
-				return new Rectangle(caption.Right - size.Width - 2, caption.Top + (caption.Height - size.Height) / 2, size.Width, size.Height);
+				return CaptionButtonRect(caption, caption.Right - 2);
 			}
 		}
 
@@ -498,14 +497,22 @@ namespace FenvaVo.ControlBars
 				{
 					return Rectangle.Empty;
 				}
-				Size size = CaptionButtonSize;
 				int right = caption.Right - 2;
 				if (HasCloseButton)
 				{
-					right -= size.Width + 1;
+					right -= CaptionButtonSize.Width + 1;
 				}
-				return new Rectangle(right - size.Width, caption.Top + (caption.Height - size.Height) / 2, size.Width, size.Height);
+				return CaptionButtonRect(caption, right);
 			}
+		}
+
+		/// <summary>
+		/// Gets a caption button ending at right, centred in the caption's height.
+		/// </summary>
+		private Rectangle CaptionButtonRect(Rectangle caption, int right)
+		{
+			Size size = CaptionButtonSize;
+			return new Rectangle(right - size.Width, caption.Top + (caption.Height - size.Height) / 2, size.Width, size.Height);
 		}
 
 		/// <summary>
@@ -890,19 +897,21 @@ namespace FenvaVo.ControlBars
 		protected override void OnEnter(EventArgs e)
 		{
 			base.OnEnter(e);
-			m_active = true;
-			Invalidate(CaptionRectangle);
-			DockingPane layoutPane = LayoutPane;
-			if (layoutPane != this)
-			{
-				layoutPane.Invalidate(layoutPane.CaptionRectangle);
-			}
+			SetActive(true);
 		}
 
 		protected override void OnLeave(EventArgs e)
 		{
 			base.OnLeave(e);
-			m_active = false;
+			SetActive(false);
+		}
+
+		/// <summary>
+		/// Marks the pane active or not and redraws its caption (and its tab group holder's).
+		/// </summary>
+		private void SetActive(bool active)
+		{
+			m_active = active;
 			Invalidate(CaptionRectangle);
 			DockingPane layoutPane = LayoutPane;
 			if (layoutPane != this)
@@ -958,26 +967,28 @@ namespace FenvaVo.ControlBars
 
 			if (!close.IsEmpty)
 			{
-				DrawButtonDef closeDef = new DrawButtonDef(g, close, this);
-				closeDef.ImageID = IMAGES_IDS.NoImage;
-				closeDef.Highlighted = m_hotButton == CloseButton;
-				closeDef.Pressed = m_pressedButton == CloseButton && m_hotButton == CloseButton;
-				closeDef.ParentActive = active;
-				manager.OnFillButtonInterior(closeDef);
-				manager.OnDrawButtonBorder(closeDef);
+				DrawCaptionButton(manager, g, close, CloseButton, active);
 				DrawCross(g, close, def.TextColor);
 			}
 			if (!pin.IsEmpty)
 			{
-				DrawButtonDef pinDef = new DrawButtonDef(g, pin, this);
-				pinDef.ImageID = IMAGES_IDS.NoImage;
-				pinDef.Highlighted = m_hotButton == PinButton;
-				pinDef.Pressed = m_pressedButton == PinButton && m_hotButton == PinButton;
-				pinDef.ParentActive = active;
-				manager.OnFillButtonInterior(pinDef);
-				manager.OnDrawButtonBorder(pinDef);
+				DrawCaptionButton(manager, g, pin, PinButton, active);
 				DrawPin(g, pin, def.TextColor, m_state == DockingPaneState.AutoHide);
 			}
+		}
+
+		/// <summary>
+		/// Draws the face and border of a caption button, hot and pressed as the mouse is.
+		/// </summary>
+		private void DrawCaptionButton(VisualManager manager, Graphics g, Rectangle rect, HitTest button, bool active)
+		{
+			DrawButtonDef def = new DrawButtonDef(g, rect, this);
+			def.ImageID = IMAGES_IDS.NoImage;
+			def.Highlighted = m_hotButton == button;
+			def.Pressed = m_pressedButton == button && m_hotButton == button;
+			def.ParentActive = active;
+			manager.OnFillButtonInterior(def);
+			manager.OnDrawButtonBorder(def);
 		}
 
 		/// <summary>

@@ -232,6 +232,7 @@ namespace FenvaVo.ControlBars
 				}
 
 				Rectangle inner = form.ClientRectangle;
+				Rectangle bottomRight = form.ClientRectangle;
 				foreach (DockBar dockBar in dockBars)
 				{
 					if (!dockBar.Visible)
@@ -246,17 +247,6 @@ namespace FenvaVo.ControlBars
 						case DockEdge.Left:
 							inner.X = Math.Max(inner.X, dockBar.Right);
 							break;
-					}
-				}
-				Rectangle bottomRight = form.ClientRectangle;
-				foreach (DockBar dockBar in dockBars)
-				{
-					if (!dockBar.Visible)
-					{
-						continue;
-					}
-					switch (dockBar.DockEdge)
-					{
 						case DockEdge.Bottom:
 							bottomRight.Height = Math.Min(bottomRight.Height, dockBar.Top);
 							break;

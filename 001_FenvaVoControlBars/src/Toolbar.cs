@@ -1722,24 +1722,13 @@ namespace FenvaVo.ControlBars
 			{
 				case Keys.Left:
 				case Keys.Up:
-					if ((e.KeyCode == Keys.Left) == horz)
-					{
-						InitiatedByKeyboard = true;
-						HighlightNextButton(false, false);
-						e.Handled = true;
-					}
-					else if (HasPopup(m_highlightedButton))
-					{
-						ShowPopupMenu(m_highlightedButton, true, true);
-						e.Handled = true;
-					}
-					break;
 				case Keys.Right:
 				case Keys.Down:
-					if ((e.KeyCode == Keys.Right) == horz)
+					// An arrow along the bar moves the highlight; across it, it opens the popup.
+					if ((e.KeyCode == Keys.Left || e.KeyCode == Keys.Right) == horz)
 					{
 						InitiatedByKeyboard = true;
-						HighlightNextButton(true, false);
+						HighlightNextButton(e.KeyCode == Keys.Right || e.KeyCode == Keys.Down, false);
 						e.Handled = true;
 					}
 					else if (HasPopup(m_highlightedButton))

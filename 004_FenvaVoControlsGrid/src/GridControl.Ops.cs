@@ -497,32 +497,29 @@ namespace FenvaVo.Controls.Grid
 
 		public bool RaiseMouseDownEvent(Cell cell, MouseEventArgs e, ref MouseOverContentFlag flag)
 		{
-			GridCellMouseEventArgs args = new GridCellMouseEventArgs(cell, e.Button, e.Clicks, e.X, e.Y, e.Delta);
-			OnCellMouseDown(args);
-			flag = args.MouseOverContent;
-			return args.Handled;
+			return RaiseCellMouseEvent(OnCellMouseDown, cell, e, ref flag);
 		}
 
 		public bool RaiseMouseUpEvent(Cell cell, MouseEventArgs e, ref MouseOverContentFlag flag)
 		{
-			GridCellMouseEventArgs args = new GridCellMouseEventArgs(cell, e.Button, e.Clicks, e.X, e.Y, e.Delta);
-			OnCellMouseUp(args);
-			flag = args.MouseOverContent;
-			return args.Handled;
+			return RaiseCellMouseEvent(OnCellMouseUp, cell, e, ref flag);
 		}
 
 		public bool RaiseMouseMoveEvent(Cell cell, MouseEventArgs e, ref MouseOverContentFlag flag)
 		{
-			GridCellMouseEventArgs args = new GridCellMouseEventArgs(cell, e.Button, e.Clicks, e.X, e.Y, e.Delta);
-			OnCellMouseMove(args);
-			flag = args.MouseOverContent;
-			return args.Handled;
+			return RaiseCellMouseEvent(OnCellMouseMove, cell, e, ref flag);
 		}
 
 		public bool RaiseMouseDoubleClickEvent(Cell cell, MouseEventArgs e, ref MouseOverContentFlag flag)
 		{
+			return RaiseCellMouseEvent(OnCellMouseDoubleClick, cell, e, ref flag);
+		}
+
+		// Raises a cell mouse event; tells what the handlers found under the mouse and whether they handled it.
+		private static bool RaiseCellMouseEvent(Action<GridCellMouseEventArgs> raise, Cell cell, MouseEventArgs e, ref MouseOverContentFlag flag)
+		{
 			GridCellMouseEventArgs args = new GridCellMouseEventArgs(cell, e.Button, e.Clicks, e.X, e.Y, e.Delta);
-			OnCellMouseDoubleClick(args);
+			raise(args);
 			flag = args.MouseOverContent;
 			return args.Handled;
 		}

@@ -54,10 +54,10 @@ namespace FenvaVo.Tests
 			throw new InvalidOperationException("no " + part + " on the caption");
 		}
 
-		static void Click(Control control, Point client)
+		static void Click(Control control, Point client, MouseButtons button = MouseButtons.Left)
 		{
-			Mouse(control, "OnMouseDown", MouseButtons.Left, client);
-			Mouse(control, "OnMouseUp", MouseButtons.Left, client);
+			Mouse(control, "OnMouseDown", button, client);
+			Mouse(control, "OnMouseUp", button, client);
 			Pump();
 		}
 
@@ -85,6 +85,16 @@ namespace FenvaVo.Tests
 			Mouse(splitter, "OnMouseMove", MouseButtons.Left, to);
 			Mouse(splitter, "OnMouseUp", MouseButtons.Left, to);
 			Pump();
+		}
+
+		// The splitter between the panes of a site (the last one among its controls).
+		static SplitterControl SplitterBetween(DockingSite site)
+		{
+			SplitterControl between = null;
+			foreach (Control control in site.Controls)
+				if (control is SplitterControl)
+					between = (SplitterControl)control;
+			return between;
 		}
 
 		// The smart docking markers are shared windows; a test that showed them closes them.
@@ -247,10 +257,7 @@ namespace FenvaVo.Tests
 				Assert.Equal(width + 50, left.Width);
 				Assert.Equal(site.Right, site.Splitter.Left);
 
-				SplitterControl between = null;
-				foreach (Control control in site.Controls)
-					if (control is SplitterControl)
-						between = (SplitterControl)control;
+				SplitterControl between = SplitterBetween(site);
 				Assert.NotNull(between);
 				int leftHeight = left.Height, belowHeight = below.Height;
 				DragSplitter(between, 40);
@@ -277,10 +284,7 @@ namespace FenvaVo.Tests
 				DragSplitter(site.Splitter, -2000);
 				Assert.Equal(DockingSite.MinimumThickness, site.Width);
 
-				SplitterControl between = null;
-				foreach (Control control in site.Controls)
-					if (control is SplitterControl)
-						between = (SplitterControl)control;
+				SplitterControl between = SplitterBetween(site);
 				DragSplitter(between, 2000);
 				Assert.Equal(DockingTable.MinimumItemSize, below.Height);
 				DragSplitter(between, -2000);
@@ -505,9 +509,7 @@ namespace FenvaVo.Tests
 					e.Handled = true;
 				};
 				Point tab = Center(container.TabbedDocuments[1].TabItemRect);
-				Mouse(strip, "OnMouseDown", MouseButtons.Right, tab);
-				Mouse(strip, "OnMouseUp", MouseButtons.Right, tab);
-				Pump();
+				Click(strip, tab, MouseButtons.Right);
 				Assert.True(menu != null, "no MdiTabContextMenu");
 				Assert.Same(container, menu.Container);
 				Assert.Equal(strip.PointToScreen(tab), menu.Location);
@@ -518,10 +520,7 @@ namespace FenvaVo.Tests
 				ArrayList events = new ArrayList();
 				container.MdiTabClosing += delegate(object sender, MdiTabCloseEventArgs e) { events.Add("closing " + e.TabItem.Label); };
 				container.MdiTabClosed += delegate(object sender, MdiTabCloseEventArgs e) { events.Add("closed " + e.TabItem.Label); };
-				Point close = Center(container.TabbedDocuments[2].CloseButton.Bounds);
-				Mouse(strip, "OnMouseDown", MouseButtons.Left, close);
-				Mouse(strip, "OnMouseUp", MouseButtons.Left, close);
-				Pump();
+				Click(strip, Center(container.TabbedDocuments[2].CloseButton.Bounds));
 				Assert.Equal(new[] { "closing Doc2", "closed Doc2" }, events.ToArray());
 			}
 			finally

@@ -962,19 +962,31 @@ namespace FenvaVo.ControlBars.Design
 				return;
 			}
 			IComponentChangeService changes = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
-			PropertyDescriptor panels = TypeDescriptor.GetProperties(bar)["Panels"];
-			DesignerTransaction transaction = host.CreateTransaction("Add Pane");
+			AddComponent(host, changes, bar, "Panels", typeof(StatusBarPaneInfo), "Add Pane",
+				delegate(IComponent pane) { bar.Panels.Add(pane as StatusBarPaneInfo); });
+			bar.Invalidate();
+		}
+
+		/// <summary>
+		/// Creates a component of the type in a designer transaction and hands it to add, between
+		/// the change notifications of the owner's property.
+		/// </summary>
+		internal static void AddComponent(IDesignerHost host, IComponentChangeService changes, object owner, string property,
+			Type type, string description, Action<IComponent> add)
+		{
+			PropertyDescriptor descriptor = TypeDescriptor.GetProperties(owner)[property];
+			DesignerTransaction transaction = host.CreateTransaction(description);
 			try
 			{
-				StatusBarPaneInfo pane = host.CreateComponent(typeof(StatusBarPaneInfo)) as StatusBarPaneInfo;
+				IComponent component = host.CreateComponent(type);
 				if (changes != null)
 				{
-					changes.OnComponentChanging(bar, panels);
+					changes.OnComponentChanging(owner, descriptor);
 				}
-				bar.Panels.Add(pane);
+				add(component);
 				if (changes != null)
 				{
-					changes.OnComponentChanged(bar, panels, null, null);
+					changes.OnComponentChanged(owner, descriptor, null, null);
 				}
 				transaction.Commit();
 			}
@@ -985,7 +997,6 @@ namespace FenvaVo.ControlBars.Design
 					transaction.Cancel();
 				}
 			}
-			bar.Invalidate();
 		}
 	}
 
@@ -1013,30 +1024,13 @@ namespace FenvaVo.ControlBars.Design
 				return;
 			}
 			IComponentChangeService changes = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
-			PropertyDescriptor items = TypeDescriptor.GetProperties(group)["Items"];
-			DesignerTransaction transaction = host.CreateTransaction("Add Button");
-			try
-			{
-				ToolbarButton button = host.CreateComponent(typeof(ToolbarButton)) as ToolbarButton;
-				if (changes != null)
+			DORVANEXStatusBarDesigner.AddComponent(host, changes, group, "Items", typeof(ToolbarButton), "Add Button",
+				delegate(IComponent component)
 				{
-					changes.OnComponentChanging(group, items);
-				}
-				button.CmdBarManager = group.CmdBarManager;
-				group.Items.Add(button);
-				if (changes != null)
-				{
-					changes.OnComponentChanged(group, items, null, null);
-				}
-				transaction.Commit();
-			}
-			finally
-			{
-				if (!transaction.Committed && !transaction.Canceled)
-				{
-					transaction.Cancel();
-				}
-			}
+					ToolbarButton button = component as ToolbarButton;
+					button.CmdBarManager = group.CmdBarManager;
+					group.Items.Add(button);
+				});
 		}
 	}
 
@@ -1142,23 +1136,33 @@ namespace FenvaVo.ControlBars.Design
 			{
 				return value;
 			}
-			using (Form form = new Form())
+			Form form = new Form();
+			form.Text = "Command " + entry.CommandText;
+			form.FormBorderStyle = FormBorderStyle.SizableToolWindow;
+			form.StartPosition = FormStartPosition.CenterScreen;
+			form.ShowInTaskbar = false;
+			form.Size = new Size(360, 480);
+			PropertyGrid grid = new PropertyGrid();
+			grid.Dock = DockStyle.Fill;
+			grid.SelectedObject = entry;
+			Button ok = new Button();
+			ok.Text = "OK";
+			ok.DialogResult = DialogResult.OK;
+			ok.Dock = DockStyle.Bottom;
+			form.Controls.Add(grid);
+			form.Controls.Add(ok);
+			form.AcceptButton = ok;
+			return ShowModal(context, provider, form, value);
+		}
+
+		/// <summary>
+		/// Shows an editor's form through the designer's editor service (or on its own), disposes
+		/// it and tells the designer the component changed.
+		/// </summary>
+		internal static object ShowModal(ITypeDescriptorContext context, IServiceProvider provider, Form form, object value)
+		{
+			using (form)
 			{
-				form.Text = "Command " + entry.CommandText;
-				form.FormBorderStyle = FormBorderStyle.SizableToolWindow;
-				form.StartPosition = FormStartPosition.CenterScreen;
-				form.ShowInTaskbar = false;
-				form.Size = new Size(360, 480);
-				PropertyGrid grid = new PropertyGrid();
-				grid.Dock = DockStyle.Fill;
-				grid.SelectedObject = entry;
-				Button ok = new Button();
-				ok.Text = "OK";
-				ok.DialogResult = DialogResult.OK;
-				ok.Dock = DockStyle.Bottom;
-				form.Controls.Add(grid);
-				form.Controls.Add(ok);
-				form.AcceptButton = ok;
 				IWindowsFormsEditorService service = provider == null ? null : provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
 				if (service != null)
 				{
@@ -1203,23 +1207,7 @@ namespace FenvaVo.ControlBars.Design
 			{
 				return value;
 			}
-			using (form)
-			{
-				IWindowsFormsEditorService service = provider == null ? null : provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
-				if (service != null)
-				{
-					service.ShowDialog(form);
-				}
-				else
-				{
-					form.ShowDialog();
-				}
-			}
-			if (context != null)
-			{
-				context.OnComponentChanged();
-			}
-			return value;
+			return DORVANEXCommandEntryEditor.ShowModal(context, provider, form, value);
 		}
 	}
 
