@@ -106,7 +106,7 @@ namespace FenvaVo.Example
                     alert.Caption = "FenvaVo";
                     alert.Message = "A desktop alert";
                     alert.AnimationType = ANIMATION_TYPE.SLIDE;
-                    alert.CanAutoClose = true;
+                    alert.IsAutoClose = true;
                     alert.DesktopAlertVisibilityChanged += delegate { m_sharedStatus.Text = "Alert visible: " + alert.IsAlertControlVisible; };
                     alert.ShowPopupAlert();
                 }

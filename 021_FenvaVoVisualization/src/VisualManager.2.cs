@@ -13,12 +13,14 @@ namespace FenvaVo.Visualization
 	public partial class VisualManager
 	{
 		/// <summary>
-		/// Creates the manager with its own visual data and design-time colours.
+		/// Creates the manager with its own visual data, loaded with the system fonts and colours, and design-time colours.
 		/// </summary>
 		public VisualManager()
 		{
 			m_visualData = new GlobalVisualData();
 			m_designData = new DesignTimeDef();
+			m_visualData.UpdateFonts();
+			m_visualData.UpdateSysColors();
 		}
 
 		/// <summary>

@@ -126,6 +126,15 @@ namespace FenvaVo.Tests
 				Assert.True(fills.Add(Fill(VisualManager.CreateTemporary(style)).ToArgb()), style.ToString());
 		}
 
+		// Every style value, the ones that the base manager paints among them (Custom, ShadesOfBlue, ...),
+		// fills a bar with an opaque background.
+		[Fact]
+		public void EveryStyleValuePaintsThroughItsTemporaryManager()
+		{
+			foreach (VisualStyle style in Enum.GetValues(typeof(VisualStyle)))
+				Assert.True(Fill(VisualManager.CreateTemporary(style)).A == 255, style.ToString());
+		}
+
 		// CreateTemporary keeps one manager per style apart from the current one.
 		[Fact]
 		public void TemporaryManagerIsCachedPerStyleAndLeavesTheCurrentOne()
