@@ -20,7 +20,7 @@ namespace FenvaVo.Silverlight.Gauges
         internal Polygon _geometry = new Polygon();
         internal Polygon _geometryShadow;
         internal bool _isTracking;
-        internal bool _isInteractive;
+        public bool _isInteractive;
 
         protected Scale _scale;
         protected double _length;

@@ -32,7 +32,7 @@ namespace FenvaVo.Silverlight.Planner
         /// <summary>
         /// Модальное окно с раскладкой справа налево.
         /// </summary>
-        WindowRTL,
+        WindowRTL = 2,
         /// <summary>
         /// Всплывающее окно (то же, что Modeless).
         /// </summary>
