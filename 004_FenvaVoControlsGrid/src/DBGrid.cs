@@ -31,6 +31,12 @@ namespace FenvaVo.Controls.Grid
 		private string m_dataMember = "";
 
 		/// <summary>
+		/// True while the grid writes a cell back to its DataRow, which the data connection then
+		/// does not reload.
+		/// </summary>
+		internal bool WritingBack { get; private set; }
+
+		/// <summary>
 		/// Gets or Sets the Data Source
 		/// </summary>
 		[
@@ -181,6 +187,10 @@ namespace FenvaVo.Controls.Grid
                 // Column events stay off during the bulk rebuild, and the finally block turns them
                 // back on even when a column fails to bind.
                 ColumnCollection.DisableEvents = true;
+                if (clearFirst)
+                {
+                    ColumnCollection.Clear();
+                }
 
                 if (this.DesignMode)
                 {
@@ -251,7 +261,8 @@ namespace FenvaVo.Controls.Grid
                     {
                         // add this data row to our collection:
                         DataRow dataRow = curRow.Current as DataRow;
-                        if (dataRow != null)
+                        // A row deleted from the table stays in it, unreadable, until its changes are accepted.
+                        if (dataRow != null && dataRow.RowState != DataRowState.Deleted)
                         {
                             GridDataRow gridDataRow = new GridDataRow(dataRow);
                             gridDataRow.AutoFitContent = false;
@@ -331,6 +342,7 @@ namespace FenvaVo.Controls.Grid
 							e.Row.DataBoundRow = dataRow;
 							// The row is linked and added to the table before the flag is cleared,
 							// and a fresh append row then takes its place at the end.
+							WritingBack = true;
 							dv.Table.Rows.Add(dataRow);
 							e.Row.IsNewRow = false;
 							AddNewRow();
@@ -338,6 +350,10 @@ namespace FenvaVo.Controls.Grid
 						catch (Exception ex)
 						{
 							throw ex;
+						}
+						finally
+						{
+							WritingBack = false;
 						}
 					}
 					else
@@ -350,7 +366,15 @@ namespace FenvaVo.Controls.Grid
 				// on the grid column's position.
 				if ( dc.Ordinal != -1 && dataRow != null )
 				{
-					dataRow[dc.Ordinal] = e.DataItem.ItemData;
+					try
+					{
+						WritingBack = true;
+						dataRow[dc.Ordinal] = e.DataItem.ItemData;
+					}
+					finally
+					{
+						WritingBack = false;
+					}
 				}
 			}
 			base.OnUpdateItemData (e);

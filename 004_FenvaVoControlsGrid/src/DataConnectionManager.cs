@@ -6,7 +6,7 @@ namespace FenvaVo.Controls.Grid
 {
 	/// <summary>
 	/// Binds a DBGrid to its data source through a CurrencyManager and reloads the grid when
-	/// the source is set or reset.
+	/// the source is set, reset or its rows change.
 	/// </summary>
 	public class DataConnectionManager
 	{
@@ -77,6 +77,14 @@ namespace FenvaVo.Controls.Grid
 		{
 			if (e.ListChangedType == ListChangedType.Reset)
 				m_owner.RefreshColumnsAndRows();
+			// Rows added, changed or deleted in the list are reloaded, save for the owner's own
+			// write back of a cell.
+			else if (!m_owner.WritingBack && (e.ListChangedType == ListChangedType.ItemAdded ||
+				e.ListChangedType == ListChangedType.ItemChanged || e.ListChangedType == ListChangedType.ItemDeleted))
+			{
+				m_owner.RefreshRows();
+				m_owner.AdjustLayout();
+			}
 		}
 	}
 }

@@ -34,7 +34,13 @@ namespace FenvaVo.Controls.Grid
 
 		public override Control CreateEditControl()
 		{
-			return new DateTimePicker();
+			// The picker takes the data's format before TextCell gives it the cell's text, which
+			// Mono's picker parses against its own format.
+			DateTimePicker dateTimePicker = new DateTimePicker();
+			GridDateTimePickerData data = DataItem == null ? null : DataItem.ItemData as GridDateTimePickerData;
+			dateTimePicker.Format = data == null ? DateTimePickerFormat.Short : data.Format;
+			dateTimePicker.CustomFormat = data == null ? null : data.CustomFormat;
+			return dateTimePicker;
 		}
 
 		//-----------------------------------------------------

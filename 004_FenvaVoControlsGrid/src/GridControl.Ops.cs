@@ -468,8 +468,6 @@ namespace FenvaVo.Controls.Grid
 				!item.SetDataFromString(text, column))
 				item.ItemData = data;
 
-			GridControlData.NotifyItemDataChanged(item);
-
 			if (row != null && row.IsNewRow && AllowUserToAddRows && item.ItemData != null && item.ItemData.ToString().Length > 0)
 			{
 				row.IsNewRow = false;

@@ -97,6 +97,17 @@ namespace FenvaVo.Controls.Grid
             base.OnRemoveComplete(index, value);
         }
 
+        protected override void OnItemPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            base.OnItemPropertyChanged(sender, e);
+            // An item's new data goes to its row's GridData, which tells the grid.
+            if (e.PropertyName == "ItemData" && this.m_parentRow.ParentData != null)
+            {
+                this.m_parentRow.ParentData.NotifyItemDataChanged((GridDataItem)sender);
+            }
+            GC.KeepAlive(this);
+        }
+
         protected override void OnValidate(object value)
         {
         }

@@ -552,7 +552,7 @@ namespace FenvaVo.Controls.Grid
 
 			this.AddColumn(true, "Flag Status", 20, 3);
 
-			this.gridControl2.AlternateRowVisualStyle.Font = (Font)this.gridControl2.RowVisualStyle.Font.Clone();
+			this.gridControl2.AlternateRowVisualStyle.Font = (Font)this.gridControl2.RowVisualStyle.Font?.Clone();
             this.gridControl2.RowVisualStyle.ContentAlignment = GridContentAlignmentFlags.Top;
             this.gridControl2.AlternateRowVisualStyle.ContentAlignment = this.gridControl2.RowVisualStyle.ContentAlignment;            
 

@@ -146,6 +146,23 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void ADateCellEditsAndStoresANewDate()
+		{
+			Grid grid = NewGrid(300);
+			AddColumn(grid, "Date", GridDataType.Date).Width = 120;
+			GridDateTimePickerData date = new GridDateTimePickerData();
+			date.Value = new DateTime(2024, 1, 1);
+			AddRow(grid, date);
+			grid.AdjustLayout();
+			grid.FocusedItemLocation = new Point(0, 0);
+			Assert.True(grid.ProcessKey(Keys.F2, false, true));
+			Cell cell = CellAt(grid, 0, 0);
+			((DateTimePicker)cell.EditControl).Value = new DateTime(2024, 1, 25);
+			grid.EndEditCell(cell);
+			Assert.Equal(new DateTime(2024, 1, 25), ((GridDateTimePickerData)cell.DataItem.ItemData).Value);
+		}
+
+		[Fact]
 		public void HeaderClicksSortAscendingThenDescending()
 		{
 			Grid grid = People();
@@ -358,6 +375,50 @@ namespace FenvaVo.Tests
 			Assert.Equal("Milk", table.Rows[2]["Product"]);
 			Assert.True(grid.GridControlData.RowCollection.IsNewRowPresent());
 			Assert.Equal(4, grid.GridControlData.RowCollection.Count);
+		}
+
+		[Fact]
+		public void ADialogCellsValueRaisesDataItemUpdatedAndReachesTheDataRow()
+		{
+			DataTable table = Products();
+			DB grid = new DB();
+			grid.Size = new Size(400, 200);
+			grid.DataSource = table;
+			grid.ColumnCollection[0].DataType = GridDataType.FilePath;
+			grid.AdjustLayout();
+			List<string> updated = new List<string>();
+			grid.DataItemUpdated += (s, e) => updated.Add(e.Column.ColumnName + "=" + e.DataItem.ItemData);
+			// As FileBrowserCell does after its dialog.
+			Cell cell = CellAt(grid, 0, 1);
+			Assert.IsType<FileBrowserCell>(cell);
+			cell.DataItem.ItemData = "/tmp/beans.txt";
+			Assert.Equal(new[] { "Product=/tmp/beans.txt" }, updated);
+			Assert.Equal("/tmp/beans.txt", table.Rows[1]["Product"]);
+		}
+
+		[Fact]
+		public void ADBGridFollowsItsTableAndANewTablesColumns()
+		{
+			DataTable table = Products();
+			table.AcceptChanges();
+			DB grid = new DB();
+			grid.Size = new Size(400, 200);
+			grid.DataSource = table;
+			// The grid's own write back keeps its rows; changes made to the table in code reload them.
+			GridDataRow edited = grid.GridControlData.RowCollection[0];
+			EditCell(grid, 1, 0, "5");
+			Assert.Same(edited, grid.GridControlData.RowCollection[0]);
+			table.Rows[0]["Product"] = "Green tea";
+			table.Rows.Add("Cocoa", 2.9m);
+			table.Rows[1].Delete();
+			Assert.Equal(new object[] { "Green tea", "Cocoa" }, Column(grid, 0));
+
+			DataTable people = new DataTable("People");
+			people.Columns.Add("Name", typeof(string));
+			people.Rows.Add("Anna");
+			grid.DataSource = people;
+			Assert.Equal(new[] { "Name" }, grid.ColumnCollection.Cast<GridColumn>().Select(c => c.ColumnName));
+			Assert.Equal(new object[] { "Anna" }, Column(grid, 0));
 		}
 
 		[Fact]
