@@ -1,8 +1,11 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using FenvaVo.ControlBars.Ribbon;
 using FenvaVo.Controls.BackstageView;
 using FenvaVo.Controls.Shared;
+using FenvaVo.Visualization;
 
 namespace FenvaVo.Example
 {
@@ -10,7 +13,7 @@ namespace FenvaVo.Example
     /// (a button beside text items) in a smart panel, a Recent page listing documents and places with pins, and an
     /// Options page holding a tab control of pages. The view is a command bar, and so licensed: the licence check
     /// refuses it here, and its pages are then shown in a backstage tab control. The view draws its tabs in the
-    /// Office 2010 and later visual styles.</summary>
+    /// Office 2010 and later visual styles; a check box joins it to the ribbon's application button.</summary>
     public partial class MainForm
     {
         void AddBackstage(Control parent)
@@ -51,9 +54,31 @@ namespace FenvaVo.Example
                     view.HandleCreated += delegate { view.AdjustLayout(); };
                     parent.Layout += delegate
                     {
-                        view.Bounds = new Rectangle(0, 0, parent.ClientSize.Width, parent.ClientSize.Height - status.Height);
-                        view.AdjustLayout();
+                        if (view.Parent == parent)
+                        {
+                            view.Bounds = new Rectangle(0, 0, parent.ClientSize.Width, parent.ClientSize.Height - status.Height);
+                            view.AdjustLayout();
+                        }
                     };
+                    // Checked, the ribbon's application button opens the view over the form (in the Office 2010 look,
+                    // where the ribbon has a backstage); unchecked, it opens its menu with the recent documents.
+                    RibbonControl ribbon = Controls.OfType<RibbonControl>().FirstOrDefault();
+                    if (ribbon != null)
+                    {
+                        CheckBox fromRibbon = new CheckBox { Text = "Open this view from the ribbon's application button (Office 2010 look)", AutoSize = true, Location = new Point(0, 18) };
+                        status.Controls.Add(fromRibbon);
+                        fromRibbon.CheckedChanged += delegate
+                        {
+                            VisualManager.SetDefaultManager(fromRibbon.Checked ? VisualStyle.Office2010_Blue : VisualStyle.Default);
+                            // The ribbon takes the view onto the form, hidden; given back, it stands on the page again.
+                            view.Parent = fromRibbon.Checked ? null : parent;
+                            ribbon.BackStageView = fromRibbon.Checked ? view : null;
+                            view.Visible = !fromRibbon.Checked;
+                            parent.PerformLayout();
+                            ribbon.AdjustLayout();
+                            Refresh();
+                        };
+                    }
                 }
                 catch (Exception ex)
                 {

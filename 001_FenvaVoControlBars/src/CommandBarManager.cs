@@ -681,10 +681,14 @@ namespace FenvaVo.ControlBars
 
 		/// <summary>
 		/// Adds to the list every button of the manager's bars, and of their menus, that has the
-		/// command ID.
+		/// command ID; an unassigned ID (below 0) stands for no command, and so for no buttons.
 		/// </summary>
 		public void FindButtonsInCommandTable(int id, ArrayList buttons)
 		{
+			if (id < 0)
+			{
+				return;
+			}
 			ArrayList objects = m_cmdManager.ObjectsFromCommand(id);
 			if (objects != null)
 			{

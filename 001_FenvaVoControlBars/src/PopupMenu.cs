@@ -113,6 +113,20 @@ namespace FenvaVo.ControlBars
 			}
 		}
 
+		/// <summary>
+		/// Brings the window to the front when it shows: with its Parent set to the form (as
+		/// TrackPopupMenu and the mini toolbar set it), Mono makes it a child control at the back of
+		/// the form's controls.
+		/// </summary>
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			if (Visible)
+			{
+				BringToFront();
+			}
+		}
+
 		protected override void WndProc(ref Message m)
 		{
 			if (m.Msg == WM_MOUSEACTIVATE)

@@ -33,6 +33,8 @@ namespace FenvaVo.ControlBars.Ribbon
 			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 			Text = LocalizeManager.GetResourceFormString("ID_RIBBONCUSTOMIZEFRM_FRM_TITLE", culture);
 			ClientSize = new Size(640, 420);
+			// Sized before its anchored children are added, so that docking it moves them with it.
+			m_panel.Size = ClientSize;
 			m_panel.Dock = DockStyle.Fill;
 			Label label = new Label();
 			label.Text = LocalizeManager.GetResourceFormString("ID_RIBBONCUSTOMIZEFRM_CHOOSECMD_TEXT", culture);

@@ -635,10 +635,11 @@ namespace FenvaVo.Controls.BackstageView
       }
     }
 
-    /// <summary>Raises the OnSizeChanged event.</summary>
+    /// <summary>Raises the OnSizeChanged event and lays the tabs and the selected page out for the new size.</summary>
     protected override void OnSizeChanged(EventArgs e)
     {
       base.OnSizeChanged(e);
+      this.AdjustLayout();
     }
 
     /// <summary>Overridable function, paints the control.</summary>

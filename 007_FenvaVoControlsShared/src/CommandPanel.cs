@@ -505,6 +505,8 @@ namespace FenvaVo.Controls.Shared
 			set
 			{
 				m_scrollMaxOffset = value;
+				// A smaller range brings the offset back within 0..max.
+				m_scrollOffset = Math.Max(0, Math.Min(m_scrollOffset, m_scrollMaxOffset));
 				UpdateScrollButtons();
 			}
 		}

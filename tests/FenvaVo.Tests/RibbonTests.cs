@@ -159,7 +159,7 @@ namespace FenvaVo.Tests
 		}
 
 		// Job 1: a narrow window collapses groups into buttons that open them in a popup; a wide
-		// one restores them.
+		// one restores them, and takes back a scroll made while it was narrower.
 		[Fact]
 		public void NarrowWindowCollapsesGroupsAndWideWindowRestoresThem()
 		{
@@ -179,6 +179,19 @@ namespace FenvaVo.Tests
 				f.Form.ClientSize = new Size(900, 500);
 				Pump();
 				Assert.False(f.Clipboard.Collapsed || f.Font.Collapsed || f.Paragraph.Collapsed);
+
+				// Scrolled in a narrower window, the groups come back to the left once it is wide.
+				int left = f.Clipboard.Bounds.Left;
+				f.Form.ClientSize = new Size(100, 500);
+				Pump();
+				Click(f.Ribbon, Center(f.Home.RightScroll.Bounds));
+				while (f.Home.ScrollTimer.Enabled)
+					Pump();
+				Assert.True(f.Home.ScrollOffset > 0);
+				f.Form.ClientSize = new Size(900, 500);
+				Pump();
+				Assert.Equal(0, f.Home.ScrollOffset);
+				Assert.Equal(left, f.Clipboard.Bounds.Left);
 			}
 		}
 
@@ -258,6 +271,27 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// The ribbon's context menu and the mini toolbar open in front of the form's controls,
+		// their host window (a child of the form under Mono) brought to the front.
+		[Fact]
+		public void ContextMenuAndMiniToolbarOpenInFrontOfTheForm()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				f.Form.Controls.Add(new Panel { Dock = DockStyle.Fill });
+				Click(f.Ribbon, Center(f.Find(101).Bounds), MouseButtons.Right);
+				PopupMenuBar context = Assert.IsType<ContextPopupMenuBar>(Toolbar.CurrentPopupMenu);
+				Assert.Equal(0, f.Form.Controls.GetChildIndex(context.Parent));
+				context.CloseChain(null, false);
+
+				RibbonMiniToolbar mini = new RibbonMiniToolbar { Ribbon = f.Ribbon };
+				mini.Items.Add(new MiniToolbarButtonState(111, false, -1));
+				PopupMenuBar bar = mini.ShowPopupMenu(f.Form.PointToScreen(new Point(200, 250)));
+				Assert.Equal(0, f.Form.Controls.GetChildIndex(bar.Parent));
+				bar.Close(false);
+			}
+		}
+
 		// Rule: unchecking a command in the customize menu hides it on the toolbar, and the key
 		// tips of the toolbar's buttons are numbered, hidden ones skipped.
 		[Fact]
@@ -289,7 +323,7 @@ namespace FenvaVo.Tests
 		}
 
 		// Job 4: the main button opens its menu with the recent documents; in the 2010 look it
-		// opens the backstage view, which its close button leaves.
+		// opens the backstage view, its tabs laid out, which its close button leaves.
 		[Fact]
 		public void MainButtonOpensMenuOrBackstageView()
 		{
@@ -305,6 +339,8 @@ namespace FenvaVo.Tests
 				Pump();
 
 				BackstageViewControl backstage = new BackstageViewControl();
+				BackstageTabItem info = new BackstageTabItem { Text = "Info" };
+				backstage.AddPage(info);
 				f.Ribbon.BackStageView = backstage;
 				VisualManager.SetDefaultManager(VisualStyle.Office2010_Blue);
 				try
@@ -312,6 +348,9 @@ namespace FenvaVo.Tests
 					f.Ribbon.AdjustLayout();
 					Click(f.Ribbon, Center(f.Main.Bounds));
 					Assert.True(backstage.Visible);
+					// The opened view lays out its tabs and the selected page beside them.
+					Assert.Equal(new Rectangle(0, 0, backstage.GetMinTabsWidth(), BackstageViewControl.PageHeight), info.Bounds);
+					Assert.Equal(backstage.ClientSize.Width - info.Bounds.Width, info.SubPanel.Width);
 					Assert.True(GlobalSettings.IsBackStageMode);
 					Assert.False(f.Ribbon.BackstageCloseButton.Hidden);
 					Click(f.Ribbon, Center(f.Ribbon.BackstageCloseButton.Bounds));
@@ -322,6 +361,32 @@ namespace FenvaVo.Tests
 				{
 					VisualManager.SetDefaultManager(VisualStyle.Default);
 				}
+			}
+		}
+
+		// A click on a recent document runs that document, not the other button of the
+		// unassigned ID -1 that a toolbar's menu holds (a colour gallery's More Colors).
+		[Fact]
+		public void RecentDocumentClickRunsTheDocumentNotAnotherUnassignedButton()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				Toolbar bar = new Toolbar();
+				ToolbarMenuButton colors = new ToolbarMenuButton("Colors", 400);
+				MoreColorsMenuButton more = new MoreColorsMenuButton { Text = "More Colors..." };
+				more.ExecuteCommand += (s, e) => { };
+				colors.PopupMenuButtons.Add(more);
+				bar.ItemCollection.Add(colors);
+				f.Manager.CommandBars.Add(bar);
+				List<object> run = new List<object>();
+				f.Manager.ExecuteCommand += (s, e) => run.Add(e.CommandObject);
+
+				Click(f.Ribbon, Center(f.Main.Bounds));
+				MainRibbonPanel panel = f.Main.MainPanel;
+				Click(panel, Center(((ToolbarButton)panel.RecentDocumentButtons[0]).Bounds));
+				RecentlyUsedDocumentButton recent = Assert.IsType<RecentlyUsedDocumentButton>(Assert.Single(run));
+				Assert.Equal("&1 report.txt", recent.Text);
+				Assert.Equal("/tmp/report.txt", recent.RecentDocument.Path);
 			}
 		}
 
@@ -350,7 +415,8 @@ namespace FenvaVo.Tests
 		}
 
 		// Job 5: the mini toolbar shows the ribbon's commands over a point and runs them; the
-		// options dialog shows the customize page; the status bar keeps extended panes right.
+		// options dialog shows the customize page, laid out on it; the status bar keeps extended
+		// panes right.
 		[Fact]
 		public void MiniToolbarOptionsDialogAndStatusBar()
 		{
@@ -375,8 +441,11 @@ namespace FenvaVo.Tests
 					dialog.AddForm(page);
 					dialog.Show(f.Form);
 					Pump();
-					ListBox commands = dialog.Controls.OfType<Panel>().Single().Controls[0].Controls.OfType<ListBox>().First();
+					Control customize = dialog.Controls.OfType<Panel>().Single().Controls[0];
+					ListBox commands = customize.Controls.OfType<ListBox>().First();
 					Assert.Contains("Paste", commands.Items.Cast<object>().Select(o => o.ToString()));
+					// Every control of the page stands on it.
+					Assert.All(customize.Controls.Cast<Control>(), c => Assert.True(customize.ClientRectangle.Contains(c.Bounds), c.Text + " " + c.Bounds));
 					dialog.Close();
 					page.Dispose();
 				}
