@@ -1483,7 +1483,9 @@ namespace FenvaVo.Controls.TasksPane
 		}
 
 		/// <summary>
-		/// Keeps every item as wide as the menu, because items have AutoSize turned off.
+		/// Keeps every item as wide as the menu is made (nPopupMenuWidth), because items have AutoSize
+		/// turned off. Not the menu's current width: a menu that sizes itself from its items' widths
+		/// (Mono's) would grow at each layout, and open at the screen's left edge.
 		/// </summary>
 		protected void OnMenuSizeChanged (object @object, EventArgs e)
 		{
@@ -1491,7 +1493,7 @@ namespace FenvaVo.Controls.TasksPane
 			{
 				for (int i = 0; i < m_popupMenu.Items.Count; i++)
 				{
-					((ToolStripMenuItem)m_popupMenu.Items[i]).Width = m_popupMenu.Width;
+					((ToolStripMenuItem)m_popupMenu.Items[i]).Width = nPopupMenuWidth;
 				}
 			}
 		}

@@ -1721,7 +1721,7 @@ namespace FenvaVo.Controls.Toolbox
                     }
                     // DoDragDrop blocks until the drop ends. By then the target has already
                     // inserted a clone.
-                    DragDropEffects effects = base.DoDragDrop(itemUnderCursor, DragDropEffects.Copy | DragDropEffects.Move);
+                    DragDropEffects effects = base.DoDragDrop(new DataObject("ToolboxItem", itemUnderCursor), DragDropEffects.Copy | DragDropEffects.Move);
                     if (effects == DragDropEffects.Move)
                     {
                         ItemPosition position = default(ItemPosition);

@@ -23,6 +23,16 @@ namespace FenvaVo.Tests
 				OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0));
 			}
 
+			// A press as the window system brings it, through WndProc, which moves the focus to the list
+			// before OnMouseDown runs.
+			public void Press(Point pt)
+			{
+				IntPtr lParam = (IntPtr)((pt.Y << 16) | (pt.X & 0xFFFF));
+				Message down = Message.Create(Handle, 0x0201, (IntPtr)1, lParam), up = Message.Create(Handle, 0x0202, IntPtr.Zero, lParam);
+				WndProc(ref down);
+				WndProc(ref up);
+			}
+
 			public void Move(Point pt)
 			{
 				OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, pt.X, pt.Y, 0));
@@ -273,12 +283,12 @@ namespace FenvaVo.Tests
 				try
 				{
 					list.Click(ValuePoint(font));
-					list.Click(new Point(font.ButtonRect.Left + 2, font.ButtonRect.Top + 2));
+					list.Press(new Point(font.ButtonRect.Left + 2, font.ButtonRect.Top + 2));
 					Assert.Same(small, font.Value);
 
 					answer = DialogResult.OK;
 					list.Click(ValuePoint(font));
-					list.Click(new Point(font.ButtonRect.Left + 2, font.ButtonRect.Top + 2));
+					list.Press(new Point(font.ButtonRect.Left + 2, font.ButtonRect.Top + 2));
 					Assert.Equal(large, font.Value);
 				}
 				finally

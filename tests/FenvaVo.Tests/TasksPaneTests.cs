@@ -117,6 +117,9 @@ namespace FenvaVo.Tests
 				Click(toolbar, Center(pane.buttonMenu.Bounds));
 				ContextMenuStrip menu = pane.m_popupMenu;
 				Assert.NotNull(menu);
+				// It opens right aligned under the button: its right edge 2 pixels in from the button's.
+				Rectangle button = toolbar.RectangleToScreen(pane.buttonMenu.Bounds);
+				Assert.Equal(new Point(button.Right - 2, button.Bottom - 3), new Point(menu.Bounds.Right, menu.Bounds.Top));
 				menu.Items[1].PerformClick();
 				menu.Close();
 				Assert.Same(search, pane.TasksActivePage);

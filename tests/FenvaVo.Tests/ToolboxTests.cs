@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using FenvaVo.Controls.Toolbox;
@@ -20,6 +21,38 @@ namespace FenvaVo.Tests
 				OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
 				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
 				OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+			}
+
+			// A drag with the left button held: the window system's drag loop runs inside OnMouseMove. In it the
+			// source moves the pointer to the target, and once the target has seen it there, answers
+			// QueryContinueDrag with Drop, as the button's release does.
+			Point dropAt, dragOverAt;
+			bool dropped;
+
+			public void Drag(Point from, Point to)
+			{
+				Cursor.Position = PointToScreen(from);
+				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+				dropAt = PointToScreen(to);
+				OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, from.X, from.Y, 0));
+			}
+
+			protected override void OnDragOver(DragEventArgs e)
+			{
+				base.OnDragOver(e);
+				dragOverAt = new Point(e.X, e.Y);
+			}
+
+			protected override void OnQueryContinueDrag(QueryContinueDragEventArgs e)
+			{
+				base.OnQueryContinueDrag(e);
+				if (dragOverAt == dropAt && !dropped)
+				{
+					e.Action = DragAction.Drop;
+					dropped = true;
+				}
+				else
+					Cursor.Position = dropAt;
 			}
 
 			public DragDropEffects Drop(object data, Point p, int keyState = 0)
@@ -237,6 +270,22 @@ namespace FenvaVo.Tests
 					// anything else than a toolbox item is not taken
 					box.Drop("text", new Point(panel.X + 4, panel.Top + 2));
 					Assert.Equal(5, containers.ItemCollection.Count);
+				}
+			}
+		}
+
+		[Fact]
+		public void ItemDraggedWithTheMouseMovesToTheDropPlace()
+		{
+			lock (TestLicense.Sync)
+			{
+				Box box = NewBox(ToolboxMode.VS2005Mode, out Form form);
+				using (form)
+				{
+					ToolboxGroup common = Group(box, 0);
+					Rectangle comboBox = common.ItemCollection[2].Bounds;
+					box.Drag(Center(common.ItemCollection[0].Bounds), new Point(comboBox.X + 4, comboBox.Bottom - 2));
+					Assert.Equal(new[] { "CheckBox", "ComboBox", "Button", "Label" }, Texts(common).Take(4));
 				}
 			}
 		}

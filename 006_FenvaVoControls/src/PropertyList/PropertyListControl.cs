@@ -664,12 +664,18 @@ namespace FenvaVo.Controls.PropertyList
 		protected override void WndProc(ref Message m)
 		{
 			// A press takes the typed text before the list can take the focus from the editor, whose
-			// losing it closes the editor without the text; a press on the editor's button does not.
+			// losing it closes the editor without the text; a press on the editor's button clicks the
+			// button here, before that focus change closes the editor.
 			if (m.Msg == 0x0201 && m_selection != null)	//WM_LBUTTONDOWN
 			{
 				Point pt = new Point((short)m.LParam.ToInt32(), (short)(m.LParam.ToInt32() >> 16));
 				if (!(m_selection.HasButton && m_selection.ButtonRect.Contains(pt)))
 					EndEditItem(true);
+				else if (m_selection.IsInPlaceEditing())
+				{
+					m_selection.OnClickButton(pt);
+					return;
+				}
 			}
 			base.WndProc(ref m);
 		}
