@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Windows.Forms;
 using FenvaVo.Controls.Shared;
 using FenvaVo.Shared;
 using FenvaVo.Visualization;
@@ -245,6 +246,42 @@ public class TasksPaneToolbarButton : CommandButton
                 .ClrBtnHilite);
             GC.KeepAlive(this);
         }
+    }
+
+    //===========================================================================
+    ///  Draws the button in its own Bounds (the toolbar hands every button its whole client
+    ///  rectangle): background and border, then its image (gray when disabled) or, without one, its
+    ///  text (the title button shows the active page's title), and the history drop-down arrow.
+    //===========================================================================
+    public override void OnDraw(Graphics graphics, Rectangle rectDest)
+    {
+        Rectangle rect = Bounds;
+        base.OnDraw(graphics, rect);
+        if (!Visible || Hidden || IsSeparator)
+            return;
+
+        Image image = Enabled ? DisplayImage : DisabledImage;
+        if (image != null)
+        {
+            graphics.DrawImage(image, rect.Left + 5, rect.Top + (rect.Height - image.Height) / 2, image.Width, image.Height);
+        }
+        else if (ParentCommandBar != null)
+        {
+            DrawButtonDef vd = new(graphics, rect, this) { Highlighted = Highlighted, Pressed = Pressed, IsDisabled = !Enabled };
+            Rectangle rectText = Rectangle.Inflate(rect, -4, 0);
+            TextRenderer.DrawText(graphics, Text, ParentCommandBar.Font, rectText, GetVisualManager().GetToolbarButtonTextColor(vd),
+                TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
+        }
+
+        m_rectArrow = ArrowClickArea;
+        if (!m_rectArrow.IsEmpty)
+        {
+            Size size = InternalImages.GetSize(true);
+            Point pt = new(m_rectArrow.Left + (m_rectArrow.Width - size.Width) / 2, m_rectArrow.Top + (m_rectArrow.Height - size.Height) / 2);
+            InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, Enabled ? IMAGE_STATE.ImageBlack : IMAGE_STATE.ImageGray, true);
+        }
+
+        GC.KeepAlive(this);
     }
 
     //===========================================================================

@@ -128,6 +128,18 @@ namespace FenvaVo.Tests
 				pane.CreatePopupMenu().Items[2].PerformClick();
 				Assert.Same(help, pane.TasksActivePage);
 				Assert.Equal("Help", pane.buttonMenu.Text);
+				// The title button paints that title: dark text pixels inside its bounds.
+				using (Bitmap bitmap = new Bitmap(toolbar.Width, toolbar.Height))
+				{
+					toolbar.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+					Rectangle title = pane.buttonMenu.Bounds;
+					int dark = 0;
+					for (int x = title.Left; x < title.Right; x++)
+						for (int y = title.Top; y < title.Bottom; y++)
+							if (bitmap.GetPixel(x, y).GetBrightness() < 0.3f)
+								dark++;
+					Assert.True(dark > 10, "title text pixels: " + dark);
+				}
 
 				Click(toolbar, Center(pane.buttonBack.Bounds));
 				Assert.Same(search, pane.TasksActivePage);
