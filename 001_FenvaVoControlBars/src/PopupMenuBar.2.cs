@@ -72,6 +72,8 @@ namespace FenvaVo.ControlBars
 			frame.InitShadow();
 			Visible = true;
 			frame.Visible = true;
+			// Its handle came before it was shown: only now is it created, with the controls on the menu.
+			frame.CreateControl();
 			frame.BringToFront();
 			TakeInput();
 			Refresh();

@@ -1474,6 +1474,8 @@ namespace FenvaVo.ControlBars
 			}
 			if (button.OnMouseDown(e))
 			{
+				// A button that hosts a control: the press goes on to that control.
+				RouteMouseDown(e);
 				return;
 			}
 			if (!button.Enabled)

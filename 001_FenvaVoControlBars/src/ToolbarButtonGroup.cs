@@ -382,6 +382,13 @@ namespace FenvaVo.ControlBars
  
 		}
 
+		protected override void OnCommandBarManagerChanged()
+		{
+			base.OnCommandBarManagerChanged();
+			// A group put on a bar before the bar had a manager gets it here, for its buttons' commands.
+			this.ButtonGroup.ParentCommandBarManager = this.CmdBarManager;
+		}
+
 		protected override void AdjustRect()
 		{
 			int nNewLabelOffset = m_endLabelOffset;
@@ -395,7 +402,8 @@ namespace FenvaVo.ControlBars
 				// center the group in the rect determined by our parent class
 				if( this.ButtonGroup != null )
 				{
-					Size szGroup = this.ButtonGroup.Size;
+					// The size its buttons take: the panel, drawn into the bar, is not stretched to them.
+					Size szGroup = this.ButtonGroup.CalcTotalSize().Size;
 					Rectangle rectClient;
 					rectClient = CalcEmbeddedControlRect(); 
 	

@@ -270,6 +270,33 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// Issue 23 job 1: a press on a button that hosts a control (the zoom slider) reaches the
+		// control through the toolbar: its "+" steps the value, and its thumb follows a drag.
+		[Fact]
+		public void HostedTrackBarTakesTheToolbarsMouse()
+		{
+			using (Bars bars = new Bars())
+			{
+				ToolbarTrackBarButton zoom = new ToolbarTrackBarButton { ID = 404 };
+				Toolbar bar = bars.AddToolbar("Format", DockEdge.Top, zoom);
+				ArrayList ran = new ArrayList();
+				bars.Manager.ExecuteCommand += delegate(object sender, ExecuteCommandEventArgs e) { ran.Add(e.CommandID); };
+
+				Rectangle track = zoom.TrackBar.Bounds;
+				Click(bar, new Point(track.Right - 3, track.Top + track.Height / 2));
+				Assert.Equal(1, zoom.Value);
+				Assert.Equal(new object[] { 404 }, ran.ToArray());
+
+				Point middle = Center(track);
+				Point thumb = Enumerable.Range(track.Left, track.Width).Select(x => new Point(x, middle.Y))
+					.First(pt => zoom.TrackBar.HitTest(pt) == TrackBarHitTest.Thumb);
+				Mouse(bar, "OnMouseDown", thumb);
+				Mouse(bar, "OnMouseMove", middle);
+				Mouse(bar, "OnMouseUp", middle);
+				Assert.InRange(zoom.Value, 45, 55);
+			}
+		}
+
 		// Rule: a toolbar narrower than its buttons hides exactly the buttons that do not fit
 		// before its chevron; the chevron lists them, runs them, and they come back when the bar
 		// is wide enough.
@@ -684,7 +711,8 @@ namespace FenvaVo.Tests
 		}
 
 		// Job 6: a colour button opens its ColorGalleryControl; clicking a standard colour
-		// makes it the current colour and raises CurrentColorChanged.
+		// makes it the current colour and raises CurrentColorChanged. Issue 23 job 3: the open
+		// popup shows the swatch in its colour.
 		[Fact]
 		public void ColorGalleryButtonPicksAColour()
 		{
@@ -703,6 +731,15 @@ namespace FenvaVo.Tests
 				Assert.True(gallery.Visible);
 				GalleryCommandObject swatch = gallery.ItemCollection.OfType<GalleryCommandObject>().Where(o => o.RelatedGroup == color.m_groupStandard).ElementAt(2);
 				Color expected = (Color)color.StandardColors[swatch.DataIndex];
+
+				popup.Refresh();
+				Pump();
+				using (Bitmap pixel = new Bitmap(1, 1))
+				{
+					using (Graphics graphics = Graphics.FromImage(pixel))
+						graphics.CopyFromScreen(popup.PointToScreen(Center(swatch.Bounds) + (Size)gallery.Location), Point.Empty, new Size(1, 1));
+					Assert.Equal(expected.ToArgb(), pixel.GetPixel(0, 0).ToArgb());
+				}
 
 				Click(gallery, Center(swatch.Bounds));
 				Assert.Equal(expected, color.CurrentColor);
@@ -762,7 +799,8 @@ namespace FenvaVo.Tests
 		}
 
 		// Job 6: a button group puts its buttons side by side in a ButtonGroupPanel that fills the
-		// group on the toolbar, and marks the first and the last (for the shared border).
+		// group on the toolbar, and marks the first and the last (for the shared border); issue 23
+		// job 2: a click on each of them through the toolbar runs its command.
 		[Fact]
 		public void ButtonGroupPanelHoldsItsButtons()
 		{
@@ -784,6 +822,12 @@ namespace FenvaVo.Tests
 
 				Assert.Equal(align.Bounds.Left, left.Bounds.Left);
 				Assert.Equal(align.Bounds.Right, right.Bounds.Right);
+
+				ArrayList ran = new ArrayList();
+				bars.Manager.ExecuteCommand += delegate(object sender, ExecuteCommandEventArgs e) { ran.Add(e.CommandID); };
+				foreach (ToolbarButton button in new[] { left, center, right })
+					Click(bar, Center(button.Bounds));
+				Assert.Equal(new object[] { 951, 952, 953 }, ran.ToArray());
 			}
 		}
 
