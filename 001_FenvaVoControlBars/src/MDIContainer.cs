@@ -348,12 +348,19 @@ namespace FenvaVo.ControlBars
                     // The document is moved into the page area and filled, so it always occupies
                     // the space AdjustLayout leaves beside the tab strip.
                     // A document form that is still a top-level window (an MDI child under Mono,
-                    // which cannot leave its MdiClient) stays where it is; it is still a tab.
+                    // which cannot leave its MdiClient) stays where it is; its MdiClient, which the
+                    // MDI area hides, is shown behind the area instead, so that the document is
+                    // visible once shown and its tab, which follows that, is selected.
                     form = item.RelatedControl as System.Windows.Forms.Form;
                     if (form == null || !form.TopLevel)
                     {
                         item.RelatedControl.Parent = m_pageArea;
                         item.RelatedControl.Dock = System.Windows.Forms.DockStyle.Fill;
+                    }
+                    else if (form.IsMdiChild)
+                    {
+                        form.Parent.SendToBack();
+                        form.Parent.Visible = true;
                     }
                     item.RelatedControl.GotFocus += new System.EventHandler(OnTabbedDocumentGotFocus);
                     item.RelatedControl.Disposed += new System.EventHandler(OnTabbedDocumentDisposed);

@@ -479,9 +479,11 @@ namespace FenvaVo.Tests
 				options.EnableTabCloseButton = true;
 				options.ShowDefaultContextMenu = false;
 				options.ParentForm = form;
-				form.Show();
 				for (int i = 0; i < 3; i++)
 				{
+					// Doc0 opens before the form is shown: under Mono it gets its window on a click.
+					if (i == 1)
+						form.Show();
 					Form document = new Form();
 					document.Text = "Doc" + i;
 					document.MdiParent = form;
@@ -501,6 +503,11 @@ namespace FenvaVo.Tests
 				TabStrip strip = container.TabStripControl;
 				Assert.True(strip.Visible);
 
+				// The document opened last has the selected tab; a click on another tab selects that.
+				Assert.Same(container.TabbedDocuments[2], strip.SelectedTabItem);
+				Click(strip, Center(container.TabbedDocuments[0].TabItemRect));
+				Assert.Same(container.TabbedDocuments[0], strip.SelectedTabItem);
+
 				// A right click on a tab raises MdiTabContextMenu; handled, no menu of its own.
 				MdiTabsContextMenuEventArgs menu = null;
 				options.MdiTabContextMenu += delegate(object sender, MdiTabsContextMenuEventArgs e)
@@ -515,13 +522,16 @@ namespace FenvaVo.Tests
 				Assert.Equal(strip.PointToScreen(tab), menu.Location);
 				Assert.Null(Toolbar.m_currentOpenedPopupMenu);
 
-				// The close button of a tab closes its document. (Under Mono an MDI child stays in the
-				// hidden MdiClient without a window, where Form.Close leaves it undisposed.)
+				// The close button of a tab closes its document. (CloseTab closes MdiChildForm documents;
+				// these plain forms stay, and so do their tabs.)
 				ArrayList events = new ArrayList();
 				container.MdiTabClosing += delegate(object sender, MdiTabCloseEventArgs e) { events.Add("closing " + e.TabItem.Label); };
 				container.MdiTabClosed += delegate(object sender, MdiTabCloseEventArgs e) { events.Add("closed " + e.TabItem.Label); };
 				Click(strip, Center(container.TabbedDocuments[2].CloseButton.Bounds));
 				Assert.Equal(new[] { "closing Doc2", "closed Doc2" }, events.ToArray());
+				// The strip's close button closes the selected one (the right click selected Doc1).
+				Click(strip, Center(strip.CommandPanel.FindButton(TabStripCommand.Close).Bounds));
+				Assert.Equal(new[] { "closing Doc2", "closed Doc2", "closing Doc1", "closed Doc1" }, events.ToArray());
 			}
 			finally
 			{

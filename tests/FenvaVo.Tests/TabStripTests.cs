@@ -268,9 +268,13 @@ namespace FenvaVo.Tests
 			multi.Bounds = new Rectangle(0, 0, 250, 150);
 			foreach (TabStrip side in new[] { multi.LeftTabStrip, multi.RightTabStrip, multi.BottomTabStrip, multi.TopTabStrip })
 			{
+				side.Style = TabStripStyle.VS2005;
 				side.AddTab(side.DockAlignment + " 1");
 				side.AddTab(side.DockAlignment + " 2");
 				side.SelectedIndex = 0;
+				// Painted before the control is shown (Mono paints a strip not yet placed, 1 px long):
+				// the tabs' hit regions must outlive that paint.
+				side.Refresh();
 			}
 			using (Form form = Show(multi, new Size(260, 160)))
 			{

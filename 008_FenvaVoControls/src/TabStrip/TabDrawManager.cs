@@ -896,8 +896,10 @@ namespace FenvaVo.Controls.TabStrip
 				else
 				{
 					DockStyle dock = m_tabStrip.DockAlignment;
-					dm.FillGradient (item.TabItemRegion, colorDef.BackColors.GetStartColor (dock),
-						colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
+					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
+					using (Region region = item.TabItemRegion.Clone ())
+						dm.FillGradient (region, colorDef.BackColors.GetStartColor (dock),
+							colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
 				}
 			}
 		}
@@ -1078,8 +1080,10 @@ namespace FenvaVo.Controls.TabStrip
 					//-----------------------
 					// Fill item background.
 					//-----------------------
-					dm.FillGradient (item.TabItemRegion, colorDef.BackColors.GetStartColor (dock),
-						colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
+					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
+					using (Region region = item.TabItemRegion.Clone ())
+						dm.FillGradient (region, colorDef.BackColors.GetStartColor (dock),
+							colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
 				}
 			}
 		}
@@ -2183,8 +2187,10 @@ namespace FenvaVo.Controls.TabStrip
 					//------------------
 					// Fill item color.
 					//------------------
-					dm.FillGradient (item.TabItemRegion, colorDef.BackColors.GetStartColor (dock),
-						colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
+					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
+					using (Region region = item.TabItemRegion.Clone ())
+						dm.FillGradient (region, colorDef.BackColors.GetStartColor (dock),
+							colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
 				}
 			}
 		}
@@ -2323,8 +2329,10 @@ namespace FenvaVo.Controls.TabStrip
 					//---------------------
 					// Fill tab item color.
 					//---------------------
-					dm.FillGradient (item.TabItemRegion, colorDef.BackColors.GetStartColor (dock),
-						colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
+					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
+					using (Region region = item.TabItemRegion.Clone ())
+						dm.FillGradient (region, colorDef.BackColors.GetStartColor (dock),
+							colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
 				}
 			}
 		}
@@ -2606,7 +2614,9 @@ namespace FenvaVo.Controls.TabStrip
 				// for rectangular styles.
 				if (region)
 				{
-					dm.FillGradient (item.TabItemRegion, backStart,  backFinish, m_tabStrip.IsHorizontal);
+					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
+					using (Region itemRegion = item.TabItemRegion.Clone ())
+						dm.FillGradient (itemRegion, backStart,  backFinish, m_tabStrip.IsHorizontal);
 					return;
 				}
 
