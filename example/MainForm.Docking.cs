@@ -90,7 +90,7 @@ namespace FenvaVo.Example
                 }
                 for (int i = 1; i <= 2; i++)
                 {
-                    Form document = new Form();
+                    FenvaVo.Forms.MdiChildForm document = new FenvaVo.Forms.MdiChildForm();
                     document.Text = "Document " + i;
                     document.MdiParent = host;
                     document.Controls.Add(new TextBox { Multiline = true, Dock = DockStyle.Fill, Text = document.Text });

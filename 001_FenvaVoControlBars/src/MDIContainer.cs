@@ -22,6 +22,7 @@ namespace FenvaVo.ControlBars
         private readonly TabStrip m_tabStrip;
         // Reference to child tabbed MDI document window
         private readonly MDIContainerDocArea m_pageArea;
+        private System.Windows.Forms.Control m_mdiClient;
         // Reference to owner form
         private System.Windows.Forms.Form m_parentForm;
         private MdiTabsOptions m_tabOptions;
@@ -225,6 +226,15 @@ namespace FenvaVo.ControlBars
                     break;
             }
             m_pageArea.Bounds = bounds;
+            if (m_mdiClient != null)
+            {
+                // The MdiClient that keeps the documents (under Mono) lies over the page area.
+                for (System.Windows.Forms.Control control = this; control != null && control != m_mdiClient.Parent; control = control.Parent)
+                {
+                    bounds.Offset(control.Location);
+                }
+                m_mdiClient.Bounds = bounds;
+            }
             m_tabStrip.Refresh();
         }
         // Return tab item by title name
@@ -349,8 +359,9 @@ namespace FenvaVo.ControlBars
                     // the space AdjustLayout leaves beside the tab strip.
                     // A document form that is still a top-level window (an MDI child under Mono,
                     // which cannot leave its MdiClient) stays where it is; its MdiClient, which the
-                    // MDI area hides, is shown behind the area instead, so that the document is
-                    // visible once shown and its tab, which follows that, is selected.
+                    // MDI area hides, is shown over the page area instead (AdjustLayout places it),
+                    // with the documents maximized in it, so that a document is visible once shown
+                    // and its tab, which follows that, is selected.
                     form = item.RelatedControl as System.Windows.Forms.Form;
                     if (form == null || !form.TopLevel)
                     {
@@ -359,8 +370,11 @@ namespace FenvaVo.ControlBars
                     }
                     else if (form.IsMdiChild)
                     {
-                        form.Parent.SendToBack();
-                        form.Parent.Visible = true;
+                        m_mdiClient = form.Parent;
+                        m_mdiClient.Dock = System.Windows.Forms.DockStyle.None;
+                        m_mdiClient.BringToFront();
+                        m_mdiClient.Visible = true;
+                        form.WindowState = System.Windows.Forms.FormWindowState.Maximized;
                     }
                     item.RelatedControl.GotFocus += new System.EventHandler(OnTabbedDocumentGotFocus);
                     item.RelatedControl.Disposed += new System.EventHandler(OnTabbedDocumentDisposed);

@@ -507,6 +507,12 @@ namespace FenvaVo.Tests
 				Assert.Same(container.TabbedDocuments[2], strip.SelectedTabItem);
 				Click(strip, Center(container.TabbedDocuments[0].TabItemRect));
 				Assert.Same(container.TabbedDocuments[0], strip.SelectedTabItem);
+				// and shows that document, over the area beside the strip.
+				Pump();
+				Form shown = (Form)documents[0];
+				Assert.Same(shown, form.ActiveMdiChild);
+				Assert.True(shown.Visible);
+				Assert.Equal(form.RectangleToScreen(shown.Parent.Bounds), container.RectangleToScreen(new Rectangle(0, strip.Height, container.Width, container.Height - strip.Height)));
 
 				// A right click on a tab raises MdiTabContextMenu; handled, no menu of its own.
 				MdiTabsContextMenuEventArgs menu = null;
