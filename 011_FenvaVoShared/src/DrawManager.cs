@@ -755,8 +755,8 @@ namespace FenvaVo.Shared
             return true;
         }
         /// <summary>
-        /// Fills region within the current clip and puts the old clip back afterwards. The
-        /// Intersect call changes the caller's region object.
+        /// Fills region within the current clip and puts the old clip back afterwards. A copy of
+        /// the region is clipped, so the caller's region object (a tab's hit region) stays whole.
         /// </summary>
         public void FillGradient(Region region, Color colorStart, Color colorFinish, [MarshalAs(UnmanagedType.U1)]bool bHorz)
         {
@@ -764,6 +764,7 @@ namespace FenvaVo.Shared
             {
                 Region oldRegion;
                 oldRegion = m_graphics.Clip;
+                region = region.Clone();
                 region.Intersect(oldRegion);
                 m_graphics.Clip = region;
                 if (colorStart == colorFinish)
@@ -788,6 +789,7 @@ namespace FenvaVo.Shared
                 }
 
                 m_graphics.Clip = oldRegion;
+                region.Dispose();
             }
         }
         // bHorz - gradient direction

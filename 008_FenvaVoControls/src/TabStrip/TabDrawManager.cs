@@ -896,10 +896,8 @@ namespace FenvaVo.Controls.TabStrip
 				else
 				{
 					DockStyle dock = m_tabStrip.DockAlignment;
-					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
-					using (Region region = item.TabItemRegion.Clone ())
-						dm.FillGradient (region, colorDef.BackColors.GetStartColor (dock),
-							colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
+					dm.FillGradient (item.TabItemRegion, colorDef.BackColors.GetStartColor (dock),
+						colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
 				}
 			}
 		}
@@ -1080,10 +1078,8 @@ namespace FenvaVo.Controls.TabStrip
 					//-----------------------
 					// Fill item background.
 					//-----------------------
-					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
-					using (Region region = item.TabItemRegion.Clone ())
-						dm.FillGradient (region, colorDef.BackColors.GetStartColor (dock),
-							colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
+					dm.FillGradient (item.TabItemRegion, colorDef.BackColors.GetStartColor (dock),
+						colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
 				}
 			}
 		}
@@ -2187,10 +2183,8 @@ namespace FenvaVo.Controls.TabStrip
 					//------------------
 					// Fill item color.
 					//------------------
-					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
-					using (Region region = item.TabItemRegion.Clone ())
-						dm.FillGradient (region, colorDef.BackColors.GetStartColor (dock),
-							colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
+					dm.FillGradient (item.TabItemRegion, colorDef.BackColors.GetStartColor (dock),
+						colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
 				}
 			}
 		}
@@ -2329,10 +2323,8 @@ namespace FenvaVo.Controls.TabStrip
 					//---------------------
 					// Fill tab item color.
 					//---------------------
-					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
-					using (Region region = item.TabItemRegion.Clone ())
-						dm.FillGradient (region, colorDef.BackColors.GetStartColor (dock),
-							colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
+					dm.FillGradient (item.TabItemRegion, colorDef.BackColors.GetStartColor (dock),
+						colorDef.BackColors.GetFinishColor (dock), colorDef.BackColors.IsHorzGradient (dock));
 				}
 			}
 		}
@@ -2614,9 +2606,7 @@ namespace FenvaVo.Controls.TabStrip
 				// for rectangular styles.
 				if (region)
 				{
-					// A copy: FillGradient clips the region it fills, the item keeps its own for hit tests.
-					using (Region itemRegion = item.TabItemRegion.Clone ())
-						dm.FillGradient (itemRegion, backStart,  backFinish, m_tabStrip.IsHorizontal);
+					dm.FillGradient (item.TabItemRegion, backStart,  backFinish, m_tabStrip.IsHorizontal);
 					return;
 				}
 
