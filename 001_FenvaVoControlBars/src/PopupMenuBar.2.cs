@@ -74,7 +74,6 @@ namespace FenvaVo.ControlBars
 			frame.Visible = true;
 			// Its handle came before it was shown: only now is it created, with the controls on the menu.
 			frame.CreateControl();
-			frame.BringToFront();
 			TakeInput();
 			Refresh();
 		}

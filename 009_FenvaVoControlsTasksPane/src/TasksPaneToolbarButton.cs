@@ -273,11 +273,11 @@ public class TasksPaneToolbarButton : CommandButton
                 TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
         }
 
-        m_rectArrow = ArrowClickArea;
-        if (!m_rectArrow.IsEmpty)
+        Rectangle arrow = ArrowClickArea;
+        if (!arrow.IsEmpty)
         {
             Size size = InternalImages.GetSize(true);
-            Point pt = new(m_rectArrow.Left + (m_rectArrow.Width - size.Width) / 2, m_rectArrow.Top + (m_rectArrow.Height - size.Height) / 2);
+            Point pt = new(arrow.Left + (arrow.Width - size.Width) / 2, arrow.Top + (arrow.Height - size.Height) / 2);
             InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, Enabled ? IMAGE_STATE.ImageBlack : IMAGE_STATE.ImageGray, true);
         }
 
