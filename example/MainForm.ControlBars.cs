@@ -68,7 +68,7 @@ namespace FenvaVo.Example
                 {
                     Toolbar standard = NewToolbar(manager, "Standard", DockEdge.Top,
                         BarButton("&New", 101, Color.SteelBlue), BarButton("&Open", 102, Color.Goldenrod), BarButton("&Save", 103, Color.SeaGreen),
-                        BarButton("&Insert", 104, Color.MediumPurple, new ToolbarMenuButton()));
+                        BarButton("&Insert", 104, Color.MediumPurple, new ToolbarMenuButton { Popup = true }));
                     ToolbarMenuButton insert = (ToolbarMenuButton)standard.ItemCollection[3];
                     insert.PopupMenuButtons.Add(new ToolbarMenuButton("&Picture", 105));
                     insert.PopupMenuButtons.Add(new ToolbarMenuButton("&Table", 106));

@@ -50,6 +50,14 @@ namespace FenvaVo.ControlBars
 		}
 
 		/// <summary>
+		/// Distance from one swatch to the next in a row, as the layout steps them.
+		/// </summary>
+		internal int ItemStep
+		{
+			get { return m_galleryItemSize.Width + nitemsSpacing + m_internalMargin; }
+		}
+
+		/// <summary>
 		/// Get mode of the parent button are simple or not
 		/// </summary>
 		public bool IsSimpleMode

@@ -712,7 +712,7 @@ namespace FenvaVo.Tests
 
 		// Job 6: a colour button opens its ColorGalleryControl; clicking a standard colour
 		// makes it the current colour and raises CurrentColorChanged. Issue 23 job 3: the open
-		// popup shows the swatch in its colour.
+		// popup shows the swatch in its colour. Issue 32: its ten standard colours share one row.
 		[Fact]
 		public void ColorGalleryButtonPicksAColour()
 		{
@@ -729,7 +729,10 @@ namespace FenvaVo.Tests
 				Assert.True(popup.Visible);
 				ColorGalleryControl gallery = Assert.IsType<ColorGalleryControl>(color.PopupGallery);
 				Assert.True(gallery.Visible);
-				GalleryCommandObject swatch = gallery.ItemCollection.OfType<GalleryCommandObject>().Where(o => o.RelatedGroup == color.m_groupStandard).ElementAt(2);
+				GalleryCommandObject[] standard = gallery.ItemCollection.OfType<GalleryCommandObject>().Where(o => o.RelatedGroup == color.m_groupStandard).ToArray();
+				Assert.Equal(10, standard.Count(o => o.DataIndex >= 0));
+				Assert.Single(standard.Where(o => o.DataIndex >= 0).Select(o => o.Bounds.Top).Distinct());
+				GalleryCommandObject swatch = standard[2];
 				Color expected = (Color)color.StandardColors[swatch.DataIndex];
 
 				popup.Refresh();
