@@ -1712,7 +1712,7 @@ namespace FenvaVo.Controls.Toolbox
                 if (m_dragDropInitiated && itemUnderCursor != null)
                 {
                     m_dragSource = true;
-                    m_dragItem = itemUnderCursor;
+                    m_dragItem = m_clickedItem;
                     hotItem = m_hotItem;
                     if (hotItem != null)
                     {
@@ -1721,19 +1721,19 @@ namespace FenvaVo.Controls.Toolbox
                     }
                     // DoDragDrop blocks until the drop ends. By then the target has already
                     // inserted a clone.
-                    DragDropEffects effects = base.DoDragDrop(new DataObject("ToolboxItem", itemUnderCursor), DragDropEffects.Copy | DragDropEffects.Move);
+                    DragDropEffects effects = base.DoDragDrop(new DataObject("ToolboxItem", m_clickedItem), DragDropEffects.Copy | DragDropEffects.Move);
                     if (effects == DragDropEffects.Move)
                     {
                         ItemPosition position = default(ItemPosition);
                         // The original is found by reference, so the clone inserted by the drop is
                         // never the one removed.
-                        GetItemPosition(ref position, itemUnderCursor);
+                        GetItemPosition(ref position, m_clickedItem);
                         if (position.GroupIndex >= 0)
                         {
                             ToolboxGroup sourceGroup = (ToolboxGroup)ItemCollection[position.GroupIndex];
-                            if (sourceGroup.ItemCollection.Contains(itemUnderCursor))
+                            if (sourceGroup.ItemCollection.Contains(m_clickedItem))
                             {
-                                sourceGroup.ItemCollection.Remove(itemUnderCursor);
+                                sourceGroup.ItemCollection.Remove(m_clickedItem);
                             }
                         }
                         AdjustLayout();

@@ -29,12 +29,14 @@ namespace FenvaVo.Tests
 			Point dropAt, dragOverAt;
 			bool dropped;
 
-			public void Drag(Point from, Point to)
+			public void Drag(Point from, Point to, Point? firstMove = null)
 			{
 				Cursor.Position = PointToScreen(from);
 				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
 				dropAt = PointToScreen(to);
-				OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, from.X, from.Y, 0));
+				Point move = firstMove ?? from;
+				Cursor.Position = PointToScreen(move);
+				OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, move.X, move.Y, 0));
 			}
 
 			protected override void OnDragOver(DragEventArgs e)
@@ -285,6 +287,23 @@ namespace FenvaVo.Tests
 					ToolboxGroup common = Group(box, 0);
 					Rectangle comboBox = common.ItemCollection[2].Bounds;
 					box.Drag(Center(common.ItemCollection[0].Bounds), new Point(comboBox.X + 4, comboBox.Bottom - 2));
+					Assert.Equal(new[] { "CheckBox", "ComboBox", "Button", "Label" }, Texts(common).Take(4));
+				}
+			}
+		}
+
+		[Fact]
+		public void FastDragWhoseFirstMoveIsOverAnotherItemMovesThePressedItem()
+		{
+			lock (TestLicense.Sync)
+			{
+				Box box = NewBox(ToolboxMode.VS2005Mode, out Form form);
+				using (form)
+				{
+					ToolboxGroup common = Group(box, 0);
+					Rectangle comboBox = common.ItemCollection[2].Bounds;
+					// pressed on "Button", the first move is already over "CheckBox"
+					box.Drag(Center(common.ItemCollection[0].Bounds), new Point(comboBox.X + 4, comboBox.Bottom - 2), Center(common.ItemCollection[1].Bounds));
 					Assert.Equal(new[] { "CheckBox", "ComboBox", "Button", "Label" }, Texts(common).Take(4));
 				}
 			}
