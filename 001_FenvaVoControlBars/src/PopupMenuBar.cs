@@ -1543,6 +1543,12 @@ namespace FenvaVo.ControlBars
 			Rectangle workingRc = FenvaVo.Shared.GlobalUtils.AdjustRectToWorkingArea(rcScreen);
 
 			Point p = workingRc.Location;
+			// With the form as its parent the frame is a child control (Mono), placed in the
+			// form's client coordinates.
+			if (frameWnd.Parent != null)
+			{
+				p = frameWnd.Parent.PointToClient(p);
+			}
 			frameWnd.Location = p;
 
 			frameWnd.InitShadow();

@@ -528,6 +528,25 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A right click on a dock bar opens the menu of the bars (TrackPopupMenu at a screen point)
+		// at the pointer, though its window is a child of the form.
+		[Fact]
+		public void DockBarMenuOpensAtTheRightClick()
+		{
+			using (Bars bars = new Bars())
+			{
+				bars.Form.Location = new Point(40, 30);
+				Toolbar a = bars.AddToolbar("A", DockEdge.Top, Button("One", 711));
+				DockBar top = bars.Manager.GetDockBar(DockEdge.Top);
+				Point pt = new Point(a.Right + 100, a.Top + 5);
+				Mouse(top, "OnMouseDown", pt, MouseButtons.Right);
+				Pump();
+				PopupMenuBar shown = FenvaVo.ControlBars.Toolbar.CurrentPopupMenu;
+				Assert.NotNull(shown);
+				Assert.Equal(top.PointToScreen(pt), shown.Parent.PointToScreen(Point.Empty));
+			}
+		}
+
 		static Control Find(Control parent, Func<Control, bool> match)
 		{
 			foreach (Control child in parent.Controls)
