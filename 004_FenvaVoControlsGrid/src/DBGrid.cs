@@ -135,6 +135,7 @@ namespace FenvaVo.Controls.Grid
             RefreshColumns();
             RefreshRows();
             AdjustLayout();
+            Invalidate();
         }
 
         /// <summary>
@@ -261,8 +262,9 @@ namespace FenvaVo.Controls.Grid
                     {
                         // add this data row to our collection:
                         DataRow dataRow = curRow.Current as DataRow;
-                        // A row deleted from the table stays in it, unreadable, until its changes are accepted.
-                        if (dataRow != null && dataRow.RowState != DataRowState.Deleted)
+                        // A row deleted from the table stays in it, unreadable, until its changes are accepted;
+                        // a deleted row the table never accepted is detached, though still listed while the delete is announced.
+                        if (dataRow != null && dataRow.RowState != DataRowState.Deleted && dataRow.RowState != DataRowState.Detached)
                         {
                             GridDataRow gridDataRow = new GridDataRow(dataRow);
                             gridDataRow.AutoFitContent = false;

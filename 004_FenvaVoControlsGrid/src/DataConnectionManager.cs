@@ -83,7 +83,11 @@ namespace FenvaVo.Controls.Grid
 				e.ListChangedType == ListChangedType.ItemChanged || e.ListChangedType == ListChangedType.ItemDeleted))
 			{
 				m_owner.RefreshRows();
+				// The rows come back in table order, so the grid's sort is made again.
+				if (m_owner.SortedColumn != null && m_owner.ColumnCollection.IndexOf(m_owner.SortedColumn) != -1)
+					m_owner.GridControlData.Sort(m_owner.SortedColumn.DataIndex, m_owner.SortedColumn.SortedAZ);
 				m_owner.AdjustLayout();
+				m_owner.Invalidate();
 			}
 		}
 	}

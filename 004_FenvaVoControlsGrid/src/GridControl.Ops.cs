@@ -226,7 +226,12 @@ namespace FenvaVo.Controls.Grid
 						case EnterKeyHandlerType.MoveSelectionRight:
 							return MoveFocus(new Point(GetNextVisibleColumnIndex(focus.X, true), focus.Y), false, redraw);
 						case EnterKeyHandlerType.MoveSelectionDown:
-							return MoveFocus(new Point(focus.X, NextVisibleRowIndex(focus.Y, true, 1)), false, redraw);
+							// Enter goes to the next row shown that holds data, past any group rows;
+							// with none below, the focus stays.
+							int next = NextVisibleRowIndex(focus.Y, true, 1);
+							while (next != focus.Y && GridControlData.GetRow(next, m_sortedColumn) is GroupNode)
+								next = NextVisibleRowIndex(next, true, 1) == next ? focus.Y : NextVisibleRowIndex(next, true, 1);
+							return MoveFocus(new Point(focus.X, next), false, redraw);
 					}
 					return false;
 				case Keys.Delete:
@@ -400,6 +405,14 @@ namespace FenvaVo.Controls.Grid
 				}
 			}
 			return base.ProcessDialogKey(keyData);
+		}
+
+		/// <summary>
+		/// Enter from an editor that takes the key itself, handled as ProcessDialogKey handles it.
+		/// </summary>
+		internal bool ProcessEditorEnter()
+		{
+			return ProcessDialogKey(Keys.Enter);
 		}
 
 		#endregion

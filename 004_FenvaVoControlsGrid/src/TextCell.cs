@@ -550,11 +550,16 @@ namespace FenvaVo.Controls.Grid
 		{
 			// Key value 9 is Tab; it commits the edit and is marked handled so the editor does not
 			// insert a tab even though AcceptsTab is on.
-			if (!OnEditKeyDown(e) && e.KeyValue == 9) // Tab pressed
+			bool handled = OnEditKeyDown(e);
+			if (!handled && e.KeyValue == 9) // Tab pressed
 			{
 				m_grid.EndEditCell(this);
 				e.Handled = true;
 			}
+			// A multi-line editor (wrapped rows) keeps Enter for itself, so the grid's dialog key
+			// handling never sees it; Enter without Shift is handed to the grid as from a one-line editor.
+			else if (!handled && e.KeyData == Keys.Enter)
+				e.Handled = m_grid.ProcessEditorEnter();
 
 			GC.KeepAlive(this);
 		}

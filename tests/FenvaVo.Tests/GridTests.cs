@@ -33,6 +33,8 @@ namespace FenvaVo.Tests
 			public void Move(Point p) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0)); }
 			public void Up(Point p) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0)); }
 			public void Click(Point p) { Down(p); Up(p); }
+			// A key as the form hands it on, past the focused editor.
+			public bool DialogKey(Keys key) { return ProcessDialogKey(key); }
 
 			public void Draw()
 			{
@@ -299,6 +301,25 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void EnterAfterAnEditInAGroupedGridGoesToTheNextRowShownPastGroupRows()
+		{
+			Grid grid = People();
+			grid.AddGroupByColumn(grid.ColumnCollection[1], true);
+			grid.Sort(grid.ColumnCollection[0], true);
+			Assert.Equal(new object[] { "[Bergen]", "Ben", "Eva", "[Oslo]", "Anna", "Clara", "[Tromso]", "David" }, Column(grid, 0));
+			grid.FocusedItemLocation = new Point(0, 1);
+			grid.ProcessKey(Keys.F2, false, true);
+			CellAt(grid, 0, 1).EditControl.Text = "Bert";
+			Assert.True(grid.DialogKey(Keys.Enter));
+			Assert.Equal(new Point(0, 2), grid.FocusedItemLocation);
+			grid.ProcessKey(Keys.F2, false, true);
+			CellAt(grid, 0, 2).EditControl.Text = "Evi";
+			Assert.True(grid.DialogKey(Keys.Enter));
+			Assert.Equal(new Point(0, 4), grid.FocusedItemLocation);
+			Assert.Equal("Evi", Column(grid, 0)[2]);
+		}
+
+		[Fact]
 		public void EditsRaiseTheChangeEventsAndVirtualModeAsksForValues()
 		{
 			Grid grid = People();
@@ -419,6 +440,35 @@ namespace FenvaVo.Tests
 			grid.DataSource = people;
 			Assert.Equal(new[] { "Name" }, grid.ColumnCollection.Cast<GridColumn>().Select(c => c.ColumnName));
 			Assert.Equal(new object[] { "Anna" }, Column(grid, 0));
+		}
+
+		[Fact]
+		public void ARowDeletedBeforeTheTableAcceptedItLeavesTheOtherRows()
+		{
+			DataTable table = Products();
+			table.Rows.Add("Cocoa", 2.9m);
+			DB grid = new DB();
+			grid.Size = new Size(400, 200);
+			grid.AllowUserToAddRows = true;
+			grid.DataSource = table;
+			table.Rows[1].Delete();
+			Assert.Equal(new object[] { "Tea", "Cocoa", null }, Column(grid, 0));
+		}
+
+		[Fact]
+		public void ADBGridKeepsItsSortWhenItsTableChanges()
+		{
+			DataTable table = Products();
+			DB grid = new DB();
+			grid.Size = new Size(400, 200);
+			grid.DataSource = table;
+			GridColumn price = grid.ColumnCollection[1];
+			grid.Sort(price, true);
+			table.Rows.Add("Juice", 0.5m);
+			Assert.Equal(new object[] { "Juice", "Tea", "Coffee" }, Column(grid, 0));
+			table.Rows[1]["Price"] = 0.2m;
+			Assert.Equal(new object[] { "Coffee", "Juice", "Tea" }, Column(grid, 0));
+			Assert.Same(price, grid.SortedColumn);
 		}
 
 		[Fact]
