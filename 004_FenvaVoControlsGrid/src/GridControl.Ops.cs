@@ -230,7 +230,10 @@ namespace FenvaVo.Controls.Grid
 							// with none below, the focus stays.
 							int next = NextVisibleRowIndex(focus.Y, true, 1);
 							while (next != focus.Y && GridControlData.GetRow(next, m_sortedColumn) is GroupNode)
-								next = NextVisibleRowIndex(next, true, 1) == next ? focus.Y : NextVisibleRowIndex(next, true, 1);
+							{
+								int after = NextVisibleRowIndex(next, true, 1);
+								next = after == next ? focus.Y : after;
+							}
 							return MoveFocus(new Point(focus.X, next), false, redraw);
 					}
 					return false;
