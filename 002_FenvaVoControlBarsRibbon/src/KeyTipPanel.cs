@@ -57,6 +57,8 @@ namespace FenvaVo.ControlBars.Ribbon
 			// so no handle is left behind.
 			try {
 				this.Hidden = false;
+				// Borderless, the form has no caption or least size of its own (under Mono) to cover the badge.
+				this.FormBorderStyle = FormBorderStyle.None;
 				m_relatedObject = relatedObject;
 				m_keyTipText = tipText;
 				Graphics g = this.CreateGraphics();
@@ -112,6 +114,8 @@ namespace FenvaVo.ControlBars.Ribbon
 			// where it was.
 			IntPtr HWND_TOP = new IntPtr(-1);
 			Win32API.SetWindowPos(this.Handle, HWND_TOP, loc.X, loc.Y, m_prefSize.Width, m_prefSize.Height, ((uint)(SetWindowPosFlags.SWP_NOACTIVATE)));
+			// Where SetWindowPos reaches no window (under Mono), the bounds place it; otherwise they are already these.
+			this.Bounds = new Rectangle(loc, m_prefSize);
 			Size rr = new Size(2, 2);
 			// The round region is one pixel larger than the window on each axis so the right and
 			// bottom edges are not clipped.
@@ -167,6 +171,11 @@ namespace FenvaVo.ControlBars.Ribbon
 				// Shows the window without moving, resizing, reordering or activating it, so the
 				// position from SetLocation is kept.
 				Win32API.SetWindowPos(this.Handle, HWND_TOP, -1, -1, -1, -1, ((uint)(SetWindowPosFlags.SWP_SHOWWINDOW | SetWindowPosFlags.SWP_NOACTIVATE | SetWindowPosFlags.SWP_NOZORDER | SetWindowPosFlags.SWP_NOMOVE | SetWindowPosFlags.SWP_NOSIZE)));
+				// Where it shows nothing (under Mono), Visible shows it, disabled meanwhile so that the shown
+				// form takes no focus.
+				this.Enabled = false;
+				this.Visible = true;
+				this.Enabled = true;
 			}
 			else {
 				this.Visible = false;

@@ -308,6 +308,11 @@ namespace FenvaVo.ControlBars.Ribbon
 				{
 					return;
 				}
+				// The old view lets go of this ribbon, so its Escape no longer leaves backstage mode.
+				if (m_backstageView != null)
+				{
+					m_backstageView.ParentRibbon = null;
+				}
 				m_backstageView = value;
 				if (value != null)
 				{

@@ -724,9 +724,9 @@ namespace FenvaVo.Controls.BackstageView
       {
         #region Key Down
 
-        // Escape (27) leaves backstage mode even when the control has no focus; it needs
-        // ParentRibbon to be set while the control is visible.
-        if (m.WParam.ToInt32() == 27)
+        // Escape (27) leaves backstage mode even when the control has no focus, when the view has a
+        // ribbon; a view standing alone lets it pass.
+        if (m.WParam.ToInt32() == 27 && this.m_ribbonControl != null)
         {
           this.m_ribbonControl.ExitBackstageMode();
           return true;

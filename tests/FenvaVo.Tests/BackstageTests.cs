@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using FenvaVo.ControlBars;
+using FenvaVo.ControlBars.Ribbon;
 using FenvaVo.Controls.BackstageView;
 using FenvaVo.Controls.Shared;
 using Xunit;
@@ -164,6 +165,23 @@ namespace FenvaVo.Tests
 				Message escape = Message.Create(view.Backstage.Handle, 0x0100, (IntPtr)27, IntPtr.Zero);
 				Assert.True(view.Backstage.PreFilterMessage(ref escape));
 				Assert.Equal(2, view.Ribbon.Exits);
+			}
+		}
+
+		// A view joined to a ribbon's application button, then given back to stand alone, lets
+		// Escape pass to the rest of the program.
+		[Fact]
+		public void Escape_passes_a_view_unjoined_from_the_ribbon()
+		{
+			using (View view = new View())
+			using (RibbonControl ribbon = new RibbonControl())
+			{
+				ribbon.BackStageView = view.Backstage;
+				ribbon.BackStageView = null;
+				view.Backstage.Visible = true;
+
+				Message escape = Message.Create(view.Backstage.Handle, 0x0100, (IntPtr)27, IntPtr.Zero);
+				Assert.False(view.Backstage.PreFilterMessage(ref escape));
 			}
 		}
 
