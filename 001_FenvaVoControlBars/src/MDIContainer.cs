@@ -180,6 +180,30 @@ namespace FenvaVo.ControlBars
         {
             base.OnSizeChanged(e);
             AdjustLayout();
+            // A size that comes late (under Mono) after the MDI area laid this group out: the area
+            // lays it out again.
+            if (Parent is MDIClientArea && Parent.ClientSize != Size)
+            {
+                ((MDIClientArea)Parent).AdjustLayout();
+            }
+        }
+        // This function is called when the page this group is on is shown or hidden
+        protected override void OnParentVisibleChanged(System.EventArgs e)
+        {
+            TabItem item;
+
+            base.OnParentVisibleChanged(e);
+            // Documents opened while the page was hidden left no tab selected: the active (or
+            // last) document's tab is selected, so its document shows.
+            if (Visible && m_tabStrip.SelectedTabItem == null && m_tabStrip.TabCollection.Count > 0)
+            {
+                item = m_parentForm == null || m_parentForm.ActiveMdiChild == null ? null : m_tabStrip.TabCollection[m_parentForm.ActiveMdiChild];
+                if (item == null)
+                {
+                    item = m_tabStrip.TabCollection[m_tabStrip.TabCollection.Count - 1];
+                }
+                item.Selected = true;
+            }
         }
         // This function is called when visual manager will be changed
         private void OnVisualManagerChanged(object sender, System.EventArgs e)

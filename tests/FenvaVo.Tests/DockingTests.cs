@@ -550,6 +550,47 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void MdiTabsFormDisposesWithDocumentsOpen()
+		{
+			TestLicense.Grant();
+			Form form = new Form();
+			MdiTabsOptions options = new MdiTabsOptions();
+			try
+			{
+				form.IsMdiContainer = true;
+				form.ClientSize = new Size(800, 600);
+				options.ParentForm = form;
+				form.Show();
+				for (int i = 0; i < 2; i++)
+				{
+					Form document = new Form();
+					document.Text = "Doc" + i;
+					document.MdiParent = form;
+					document.Show();
+				}
+				Pump();
+				MDIContainer container = null;
+				foreach (Control control in form.Controls)
+					if (control is MDIClientArea)
+						container = ((MDIClientArea)control).ActiveContainer;
+				Click(container.TabStripControl, Center(container.TabbedDocuments[0].TabItemRect));
+				Assert.Same(container.TabbedDocuments[0], container.TabStripControl.SelectedTabItem);
+				Pump();
+
+				// The form disposes the documents with their MdiClient; the selected one's tab goes
+				// and no other is selected (its document is not shown while being disposed).
+				form.Dispose();
+				Assert.Empty(container.TabbedDocuments);
+			}
+			finally
+			{
+				options.Dispose();
+				form.Dispose();
+				Pump();
+			}
+		}
+
+		[Fact]
 		public void SavedLayoutIsRestored()
 		{
 			using (Docked d = new Docked())

@@ -2700,7 +2700,10 @@ int i = m_tabs.IndexOf(item);
 				if( m_actveTabItem == item )
 				{
 					TabItem tabNext = FindNextVisibleTab(item);
-					if( null != tabNext )
+					// Not while the next tab's document is being disposed, or the control holding it
+					// (the documents' MdiClient disposing them all): showing it then fails.
+					Control nextControl = null != tabNext ? tabNext.RelatedControl : null;
+					if( null != tabNext && ( null == nextControl || !nextControl.Disposing && ( null == nextControl.Parent || !nextControl.Parent.Disposing ) ) )
 					{
 						tabNext.Selected = true;
 					}
