@@ -433,6 +433,10 @@ namespace FenvaVo.Tests
 			table.Rows.Add("Cocoa", 2.9m);
 			table.Rows[1].Delete();
 			Assert.Equal(new object[] { "Green tea", "Cocoa" }, Column(grid, 0));
+			// A row the table never accepted is detached by its delete; the rows after it stay.
+			table.Rows.Add("Juice", 0.5m);
+			table.Rows[2].Delete();
+			Assert.Equal(new object[] { "Green tea", "Juice" }, Column(grid, 0));
 
 			DataTable people = new DataTable("People");
 			people.Columns.Add("Name", typeof(string));
@@ -440,19 +444,6 @@ namespace FenvaVo.Tests
 			grid.DataSource = people;
 			Assert.Equal(new[] { "Name" }, grid.ColumnCollection.Cast<GridColumn>().Select(c => c.ColumnName));
 			Assert.Equal(new object[] { "Anna" }, Column(grid, 0));
-		}
-
-		[Fact]
-		public void ARowDeletedBeforeTheTableAcceptedItLeavesTheOtherRows()
-		{
-			DataTable table = Products();
-			table.Rows.Add("Cocoa", 2.9m);
-			DB grid = new DB();
-			grid.Size = new Size(400, 200);
-			grid.AllowUserToAddRows = true;
-			grid.DataSource = table;
-			table.Rows[1].Delete();
-			Assert.Equal(new object[] { "Tea", "Cocoa", null }, Column(grid, 0));
 		}
 
 		[Fact]

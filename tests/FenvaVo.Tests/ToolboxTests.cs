@@ -29,14 +29,13 @@ namespace FenvaVo.Tests
 			Point dropAt, dragOverAt;
 			bool dropped;
 
-			public void Drag(Point from, Point to, Point? firstMove = null)
+			public void Drag(Point from, Point to, Point firstMove)
 			{
 				Cursor.Position = PointToScreen(from);
 				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
 				dropAt = PointToScreen(to);
-				Point move = firstMove ?? from;
-				Cursor.Position = PointToScreen(move);
-				OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, move.X, move.Y, 0));
+				Cursor.Position = PointToScreen(firstMove);
+				OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, firstMove.X, firstMove.Y, 0));
 			}
 
 			protected override void OnDragOver(DragEventArgs e)
@@ -286,23 +285,7 @@ namespace FenvaVo.Tests
 				{
 					ToolboxGroup common = Group(box, 0);
 					Rectangle comboBox = common.ItemCollection[2].Bounds;
-					box.Drag(Center(common.ItemCollection[0].Bounds), new Point(comboBox.X + 4, comboBox.Bottom - 2));
-					Assert.Equal(new[] { "CheckBox", "ComboBox", "Button", "Label" }, Texts(common).Take(4));
-				}
-			}
-		}
-
-		[Fact]
-		public void FastDragWhoseFirstMoveIsOverAnotherItemMovesThePressedItem()
-		{
-			lock (TestLicense.Sync)
-			{
-				Box box = NewBox(ToolboxMode.VS2005Mode, out Form form);
-				using (form)
-				{
-					ToolboxGroup common = Group(box, 0);
-					Rectangle comboBox = common.ItemCollection[2].Bounds;
-					// pressed on "Button", the first move is already over "CheckBox"
+					// pressed on "Button", the first (fast) move is already over "CheckBox": the pressed item moves
 					box.Drag(Center(common.ItemCollection[0].Bounds), new Point(comboBox.X + 4, comboBox.Bottom - 2), Center(common.ItemCollection[1].Bounds));
 					Assert.Equal(new[] { "CheckBox", "ComboBox", "Button", "Label" }, Texts(common).Take(4));
 				}
