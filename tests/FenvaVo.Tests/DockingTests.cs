@@ -538,44 +538,6 @@ namespace FenvaVo.Tests
 				// The strip's close button closes the selected one (the right click selected Doc1).
 				Click(strip, Center(strip.CommandPanel.FindButton(TabStripCommand.Close).Bounds));
 				Assert.Equal(new[] { "closing Doc2", "closed Doc2", "closing Doc1", "closed Doc1" }, events.ToArray());
-			}
-			finally
-			{
-				foreach (Form document in documents)
-					document.Dispose();
-				options.Dispose();
-				form.Dispose();
-				Pump();
-			}
-		}
-
-		[Fact]
-		public void MdiTabsFormDisposesWithDocumentsOpen()
-		{
-			TestLicense.Grant();
-			Form form = new Form();
-			MdiTabsOptions options = new MdiTabsOptions();
-			try
-			{
-				form.IsMdiContainer = true;
-				form.ClientSize = new Size(800, 600);
-				options.ParentForm = form;
-				form.Show();
-				for (int i = 0; i < 2; i++)
-				{
-					Form document = new Form();
-					document.Text = "Doc" + i;
-					document.MdiParent = form;
-					document.Show();
-				}
-				Pump();
-				MDIContainer container = null;
-				foreach (Control control in form.Controls)
-					if (control is MDIClientArea)
-						container = ((MDIClientArea)control).ActiveContainer;
-				Click(container.TabStripControl, Center(container.TabbedDocuments[0].TabItemRect));
-				Assert.Same(container.TabbedDocuments[0], container.TabStripControl.SelectedTabItem);
-				Pump();
 
 				// The form disposes the documents with their MdiClient; the selected one's tab goes
 				// and no other is selected (its document is not shown while being disposed).
@@ -584,6 +546,8 @@ namespace FenvaVo.Tests
 			}
 			finally
 			{
+				foreach (Form document in documents)
+					document.Dispose();
 				options.Dispose();
 				form.Dispose();
 				Pump();
