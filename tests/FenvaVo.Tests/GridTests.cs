@@ -320,6 +320,21 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void DownToTheLastRowOfAGroupedGridScrollsItFullyIntoView()
+		{
+			// Group rows are taller than data rows, so fewer rows fit than the area's height over a data row's.
+			Grid grid = People();
+			grid.Height = 150;
+			grid.AddGroupByColumn(grid.ColumnCollection[1], true);
+			grid.Sort(grid.ColumnCollection[0], true);
+			grid.FocusedItemLocation = new Point(0, 1);
+			for (int i = 0; i < 6; i++)
+				grid.ProcessKey(Keys.Down, false, true);
+			Assert.Equal(new Point(0, 7), grid.FocusedItemLocation);
+			Assert.Contains(grid.Cells.Cast<Cell>(), c => c.RowIndex == 7);
+		}
+
+		[Fact]
 		public void EditsRaiseTheChangeEventsAndVirtualModeAsksForValues()
 		{
 			Grid grid = People();
