@@ -1544,10 +1544,12 @@ namespace FenvaVo.ControlBars
 
 			Point p = workingRc.Location;
 			// With the form as its parent the frame is a child control (Mono), placed in the
-			// form's client coordinates.
+			// form's client coordinates and kept inside its client area, which clips it.
 			if (frameWnd.Parent != null)
 			{
 				p = frameWnd.Parent.PointToClient(p);
+				Size room = frameWnd.Parent.ClientSize - size;
+				p = new Point(Math.Max(0, Math.Min(p.X, room.Width)), Math.Max(0, Math.Min(p.Y, room.Height)));
 			}
 			frameWnd.Location = p;
 

@@ -529,7 +529,8 @@ namespace FenvaVo.Tests
 		}
 
 		// A right click on a dock bar opens the menu of the bars (TrackPopupMenu at a screen point)
-		// at the pointer, though its window is a child of the form.
+		// at the pointer, though its window is a child of the form; near the form's right edge it
+		// opens whole inside the form's client area, which would clip it.
 		[Fact]
 		public void DockBarMenuOpensAtTheRightClick()
 		{
@@ -544,6 +545,11 @@ namespace FenvaVo.Tests
 				PopupMenuBar shown = FenvaVo.ControlBars.Toolbar.CurrentPopupMenu;
 				Assert.NotNull(shown);
 				Assert.Equal(top.PointToScreen(pt), shown.Parent.PointToScreen(Point.Empty));
+
+				Mouse(top, "OnMouseDown", new Point(top.Width - 5, a.Top + 5), MouseButtons.Right);
+				Pump();
+				shown = FenvaVo.ControlBars.Toolbar.CurrentPopupMenu;
+				Assert.True(bars.Form.ClientRectangle.Contains(new Rectangle(shown.Parent.Location, shown.Size)));
 			}
 		}
 
