@@ -268,6 +268,8 @@ namespace FenvaVo.ControlBars
 				IntPtr zero = IntPtr.Zero;
 				// Flag 20 is passed to SetWindowPos here, while the other marker calls use 16.
 				Win32API.SetWindowPos(((Control)m_placeMarker).Handle, zero,m_dockInfo.m_rectDock.Left, m_dockInfo.m_rectDock.Top, m_dockInfo.m_rectDock.Width, m_dockInfo.m_rectDock.Height, 20);
+				// Where SetWindowPos reaches no window (under Mono), the bounds place it; otherwise they are already these.
+				((Control)m_placeMarker).Bounds = m_dockInfo.m_rectDock;
 				((Control)m_placeMarker).Visible = true;
 			}
 			Size sizeOffset = (Size)offset;
@@ -509,6 +511,8 @@ namespace FenvaVo.ControlBars
 				// Flag 21 is passed with size -1. The new X is taken from newLoc and the new Y
 				// from oldLoc, both read from the same Location.
 				Win32API.SetWindowPos(m_trackedControl.Handle, zero, newLoc.X + offset.X, oldLoc.Y + offset.Y, -1, -1, 21);
+				// Where SetWindowPos reaches no window (under Mono), the location moves it; otherwise it is already this.
+				m_trackedControl.Location = new Point(newLoc.X + offset.X, oldLoc.Y + offset.Y);
 			}
 			GC.KeepAlive(this);
 		}
@@ -533,6 +537,8 @@ namespace FenvaVo.ControlBars
 				Rectangle zoomButtonRect = new Rectangle(DragTabWidth + DragTabLeftMargin, boundsScr.Height - DragTabHeight, num - DragTabWidth, DragTabHeight);
 				IntPtr zero = IntPtr.Zero;
 				Win32API.SetWindowPos(((Control)m_placeMarkerTab).Handle, zero, boundsScr.Left, boundsScr.Top, boundsScr.Width, boundsScr.Height, 16);
+				// Where SetWindowPos reaches no window (under Mono), the bounds place it; otherwise they are already these.
+				((Control)m_placeMarkerTab).Bounds = boundsScr;
 				Region parentRegion = new Region(parent);
 				bool flag = false;
 				try
@@ -559,6 +565,8 @@ namespace FenvaVo.ControlBars
 				((Control)m_placeMarkerTab).Visible = false;
 				IntPtr zero2 = IntPtr.Zero;
 				Win32API.SetWindowPos(((Control)m_placeMarker).Handle, zero2,m_dockInfo.m_rectDock.Left, m_dockInfo.m_rectDock.Top, m_dockInfo.m_rectDock.Width, m_dockInfo.m_rectDock.Height, 16);
+				// Where SetWindowPos reaches no window (under Mono), the bounds place it; otherwise they are already these.
+				((Control)m_placeMarker).Bounds = m_dockInfo.m_rectDock;
 				di = m_dockInfo;
 				// The marker window is positioned even for a tab drop with no target pane, but it
 				// is shown only when it has a real target.

@@ -211,17 +211,25 @@ namespace FenvaVo.Tests
 					Point markerPoint = Point.Empty;
 					Point grab = CaptionPoint(pane, FenvaVo.Shared.Win32.HitTest.Caption);
 					Cursor.Position = pane.PointToScreen(grab);
+					// With no drop pending, the frame follows the mouse.
+					Point frameAt = frame.Location + (Size)overForm - (Size)pane.PointToScreen(grab);
 					Mouse(pane, "OnMouseDown", MouseButtons.Left, grab);
 					Cursor.Position = overForm;
 					Mouse(pane, "OnMouseMove", MouseButtons.Left, pane.PointToClient(overForm));
 					Pump();
 					Assert.True(d.Manager.TrackingMode);
 					Assert.True(marker.Visible);
+					Assert.Equal(frameAt, frame.Location);
 					markerPoint = Center(marker.Bounds);
 					Cursor.Position = markerPoint;
 					Mouse(pane, "OnMouseMove", MouseButtons.Left, pane.PointToClient(markerPoint));
 					Pump();
 					Assert.Equal(SDMarkerState.Highlighted, marker.MarkerState);
+					// The place marker previews where the pane docks.
+					Rectangle place = Rectangle.Empty;
+					foreach (Form form in Application.OpenForms)
+						if (form is SDPlaceMarkerForm && form.Visible)
+							place = form.Bounds;
 					Mouse(pane, "OnMouseUp", MouseButtons.Left, pane.PointToClient(markerPoint));
 					Pump();
 
@@ -233,6 +241,9 @@ namespace FenvaVo.Tests
 					Assert.False(marker.Visible);
 					// The outer bottom marker docks outside the panes already docked: along the whole bottom.
 					Assert.Equal(d.Form.ClientSize.Width, pane.Width);
+					Assert.Equal(d.Screen(pane).Left, place.Left);
+					Assert.Equal(d.Screen(pane).Right, place.Right);
+					Assert.Equal(d.Screen(pane).Bottom, place.Bottom);
 				}
 				finally
 				{
