@@ -693,6 +693,20 @@ namespace FenvaVo.ControlBars.Ribbon
 				if (m_focusedControl == IntPtr.Zero)
 				{
 					m_focusedControl = Win32API.GetFocus();
+					// Where GetFocus knows no window (under Mono), the form's focused control is kept
+					// instead.
+					if (m_focusedControl == IntPtr.Zero)
+					{
+						ContainerControl container = m_ribbon.FindForm();
+						Control focused = null;
+						while (container != null && container.ActiveControl != null)
+						{
+							focused = container.ActiveControl;
+							container = focused as ContainerControl;
+						}
+						if (focused != null)
+							m_focusedControl = focused.Handle;
+					}
 					m_ribbon.Focus();
 				}
 

@@ -316,6 +316,8 @@ namespace FenvaVo.ControlBars.Ribbon
 			{
 				contextBar.MinWidth = mainBar.Width;
 				contextBar.AdjustLayout();
+				// The menu's frame takes the bar's new size.
+				((PopupMenu)contextBar.Parent).InitShadow();
 			}
 
 			if (mainBar != null && contextBar != null && mainBar.Parent != null)
@@ -328,6 +330,14 @@ namespace FenvaVo.ControlBars.Ribbon
 				int flags = 0x0010 | 0x0004; // SWP_NOACTIVATE | SWP_NOZORDER
 				int top = contextBarRect.Y - mainBarRect.Height;
 				Win32API.SetWindowPos(mainBar.Parent.Handle, before, contextBarRect.X, top - m_menuOffset, mainBarRect.Width, mainBarRect.Height, flags);
+				// Where SetWindowPos reaches no window (under Mono), the bounds place it, in its parent's
+				// client coordinates when it has a parent.
+				Point point = new Point(contextBarRect.X, top - m_menuOffset);
+				if (mainBar.Parent.Parent != null)
+				{
+					point = mainBar.Parent.Parent.PointToClient(point);
+				}
+				mainBar.Parent.Bounds = new Rectangle(point, mainBarRect.Size);
 			}
 			GC.KeepAlive(this);
 			return contextBar;
@@ -401,6 +411,12 @@ namespace FenvaVo.ControlBars.Ribbon
 			this.Location = rectTmp.Location;
 
 			Point currLocation = rectTmp.Location;
+			// With the form as its parent the popup is a child control (Mono), placed in the
+			// form's client coordinates.
+			if (popup.Parent != null)
+			{
+				currLocation = popup.Parent.PointToClient(currLocation);
+			}
 			popup.Location = currLocation;
 			// Shadow must created after SetDimensions because the shadow is sized
 			// to the bounding rect of the control and the rectangles passed to it

@@ -414,6 +414,30 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// Leaving key tip mode (Alt again) gives the focus back to the control that had it, a
+		// text box in a container of the form.
+		[Fact]
+		public void KeyTipModeGivesFocusBackToTheFocusedControl()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				Panel panel = new Panel { Dock = DockStyle.Fill };
+				TextBox box = new TextBox();
+				panel.Controls.Add(box);
+				f.Form.Controls.Add(panel);
+				f.Form.Activate();
+				box.Focus();
+				Pump();
+				KeyTipManager keys = f.Ribbon.KeyTipManager;
+				Key(keys, f.Form, 0x0105, Keys.Menu);
+				Assert.True(keys.KeyTipMode);
+				Assert.False(box.Focused);
+				Key(keys, f.Form, 0x0105, Keys.Menu);
+				Assert.False(keys.KeyTipMode);
+				Assert.True(box.Focused);
+			}
+		}
+
 		// Job 5: the mini toolbar shows the ribbon's commands over a point and runs them; the
 		// options dialog shows the customize page, laid out on it; the status bar keeps extended
 		// panes right.
@@ -459,6 +483,38 @@ namespace FenvaVo.Tests
 				Pump();
 				Assert.Equal(RibbonStatusBar.PaneSpacing, page1.Bounds.Left);
 				Assert.Equal(status.ClientSize.Width - RibbonStatusBar.PaneSpacing, zoom.Bounds.Right);
+			}
+		}
+
+		// The mini toolbar opens with its top-left at the screen point given; with its context
+		// menu it stands above the menu, whose frame takes the bar's width, and once the pointer
+		// is on it a press there is left to it, so its button runs the command.
+		[Fact]
+		public void MiniToolbarOpensAtThePointAndAboveItsContextMenu()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				RibbonMiniToolbar mini = new RibbonMiniToolbar { Ribbon = f.Ribbon };
+				foreach (int id in new[] { 111, 112, 113, 114 })
+					mini.Items.Add(new MiniToolbarButtonState(id, false, -1));
+				Point point = f.Form.PointToScreen(new Point(200, 250));
+				Assert.Equal(point, mini.ShowPopupMenu(point).PointToScreen(Point.Empty));
+
+				mini.ContextMenu = new ContextMenuButton { CommandBarManager = f.Manager };
+				mini.ContextMenu.PopupMenuButtons.Add(new ToolbarMenuButton("Paste", 601));
+				PopupMenuBar context = mini.ShowWithContextMenu(point);
+				PopupMenuBar bar = Toolbar.m_currentMiniToolbar;
+				Assert.True(context.Width >= bar.Width);
+				Assert.True(context.Parent.Width >= context.Width);
+				Rectangle host = bar.Parent.RectangleToScreen(bar.Parent.ClientRectangle);
+				Assert.Equal(point.X, host.X);
+				Assert.Equal(point.Y - 15, host.Bottom);
+
+				typeof(Control).GetMethod("OnMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, new object[] { EventArgs.Empty });
+				Message down = Message.Create(bar.Handle, 0x0201, IntPtr.Zero, IntPtr.Zero);
+				context.PreFilterMessage(ref down);
+				Click(bar, Center(((ToolbarButton)bar.ItemCollection[1]).Bounds));
+				Assert.Equal(new[] { 112 }, f.Executed);
 			}
 		}
 
