@@ -1161,7 +1161,13 @@ namespace FenvaVo.ControlBars
 		protected override void OnMouseCaptureChanged(EventArgs e)
 		{
 			base.OnMouseCaptureChanged(e);
-			if (!Capture && m_tracking)
+			if (!Capture && m_tracking && (Control.MouseButtons & MouseButtons.Left) != 0)
+			{
+				// Under X a pane moved into its floating frame loses the mouse (told only later), the
+				// button still down: the drag goes on.
+				Capture = true;
+			}
+			else if (!Capture && m_tracking)
 			{
 				// Another window took the mouse away: the drag is cancelled.
 				m_tracking = false;
