@@ -258,6 +258,13 @@ namespace FenvaVo.ControlBars
                     bounds.Offset(control.Location);
                 }
                 m_mdiClient.Bounds = bounds;
+                // Mono's form sends its MdiClient to the back whenever a control (a new docking site)
+                // is added to it: the MdiClient goes back over the MDI area.
+                int areaIndex = m_mdiClient.Parent.Controls.GetChildIndex(Parent);
+                if (m_mdiClient.Parent.Controls.GetChildIndex(m_mdiClient) > areaIndex)
+                {
+                    m_mdiClient.Parent.Controls.SetChildIndex(m_mdiClient, areaIndex);
+                }
             }
             m_tabStrip.Refresh();
         }

@@ -481,6 +481,7 @@ namespace FenvaVo.Tests
 			Form form = new Form();
 			MdiTabsOptions options = new MdiTabsOptions();
 			ArrayList documents = new ArrayList();
+			DockManager manager = null;
 			try
 			{
 				form.IsMdiContainer = true;
@@ -524,6 +525,11 @@ namespace FenvaVo.Tests
 				Assert.Same(shown, form.ActiveMdiChild);
 				Assert.True(shown.Visible);
 				Assert.Equal(form.RectangleToScreen(shown.Parent.Bounds), container.RectangleToScreen(new Rectangle(0, strip.Height, container.Width, container.Height - strip.Height)));
+				// A pane docked beside them, on a site of its own, leaves the document over the area.
+				manager = new DockManager(form);
+				manager.DockControl(new TextBox(), DockEdge.Right, "pane");
+				Pump();
+				Assert.True(form.Controls.GetChildIndex(shown.Parent) < form.Controls.GetChildIndex(area));
 
 				// A right click on a tab raises MdiTabContextMenu; handled, no menu of its own.
 				MdiTabsContextMenuEventArgs menu = null;
@@ -559,6 +565,8 @@ namespace FenvaVo.Tests
 			{
 				foreach (Form document in documents)
 					document.Dispose();
+				if (manager != null)
+					manager.Dispose();
 				options.Dispose();
 				form.Dispose();
 				Pump();
