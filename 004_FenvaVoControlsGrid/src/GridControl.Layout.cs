@@ -103,16 +103,11 @@ namespace FenvaVo.Controls.Grid
 				{
 					m_vertScroll.Bounds = new Rectangle(client.Right - m_vertScroll.Width, m_rectHeader.Top,
 						m_vertScroll.Width, m_rectGridArea.Height + m_rectHeader.Height);
-					// A page is as many rows as fit, by their own heights, from the last row up, so the
-					// last row can be scrolled fully into view.
-					int pageRows = 0;
-					for (int height = 0; pageRows < visibleRows; pageRows++)
-					{
-						height += IsVirtualMode ? DefaultRowHeight : GetRowHeight(GridControlData.RowIndexFromVisibleRowIndex(visibleRows - 1 - pageRows));
-						if (height > m_rectGridArea.Height)
-							break;
-					}
-					pageRows = Math.Max(1, pageRows);
+					int pageRows = Math.Max(1, m_rectGridArea.Height / Math.Max(1, DefaultRowHeight));
+					// Rows have their own heights (group rows are taller): a page is as many rows as fit from
+					// the last row up, so the last row can be scrolled fully into view.
+					if (!IsVirtualMode)
+						pageRows = visibleRows - RowVisibleIndex(FirstRowFitting(GridControlData.RowIndexFromVisibleRowIndex(visibleRows - 1)));
 					m_vertScroll.Minimum = 0;
 					m_vertScroll.Maximum = Math.Max(0, visibleRows - 1);
 					m_vertScroll.LargeChange = pageRows;

@@ -311,6 +311,28 @@ namespace FenvaVo.Controls.Grid
 		}
 
 		/// <summary>
+		/// Gets the first row from which the rows down to rowIndex, by their own heights, fit in the
+		/// grid area (rowIndex itself when it alone does not).
+		/// </summary>
+		private int FirstRowFitting(int rowIndex)
+		{
+			int height = GetRowHeight(rowIndex);
+			int top = rowIndex;
+			while (true)
+			{
+				int previous = NextVisibleRowIndex(top, false, 1);
+				if (previous == top)
+					break;
+				int h = GetRowHeight(previous);
+				if (height + h > m_rectGridArea.Height)
+					break;
+				height += h;
+				top = previous;
+			}
+			return top;
+		}
+
+		/// <summary>
 		/// Scrolls so that the cell at location shows in the grid area.
 		/// </summary>
 		public void EnsureVisible(Point location)
@@ -333,20 +355,7 @@ namespace FenvaVo.Controls.Grid
 				else if (location.Y != m_rowIndex && (IsVirtualMode ? location.Y >= lastRow : row.VisibleIndex >= RowVisibleIndex(lastRow)))
 				{
 					// The target becomes the last row that fits completely.
-					int height = GetRowHeight(row);
-					int top = location.Y;
-					while (true)
-					{
-						int previous = NextVisibleRowIndex(top, false, 1);
-						if (previous == top)
-							break;
-						int h = GetRowHeight(previous);
-						if (height + h > m_rectGridArea.Height)
-							break;
-						height += h;
-						top = previous;
-					}
-					m_rowIndex = top;
+					m_rowIndex = FirstRowFitting(location.Y);
 					changed = true;
 				}
 			}
