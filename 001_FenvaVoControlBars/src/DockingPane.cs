@@ -1161,14 +1161,15 @@ namespace FenvaVo.ControlBars
 		protected override void OnMouseCaptureChanged(EventArgs e)
 		{
 			base.OnMouseCaptureChanged(e);
-			if (!Capture && m_tracking && (Control.MouseButtons & MouseButtons.Left) != 0)
+			if (!Capture && m_tracking)
 			{
-				// Under X a pane moved into its floating frame loses the mouse (told only later), the
-				// button still down: the drag goes on.
-				Capture = true;
-			}
-			else if (!Capture && m_tracking)
-			{
+				if ((Control.MouseButtons & MouseButtons.Left) != 0)
+				{
+					// Under X a pane moved into its floating frame loses the mouse (told only later), the
+					// button still down: the drag goes on.
+					Capture = true;
+					return;
+				}
 				// Another window took the mouse away: the drag is cancelled.
 				m_tracking = false;
 				if (m_dockManager != null)
