@@ -1085,7 +1085,7 @@ namespace FenvaVo.ControlBars
 			{
 				if (m_dockManager != null)
 				{
-					m_dockManager.TrackTo(PointToScreen(e.Location));
+					m_dockManager.TrackTo(Control.MousePosition);
 				}
 				return;
 			}

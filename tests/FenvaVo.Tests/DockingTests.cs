@@ -253,6 +253,46 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void DockedPaneDraggedByItsCaptionFloatsUnderThePointer()
+		{
+			using (Docked d = new Docked())
+			{
+				try
+				{
+					DockingPane pane = d.Dock("moving", DockEdge.Right);
+					Point grab = CaptionPoint(pane, FenvaVo.Shared.Win32.HitTest.Caption);
+					Point docked = pane.PointToScreen(Point.Empty);
+					Point[] path = { pane.PointToScreen(grab + new Size(6, 0)), d.Form.PointToScreen(new Point(300, 450)), d.Form.PointToScreen(new Point(200, 500)) };
+					Point[] frameAt = new Point[path.Length];
+					Cursor.Position = pane.PointToScreen(grab);
+					Mouse(pane, "OnMouseDown", MouseButtons.Left, grab);
+					// Under X the pane moved into its floating frame is told the mouse at the wrong place (here: relative to its
+					// docked place); the frame follows the pointer.
+					// No pumping until the drop: the capture the pane loses in its frame, told later, would cancel the drag
+					// with no button really down.
+					for (int i = 0; i < path.Length; i++)
+					{
+						Cursor.Position = path[i];
+						Mouse(pane, "OnMouseMove", MouseButtons.Left, path[i] - (Size)docked);
+						frameAt[i] = pane.FindForm().Location;
+					}
+					Assert.Equal(frameAt[1] + (Size)path[2] - (Size)path[1], frameAt[2]);
+					Mouse(pane, "OnMouseUp", MouseButtons.Left, path[2] - (Size)docked);
+					Pump();
+
+					Assert.Equal(DockingPaneState.Floating, pane.State);
+					Form frame = pane.FindForm();
+					Assert.Equal(frameAt[2], frame.Location);
+					Assert.True(frame.Bounds.Contains(path[2]));
+				}
+				finally
+				{
+					DisposeMarkers();
+				}
+			}
+		}
+
+		[Fact]
 		public void SplitterDragsResizeTheDockedPanes()
 		{
 			using (Docked d = new Docked())
