@@ -778,7 +778,7 @@ namespace FenvaVo.ControlBars
 				item.HashedCommand = false;
 				item.ExplicitDispose = true;
 				item.Text = bar.Text.Length > 0 ? bar.Text : bar.Name;
-				item.Checked = bar.IsFloating ? (bar.Parent != null && bar.Parent.Visible) : bar.Visible;
+				item.Checked = bar.Visible;
 				item.UserData = bar;
 				item.ExecuteCommand += new ExecuteCommandEventHandler(OnToolbarMenuItemExecute);
 				menu.InsertButton(-1, item);
@@ -814,17 +814,10 @@ namespace FenvaVo.ControlBars
 			{
 				return;
 			}
-			if (bar.IsFloating && bar.Parent != null)
+			bar.Visible = !bar.Visible;
+			if (bar.CurrentDockRow != null)
 			{
-				bar.Parent.Visible = !bar.Parent.Visible;
-			}
-			else
-			{
-				bar.Visible = !bar.Visible;
-				if (bar.CurrentDockRow != null)
-				{
-					bar.CurrentDockRow.AdjustLayout();
-				}
+				bar.CurrentDockRow.AdjustLayout();
 			}
 			LayoutController.GetInstance().AdjustLayout(m_parentForm);
 		}

@@ -553,6 +553,32 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A floating toolbar is hidden by one click on its item in the dock bar's menu and shown
+		// again by one more, the item checked while the toolbar shows.
+		[Fact]
+		public void DockBarMenuHidesAndShowsAFloatingToolbar()
+		{
+			using (Bars bars = new Bars())
+			{
+				Toolbar a = bars.AddToolbar("A", DockEdge.Top, Button("One", 721));
+				Toolbar b = bars.AddToolbar("B", DockEdge.Top, Button("Two", 722));
+				bars.Manager.FloatCommandBar(b, new Point(200, 150), true);
+				Pump();
+				Control frame = b.Parent;
+				DockBar top = bars.Manager.GetDockBar(DockEdge.Top);
+				foreach (bool visible in new[] { true, false, true })
+				{
+					Mouse(top, "OnMouseDown", new Point(a.Right + 100, a.Top + 5), MouseButtons.Right);
+					Pump();
+					ToolbarButton item = FenvaVo.ControlBars.Toolbar.CurrentPopupMenu.ItemCollection.Cast<ToolbarButton>().First(i => i.Text == "B");
+					Assert.Equal(visible, item.Checked);
+					Assert.Equal(visible, frame.Visible);
+					Click(item);
+					Assert.Equal(!visible, frame.Visible);
+				}
+			}
+		}
+
 		static Control Find(Control parent, Func<Control, bool> match)
 		{
 			foreach (Control child in parent.Controls)
