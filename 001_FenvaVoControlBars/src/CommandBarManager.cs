@@ -586,11 +586,7 @@ namespace FenvaVo.ControlBars
 					continue;
 				}
 				bool visible = activeChild != null && (forms.Contains(activeChild) || forms.Contains(activeChild.GetType()));
-				Control host = bar.IsFloating ? bar.Parent : bar;
-				if (host != null)
-				{
-					host.Visible = visible;
-				}
+				bar.Visible = visible;
 			}
 			LayoutController.GetInstance().AdjustLayout(m_parentForm);
 		}
