@@ -315,6 +315,11 @@ namespace FenvaVo.ControlBars
 							if (m_resizeMode)
 								return false;
 
+							// A press on the mini toolbar shown with this menu is left to the toolbar, so its
+							// button runs the command while the menu keeps the input (its keys).
+							if (IsMiniToolbarConnectedMenu && Toolbar.m_currentMiniToolbar != null && m.HWnd == Toolbar.m_currentMiniToolbar.Handle)
+								return false;
+
 							// disable Right button in active mini toolbar
 							if (m.Msg == 0x0204 && Toolbar.IsMiniToolbarActive)
 								return false;

@@ -16,7 +16,6 @@ namespace FenvaVo.ControlBars.Ribbon
 	{
 		protected RibbonMiniToolbar m_miniToolbar;
 		private bool m_dropDownPanel;
-		private PopupMenuBar m_connectedMenu;
 
 		public MiniToolbarPopupBar(RibbonMiniToolbar miniToolbar)
 		{
@@ -41,32 +40,6 @@ namespace FenvaVo.ControlBars.Ribbon
 		public override bool IsMiniToolbar()
 		{
 			return true;
-		}
-
-		/// <summary>
-		/// The pointer entering the bar while the context menu shown with it has the input gives
-		/// the input to the bar (a toolbar's TakeInput keeps the current popup menu), so a click on
-		/// a button of the bar runs its command instead of the menu closing both; leaving the bar
-		/// gives it back, so a click elsewhere still closes both.
-		/// </summary>
-		protected override void OnMouseEnter(EventArgs e)
-		{
-			if (CurrentPopupMenu != null && CurrentPopupMenu.IsMiniToolbarConnectedMenu)
-			{
-				m_connectedMenu = CurrentPopupMenu;
-				CurrentPopupMenu = this;
-			}
-			base.OnMouseEnter(e);
-		}
-
-		protected override void OnMouseLeave(EventArgs e)
-		{
-			base.OnMouseLeave(e);
-			if (CurrentPopupMenu == this && m_connectedMenu != null && !m_connectedMenu.IsDisposed && m_connectedMenu.Visible)
-			{
-				CurrentPopupMenu = m_connectedMenu;
-			}
-			m_connectedMenu = null;
 		}
 
 		/// <summary>

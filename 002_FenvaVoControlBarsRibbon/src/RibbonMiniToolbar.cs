@@ -331,11 +331,18 @@ namespace FenvaVo.ControlBars.Ribbon
 				int top = contextBarRect.Y - mainBarRect.Height;
 				Win32API.SetWindowPos(mainBar.Parent.Handle, before, contextBarRect.X, top - m_menuOffset, mainBarRect.Width, mainBarRect.Height, flags);
 				// Where SetWindowPos reaches no window (under Mono), the bounds place it, in its parent's
-				// client coordinates when it has a parent.
+				// client coordinates when it has a parent, inside its client area (below the menu
+				// where there is no room above it).
 				Point point = new Point(contextBarRect.X, top - m_menuOffset);
 				if (mainBar.Parent.Parent != null)
 				{
 					point = mainBar.Parent.Parent.PointToClient(point);
+					if (point.Y < 0)
+					{
+						point.Y += mainBarRect.Height + contextBarRect.Height + 2 * m_menuOffset;
+					}
+					Size room = mainBar.Parent.Parent.ClientSize - mainBarRect.Size;
+					point = new Point(Math.Max(0, Math.Min(point.X, room.Width)), Math.Max(0, Math.Min(point.Y, room.Height)));
 				}
 				mainBar.Parent.Bounds = new Rectangle(point, mainBarRect.Size);
 			}
@@ -412,10 +419,12 @@ namespace FenvaVo.ControlBars.Ribbon
 
 			Point currLocation = rectTmp.Location;
 			// With the form as its parent the popup is a child control (Mono), placed in the
-			// form's client coordinates.
+			// form's client coordinates and kept inside its client area, which clips it.
 			if (popup.Parent != null)
 			{
 				currLocation = popup.Parent.PointToClient(currLocation);
+				Size room = popup.Parent.ClientSize - popup.Size;
+				currLocation = new Point(Math.Max(0, Math.Min(currLocation.X, room.Width)), Math.Max(0, Math.Min(currLocation.Y, room.Height)));
 			}
 			popup.Location = currLocation;
 			// Shadow must created after SetDimensions because the shadow is sized

@@ -487,8 +487,8 @@ namespace FenvaVo.Tests
 		}
 
 		// The mini toolbar opens with its top-left at the screen point given; with its context
-		// menu it stands above the menu, whose frame takes the bar's width, and once the pointer
-		// is on it a press there is left to it, so its button runs the command.
+		// menu it stands above the menu, whose frame takes the bar's width, and the menu leaves a
+		// press on it to it, so its button runs the command.
 		[Fact]
 		public void MiniToolbarOpensAtThePointAndAboveItsContextMenu()
 		{
@@ -510,11 +510,59 @@ namespace FenvaVo.Tests
 				Assert.Equal(point.X, host.X);
 				Assert.Equal(point.Y - 15, host.Bottom);
 
-				typeof(Control).GetMethod("OnMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, new object[] { EventArgs.Empty });
 				Message down = Message.Create(bar.Handle, 0x0201, IntPtr.Zero, IntPtr.Zero);
 				context.PreFilterMessage(ref down);
 				Click(bar, Center(((ToolbarButton)bar.ItemCollection[1]).Bounds));
 				Assert.Equal(new[] { 112 }, f.Executed);
+			}
+		}
+
+		// With the pointer on the mini toolbar the keys stay with its context menu: the first
+		// Escape closes the toolbar and the menu keeps the input, the second closes the menu.
+		[Fact]
+		public void EscapeOverTheMiniToolbarGoesToItsContextMenu()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				RibbonMiniToolbar mini = new RibbonMiniToolbar { Ribbon = f.Ribbon };
+				mini.Items.Add(new MiniToolbarButtonState(111, false, -1));
+				mini.ContextMenu = new ContextMenuButton { CommandBarManager = f.Manager };
+				mini.ContextMenu.PopupMenuButtons.Add(new ToolbarMenuButton("Paste", 601));
+				PopupMenuBar context = mini.ShowWithContextMenu(f.Form.PointToScreen(new Point(200, 250)));
+				PopupMenuBar bar = Toolbar.m_currentMiniToolbar;
+				typeof(Control).GetMethod("OnMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, new object[] { EventArgs.Empty });
+				Message escape = Message.Create(bar.Handle, 0x0100, (IntPtr)(int)Keys.Escape, IntPtr.Zero);
+				MessageFilter.GetInstance().PreFilterMessage(ref escape);
+				Pump();
+				Assert.True(bar.IsDisposed);
+				Assert.Same(context, Toolbar.CurrentPopupMenu);
+				MessageFilter.GetInstance().PreFilterMessage(ref escape);
+				Pump();
+				Assert.Null(Toolbar.CurrentPopupMenu);
+				Assert.False(context.Visible);
+			}
+		}
+
+		// Near the form's edges the mini toolbar, a child of the form, stays whole inside its
+		// client area: at its bottom-right corner, and with a context menu opened near its top
+		// (below the menu, there being no room above it).
+		[Fact]
+		public void MiniToolbarStaysInsideTheForm()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				RibbonMiniToolbar mini = new RibbonMiniToolbar { Ribbon = f.Ribbon };
+				foreach (int id in new[] { 111, 112, 113, 114 })
+					mini.Items.Add(new MiniToolbarButtonState(id, false, -1));
+				PopupMenuBar bar = mini.ShowPopupMenu(f.Form.PointToScreen(new Point(890, 490)));
+				Assert.True(f.Form.ClientRectangle.Contains(new Rectangle(bar.Parent.Location, bar.Size)));
+
+				mini.ContextMenu = new ContextMenuButton { CommandBarManager = f.Manager };
+				mini.ContextMenu.PopupMenuButtons.Add(new ToolbarMenuButton("Paste", 601));
+				PopupMenuBar context = mini.ShowWithContextMenu(f.Form.PointToScreen(new Point(200, 20)));
+				bar = Toolbar.m_currentMiniToolbar;
+				Assert.True(f.Form.ClientRectangle.Contains(bar.Parent.Bounds));
+				Assert.False(bar.Parent.RectangleToScreen(bar.Parent.ClientRectangle).IntersectsWith(context.Parent.Bounds));
 			}
 		}
 
