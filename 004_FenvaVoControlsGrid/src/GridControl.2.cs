@@ -698,7 +698,7 @@ namespace FenvaVo.Controls.Grid
 			GridControlData.RowCollection.DisableEvents = true;
 			for (i = startRow; i <= totalRows; i++)
 			{
-				gridRow = GridControlData.GetRow(i, m_sortedColumn);
+				gridRow = GridControlData.IsGroupMode && (range == null || range.IsColumnRange) ? GridControlData.RowCollection[i] : GridControlData.GetRow(i, m_sortedColumn);
 				dataItem = gridRow.ItemCollection[dataIndex];
 
 				GridFilterEventArgs filterArgs = new GridFilterEventArgs(dataIndex, i, dataItem, gridRow.Filtered);
@@ -762,7 +762,7 @@ namespace FenvaVo.Controls.Grid
 			GridControlData.RowCollection.DisableEvents = true;
 			for (i = startRow; i <= totalRows; i++)
 			{
-				gridRow = GridControlData.GetRow(i, m_sortedColumn);
+				gridRow = GridControlData.IsGroupMode && (range == null || range.IsColumnRange) ? GridControlData.RowCollection[i] : GridControlData.GetRow(i, m_sortedColumn);
 
 				//clear related data
 				if (GridControlData.SingleFilterMode == false

@@ -597,6 +597,20 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void AFilterInASortedGroupedGridReachesEveryDataRow()
+		{
+			Grid grid = People();
+			AddRow(grid, "Frank", "Oslo", 23);
+			grid.AddGroupByColumn(grid.ColumnCollection[1], true);
+			grid.Sort(grid.ColumnCollection[0], true);
+			grid.Filter += (s, e) => e.Filtered = e.DataItem.ItemData is int age && age < 30;
+			grid.SetFilter(grid.ColumnCollection[2], true);
+			Assert.Equal(new object[] { "[Bergen]", "Eva", "[Oslo]", "Anna", "Clara", "[Tromso]", "David" }, Column(grid, 0));
+			grid.ClearFilter(2, true);
+			Assert.Equal(9, Column(grid, 0).Count);
+		}
+
+		[Fact]
 		public void FilteredRowsKeepZeroHeightWhenShownAndItemFiltersClearPerColumn()
 		{
 			Grid grid = People();
