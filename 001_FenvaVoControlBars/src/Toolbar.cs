@@ -1355,6 +1355,7 @@ namespace FenvaVo.ControlBars
 				focusable.BeginEdit(false);
 				return;
 			}
+			CommandBarManager manager = ParentCommandBarManager;
 			if (!IsRegularToolbarMode && this is PopupMenuBar && button.ClosePopupMenuOnClick)
 			{
 				CloseChain(null, false);
@@ -1363,7 +1364,7 @@ namespace FenvaVo.ControlBars
 			{
 				ClearCaptureState();
 			}
-			OnExecuteCommand(ParentCommandBarManager, button);
+			OnExecuteCommand(manager, button);
 		}
 
 		/// <summary>

@@ -136,6 +136,14 @@ namespace FenvaVo.Tests
 				Click(popup, Center(((ToolbarButton)popup.ItemCollection[1]).Bounds));
 				Assert.Equal(1, ran);
 				Assert.False(popup.Visible);
+
+				// Down and Enter run the first item through the manager too.
+				int managerRan = 0;
+				bars.Manager.ExecuteCommand += delegate(object sender, ExecuteCommandEventArgs e) { managerRan = e.CommandID; };
+				Click(menu, Center(file.Bounds));
+				Key(Toolbar.m_currentOpenedPopupMenu, Keys.Down);
+				Key(Toolbar.m_currentOpenedPopupMenu, Keys.Enter);
+				Assert.Equal(101, managerRan);
 			}
 		}
 
