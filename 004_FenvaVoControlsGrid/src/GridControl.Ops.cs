@@ -203,9 +203,9 @@ namespace FenvaVo.Controls.Grid
 				case Keys.Down:
 					return MoveFocus(new Point(from.X, NextVisibleRowIndex(from.Y, true, 1)), shift, redraw);
 				case Keys.PageUp:
-					return MoveFocus(new Point(from.X, NextVisibleRowIndex(from.Y, false, PageRows())), shift, redraw);
+					return MoveFocus(new Point(from.X, NextVisibleRowIndex(from.Y, false, PageRows(from.Y, false))), shift, redraw);
 				case Keys.PageDown:
-					return MoveFocus(new Point(from.X, NextVisibleRowIndex(from.Y, true, PageRows())), shift, redraw);
+					return MoveFocus(new Point(from.X, NextVisibleRowIndex(from.Y, true, PageRows(from.Y, true))), shift, redraw);
 				case Keys.Left:
 					return MoveFocus(new Point(GetNextVisibleColumnIndex(from.X, false), from.Y), shift, redraw);
 				case Keys.Right:
@@ -265,9 +265,22 @@ namespace FenvaVo.Controls.Grid
 			return GridControlData.RowIndexFromVisibleRowIndex(0);
 		}
 
-		private int PageRows()
+		/// <summary>
+		/// The rows a page key moves from rowIndex: as many as fit in the grid area with it, by their own
+		/// heights (group rows are taller), so rowIndex stays in view; virtual mode counts DefaultRowHeight rows.
+		/// </summary>
+		private int PageRows(int rowIndex, bool forward)
 		{
-			return Math.Max(1, m_rectGridArea.Height / Math.Max(1, DefaultRowHeight) - 1);
+			if (IsVirtualMode)
+				return Math.Max(1, m_rectGridArea.Height / Math.Max(1, DefaultRowHeight) - 1);
+			if (!forward)
+				return Math.Max(1, RowVisibleIndex(rowIndex) - RowVisibleIndex(FirstRowFitting(rowIndex)));
+			// The last row on a page from rowIndex, or the one before it when it shows only in part.
+			int last = rowIndex, lastColumn = m_columnIndex;
+			GetLastRowAndColumnOnPage(ref last, ref lastColumn);
+			if (RowVisibleIndex(FirstRowFitting(last)) > RowVisibleIndex(rowIndex))
+				last = NextVisibleRowIndex(last, false, 1);
+			return Math.Max(1, RowVisibleIndex(last) - RowVisibleIndex(rowIndex));
 		}
 
 		/// <summary>

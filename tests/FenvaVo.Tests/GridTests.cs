@@ -335,6 +335,23 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void PageKeysInAGroupedGridMoveOnlyAsFarAsTheRowsThatFitByTheirHeights()
+		{
+			// Group rows are taller than data rows: the row a page key leaves still shows with the row it reaches.
+			Grid grid = People();
+			grid.Height = 150;
+			grid.AddGroupByColumn(grid.ColumnCollection[1], true);
+			grid.Sort(grid.ColumnCollection[0], true);
+			grid.FocusedItemLocation = new Point(0, 1);
+			grid.ProcessKey(Keys.PageDown, false, true);
+			Assert.Equal(new Point(0, 5), grid.FocusedItemLocation);
+			Assert.Contains(grid.Cells.Cast<Cell>(), c => c.RowIndex == 1);
+			// Shift+Page Up keeps the focused row, and so its row marker, fully in view.
+			grid.ProcessKey(Keys.PageUp, true, true);
+			Assert.Contains(grid.Cells.Cast<Cell>(), c => c.RowIndex == grid.FocusedItemLocation.Y);
+		}
+
+		[Fact]
 		public void EditsRaiseTheChangeEventsAndVirtualModeAsksForValues()
 		{
 			Grid grid = People();
