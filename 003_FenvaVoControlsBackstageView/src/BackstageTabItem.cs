@@ -218,12 +218,6 @@ namespace FenvaVo.Controls.BackstageView
 
 				textRect.X += textLeft;
 				textRect.Width -= textLeft;
-				
-				if (IsSelected)
-				{
-					// The selected page tab uses white text, drawn over the selected background.
-					fillColor = Color.White;
-				}
 			}
 
 			if (!Enabled && IsCommand)

@@ -3937,6 +3937,7 @@ namespace FenvaVo.Visualization
 		/// </summary>
 		public virtual void OnDrawBackstageTabItem(DrawButtonDef vd, bool isCommand)
 		{
+			vd.ForeColor = GetBackstageTabButtonTextColor();
 		}
 
 		/// <summary>

@@ -9,6 +9,7 @@ using FenvaVo.ControlBars;
 using FenvaVo.ControlBars.Ribbon;
 using FenvaVo.Controls.BackstageView;
 using FenvaVo.Controls.Shared;
+using FenvaVo.Visualization;
 using Xunit;
 
 namespace FenvaVo.Tests
@@ -113,6 +114,60 @@ namespace FenvaVo.Tests
 				Assert.Equal(7, executed);
 				Assert.Equal(1, view.Ribbon.Exits);
 				Assert.Same(print, view.Backstage.SelectedTab);
+			}
+		}
+
+		// Every tab's text shows, the selected page's too, in the default look and in the Office 2010
+		// look (whose selected tab has white text on its view frame).
+		[Fact]
+		public void Tab_texts_show_in_the_default_and_2010_looks()
+		{
+			using (View view = new View())
+			{
+				BackstageTabItem info = Page("Info");
+				view.Backstage.AddCommand(new BackstageTabItem { Text = "Save" });
+				view.Backstage.AddPage(info);
+				view.Backstage.AddPage(Page("Options"));
+				view.Backstage.SetSelectedTab(info);
+				Pump();
+				try
+				{
+					foreach (VisualStyle style in new[] { VisualStyle.Default, VisualStyle.Office2010_Blue })
+					{
+						VisualManager.SetDefaultManager(style);
+						for (int i = 0; i < view.Backstage.ItemCollection.Count; i++)
+						{
+							BackstageTabItem tab = (BackstageTabItem)view.Backstage.ItemCollection[i];
+							Assert.True(TextShows(tab), style + ": " + tab.Text);
+						}
+					}
+				}
+				finally
+				{
+					VisualManager.SetDefaultManager(VisualStyle.Default);
+				}
+			}
+		}
+
+		// Draws the tab on white: some pixel across the middle of its text differs from the tab's
+		// background left of the text.
+		static bool TextShows(BackstageTabItem tab)
+		{
+			Rectangle bounds = tab.Bounds;
+			using (Bitmap bitmap = new Bitmap(bounds.Right, bounds.Bottom))
+			{
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					tab.OnDraw(g, bounds);
+				}
+				int middle = bounds.Y + bounds.Height / 2;
+				int back = bitmap.GetPixel(bounds.X + 10, middle).ToArgb();
+				for (int y = middle - 3; y <= middle + 3; y++)
+					for (int x = bounds.X + BackstageTabItem.LeftMargin; x < bounds.Right; x++)
+						if (bitmap.GetPixel(x, y).ToArgb() != back)
+							return true;
+				return false;
 			}
 		}
 
