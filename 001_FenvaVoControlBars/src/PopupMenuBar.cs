@@ -1552,9 +1552,7 @@ namespace FenvaVo.ControlBars
 			// form's client coordinates and kept inside its client area, which clips it.
 			if (frameWnd.Parent != null)
 			{
-				p = frameWnd.Parent.PointToClient(p);
-				Size room = frameWnd.Parent.ClientSize - size;
-				p = new Point(Math.Max(0, Math.Min(p.X, room.Width)), Math.Max(0, Math.Min(p.Y, room.Height)));
+				p = FenvaVo.Shared.GlobalUtils.AdjustPointToClientArea(frameWnd.Parent, p, size);
 			}
 			frameWnd.Location = p;
 

@@ -336,13 +336,11 @@ namespace FenvaVo.ControlBars.Ribbon
 				Point point = new Point(contextBarRect.X, top - m_menuOffset);
 				if (mainBar.Parent.Parent != null)
 				{
-					point = mainBar.Parent.Parent.PointToClient(point);
-					if (point.Y < 0)
+					if (mainBar.Parent.Parent.PointToClient(point).Y < 0)
 					{
 						point.Y += mainBarRect.Height + contextBarRect.Height + 2 * m_menuOffset;
 					}
-					Size room = mainBar.Parent.Parent.ClientSize - mainBarRect.Size;
-					point = new Point(Math.Max(0, Math.Min(point.X, room.Width)), Math.Max(0, Math.Min(point.Y, room.Height)));
+					point = GlobalUtils.AdjustPointToClientArea(mainBar.Parent.Parent, point, mainBarRect.Size);
 				}
 				mainBar.Parent.Bounds = new Rectangle(point, mainBarRect.Size);
 			}
@@ -422,9 +420,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			// form's client coordinates and kept inside its client area, which clips it.
 			if (popup.Parent != null)
 			{
-				currLocation = popup.Parent.PointToClient(currLocation);
-				Size room = popup.Parent.ClientSize - popup.Size;
-				currLocation = new Point(Math.Max(0, Math.Min(currLocation.X, room.Width)), Math.Max(0, Math.Min(currLocation.Y, room.Height)));
+				currLocation = GlobalUtils.AdjustPointToClientArea(popup.Parent, currLocation, popup.Size);
 			}
 			popup.Location = currLocation;
 			// Shadow must created after SetDimensions because the shadow is sized

@@ -693,6 +693,17 @@ namespace FenvaVo.Shared
 			return obj == null ? false : obj.GetType().Name.CompareTo( typeName ) == 0;
 		}
 		
+		/// <summary>
+		/// Where a child window of the given size shown at screenPoint goes in parent's client
+		/// coordinates, kept inside parent's client area, which clips it.
+		/// </summary>
+		public static Point AdjustPointToClientArea(Control parent, Point screenPoint, Size size)
+		{
+			Point pt = parent.PointToClient(screenPoint);
+			Size room = parent.ClientSize - size;
+			return new Point(Math.Max(0, Math.Min(pt.X, room.Width)), Math.Max(0, Math.Min(pt.Y, room.Height)));
+		}
+
 		public static Rectangle AdjustRectToWorkingArea(Rectangle rectBounds)
 		{
 			Point	ptOrg = new Point( rectBounds.Left , rectBounds.Top );
