@@ -52,7 +52,7 @@ namespace FenvaVo.ControlBars
 		/// <summary>
 		/// Distance from one swatch to the next in a row, as the layout steps them.
 		/// </summary>
-		internal int ItemStep
+		internal override int ItemStep
 		{
 			get { return m_galleryItemSize.Width + nitemsSpacing + m_internalMargin; }
 		}

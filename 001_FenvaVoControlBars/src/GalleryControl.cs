@@ -217,6 +217,17 @@ namespace FenvaVo.ControlBars
             }
         }
 
+        /// <summary>
+        /// Distance from one item to the next in a row, as the layout steps them.
+        /// </summary>
+        internal virtual int ItemStep
+        {
+            get
+            {
+                return m_galleryItemSize.Width;
+            }
+        }
+
         [Category("Behavior")]
         public GalleryMode Mode
         {

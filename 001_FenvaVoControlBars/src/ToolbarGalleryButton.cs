@@ -464,11 +464,8 @@ namespace FenvaVo.ControlBars
 			}
 			if (m_popupGallery != null)
 			{
-				Size item = m_popupGallery.ItemSize;
-				ColorGalleryControl colors = m_popupGallery as ColorGalleryControl;
-				int step = colors != null ? colors.ItemStep : item.Width;
 				int columns = Math.Max(m_minPopupGalleryColumns, m_popupGalleryColumns);
-				int width = Math.Max(step * columns + m_popupGallery.ObjectAreaPadding.Horizontal + 4, 50);
+				int width = Math.Max(m_popupGallery.ItemStep * columns + m_popupGallery.ObjectAreaPadding.Horizontal + 4, 50);
 				m_popupGallery.Width = width;
 				m_popupGallery.Visible = true;
 				m_popupGallery.AdjustLayout();
