@@ -766,7 +766,7 @@ namespace FenvaVo.ControlBars
 			for (int i = 0; i < m_commandBars.Count; i++)
 			{
 				CommandBar bar = m_commandBars[i];
-				if (bar is PopupMenuBar || bar.IsStandAloneMode || bar is MenuBar)
+				if (!(bar is Toolbar) || bar is PopupMenuBar || bar.IsStandAloneMode || bar is MenuBar)
 				{
 					continue;
 				}

@@ -52,15 +52,16 @@ namespace FenvaVo.ControlBars
 		/// </summary>
 		public override Size OnCalculateSize (Size sizeDefault)
 		{
-			// Width is the caption plus the arrow image plus a text margin on each side, and
-			// height is the caption plus the top and bottom margins. With text 40x13, a 10-wide
-			// image and a margin of 3, the result is 56x19.
+			// Width is the caption plus the arrow image plus six text margins, as DrawMenuItem
+			// places them: two before the caption (drawn with its padding), two between it and the
+			// arrow and two after the arrow; height is the caption plus the top and bottom margins.
+			// With text 40x13, a 10-wide image and a margin of 3, the result is 68x19.
 			Size size = GetTextSize();
 			
             int cx = InternalImages.GetSize(true).Width;
 
 			size.Height += ToolbarButton.m_textMargin * 2;
-			size.Width += cx + ToolbarButton.m_textMargin * 2;
+			size.Width += cx + ToolbarButton.m_textMargin * 6;
 			
 			return size;
 		}

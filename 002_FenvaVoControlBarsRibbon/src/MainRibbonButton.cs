@@ -519,12 +519,13 @@ namespace FenvaVo.ControlBars.Ribbon
 				ribbon.MminimizeButton.Enabled = false;
 
 				// The list is cleared before hiding so that ShowFormControls restores only the
-				// controls hidden by this call, never ones the application hid itself.
+				// controls hidden by this call, never ones the application hid itself. A floating
+				// toolbar is hidden through its bar, which its frame follows.
 				m_backstageHiddenControls.Clear();
 				Form parent = (Form)ribbon.Parent;
 				for (int index = 0; index < parent.Controls.Count; index++ )
 				{
-					Control c = parent.Controls[index];
+					Control c = parent.Controls[index] is CommandBarFrame ? parent.Controls[index].Controls[0] : parent.Controls[index];
 					if (!c.Equals(ribbon) && c.Visible)
 					{
 						c.Visible = false;

@@ -587,6 +587,55 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// The dock bar's menu lists only the toolbars, as the Customize dialog does: a backstage
+		// view among the manager's bars gets no (blank) item.
+		[Fact]
+		public void DockBarMenuListsOnlyTheToolbars()
+		{
+			using (Bars bars = new Bars())
+			{
+				Toolbar a = bars.AddToolbar("A", DockEdge.Top, Button("One", 731));
+				bars.Manager.CommandBars.Add(new FenvaVo.Controls.BackstageView.BackstageViewControl());
+				Mouse(bars.Manager.GetDockBar(DockEdge.Top), "OnMouseDown", new Point(a.Right + 100, a.Top + 5), MouseButtons.Right);
+				Pump();
+				Assert.Equal(new[] { "A", "Customize..." }, FenvaVo.ControlBars.Toolbar.CurrentPopupMenu.ItemCollection.Cast<ToolbarButton>().Where(i => !i.IsSeparator).Select(i => i.Text));
+			}
+		}
+
+		// The chevron menu's "Add or Remove Buttons" item is wide enough for its submenu arrow to
+		// stand clear of its text: drawn with and without the arrow, it differs only right of the text.
+		[Fact]
+		public void ChevronMenuQuickCustomizeArrowStandsClearOfItsText()
+		{
+			using (Bars bars = new Bars())
+			{
+				Toolbar bar = bars.AddToolbar("Tools", DockEdge.Top, Button("One", 741));
+				Click(bar.CustomizeButton);
+				QuickCustomizeButton quick = bar.CustomizeButton.PopupMenuBar.ItemCollection.OfType<QuickCustomizeButton>().Single();
+				Func<Bitmap> draw = () =>
+				{
+					Bitmap bitmap = new Bitmap(quick.Bounds.Width, quick.Bounds.Height);
+					using (Graphics graphics = Graphics.FromImage(bitmap))
+					{
+						graphics.Clear(Color.White);
+						quick.DrawMenuItem(graphics, new Rectangle(Point.Empty, bitmap.Size), null);
+					}
+					return bitmap;
+				};
+				using (Bitmap withArrow = draw())
+				{
+					quick.PopupMenuButtons.Clear();
+					using (Bitmap text = draw())
+					{
+						Func<Func<int, int, bool>, int[]> columns = hit => Enumerable.Range(0, text.Width).Where(x => Enumerable.Range(0, text.Height).Any(y => hit(x, y))).ToArray();
+						int textRight = columns((x, y) => text.GetPixel(x, y).ToArgb() != Color.White.ToArgb()).Last();
+						int arrowLeft = columns((x, y) => withArrow.GetPixel(x, y) != text.GetPixel(x, y)).First();
+						Assert.True(textRight < arrowLeft, textRight + " < " + arrowLeft);
+					}
+				}
+			}
+		}
+
 		static Control Find(Control parent, Func<Control, bool> match)
 		{
 			foreach (Control child in parent.Controls)

@@ -364,6 +364,40 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// The backstage view hides the form's other controls while it is open and shows them
+		// again when it closes: a floating toolbar too, but not one the application hid itself.
+		[Fact]
+		public void BackstageViewRestoresAFloatingToolbarAndKeepsAHiddenOneHidden()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				Toolbar shown = new Toolbar { Text = "Shown" };
+				Toolbar hidden = new Toolbar { Text = "Hidden" };
+				foreach (Toolbar bar in new[] { shown, hidden })
+				{
+					f.Manager.CommandBars.Add(bar);
+					f.Manager.FloatCommandBar(bar, new Point(600, 300), true);
+				}
+				hidden.Visible = false;
+				BackstageViewControl backstage = new BackstageViewControl();
+				f.Ribbon.BackStageView = backstage;
+				VisualManager.SetDefaultManager(VisualStyle.Office2010_Blue);
+				try
+				{
+					f.Ribbon.AdjustLayout();
+					Click(f.Ribbon, Center(f.Main.Bounds));
+					Assert.False(shown.Parent.Visible);
+					Click(f.Ribbon, Center(f.Ribbon.BackstageCloseButton.Bounds));
+					Assert.True(shown.Parent.Visible && shown.Visible);
+					Assert.False(hidden.Parent.Visible || hidden.Visible);
+				}
+				finally
+				{
+					VisualManager.SetDefaultManager(VisualStyle.Default);
+				}
+			}
+		}
+
 		// A click on a recent document runs that document, not the other button of the
 		// unassigned ID -1 that a toolbar's menu holds (a colour gallery's More Colors).
 		[Fact]
