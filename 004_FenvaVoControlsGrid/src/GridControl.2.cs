@@ -578,7 +578,7 @@ namespace FenvaVo.Controls.Grid
 					//data mambers, and add a new ones
 					if (column.CanGroupBy == true)
 					{
-						this.RemoveGroupByColumn(column, false);
+						m_groupColumns.Remove(column);
 						// The insertion point inside the group box comes from the drop X position.
 						GridColumn insColumn = this.FindGroupColumn(point.X);
 
@@ -674,7 +674,7 @@ namespace FenvaVo.Controls.Grid
 			int dataIndex = column.DataIndex;
 
 			// An index outside this range ends the call without filtering anything.
-			if (dataIndex < 0 || dataIndex >= GridControlData.RowCollection.Count)
+			if (dataIndex < 0 || GridControlData.RowCollection.Count == 0 || dataIndex >= GridControlData.RowCollection[0].ItemCollection.Count)
 			{
 				GC.KeepAlive(this);
 				return;

@@ -61,6 +61,8 @@ namespace FenvaVo.Controls.Grid
 				return false;
 			ExitEditMode();
 			m_groupColumns.Remove(column);
+			if (column != m_sortedColumn)
+				column.ClearSortStatus();
 			RebuildGroups(adjustLayout);
 			return true;
 		}
@@ -73,6 +75,8 @@ namespace FenvaVo.Controls.Grid
 				GridColumn column = (GridColumn)m_groupColumns[i];
 				GridControlData.AddGroup(column.DataIndex, column.SortedAZ, true);
 			}
+			if (m_groupColumns.Count == 0 && m_sortedColumn != null)
+				GridControlData.Sort(m_sortedColumn.DataIndex, m_sortedColumn.SortedAZ);
 			ClearSelection();
 			m_rowIndex = 0;
 			m_focusedItemLocation = new Point(-1, -1);

@@ -628,6 +628,39 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void AFilterReachesEveryRowWhenTheColumnsOutnumberTheRows()
+		{
+			Grid grid = NewGrid(600, "Name", "City", "Age");
+			AddRow(grid, "Anna", "Oslo", 34);
+			AddRow(grid, "Ben", "Bergen", 27);
+			grid.Filter += (s, e) => e.Filtered = (int)e.DataItem.ItemData < 30;
+			grid.SetFilter(grid.ColumnCollection[2], true);
+			Assert.Equal(new object[] { "Anna" }, Column(grid, 0));
+		}
+
+		[Fact]
+		public void AColumnLeavingTheGroupsLosesItsSortMarkUnlessTheRowsAreSortedByIt()
+		{
+			Grid grid = People();
+			GridColumn city = grid.ColumnCollection[1];
+			grid.AddGroupByColumn(city, true);
+			grid.RemoveGroupByColumn(city, true);
+			Assert.False(city.Sorted);
+
+			grid.AddGroupByColumn(city, true);
+			grid.Sort(grid.ColumnCollection[0], true);
+			grid.RemoveGroupByColumn(city, true);
+			Assert.False(city.Sorted);
+			Assert.True(grid.ColumnCollection[0].Sorted);
+
+			grid.AddGroupByColumn(city, true);
+			grid.Sort(city, false);
+			grid.RemoveGroupByColumn(city, true);
+			Assert.True(city.Sorted);
+			Assert.Equal(new object[] { "Tromso", "Oslo", "Oslo", "Bergen", "Bergen" }, Column(grid, 1));
+		}
+
+		[Fact]
 		public void FilteredRowsKeepZeroHeightWhenShownAndItemFiltersClearPerColumn()
 		{
 			Grid grid = People();
