@@ -1536,13 +1536,11 @@ namespace FenvaVo.Controls.OutlookBar
             Size size = menuItem.Size;
 
             CommandObjectParams param = new CommandObjectParams();
-            // Items take the height of a standard menu button and the width of the whole menu.
+            // Items keep the width their texts need and take the height of a standard menu button.
             Size size1 = GlobalVisualSettings.GetMenuButtonSize(param);
             size.Height = size1.Height;
 
             menuItem.Size = size;
-
-            menuItem.Width = m_customizeMenu.Width; 
         }
     }
 

@@ -296,6 +296,12 @@ namespace FenvaVo.Visualization
 
         #region Global colors
 
+        protected override void OnUpdateSystemColors()
+        {
+            base.OnUpdateSystemColors();
+            OnUpdateCaptionButtonColors();
+        }
+
         protected override void ModifyGlobalColors()
         {
             // Displays at 8 bits per pixel or fewer keep the base palette. The style colours below

@@ -355,6 +355,22 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// The customize menu's items are as wide as their texts need, so none is cut.
+		[Fact]
+		public void CustomizeMenuItemsAreAsWideAsTheirTexts()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				bar.ShowCustomizePopupMenu(bar.PointToScreen(Point.Empty), true);
+				// A plain menu sizes an item of the same text to what the text needs.
+				using (ContextMenuStrip plain = new ContextMenuStrip())
+					foreach (ToolStripMenuItem item in bar.m_customizeMenu.Items.OfType<ToolStripMenuItem>())
+						Assert.True(item.Width >= plain.Items.Add(item.Text).Width, item.Text);
+				bar.m_customizeMenu.Close();
+			}
+		}
+
 		[Fact]
 		public void SetPanesOrderRefusesAnOrderOfAnotherLength()
 		{

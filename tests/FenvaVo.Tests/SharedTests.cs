@@ -111,6 +111,15 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// The Visual Studio 2013 Dark manager draws its button glyphs white on its dark face.
+		[Fact]
+		public void VisualStudio2013DarkDrawsItsGlyphsWhite()
+		{
+			VisualManagerVS2013 dark = (VisualManagerVS2013)VisualManager.CreateTemporary(VisualStyle.VisualStudio2013_Dark);
+			Assert.Equal(IMAGE_STATE.ImageWhite, dark.ImageStateButton);
+			Assert.Equal(IMAGE_STATE.ImageWhite, dark.ImageStateHighlgihtedButton);
+		}
+
 		// The style assemblies give each Office 2007 and 2010 colour scheme and Carbon its own bars.
 		[Fact]
 		public void StyleAssemblyVariantsFillDifferently()
