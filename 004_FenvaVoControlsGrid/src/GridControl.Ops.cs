@@ -75,7 +75,7 @@ namespace FenvaVo.Controls.Grid
 				GridColumn column = (GridColumn)m_groupColumns[i];
 				GridControlData.AddGroup(column.DataIndex, column.SortedAZ, true);
 			}
-			if (m_groupColumns.Count == 0 && m_sortedColumn != null)
+			if (m_sortedColumn != null)
 				GridControlData.Sort(m_sortedColumn.DataIndex, m_sortedColumn.SortedAZ);
 			ClearSelection();
 			m_rowIndex = 0;

@@ -661,6 +661,21 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void RebuiltGroupsKeepTheirRowsInTheSortedColumnsOrder()
+		{
+			Grid grid = People();
+			GridColumn age = grid.ColumnCollection[2];
+			grid.Sort(age, false);
+			grid.AddGroupByColumn(grid.ColumnCollection[1], true);
+			Assert.Equal(new object[] { "[Bergen]", 52, 27, "[Oslo]", 45, 34, "[Tromso]", 31 }, Column(grid, 2));
+
+			grid.AddGroupByColumn(age, true);
+			grid.RemoveGroupByColumn(age, true);
+			Assert.True(age.Sorted);
+			Assert.Equal(new object[] { "[Bergen]", 52, 27, "[Oslo]", 45, 34, "[Tromso]", 31 }, Column(grid, 2));
+		}
+
+		[Fact]
 		public void FilteredRowsKeepZeroHeightWhenShownAndItemFiltersClearPerColumn()
 		{
 			Grid grid = People();
