@@ -424,6 +424,7 @@ namespace FenvaVo.Controls.OutlookBar
 			SetStyle(ControlStyles.UserMouse,            false ); 	
 			SetStyle(ControlStyles.StandardDoubleClick,  false); 	
 			base.OnCreateControl();
+			AdjustLayout();
 		}
 		public override string Text
 		{
@@ -748,7 +749,7 @@ namespace FenvaVo.Controls.OutlookBar
         public override void AdjustLayout()
         {
             // Layout needs the client size and positions child buttons, so it does nothing until a
-            // handle exists; OnSizeChanged calls it again later.
+            // handle exists; OnCreateControl calls it then.
             if ( !IsHandleCreated)
                 return;
 

@@ -42,8 +42,8 @@ namespace FenvaVo.Visualization
 			ColorToolBarCornerBottom = ColorToolBarBottomLine;
 			ColorToolbarDisabled = DrawManager.SmartMixColors(ColorToolBarGradientDark, ColorToolBarGradientLight, 0.92, 1, 1);
 			ColorGripper = m_visualData.ClrBarShadow;
-			ColorCaptionGradientLight = ColorToolBarGradientLight;
-			ColorCaptionGradientDark = ColorToolBarGradientDark;
+			ColorCaptionGradientLight = m_visualData.ClrBarShadow;
+			ColorCaptionGradientDark = m_visualData.ClrBarDkShadow;
 
 			// Highlights take the XP highlight colours, a little lighter at the top.
 			ColorHighlightMenuItem = ColorHighlight;

@@ -371,6 +371,44 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A bar built on a tab page not yet shown, as the example builds it: the active pane lays out
+		// its items once the page is shown.
+		[Fact]
+		public void ActivePaneBuiltOnAHiddenPageShowsItsItemsWhenThePageIsShown()
+		{
+			TestLicense.Grant();
+			using (Form form = new Form { ClientSize = new Size(200, 500) })
+			{
+				TabControl tabs = new TabControl { Dock = DockStyle.Fill };
+				TabPage page = new TabPage("Outlook bar");
+				tabs.TabPages.Add(new TabPage("First"));
+				tabs.TabPages.Add(page);
+				form.Controls.Add(tabs);
+				form.Show();
+				OutlookBarControl bar = new OutlookBarControl { Dock = DockStyle.Fill };
+				page.Controls.Add(bar);
+				OutlookBarPane mail = new OutlookBarPane { Text = "Mail" };
+				mail.ItemCollection.Add(new OutlookBarItem { Text = "Inbox" });
+				bar.OutlookPanes.Add(mail);
+				bar.ActivePage = 0;
+				tabs.SelectedTab = page;
+				Application.DoEvents();
+				Assert.False(((OutlookBarItem)mail.ItemCollection[0]).Bounds.IsEmpty);
+			}
+		}
+
+		// The Office 2003 caption's white text reads on its gradient, which is dark at mid-height.
+		[Fact]
+		public void CaptionGradientIsDarkEnoughForItsWhiteText()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				Color back = Caption(bar).GetPixel(bar.Width - 3, 14);
+				Assert.True(back.R + back.G + back.B < 3 * 180, back.ToString());
+			}
+		}
+
 		[Fact]
 		public void SetPanesOrderRefusesAnOrderOfAnotherLength()
 		{
