@@ -3416,6 +3416,7 @@ namespace FenvaVo.ControlBars
 
 		protected virtual void OnVisualManagerChanged(System.EventArgs e)
 		{
+			Invalidate();
 		}
 
 		protected virtual void OnVisualManagerChanged(object sender, System.EventArgs e)

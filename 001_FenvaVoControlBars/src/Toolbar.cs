@@ -1068,7 +1068,7 @@ namespace FenvaVo.ControlBars
 			VisualManager.GetInstance().OnFillBarBackground(def);
 			Size size = InternalImages.GetSize(true);
 			Point pt = new Point(rect.Left + (rect.Width - size.Width) / 2, rect.Top + (rect.Height - size.Height) / 2);
-			InternalImages.Draw(graphics, down ? IMAGES_IDS.IdArrowDown : IMAGES_IDS.IdArrowUp, pt, IMAGE_STATE.ImageBlack, true);
+			InternalImages.Draw(graphics, down ? IMAGES_IDS.IdArrowDown : IMAGES_IDS.IdArrowUp, pt, (IMAGE_STATE)VisualManager.GetInstance().GetMenuDownArrowState(false, false, false), true);
 		}
 
 		#endregion

@@ -298,7 +298,7 @@ namespace FenvaVo.ControlBars
 					Rectangle arrowRect = new Rectangle(lineRect.Right - arrow.Width, line.Y + (lineHeight - arrow.Height) / 2, arrow.Width, arrow.Height);
 					m_arrowRect = arrowRect;
 					InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, arrowRect.Location,
-						disabled ? IMAGE_STATE.ImageGray : IMAGE_STATE.ImageBlack, true);
+						(IMAGE_STATE)VisualManager.GetInstance().GetCascadeMenuArrowState(textColor, Highlighted, Pressed, disabled), true);
 				}
 			}
 		}

@@ -729,7 +729,7 @@ namespace FenvaVo.ControlBars
 			arrowDef.IsDisabled = !Enabled;
 			VisualManager.GetInstance().OnDrawComboBorder(arrowDef);
 			InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, new Point(arrowRect.Left + 3, arrowRect.Top + (arrowRect.Height - arrow.Height) / 2),
-				Enabled ? IMAGE_STATE.ImageBlack : IMAGE_STATE.ImageGray, true);
+				Enabled ? (IMAGE_STATE)VisualManager.GetInstance().GetMenuDownArrowState(Highlighted, Pressed, false) : IMAGE_STATE.ImageGray, true);
 
 			Rectangle textRect = new Rectangle(inner.Left + 2, inner.Top, inner.Width - arrowRect.Width - 2, inner.Height);
 			DrawButtonDef textDef = new DrawButtonDef(graphics, textRect, this);

@@ -325,7 +325,9 @@ namespace FenvaVo.ControlBars
 					new Rectangle(rect.Left, rect.Bottom - GetExtraWidth(), rect.Width, GetExtraWidth());
 				m_arrowRect = CanExecuteDefaultCommand ? arrowArea : Rectangle.Empty;
 				Point pt = new Point(arrowArea.Left + (arrowArea.Width - arrow.Width) / 2, arrowArea.Top + (arrowArea.Height - arrow.Height) / 2);
-				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, Enabled ? IMAGE_STATE.ImageBlack : IMAGE_STATE.ImageGray, true);
+				DrawButtonDef def = new DrawButtonDef(graphics, rect, this);
+				OnFillDrawButtonDef(def);
+				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, (IMAGE_STATE)VisualManager.GetInstance().GetCascadeMenuArrowState(VisualManager.GetInstance().GetToolbarButtonTextColor(def), Highlighted, Pressed, !Enabled), true);
 			}
 		}
 
@@ -408,7 +410,7 @@ namespace FenvaVo.ControlBars
 				Size arrow = InternalImages.GetSize(true);
 				Point pt = new Point(rect.Right - arrow.Width - 2 * m_textMargin, rect.Top + (rect.Height - arrow.Height) / 2);
 				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowRight, pt,
-					Enabled ? IMAGE_STATE.ImageBlack : IMAGE_STATE.ImageGray, true);
+					(IMAGE_STATE)manager.GetCascadeMenuArrowState(textColor, Highlighted, Pressed, !Enabled), true);
 			}
 		}
 
@@ -611,11 +613,12 @@ namespace FenvaVo.ControlBars
 			Point pt = IsHorizontal ?
 				new Point(rect.Left + (rect.Width - arrow.Width) / 2, rect.Bottom - arrow.Height - 3) :
 				new Point(rect.Right - arrow.Width - 3, rect.Top + (rect.Height - arrow.Height) / 2);
-			InternalImages.Draw(graphics, IsHorizontal ? IMAGES_IDS.IdArrowDown : IMAGES_IDS.IdArrowRight, pt, IMAGE_STATE.ImageBlack, true);
+			IMAGE_STATE state = (IMAGE_STATE)VisualManager.GetInstance().GetCascadeMenuArrowState(VisualManager.GetInstance().GetToolbarButtonTextColor(def), Highlighted, def.Pressed, false);
+			InternalImages.Draw(graphics, IsHorizontal ? IMAGES_IDS.IdArrowDown : IMAGES_IDS.IdArrowRight, pt, state, true);
 			if (m_hiddenButtons.Count > 0)
 			{
 				Point more = IsHorizontal ? new Point(pt.X, rect.Top + 3) : new Point(rect.Left + 3, pt.Y);
-				InternalImages.Draw(graphics, IMAGES_IDS.IMAGE_DOUBLEARROW, more, IMAGE_STATE.ImageBlack, true);
+				InternalImages.Draw(graphics, IMAGES_IDS.IMAGE_DOUBLEARROW, more, state, true);
 			}
 		}
 

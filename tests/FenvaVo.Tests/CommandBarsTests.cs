@@ -636,6 +636,57 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A switch of look repaints the bars at once, not when the pointer next passes over them.
+		[Fact]
+		public void BarsRepaintWhenTheLookChanges()
+		{
+			using (Bars bars = new Bars())
+			{
+				Toolbar bar = bars.AddToolbar("A", DockEdge.Top, Button("One", 751));
+				int paints = 0;
+				bar.Paint += delegate { paints++; };
+				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Office2010_Blue);
+				try
+				{
+					FenvaVo.Visualization.VisualManager.GetInstance();
+					Pump();
+					Assert.True(paints > 0);
+				}
+				finally
+				{
+					FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
+				}
+			}
+		}
+
+		// The chevron's arrow takes the look's menu arrow state: white on the Carbon look's dark bars.
+		[Fact]
+		public void ChevronArrowTakesTheLooksArrowState()
+		{
+			using (Bars bars = new Bars())
+			{
+				Toolbar bar = bars.AddToolbar("A", DockEdge.Top, Button("One", 752));
+				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
+				try
+				{
+					Rectangle rect = bar.CustomizeButton.Bounds;
+					using (Bitmap bitmap = new Bitmap(rect.Right, rect.Bottom))
+					{
+						using (Graphics graphics = Graphics.FromImage(bitmap))
+						{
+							graphics.Clear(Color.FromArgb(58, 58, 58));
+							bar.CustomizeButton.OnDraw(graphics, rect);
+						}
+						Assert.Contains(Enumerable.Range(rect.Left, rect.Width), x => Enumerable.Range(rect.Top, rect.Height).Any(y => bitmap.GetPixel(x, y).ToArgb() == Color.White.ToArgb()));
+					}
+				}
+				finally
+				{
+					FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
+				}
+			}
+		}
+
 		static Control Find(Control parent, Func<Control, bool> match)
 		{
 			foreach (Control child in parent.Controls)
