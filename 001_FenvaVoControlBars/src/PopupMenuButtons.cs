@@ -18,6 +18,7 @@ namespace FenvaVo.ControlBars
 	{
 		public ShowAllButton()
 		{
+			ObjectName.ShowAllButtonName = typeof(ShowAllButton).Name;
 			HashedCommand = false;
 			CanAddToCustomizeList = false;
 		}
@@ -87,6 +88,7 @@ namespace FenvaVo.ControlBars
 
 		public PalettePopupMenuBar()
 		{
+			ObjectName.PalettePopupMenuBarName = typeof(PalettePopupMenuBar).Name;
 			PaletteMode = true;
 		}
 

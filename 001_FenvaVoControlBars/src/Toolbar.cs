@@ -165,6 +165,7 @@ namespace FenvaVo.ControlBars
 
 		private void InitToolbar()
 		{
+			ObjectName.ToolBarName = typeof(Toolbar).Name;
 			m_buttons = new ToolbarButtonCollection(this);
 			// The panel's own collection is the same one, so CommandBar's InsertButton and
 			// RemoveButton (which use the panel's) work on the toolbar's buttons.

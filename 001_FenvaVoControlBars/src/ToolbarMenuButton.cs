@@ -29,6 +29,7 @@ namespace FenvaVo.ControlBars
 
 		public ToolbarMenuButton()
 		{
+			ObjectName.ToolbarMenuButtonName = typeof(ToolbarMenuButton).Name;
 			m_popupMenuButtons = new ToolbarButtonCollection(null);
 		}
 
@@ -43,6 +44,7 @@ namespace FenvaVo.ControlBars
 
 		protected ToolbarMenuButton(SerializationInfo info, StreamingContext context) : base(info, context)
 		{
+			ObjectName.ToolbarMenuButtonName = typeof(ToolbarMenuButton).Name;
 			m_popupMenuButtons = new ToolbarButtonCollection(null);
 			try
 			{
@@ -371,6 +373,7 @@ namespace FenvaVo.ControlBars
 				{
 					DrawButtonDef checkDef = new DrawButtonDef(graphics, new Rectangle(x - 2, y - 2, size.Width + 4, size.Height + 4), this);
 					checkDef.Checked = true;
+					checkDef.ButtonParent = ParentCommandBar;
 					checkDef.ButtonMode = ToolBarButtonMode.Menu;
 					manager.OnFillButtonInterior(checkDef);
 					manager.OnDrawButtonBorder(checkDef);
@@ -383,6 +386,7 @@ namespace FenvaVo.ControlBars
 				Rectangle checkRect = new Rectangle(rectImage.Left + (rectImage.Width - check.Width - 6) / 2, rectImage.Top + (rectImage.Height - check.Height - 6) / 2, check.Width + 6, check.Height + 6);
 				DrawButtonDef checkDef = new DrawButtonDef(graphics, checkRect, this);
 				checkDef.Checked = true;
+				checkDef.ButtonParent = ParentCommandBar;
 				checkDef.ButtonMode = ToolBarButtonMode.Menu;
 				manager.OnFillButtonInterior(checkDef);
 				manager.OnDrawButtonBorder(checkDef);
@@ -547,6 +551,7 @@ namespace FenvaVo.ControlBars
 
 		public CustomizeButton()
 		{
+			ObjectName.CustomizeButtonName = typeof(CustomizeButton).Name;
 			Popup = true;
 			ShowAlways = true;
 		}

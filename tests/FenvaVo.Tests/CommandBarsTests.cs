@@ -687,6 +687,52 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A checked menu item with an image draws its checked frame round the image.
+		[Fact]
+		public void CheckedMenuItemWithAnImageDrawsItsCheckedFrame()
+		{
+			using (Bars bars = new Bars())
+			{
+				MenuBar menu = new MenuBar();
+				ToolbarMenuButton item = Menu("&New", 101);
+				menu.ItemCollection.Add(Menu("&File", 100, item));
+				bars.Manager.CommandBars.Add(menu);
+				bars.Manager.DockCommandBar(menu, DockEdge.Top, false);
+				Pump();
+				Click(menu, Center(((ToolbarButton)menu.ItemCollection[0]).Bounds));
+				Func<bool, int[]> draw = check =>
+				{
+					item.Checked = check;
+					using (Bitmap image = new Bitmap(16, 16))
+					using (Bitmap bitmap = new Bitmap(item.Bounds.Width, item.Bounds.Height))
+					{
+						using (Graphics graphics = Graphics.FromImage(bitmap))
+							item.DrawMenuItem(graphics, new Rectangle(Point.Empty, bitmap.Size), image);
+						return Enumerable.Range(0, bitmap.Height).Select(y => bitmap.GetPixel(4, y).ToArgb()).ToArray();
+					}
+				};
+				Assert.NotEqual(draw(false), draw(true));
+			}
+		}
+
+		// In the default (Office 2003) look a docked toolbar draws its own background, with a
+		// bottom line, not the dock's (which is the same all down a column).
+		[Fact]
+		public void DockedToolbarDrawsItsOwnBackground()
+		{
+			using (Bars bars = new Bars())
+			{
+				Toolbar bar = bars.AddToolbar("Tools", DockEdge.Top, Button("One", 751));
+				using (Bitmap bitmap = new Bitmap(bar.Width, bar.Height))
+				{
+					using (Graphics graphics = Graphics.FromImage(bitmap))
+						bar.OnDrawBackground(graphics);
+					// In the middle column the last row is the toolbar's bottom line.
+					Assert.NotEqual(bitmap.GetPixel(bar.Width / 2, bar.Height - 2), bitmap.GetPixel(bar.Width / 2, bar.Height - 1));
+				}
+			}
+		}
+
 		static Control Find(Control parent, Func<Control, bool> match)
 		{
 			foreach (Control child in parent.Controls)

@@ -271,6 +271,22 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// Cut, which has no image, shows the blank default image on the quick access toolbar:
+		// the drawn ribbon holds no magenta placeholder.
+		[Fact]
+		public void QuickAccessToolbarButtonWithoutImageShowsNoPlaceholder()
+		{
+			using (RibbonForm f = new RibbonForm())
+			using (Bitmap bitmap = new Bitmap(f.Ribbon.Width, f.Ribbon.Height))
+			{
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+					f.Ribbon.OnDraw(graphics, new Rectangle(Point.Empty, bitmap.Size));
+				Rectangle cut = f.Ribbon.QAT.ItemCollection.Cast<ToolbarButton>().Single().Bounds;
+				cut.Offset(f.Ribbon.QAT.Location);
+				Assert.DoesNotContain(Color.Magenta.ToArgb(), Enumerable.Range(cut.Left, cut.Width).SelectMany(x => Enumerable.Range(cut.Top, cut.Height).Select(y => bitmap.GetPixel(x, y).ToArgb())));
+			}
+		}
+
 		// The ribbon's context menu and the mini toolbar open in front of the form's controls,
 		// their host window (a child of the form under Mono) brought to the front.
 		[Fact]
