@@ -101,7 +101,7 @@ namespace FenvaVo.Visualization
 		/// It runs after the system colours update, so the bar colours from ModifyGlobalColors are
 		/// already set.
 		/// </summary>
-		public virtual void SetupColors()
+		public override void SetupColors()
 		{
 			// An accent value not listed here leaves ColorAccent unchanged.
 			switch (CurrentAccentColor)
@@ -290,6 +290,7 @@ namespace FenvaVo.Visualization
 			ColorAccentBackstageBorderHilight = colorAccentBackstageBorderHilight;
 			Color colorAccentBackstageBorderPressed = DrawManager.ColorMakeDarker(ColorAccentLight, 0.3);
 			ColorAccentBackstageBorderPressed = colorAccentBackstageBorderPressed;
+			ColorInactiveCaptionGradient1 = m_visualData.ClrBarFace;
 		}
 
 		public override void OnUpdateCaptionButtonColors()
@@ -662,7 +663,7 @@ namespace FenvaVo.Visualization
 			using Font font = new Font("Calibri", 16f, FontStyle.Regular);
 			Color color = ((!vd.Active) ? m_visualData.ClrBarText : ColorAccentText);
 			Rectangle rectArea2 = vd.RectArea;
-			TextRenderer.DrawText(vd.Graphics, vd.CaptionText, font, rectArea2, color, TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping);
+			TextRenderer.DrawText(vd.Graphics, vd.CaptionText, font, rectArea2, color, TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping);
 		}
 
 		public override void OnDrawSplitterControl(DrawSplitterControlDef vd)

@@ -299,7 +299,94 @@ namespace FenvaVo.Visualization
         protected override void OnUpdateSystemColors()
         {
             base.OnUpdateSystemColors();
+            SetupColors();
+
+            // The colours and brushes that every look of this manager and of the Office 2013 and
+            // 2016 managers reads, from the colours SetupColors has just set.
+            ColorAccentText = DrawManager.ColorMakeDarker(ColorAccent, 0.1);
+            ColorAccentHilight = DrawManager.ColorMakeLighter(ColorAccent, 0.2);
+            ColorAutohideBarActive = ColorAccent;
+            ColorAutohideBarInactive = m_visualData.ClrBarDkShadow;
+            ColorEditBoxBorderDisabled = m_visualData.ClrBarShadow;
+            ColorSeparator = m_visualData.ClrBarShadow;
+            ColorGripperBk = m_visualData.ClrBarFace;
+            ColorMenuLightGradient = ColorMenuLight;
+            ColorTextDisabled = m_visualData.ClrGrayedText;
+            BrushAccent?.Dispose();
+            BrushAccent = new SolidBrush(ColorAccent);
+            BrushAccentHighlight?.Dispose();
+            BrushAccentHighlight = new SolidBrush(ColorAccentHilight);
+            BrushTabs?.Dispose();
+            BrushTabs = new SolidBrush(ColorTabs);
+            BrushControl?.Dispose();
+            BrushControl = new SolidBrush(ColorControl);
+            BrushDlgBackground?.Dispose();
+            BrushDlgBackground = new SolidBrush(ColorDlgBackground);
+
+            // Until SetFrameColor gives the frame colours of the user's, the frame and ribbon
+            // caption texts take the look's.
+            if (ColorFrame == Color.Empty)
+            {
+                ColorFrameTextActive = ColorNcTextActive;
+                ColorFrameTextInactive = ColorNcTextInactive;
+            }
+
             OnUpdateCaptionButtonColors();
+        }
+
+        /// <summary>
+        /// Sets the colours of the three looks from the accent and from the bar colours that
+        /// ModifyGlobalColors has set, as VisualManager2013.SetupColors does for Office 2013.
+        /// </summary>
+        public virtual void SetupColors()
+        {
+            // A custom RGB accent (-1) keeps its colour.
+            if (CurrentAccentColor != (AccentColor)(-1))
+            {
+                ColorAccent = AccentColorToRGB(CurrentAccentColor);
+            }
+
+            ColorAccentLight = DrawManager.ColorMakePale(ColorAccent, 0.9);
+            ColorMenuSeparator = m_visualData.ClrBarShadow;
+            ColorEditBoxBorder = m_visualData.ClrBarShadow;
+            ColorNcBorder = m_visualData.ClrBarDkShadow;
+            ColorNcTextActive = m_visualData.ClrBarText;
+            ColorNcTextInactive = m_visualData.ClrBarDkShadow;
+            ColorControl = m_visualData.ClrBarHilite;
+            ColorDlgBackground = m_visualData.ClrBarLight;
+            ColorRibbonCategoryFill = m_visualData.ClrBarLight;
+            BrushRibbonCategoryFill?.Dispose();
+            BrushRibbonCategoryFill = new SolidBrush(ColorRibbonCategoryFill);
+            ColorHighlightNC = ColorHighlight;
+            BrushHighlightNC?.Dispose();
+            BrushHighlightNC = new SolidBrush(ColorHighlightNC);
+            ColorHighlightDnNC = ColorHighlightDn;
+            BrushHighlightDnNC?.Dispose();
+            BrushHighlightDnNC = new SolidBrush(ColorHighlightDnNC);
+
+            // The document tabs and the auto-hide bars stand on the bar face, the active tab on
+            // the accent. Blue stands them and its inactive captions on its dark text colour,
+            // under white text; its active caption takes the highlight.
+            ColorTabs = m_visualData.ClrBarFace;
+            ColorInactiveTabsText = m_visualData.ClrBarText;
+            ColorInactiveCaptionGradient1 = m_visualData.ClrBarShadow;
+
+            if (m_VS2013Style == VisualStudio2013Style.Blue)
+            {
+                ColorTabs = m_visualData.ClrBarText;
+                ColorInactiveTabsText = Color.White;
+                ColorInactiveCaptionGradient1 = m_visualData.ClrBarText;
+            }
+
+            ColorTabsBorder = ColorTabs;
+            ColorActiveTabs = ColorAccent;
+            ColorActiveTabsText = Color.White;
+            ColorHighlightedTabs = DrawManager.ColorMakeLighter(ColorAccent, 0.2);
+            ColorHighlightedTabsText = Color.White;
+            ColorInactiveCaptionGradient2 = ColorInactiveCaptionGradient1;
+            ColorMenuItemGradient1 = ColorHighlight;
+            ColorMenuItemGradient2 = ColorHighlight;
+            ColorMenuItemGradientDark = ColorHighlight;
         }
 
         protected override void ModifyGlobalColors()

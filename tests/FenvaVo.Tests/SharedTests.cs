@@ -120,6 +120,21 @@ namespace FenvaVo.Tests
 			Assert.Equal(IMAGE_STATE.ImageWhite, dark.ImageStateHighlgihtedButton);
 		}
 
+		// Each Visual Studio 2013, Office 2013 and Office 2016 look has the brushes it paints its
+		// accent areas with (here the backstage commands area, as the status bar).
+		[Fact]
+		public void VisualStudio2013AndOffice2013And2016LooksFillTheirAccentAreas()
+		{
+			for (VisualStyle style = VisualStyle.VisualStudio2013_Blue; style <= VisualStyle.Office2016_White; style++)
+				using (Bitmap bmp = new Bitmap(40, 40))
+				using (Graphics g = Graphics.FromImage(bmp))
+				using (Control control = new Control())
+				{
+					VisualManager.CreateTemporary(style).OnFillBackstageViewCommandsArea(new VisualizationDefBase(g, new Rectangle(0, 0, 40, 40), control));
+					Assert.True(bmp.GetPixel(20, 20).A == 255, style.ToString());
+				}
+		}
+
 		// The style assemblies give each Office 2007 and 2010 colour scheme and Carbon its own bars.
 		[Fact]
 		public void StyleAssemblyVariantsFillDifferently()
