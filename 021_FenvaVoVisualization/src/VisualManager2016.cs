@@ -110,7 +110,7 @@ namespace FenvaVo.Visualization
             // The caption and ribbon tab area: the accent in Colorful, the bar shadow in DarkGray
             // (as its captions), the bar face in White.
             BrushCaption?.Dispose();
-            BrushCaption = new SolidBrush(m_Office2016Style == Office2016Style.Colorful ? VisualManagerVS2013.ColorAccent : IsDarkTheme() ? m_visualData.ClrBarShadow : m_visualData.ClrBarFace);
+            BrushCaption = new SolidBrush(m_Office2016Style == Office2016Style.Colorful ? VisualManagerVS2013.ColorAccent : m_Office2016Style == Office2016Style.DarkGray ? m_visualData.ClrBarShadow : m_visualData.ClrBarFace);
             // White keeps the status bar, dialog background and menu brushes that the base classes
             // produce.
             if (m_Office2016Style != Office2016Style.White)

@@ -490,6 +490,17 @@ namespace FenvaVo.Visualization
             return m_VS2013Style == VisualStudio2013Style.Dark;
         }
 
+        /// <summary>
+        /// The dark look's arrows are white on its dark bars and menus, as its glyphs; on a
+        /// highlight, or disabled, they take the base state.
+        /// </summary>
+        public override int GetCascadeMenuArrowState(Color clrText, bool hightlight, bool pressed, bool disabled)
+        {
+            if (IsDarkTheme() && !hightlight && !disabled)
+                return (int)IMAGE_STATE.ImageWhite;
+            return base.GetCascadeMenuArrowState(clrText, hightlight, pressed, disabled);
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool IsAutoGrayscaleImages()
         {

@@ -659,14 +659,17 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// The chevron's arrow takes the look's menu arrow state: white on the Carbon look's dark bars.
-		[Fact]
-		public void ChevronArrowTakesTheLooksArrowState()
+		// The chevron's arrow takes the look's menu arrow state: white on the Carbon and Visual
+		// Studio 2013 Dark looks' dark bars.
+		[Theory]
+		[InlineData(FenvaVo.Visualization.VisualStyle.Carbon)]
+		[InlineData(FenvaVo.Visualization.VisualStyle.VisualStudio2013_Dark)]
+		public void ChevronArrowTakesTheLooksArrowState(FenvaVo.Visualization.VisualStyle style)
 		{
 			using (Bars bars = new Bars())
 			{
 				Toolbar bar = bars.AddToolbar("A", DockEdge.Top, Button("One", 752));
-				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
+				FenvaVo.Visualization.VisualManager.SetDefaultManager(style);
 				try
 				{
 					Rectangle rect = bar.CustomizeButton.Bounds;
