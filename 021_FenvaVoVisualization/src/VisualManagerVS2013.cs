@@ -366,7 +366,7 @@ namespace FenvaVo.Visualization
 
             // The document tabs and the auto-hide bars stand on the bar face, the active tab on
             // the accent. Blue stands them and its inactive captions on its dark text colour,
-            // under white text; its active caption takes the highlight.
+            // under white text.
             ColorTabs = m_visualData.ClrBarFace;
             ColorInactiveTabsText = m_visualData.ClrBarText;
             ColorInactiveCaptionGradient1 = m_visualData.ClrBarShadow;
