@@ -329,6 +329,8 @@ namespace FenvaVo.ControlBars
 				Point pt = new Point(arrowArea.Left + (arrowArea.Width - arrow.Width) / 2, arrowArea.Top + (arrowArea.Height - arrow.Height) / 2);
 				DrawButtonDef def = new DrawButtonDef(graphics, rect, this);
 				OnFillDrawButtonDef(def);
+				def.Highlighted = Highlighted;
+				def.Pressed = Pressed;
 				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, (IMAGE_STATE)VisualManager.GetInstance().GetCascadeMenuArrowState(VisualManager.GetInstance().GetToolbarButtonTextColor(def), Highlighted, Pressed, !Enabled), true);
 			}
 		}
