@@ -79,7 +79,7 @@ namespace FenvaVo.Example
                     ToolbarCheckBoxButton bold = new ToolbarCheckBoxButton { Text = "Bold", ID = 201 };
                     ToolbarEditBoxButton find = new ToolbarEditBoxButton { Text = "Find", ID = 202 };
                     ToolbarSpinButton size = new ToolbarSpinButton { ID = 203, Minimum = 8, Maximum = 72, Value = 10 };
-                    ToolbarLabelButton zoomLabel = new ToolbarLabelButton { Text = "Zoom:" };
+                    ToolbarLabelButton zoomLabel = new ToolbarLabelButton { Text = "Zoom:", VisualState = CommandButtonVisualState.FlatText };
                     ToolbarTrackBarButton zoom = new ToolbarTrackBarButton { ID = 204 };
                     ToolbarComboBoxButton font = new ToolbarComboBoxButton { ID = 205 };
                     font.Items.AddRange(new[] { "Arial", "Courier New", "Times New Roman" });

@@ -107,6 +107,7 @@ namespace FenvaVo.Example
             button.CmdBarManager = manager;
             button.Text = text;
             button.ID = id;
+            button.CustomImage = Square(Color.FromArgb(40 + 60 * (id % 4), 120, 240 - 60 * (id / 10 % 4)), 16);
             if (!large)
             {
                 button.MaxAllowedCollapseState = ToolbarButtonCollapseState.Intermediate;

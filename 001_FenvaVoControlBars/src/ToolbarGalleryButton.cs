@@ -566,7 +566,11 @@ namespace FenvaVo.ControlBars
 				OnDrawInterior(graphics, rect, Color.Empty);
 				Size arrow = InternalImages.GetSize(true);
 				Point pt = new Point(rect.Right - arrow.Width - m_textMargin, rect.Top + (rect.Height - arrow.Height) / 2);
-				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, Enabled ? IMAGE_STATE.ImageBlack : IMAGE_STATE.ImageGray, true);
+				DrawButtonDef def = new DrawButtonDef(graphics, rect, this);
+				OnFillDrawButtonDef(def);
+				def.Highlighted = Highlighted;
+				def.Pressed = Pressed;
+				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, (IMAGE_STATE)VisualManager.GetInstance().GetCascadeMenuArrowState(VisualManager.GetInstance().GetToolbarButtonTextColor(def), Highlighted, Pressed, !Enabled), true);
 				return;
 			}
 			GalleryControl gallery = Gallery;

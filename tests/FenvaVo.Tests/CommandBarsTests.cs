@@ -659,8 +659,8 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// The chevron's arrow takes the look's menu arrow state: white on the Carbon and Visual
-		// Studio 2013 Dark looks' dark bars.
+		// The chevron's arrow and the colour button's drop-down arrow take the look's menu arrow
+		// state: white on the Carbon and Visual Studio 2013 Dark looks' dark bars.
 		[Theory]
 		[InlineData(FenvaVo.Visualization.VisualStyle.Carbon)]
 		[InlineData(FenvaVo.Visualization.VisualStyle.VisualStudio2013_Dark)]
@@ -668,19 +668,23 @@ namespace FenvaVo.Tests
 		{
 			using (Bars bars = new Bars())
 			{
-				Toolbar bar = bars.AddToolbar("A", DockEdge.Top, Button("One", 752));
+				ColorGalleryButton color = new ColorGalleryButton { Text = "Color", ID = 753 };
+				Toolbar bar = bars.AddToolbar("A", DockEdge.Top, Button("One", 752), color);
 				FenvaVo.Visualization.VisualManager.SetDefaultManager(style);
 				try
 				{
-					Rectangle rect = bar.CustomizeButton.Bounds;
-					using (Bitmap bitmap = new Bitmap(rect.Right, rect.Bottom))
+					foreach (ToolbarButton button in new ToolbarButton[] { bar.CustomizeButton, color })
 					{
-						using (Graphics graphics = Graphics.FromImage(bitmap))
+						Rectangle rect = button.Bounds;
+						using (Bitmap bitmap = new Bitmap(rect.Right, rect.Bottom))
 						{
-							graphics.Clear(Color.FromArgb(58, 58, 58));
-							bar.CustomizeButton.OnDraw(graphics, rect);
+							using (Graphics graphics = Graphics.FromImage(bitmap))
+							{
+								graphics.Clear(Color.FromArgb(58, 58, 58));
+								button.OnDraw(graphics, rect);
+							}
+							Assert.Contains(Enumerable.Range(rect.Left, rect.Width), x => Enumerable.Range(rect.Top, rect.Height).Any(y => bitmap.GetPixel(x, y).ToArgb() == Color.White.ToArgb()));
 						}
-						Assert.Contains(Enumerable.Range(rect.Left, rect.Width), x => Enumerable.Range(rect.Top, rect.Height).Any(y => bitmap.GetPixel(x, y).ToArgb() == Color.White.ToArgb()));
 					}
 				}
 				finally
