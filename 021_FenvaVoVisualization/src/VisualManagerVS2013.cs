@@ -2497,6 +2497,9 @@ namespace FenvaVo.Visualization
                     }
                 }
 
+                // The dark look's tab texts take the pale accent, which reads on its dark tabs.
+                Color clrAccentText = (m_VS2013Style == VisualStudio2013Style.Dark) ? ColorAccentLight : ColorAccentText;
+
                 if (!bActive)
                 {
                     // No-frame, text only
@@ -2504,7 +2507,7 @@ namespace FenvaVo.Visualization
 
                     if (bHighlighted)
                     {
-                        return ColorAccentText;
+                        return clrAccentText;
                     }
 
                     return m_visualData.ClrBarText;
@@ -2513,7 +2516,7 @@ namespace FenvaVo.Visualization
                 // The tab outline is narrowed by 2 px so its right line stays inside the tab.
                 rectTab.Width = rectTab.Width - 2;
 
-                Color clrColoredText = ColorAccentText;
+                Color clrColoredText = clrAccentText;
 
                 // A coloured context category gets its own colour darkened by 0.4 for the text.
                 // Uncoloured categories use the accent text colour.

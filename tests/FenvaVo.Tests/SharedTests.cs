@@ -120,6 +120,23 @@ namespace FenvaVo.Tests
 			Assert.Equal(IMAGE_STATE.ImageWhite, dark.ImageStateHighlgihtedButton);
 		}
 
+		// Its selected and hovered ribbon tab texts read on its dark selected tab face.
+		[Fact]
+		public void VisualStudio2013DarkRibbonTabTextsReadOnItsTabs()
+		{
+			VisualManagerVS2013 dark = (VisualManagerVS2013)VisualManager.CreateTemporary(VisualStyle.VisualStudio2013_Dark);
+			using (Bitmap bmp = new Bitmap(60, 24))
+			using (Graphics g = Graphics.FromImage(bmp))
+			using (Control control = new Control())
+			{
+				Color selected = dark.OnDrawRibbonCategoryTab(new DrawRibbonCategoryTabDef(g, new Rectangle(0, 0, 60, 24), control) { Active = true });
+				Color hovered = dark.OnDrawRibbonCategoryTab(new DrawRibbonCategoryTabDef(g, new Rectangle(0, 0, 60, 24), control) { Highlighted = true });
+				float face = bmp.GetPixel(30, 12).GetBrightness();
+				Assert.True(selected.GetBrightness() - face > 0.4, selected.ToString());
+				Assert.True(hovered.GetBrightness() - face > 0.4, hovered.ToString());
+			}
+		}
+
 		// Each Visual Studio 2013, Office 2013 and Office 2016 look has the brushes it paints its
 		// accent areas with (here the backstage commands area, as the status bar).
 		[Fact]
