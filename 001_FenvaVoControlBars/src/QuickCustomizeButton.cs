@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using FenvaVo.Controls.Shared;
 using FenvaVo.Shared;
 using FenvaVo.Shared.Localization;
+using FenvaVo.Visualization;
 
 namespace FenvaVo.ControlBars
 {
@@ -21,15 +22,13 @@ namespace FenvaVo.ControlBars
             : base()
         {
             VisualState = CommandButtonVisualState.Default;
-            IgnoreImageArea = true;
         }
 
 		private QuickCustomizeButton (SerializationInfo info, 
 			StreamingContext context) : base ()
 		{
-			// Only the image-area flag is restored on deserialization; no fields are read from the
-			// serialization info, which matches GetObjectData writing nothing.
-			IgnoreImageArea = true;
+			// No fields are read from the serialization info, which matches GetObjectData writing
+			// nothing.
 		}
 
 		public override bool IgnoreLargeIconsMode 
@@ -52,16 +51,18 @@ namespace FenvaVo.ControlBars
 		/// </summary>
 		public override Size OnCalculateSize (Size sizeDefault)
 		{
-			// Width is the caption plus the arrow image plus six text margins, as DrawMenuItem
-			// places them: two before the caption (drawn with its padding), two between it and the
-			// arrow and two after the arrow; height is the caption plus the top and bottom margins.
-			// With text 40x13, a 10-wide image and a margin of 3, the result is 68x19.
+			// Width is the image column, the caption and the arrow image plus five text margins, as
+			// DrawMenuItem places them: one between the column and the caption, two between the
+			// caption and the arrow and two after the arrow; height is the caption plus the top and
+			// bottom margins. With text 40x13, a 26-wide column, a 10-wide image and a margin of 3,
+			// the result is 91x19.
 			Size size = GetTextSize();
 			
             int cx = InternalImages.GetSize(true).Width;
+			int column = GlobalVisualSettings.GetImageSize(Size.Empty, true, false).Width + 2 * m_smallImageMargin + VisualManager.GetInstance().GetMenuImageMargin();
 
 			size.Height += ToolbarButton.m_textMargin * 2;
-			size.Width += cx + ToolbarButton.m_textMargin * 6;
+			size.Width += column + cx + ToolbarButton.m_textMargin * 5;
 			
 			return size;
 		}

@@ -110,6 +110,11 @@ namespace FenvaVo.ControlBars
 				{
 					imageArea = m_textMargin;
 				}
+				else if (ParentCommandBar != null && ParentCommandBar.QuickCustomizeMode && !ParentCommandBar.IsRegularToolbarMode)
+				{
+					// A quick customize list has two columns, the check and the image.
+					imageArea *= 2;
+				}
 				int width = imageArea + m_textMargin + textSize.Width + 3 * m_textMargin;
 				string shortcut = GetShortcutText();
 				if (shortcut.Length > 0)

@@ -351,7 +351,11 @@ namespace FenvaVo.ControlBars
 
 			Size imageSize = GlobalVisualSettings.GetImageSize(Size.Empty, true, false);
 			int imageArea = IgnoreImageArea ? 0 : Math.Max(imageSize.Width, image == null ? 0 : image.Width) + 2 * m_smallImageMargin + manager.GetMenuImageMargin();
-			Rectangle rectImage = new Rectangle(rect.Left, rect.Top, imageArea, rect.Height);
+			// The look draws the image column doubled in a quick customize list: there the check
+			// stands in the first column and the image in the second.
+			bool quick = ParentCommandBar != null && ParentCommandBar.QuickCustomizeMode && !ParentCommandBar.IsRegularToolbarMode;
+			Rectangle rectCheck = new Rectangle(rect.Left, rect.Top, imageArea, rect.Height);
+			Rectangle rectImage = new Rectangle(quick ? rectCheck.Right : rect.Left, rect.Top, imageArea, rect.Height);
 
 			Color textColor = manager.GetMenuItemTextColor(def);
 			if (Highlighted && !GlobalSettings.DesignMode || Highlighted && IsDesignMode())
@@ -371,7 +375,7 @@ namespace FenvaVo.ControlBars
 				Size size = GlobalVisualSettings.Scale(image.Size);
 				int x = rectImage.Left + (rectImage.Width - size.Width) / 2;
 				int y = rectImage.Top + (rectImage.Height - size.Height) / 2;
-				if (Checked)
+				if (Checked && !quick)
 				{
 					DrawButtonDef checkDef = new DrawButtonDef(graphics, new Rectangle(x - 2, y - 2, size.Width + 4, size.Height + 4), this);
 					checkDef.Checked = true;
@@ -382,10 +386,10 @@ namespace FenvaVo.ControlBars
 				}
 				DrawButtonImage(graphics, x, y, image, false, false, !Enabled, false);
 			}
-			else if (Checked && !IgnoreImageArea)
+			if (Checked && !IgnoreImageArea && (quick || image == null || !ShowImage))
 			{
 				Size check = InternalImages.GetSize(true);
-				Rectangle checkRect = new Rectangle(rectImage.Left + (rectImage.Width - check.Width - 6) / 2, rectImage.Top + (rectImage.Height - check.Height - 6) / 2, check.Width + 6, check.Height + 6);
+				Rectangle checkRect = new Rectangle(rectCheck.Left + (rectCheck.Width - check.Width - 6) / 2, rectCheck.Top + (rectCheck.Height - check.Height - 6) / 2, check.Width + 6, check.Height + 6);
 				DrawButtonDef checkDef = new DrawButtonDef(graphics, checkRect, this);
 				checkDef.Checked = true;
 				checkDef.ButtonParent = ParentCommandBar;

@@ -636,6 +636,63 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// The chevron's menu and its quick customize list lay their texts out past the image
+		// column their look draws under them (doubled in the list, for the check and the image).
+		[Theory]
+		[InlineData(FenvaVo.Visualization.VisualStyle.Default)]
+		[InlineData(FenvaVo.Visualization.VisualStyle.Carbon)]
+		public void QuickCustomizeMenuTextsStandClearOfTheLooksImageColumn(FenvaVo.Visualization.VisualStyle style)
+		{
+			FenvaVo.Visualization.VisualManager.SetDefaultManager(style);
+			try
+			{
+				using (Bars bars = new Bars())
+				{
+					Toolbar bar = bars.AddToolbar("Tools", DockEdge.Top, Button("One", 742));
+					Click(bar.CustomizeButton);
+					QuickCustomizeButton quick = bar.CustomizeButton.PopupMenuBar.ItemCollection.OfType<QuickCustomizeButton>().Single();
+					Func<ToolbarMenuButton, int> textLeft = item =>
+					{
+						using (Bitmap bitmap = new Bitmap(item.Bounds.Width, item.Bounds.Height))
+						{
+							using (Graphics graphics = Graphics.FromImage(bitmap))
+							{
+								graphics.Clear(Color.Magenta);
+								item.DrawMenuItem(graphics, new Rectangle(Point.Empty, bitmap.Size), null);
+							}
+							return item.Bounds.Left + Enumerable.Range(0, bitmap.Width).First(x => Enumerable.Range(0, bitmap.Height).Any(y => bitmap.GetPixel(x, y).ToArgb() != Color.Magenta.ToArgb()));
+						}
+					};
+					Func<PopupMenuBar, int> columnRight = popup =>
+					{
+						using (Bitmap bitmap = new Bitmap(popup.ClientSize.Width, popup.ClientSize.Height))
+						{
+							using (Graphics graphics = Graphics.FromImage(bitmap))
+							{
+								FenvaVo.Visualization.ControlVisualDef def = new FenvaVo.Visualization.ControlVisualDef(graphics, popup.ClientRectangle, popup);
+								popup.FillControlVisualDef(def);
+								FenvaVo.Visualization.VisualManager.GetInstance().OnFillBarBackground(def);
+							}
+							int y = bitmap.Height / 2, body = bitmap.Width * 3 / 4;
+							return Enumerable.Range(0, body).Last(x => bitmap.GetPixel(x, y) != bitmap.GetPixel(body, y));
+						}
+					};
+					int text = textLeft(quick), column = columnRight(quick.ParentCommandBar as PopupMenuBar);
+					Assert.True(text > column, text + " > " + column);
+					quick.ShowPopupMenu();
+					ToolbarMenuButton reset = quick.PopupMenuBar.ItemCollection.OfType<ToolbarMenuButton>().Last();
+					Assert.Equal("Reset Toolbar", reset.Text);
+					text = textLeft(reset);
+					column = columnRight(quick.PopupMenuBar);
+					Assert.True(text > column, text + " > " + column);
+				}
+			}
+			finally
+			{
+				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
+			}
+		}
+
 		// A switch of look repaints the bars at once, not when the pointer next passes over them.
 		[Fact]
 		public void BarsRepaintWhenTheLookChanges()
