@@ -751,6 +751,44 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// On Carbon's dark bars and menus (their highlight images are blank) an opened menu, a
+		// hovered menu item and a hovered toolbar button keep texts that read on the face drawn
+		// under them: the lightest and darkest pixels inside their frames differ by a contrast of 3.
+		[Fact]
+		public void CarbonHighlightedItemTextsReadOnTheirFaces()
+		{
+			using (Bars bars = new Bars())
+			{
+				MenuBar menu = new MenuBar();
+				ToolbarMenuButton file = Menu("&File", 100, Menu("&Open", 101));
+				menu.ItemCollection.Add(file);
+				bars.Manager.CommandBars.Add(menu);
+				bars.Manager.DockCommandBar(menu, DockEdge.Top, false);
+				ToolbarCheckBoxButton bold = new ToolbarCheckBoxButton { Text = "Bold", ID = 753 };
+				Toolbar bar = bars.AddToolbar("A", DockEdge.Top, bold);
+				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
+				try
+				{
+					Click(menu, Center(file.Bounds));
+					PopupMenuBar popup = Toolbar.m_currentOpenedPopupMenu;
+					ToolbarButton open = (ToolbarButton)popup.ItemCollection[0];
+					open.Highlighted = bold.Highlighted = true;
+					// Open's text, right of the menu's image column.
+					Rectangle openText = Rectangle.FromLTRB(open.Bounds.Left + open.Bounds.Width / 2, open.Bounds.Top + 3, open.Bounds.Right - 3, open.Bounds.Bottom - 3);
+					Rectangle fileText = file.Bounds, boldText = bold.Bounds;
+					fileText.Inflate(-3, -3);
+					boldText.Inflate(-3, -3);
+					Assert.True(RibbonTests.Contrast(popup, openText) >= 3);
+					Assert.True(RibbonTests.Contrast(menu, fileText) >= 3);
+					Assert.True(RibbonTests.Contrast(bar, boldText) >= 3);
+				}
+				finally
+				{
+					FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
+				}
+			}
+		}
+
 		// A checked menu item with an image draws its checked frame round the image.
 		[Fact]
 		public void CheckedMenuItemWithAnImageDrawsItsCheckedFrame()

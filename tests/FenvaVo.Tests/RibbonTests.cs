@@ -287,6 +287,48 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// On the dark looks' ribbons the title, a tab name, a button text and a group caption read
+		// on the face drawn under them: their lightest and darkest pixels differ by a contrast of 3.
+		[Theory]
+		[InlineData(VisualStyle.Carbon)]
+		[InlineData(VisualStyle.Office2007_Obsidian)]
+		[InlineData(VisualStyle.Office2010_Black)]
+		public void DarkLooksRibbonTextsReadOnTheirFaces(VisualStyle style)
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				f.Form.Text = "Title";
+				VisualManager.SetDefaultManager(style);
+				try
+				{
+					f.Ribbon.AdjustLayout();
+					Rectangle tab = f.Insert.RelatedTabCommandObject.Bounds, clipboard = f.Clipboard.Bounds;
+					int caption = VisualManager.GetInstance().VisualData.FontRegular.Height + 4;
+					foreach (Rectangle rect in new[] { new Rectangle(f.Ribbon.Width / 3, 0, f.Ribbon.Width * 2 / 3, tab.Top), tab, f.Find(102).Bounds,
+						new Rectangle(clipboard.Left, clipboard.Bottom - caption, clipboard.Width, caption) })
+						Assert.True(Contrast(f.Ribbon, rect) >= 3, rect.ToString());
+				}
+				finally
+				{
+					VisualManager.SetDefaultManager(VisualStyle.Default);
+				}
+			}
+		}
+
+		// The contrast of the lightest to the darkest pixel of a rectangle in a drawn bar.
+		internal static double Contrast(Toolbar bar, Rectangle rect)
+		{
+			using (Bitmap bitmap = new Bitmap(bar.Width, bar.Height))
+			{
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+					bar.OnDraw(graphics, new Rectangle(Point.Empty, bitmap.Size));
+				Func<int, double> channel = v => v <= 10 ? v / 255.0 / 12.92 : Math.Pow((v / 255.0 + 0.055) / 1.055, 2.4);
+				double[] luminance = Enumerable.Range(rect.Left, rect.Width).SelectMany(x => Enumerable.Range(rect.Top, rect.Height).Select(y => bitmap.GetPixel(x, y)))
+					.Select(c => 0.2126 * channel(c.R) + 0.7152 * channel(c.G) + 0.0722 * channel(c.B)).ToArray();
+				return (luminance.Max() + 0.05) / (luminance.Min() + 0.05);
+			}
+		}
+
 		// The ribbon's context menu and the mini toolbar open in front of the form's controls,
 		// their host window (a child of the form under Mono) brought to the front.
 		[Fact]
