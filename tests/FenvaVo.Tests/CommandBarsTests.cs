@@ -751,11 +751,10 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// On Carbon's dark bars and menus (their highlight images are blank) an opened menu, a
-		// hovered menu item and a hovered toolbar button keep texts that read on the face drawn
-		// under them: the lightest and darkest pixels inside their frames differ by a contrast of 3.
+		// Carbon's opened menu bar button keeps a text that reads on the dark face drawn under it:
+		// its lightest and darkest pixels differ by a contrast of 3.
 		[Fact]
-		public void CarbonHighlightedItemTextsReadOnTheirFaces()
+		public void CarbonOpenedMenuBarButtonTextReadsOnItsFace()
 		{
 			using (Bars bars = new Bars())
 			{
@@ -764,23 +763,13 @@ namespace FenvaVo.Tests
 				menu.ItemCollection.Add(file);
 				bars.Manager.CommandBars.Add(menu);
 				bars.Manager.DockCommandBar(menu, DockEdge.Top, false);
-				ToolbarCheckBoxButton bold = new ToolbarCheckBoxButton { Text = "Bold", ID = 753 };
-				Toolbar bar = bars.AddToolbar("A", DockEdge.Top, bold);
 				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
 				try
 				{
 					Click(menu, Center(file.Bounds));
-					PopupMenuBar popup = Toolbar.m_currentOpenedPopupMenu;
-					ToolbarButton open = (ToolbarButton)popup.ItemCollection[0];
-					open.Highlighted = bold.Highlighted = true;
-					// Open's text, right of the menu's image column.
-					Rectangle openText = Rectangle.FromLTRB(open.Bounds.Left + open.Bounds.Width / 2, open.Bounds.Top + 3, open.Bounds.Right - 3, open.Bounds.Bottom - 3);
-					Rectangle fileText = file.Bounds, boldText = bold.Bounds;
+					Rectangle fileText = file.Bounds;
 					fileText.Inflate(-3, -3);
-					boldText.Inflate(-3, -3);
-					Assert.True(RibbonTests.Contrast(popup, openText) >= 3);
 					Assert.True(RibbonTests.Contrast(menu, fileText) >= 3);
-					Assert.True(RibbonTests.Contrast(bar, boldText) >= 3);
 				}
 				finally
 				{

@@ -287,8 +287,9 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// On the dark looks' ribbons the title, a tab name, a button text and a group caption read
-		// on the face drawn under them: their lightest and darkest pixels differ by a contrast of 3.
+		// On the dark looks' ribbons the title, a tab name, a button text (and a hovered one's) and a
+		// group caption read on the face drawn under them: their lightest and darkest pixels differ by
+		// a contrast of 3.
 		[Theory]
 		[InlineData(VisualStyle.Carbon)]
 		[InlineData(VisualStyle.Office2007_Obsidian)]
@@ -302,9 +303,10 @@ namespace FenvaVo.Tests
 				try
 				{
 					f.Ribbon.AdjustLayout();
+					f.Find(103).Highlighted = true;
 					Rectangle tab = f.Insert.RelatedTabCommandObject.Bounds, clipboard = f.Clipboard.Bounds;
 					int caption = VisualManager.GetInstance().VisualData.FontRegular.Height + 4;
-					foreach (Rectangle rect in new[] { new Rectangle(f.Ribbon.Width / 3, 0, f.Ribbon.Width * 2 / 3, tab.Top), tab, f.Find(102).Bounds,
+					foreach (Rectangle rect in new[] { new Rectangle(f.Ribbon.Width / 3, 0, f.Ribbon.Width * 2 / 3, tab.Top), tab, f.Find(102).Bounds, f.Find(103).Bounds,
 						new Rectangle(clipboard.Left, clipboard.Bottom - caption, clipboard.Width, caption) })
 						Assert.True(Contrast(f.Ribbon, rect) >= 3, rect.ToString());
 				}
