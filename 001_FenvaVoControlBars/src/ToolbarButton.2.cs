@@ -19,6 +19,15 @@ namespace FenvaVo.ControlBars
 		}
 
 		/// <summary>
+		/// Gets whether the button stands in a quick customize list, where the look doubles the
+		/// menu's image column: the check stands in the first column and the image in the second.
+		/// </summary>
+		protected bool InQuickCustomizeList
+		{
+			get { return ParentCommandBar != null && ParentCommandBar.QuickCustomizeMode && !ParentCommandBar.IsRegularToolbarMode; }
+		}
+
+		/// <summary>
 		/// Gets the size of the button text in the regular font, cached until ResetTextSize. With
 		/// horizontal set (or on a horizontal bar) Width runs along the text; on a vertical bar
 		/// the size is turned, so Height runs along it.
@@ -110,9 +119,8 @@ namespace FenvaVo.ControlBars
 				{
 					imageArea = m_textMargin;
 				}
-				else if (ParentCommandBar != null && ParentCommandBar.QuickCustomizeMode && !ParentCommandBar.IsRegularToolbarMode)
+				else if (InQuickCustomizeList)
 				{
-					// A quick customize list has two columns, the check and the image.
 					imageArea *= 2;
 				}
 				int width = imageArea + m_textMargin + textSize.Width + 3 * m_textMargin;

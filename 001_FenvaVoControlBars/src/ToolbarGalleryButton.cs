@@ -566,11 +566,7 @@ namespace FenvaVo.ControlBars
 				OnDrawInterior(graphics, rect, Color.Empty);
 				Size arrow = InternalImages.GetSize(true);
 				Point pt = new Point(rect.Right - arrow.Width - m_textMargin, rect.Top + (rect.Height - arrow.Height) / 2);
-				DrawButtonDef def = new DrawButtonDef(graphics, rect, this);
-				OnFillDrawButtonDef(def);
-				def.Highlighted = Highlighted;
-				def.Pressed = Pressed;
-				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, (IMAGE_STATE)VisualManager.GetInstance().GetCascadeMenuArrowState(VisualManager.GetInstance().GetToolbarButtonTextColor(def), Highlighted, Pressed, !Enabled), true);
+				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, GetDropDownArrowState(graphics, rect), true);
 				return;
 			}
 			GalleryControl gallery = Gallery;

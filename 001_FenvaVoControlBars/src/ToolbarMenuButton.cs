@@ -327,12 +327,21 @@ namespace FenvaVo.ControlBars
 					new Rectangle(rect.Left, rect.Bottom - GetExtraWidth(), rect.Width, GetExtraWidth());
 				m_arrowRect = CanExecuteDefaultCommand ? arrowArea : Rectangle.Empty;
 				Point pt = new Point(arrowArea.Left + (arrowArea.Width - arrow.Width) / 2, arrowArea.Top + (arrowArea.Height - arrow.Height) / 2);
-				DrawButtonDef def = new DrawButtonDef(graphics, rect, this);
-				OnFillDrawButtonDef(def);
-				def.Highlighted = Highlighted;
-				def.Pressed = Pressed;
-				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, (IMAGE_STATE)VisualManager.GetInstance().GetCascadeMenuArrowState(VisualManager.GetInstance().GetToolbarButtonTextColor(def), Highlighted, Pressed, !Enabled), true);
+				InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, GetDropDownArrowState(graphics, rect), true);
 			}
+		}
+
+		/// <summary>
+		/// The look's state for the drop-down arrow drawn on the button: from the button's text
+		/// colour in its own state (highlighted, pressed, disabled).
+		/// </summary>
+		protected IMAGE_STATE GetDropDownArrowState(Graphics graphics, Rectangle rect)
+		{
+			DrawButtonDef def = new DrawButtonDef(graphics, rect, this);
+			OnFillDrawButtonDef(def);
+			def.Highlighted = Highlighted;
+			def.Pressed = Pressed;
+			return (IMAGE_STATE)VisualManager.GetInstance().GetCascadeMenuArrowState(VisualManager.GetInstance().GetToolbarButtonTextColor(def), Highlighted, Pressed, !Enabled);
 		}
 
 		/// <summary>
@@ -351,9 +360,7 @@ namespace FenvaVo.ControlBars
 
 			Size imageSize = GlobalVisualSettings.GetImageSize(Size.Empty, true, false);
 			int imageArea = IgnoreImageArea ? 0 : Math.Max(imageSize.Width, image == null ? 0 : image.Width) + 2 * m_smallImageMargin + manager.GetMenuImageMargin();
-			// The look draws the image column doubled in a quick customize list: there the check
-			// stands in the first column and the image in the second.
-			bool quick = ParentCommandBar != null && ParentCommandBar.QuickCustomizeMode && !ParentCommandBar.IsRegularToolbarMode;
+			bool quick = InQuickCustomizeList;
 			Rectangle rectCheck = new Rectangle(rect.Left, rect.Top, imageArea, rect.Height);
 			Rectangle rectImage = new Rectangle(quick ? rectCheck.Right : rect.Left, rect.Top, imageArea, rect.Height);
 
