@@ -982,7 +982,7 @@ namespace FenvaVo.Visualization
 		public override Color GetToolbarButtonTextColor(DrawButtonDef vd)
 		{
 			// A null UIObject throws here. Edit, combo and spin toolbar buttons draw their edit
-			// part with the highlighted text color, or gray when disabled.
+			// part with the window text color, or gray when disabled.
 			string name = vd.UIObject.GetType().FullName;
 
 			if (name.IndexOf("ToolbarEditBoxButton") != -1
@@ -991,11 +991,19 @@ namespace FenvaVo.Visualization
 			{
 				if (vd.QueryColorForEditPart != false)
 				{
-					return vd.IsDisabled ? Color.Gray : ColorToolBarBtnTextHighlighted;
+					return vd.IsDisabled ? Color.Gray : m_visualData.ClrWindowText;
 				}
 			}
 
 			return base.GetToolbarButtonTextColor(vd);
+		}
+
+		public override Color OnFillRibbonStatusBarPane(DrawButtonDef vd, bool isExtended)
+		{
+			// The status bar's face is light, where the toolbar's highlighted text (white on the
+			// dark bars) doesn't read: a hovered pane keeps the status bar text.
+			Color clrText = base.OnFillRibbonStatusBarPane(vd, isExtended);
+			return vd.IsDisabled ? clrText : ColorStatusBarText;
 		}
 
 		public override Color GetMenuItemTextColor(DrawButtonDef vd)
@@ -1003,6 +1011,11 @@ namespace FenvaVo.Visualization
 			if (vd.IsDisabled)
 			{
 				return Color.DarkGray;
+			}
+			else if (vd.Highlighted && vd.UIObject.GetType().Name == "ToolboxItem")
+			{
+				// A hovered toolbox item lies on the light highlight gradient, not on the menu's face.
+				return m_visualData.ClrTextHilite;
 			}
 			else
 			{
@@ -1320,7 +1333,7 @@ namespace FenvaVo.Visualization
 
 			// separator highlighted
 
-			Color clrText = ColorMenuTextHighlighted;
+			Color clrText = m_visualData.ClrBtnText;
 
 			TabItemColorDef tabItemColors = new TabItemColorDef();
 			TabItemColorDef inactiveTabItemColors = null, highlightedTabItemColors = null, selectedTabItemColors = null;

@@ -751,25 +751,39 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Carbon's opened menu bar button keeps a text that reads on the dark face drawn under it:
-		// its lightest and darkest pixels differ by a contrast of 3.
+		// Carbon's opened menu bar button, its hovered menu item and its hovered toolbar button keep a
+		// text that reads on the dark face drawn under them, and the combo field's text reads on the
+		// white field: the lightest and darkest pixels differ by a contrast of 3.
 		[Fact]
-		public void CarbonOpenedMenuBarButtonTextReadsOnItsFace()
+		public void CarbonOpenedAndHoveredItemsTextsReadOnTheirFaces()
 		{
 			using (Bars bars = new Bars())
 			{
 				MenuBar menu = new MenuBar();
-				ToolbarMenuButton file = Menu("&File", 100, Menu("&Open", 101));
+				ToolbarMenuButton open = Menu("&Open", 101);
+				ToolbarMenuButton file = Menu("&File", 100, open);
 				menu.ItemCollection.Add(file);
 				bars.Manager.CommandBars.Add(menu);
 				bars.Manager.DockCommandBar(menu, DockEdge.Top, false);
+				ToolbarCheckBoxButton bold = new ToolbarCheckBoxButton { Text = "Bold", ID = 201 };
+				ToolbarComboBoxButton font = new ToolbarComboBoxButton { ID = 205 };
+				font.Items.Add("Arial");
+				font.SelectedIndex = 0;
+				Toolbar bar = bars.AddToolbar("Format", DockEdge.Top, bold, font);
 				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
 				try
 				{
+					Func<ToolbarButton, Rectangle> inner = button => Rectangle.Inflate(button.Bounds, -3, -3);
 					Click(menu, Center(file.Bounds));
-					Rectangle fileText = file.Bounds;
-					fileText.Inflate(-3, -3);
-					Assert.True(RibbonTests.Contrast(menu, fileText) >= 3);
+					Assert.True(RibbonTests.Contrast(menu, inner(file)) >= 3);
+					Mouse(file.PopupMenuBar, "OnMouseMove", Center(open.Bounds));
+					Pump();
+					Assert.True(RibbonTests.Contrast(file.PopupMenuBar, inner(open)) >= 3);
+					file.PopupMenuBar.CloseChain(null, false);
+					Mouse(bar, "OnMouseMove", Center(bold.Bounds));
+					Pump();
+					Assert.True(RibbonTests.Contrast(bar, inner(bold)) >= 3);
+					Assert.True(RibbonTests.Contrast(bar, new Rectangle(font.Bounds.X + 4, font.Bounds.Y + 4, font.Bounds.Width / 3, font.Bounds.Height - 8)) >= 3);
 				}
 				finally
 				{

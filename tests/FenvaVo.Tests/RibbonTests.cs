@@ -288,8 +288,8 @@ namespace FenvaVo.Tests
 		}
 
 		// On the dark looks' ribbons the title, a tab name, a button text (and a hovered one's) and a
-		// group caption read on the face drawn under them: their lightest and darkest pixels differ by
-		// a contrast of 3.
+		// group caption read on the face drawn under them, and a hovered status bar pane on the status
+		// bar: their lightest and darkest pixels differ by a contrast of 3.
 		[Theory]
 		[InlineData(VisualStyle.Carbon)]
 		[InlineData(VisualStyle.Office2007_Obsidian)]
@@ -304,6 +304,16 @@ namespace FenvaVo.Tests
 				{
 					f.Ribbon.AdjustLayout();
 					f.Find(103).Highlighted = true;
+					RibbonStatusBar status = new RibbonStatusBar();
+					RibbonStatusBarPane ready = new RibbonStatusBarPane { Text = "Ready", Highlighted = true };
+					status.ItemCollection.Add(ready);
+					f.Form.Controls.Add(status);
+					Pump();
+					using (Bitmap bitmap = new Bitmap(status.Width, status.Height))
+					{
+						status.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+						Assert.True(Contrast(bitmap, ready.Bounds) >= 3);
+					}
 					Rectangle tab = f.Insert.RelatedTabCommandObject.Bounds, clipboard = f.Clipboard.Bounds;
 					int caption = VisualManager.GetInstance().VisualData.FontRegular.Height + 4;
 					foreach (Rectangle rect in new[] { new Rectangle(f.Ribbon.Width / 3, 0, f.Ribbon.Width * 2 / 3, tab.Top), tab, f.Find(102).Bounds, f.Find(103).Bounds,
@@ -317,18 +327,23 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// The contrast of the lightest to the darkest pixel of a rectangle in a drawn bar.
+		// The contrast of the lightest to the darkest pixel of a rectangle in a drawn bar or image.
 		internal static double Contrast(Toolbar bar, Rectangle rect)
 		{
 			using (Bitmap bitmap = new Bitmap(bar.Width, bar.Height))
 			{
 				using (Graphics graphics = Graphics.FromImage(bitmap))
 					bar.OnDraw(graphics, new Rectangle(Point.Empty, bitmap.Size));
-				Func<int, double> channel = v => v <= 10 ? v / 255.0 / 12.92 : Math.Pow((v / 255.0 + 0.055) / 1.055, 2.4);
-				double[] luminance = Enumerable.Range(rect.Left, rect.Width).SelectMany(x => Enumerable.Range(rect.Top, rect.Height).Select(y => bitmap.GetPixel(x, y)))
-					.Select(c => 0.2126 * channel(c.R) + 0.7152 * channel(c.G) + 0.0722 * channel(c.B)).ToArray();
-				return (luminance.Max() + 0.05) / (luminance.Min() + 0.05);
+				return Contrast(bitmap, rect);
 			}
+		}
+
+		internal static double Contrast(Bitmap bitmap, Rectangle rect)
+		{
+			Func<int, double> channel = v => v <= 10 ? v / 255.0 / 12.92 : Math.Pow((v / 255.0 + 0.055) / 1.055, 2.4);
+			double[] luminance = Enumerable.Range(rect.Left, rect.Width).SelectMany(x => Enumerable.Range(rect.Top, rect.Height).Select(y => bitmap.GetPixel(x, y)))
+				.Select(c => 0.2126 * channel(c.R) + 0.7152 * channel(c.G) + 0.0722 * channel(c.B)).ToArray();
+			return (luminance.Max() + 0.05) / (luminance.Min() + 0.05);
 		}
 
 		// The ribbon's context menu and the mini toolbar open in front of the form's controls,

@@ -202,6 +202,31 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// Carbon's flat tabs keep a text that reads on their fixed light face (the lightest and
+		// darkest pixels of an unselected tab differ by a contrast of 3).
+		[Fact]
+		public void CarbonFlatTabTextsReadOnTheirFace()
+		{
+			FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
+			try
+			{
+				Strip strip = new Strip { Bounds = new Rectangle(0, 0, 300, 30), Style = TabStripStyle.Flat };
+				foreach (string label in new[] { "One", "Two" })
+					strip.AddTab(label);
+				using (Form form = Show(strip, new Size(300, 40)))
+				using (Bitmap bitmap = new Bitmap(strip.Width, strip.Height))
+				{
+					strip.SelectedIndex = 0;
+					strip.DrawToBitmap(bitmap, strip.ClientRectangle);
+					Assert.True(RibbonTests.Contrast(bitmap, Rectangle.Inflate(strip.TabCollection[1].TabItemRect, -3, -3)) >= 3);
+				}
+			}
+			finally
+			{
+				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
+			}
+		}
+
 		[Fact]
 		public void EveryStyleDrawsAndRegionStylesHitTestTheirShape()
 		{

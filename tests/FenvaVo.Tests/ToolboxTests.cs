@@ -214,6 +214,38 @@ namespace FenvaVo.Tests
 			typeof(ToolboxScrollButton).GetMethod("OnMouseUp", flags).Invoke(button, new object[] { e });
 		}
 
+		// In Carbon a hovered item lies on the light highlight gradient, not on the dark menu face:
+		// its text reads there (the lightest and darkest pixels differ by a contrast of 3).
+		[Fact]
+		public void CarbonHoveredItemTextReadsOnItsHighlight()
+		{
+			lock (TestLicense.Sync)
+			{
+				Box box = NewBox(ToolboxMode.VSDotNet2003Mode, out Form form);
+				using (form)
+				{
+					FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
+					try
+					{
+						ToolboxItem label = Group(box, 0).ItemCollection[3];
+						label.Highlighted = true;
+						Rectangle text = label.Bounds;
+						text.X += box.ImageSize.Width;
+						text.Width /= 2;
+						using (Bitmap bitmap = new Bitmap(box.Width, box.Height))
+						{
+							box.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+							Assert.True(RibbonTests.Contrast(bitmap, text) >= 3);
+						}
+					}
+					finally
+					{
+						FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
+					}
+				}
+			}
+		}
+
 		[Fact]
 		public void ItemClickRaisesExecuteCommandWithTheItem()
 		{
