@@ -643,8 +643,7 @@ namespace FenvaVo.Tests
 		[InlineData(FenvaVo.Visualization.VisualStyle.Carbon)]
 		public void QuickCustomizeMenuTextsStandClearOfTheLooksImageColumn(FenvaVo.Visualization.VisualStyle style)
 		{
-			FenvaVo.Visualization.VisualManager.SetDefaultManager(style);
-			try
+			using (new Look(style))
 			{
 				using (Bars bars = new Bars())
 				{
@@ -687,10 +686,6 @@ namespace FenvaVo.Tests
 					Assert.True(text > column, text + " > " + column);
 				}
 			}
-			finally
-			{
-				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
-			}
 		}
 
 		// A switch of look repaints the bars at once, not when the pointer next passes over them.
@@ -702,16 +697,11 @@ namespace FenvaVo.Tests
 				Toolbar bar = bars.AddToolbar("A", DockEdge.Top, Button("One", 751));
 				int paints = 0;
 				bar.Paint += delegate { paints++; };
-				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Office2010_Blue);
-				try
+				using (new Look(FenvaVo.Visualization.VisualStyle.Office2010_Blue))
 				{
 					FenvaVo.Visualization.VisualManager.GetInstance();
 					Pump();
 					Assert.True(paints > 0);
-				}
-				finally
-				{
-					FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
 				}
 			}
 		}
@@ -727,8 +717,7 @@ namespace FenvaVo.Tests
 			{
 				ColorGalleryButton color = new ColorGalleryButton { Text = "Color", ID = 753 };
 				Toolbar bar = bars.AddToolbar("A", DockEdge.Top, Button("One", 752), color);
-				FenvaVo.Visualization.VisualManager.SetDefaultManager(style);
-				try
+				using (new Look(style))
 				{
 					foreach (ToolbarButton button in new ToolbarButton[] { bar.CustomizeButton, color })
 					{
@@ -743,10 +732,6 @@ namespace FenvaVo.Tests
 							Assert.Contains(Enumerable.Range(rect.Left, rect.Width), x => Enumerable.Range(rect.Top, rect.Height).Any(y => bitmap.GetPixel(x, y).ToArgb() == Color.White.ToArgb()));
 						}
 					}
-				}
-				finally
-				{
-					FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
 				}
 			}
 		}
@@ -770,8 +755,7 @@ namespace FenvaVo.Tests
 				font.Items.Add("Arial");
 				font.SelectedIndex = 0;
 				Toolbar bar = bars.AddToolbar("Format", DockEdge.Top, bold, font);
-				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
-				try
+				using (new Look(FenvaVo.Visualization.VisualStyle.Carbon))
 				{
 					Func<ToolbarButton, Rectangle> inner = button => Rectangle.Inflate(button.Bounds, -3, -3);
 					Click(menu, Center(file.Bounds));
@@ -784,10 +768,6 @@ namespace FenvaVo.Tests
 					Pump();
 					Assert.True(RibbonTests.Contrast(bar, inner(bold)) >= 3);
 					Assert.True(RibbonTests.Contrast(bar, new Rectangle(font.Bounds.X + 4, font.Bounds.Y + 4, font.Bounds.Width / 3, font.Bounds.Height - 8)) >= 3);
-				}
-				finally
-				{
-					FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
 				}
 			}
 		}

@@ -299,8 +299,7 @@ namespace FenvaVo.Tests
 			using (RibbonForm f = new RibbonForm())
 			{
 				f.Form.Text = "Title";
-				VisualManager.SetDefaultManager(style);
-				try
+				using (new Look(style))
 				{
 					f.Ribbon.AdjustLayout();
 					f.Find(103).Highlighted = true;
@@ -319,10 +318,6 @@ namespace FenvaVo.Tests
 					foreach (Rectangle rect in new[] { new Rectangle(f.Ribbon.Width / 3, 0, f.Ribbon.Width * 2 / 3, tab.Top), tab, f.Find(102).Bounds, f.Find(103).Bounds,
 						new Rectangle(clipboard.Left, clipboard.Bottom - caption, clipboard.Width, caption) })
 						Assert.True(Contrast(f.Ribbon, rect) >= 3, rect.ToString());
-				}
-				finally
-				{
-					VisualManager.SetDefaultManager(VisualStyle.Default);
 				}
 			}
 		}
@@ -417,8 +412,7 @@ namespace FenvaVo.Tests
 				BackstageTabItem info = new BackstageTabItem { Text = "Info" };
 				backstage.AddPage(info);
 				f.Ribbon.BackStageView = backstage;
-				VisualManager.SetDefaultManager(VisualStyle.Office2010_Blue);
-				try
+				using (new Look(VisualStyle.Office2010_Blue))
 				{
 					f.Ribbon.AdjustLayout();
 					Click(f.Ribbon, Center(f.Main.Bounds));
@@ -431,10 +425,6 @@ namespace FenvaVo.Tests
 					Click(f.Ribbon, Center(f.Ribbon.BackstageCloseButton.Bounds));
 					Assert.False(backstage.Visible);
 					Assert.False(GlobalSettings.IsBackStageMode);
-				}
-				finally
-				{
-					VisualManager.SetDefaultManager(VisualStyle.Default);
 				}
 			}
 		}
@@ -456,8 +446,7 @@ namespace FenvaVo.Tests
 				hidden.Visible = false;
 				BackstageViewControl backstage = new BackstageViewControl();
 				f.Ribbon.BackStageView = backstage;
-				VisualManager.SetDefaultManager(VisualStyle.Office2010_Blue);
-				try
+				using (new Look(VisualStyle.Office2010_Blue))
 				{
 					f.Ribbon.AdjustLayout();
 					Click(f.Ribbon, Center(f.Main.Bounds));
@@ -465,10 +454,6 @@ namespace FenvaVo.Tests
 					Click(f.Ribbon, Center(f.Ribbon.BackstageCloseButton.Bounds));
 					Assert.True(shown.Parent.Visible && shown.Visible);
 					Assert.False(hidden.Parent.Visible || hidden.Visible);
-				}
-				finally
-				{
-					VisualManager.SetDefaultManager(VisualStyle.Default);
 				}
 			}
 		}

@@ -94,9 +94,8 @@ namespace FenvaVo.Tests
 		public void EachStyleFamilyGivesItsManagerThatPaints(VisualStyle style, Type managerType)
 		{
 			string office2003 = Signature(VisualManager.CreateTemporary(VisualStyle.Office2003));
-			try
+			using (new Look(style))
 			{
-				VisualManager.SetDefaultManager(style);
 				VisualManager manager = VisualManager.GetInstance();
 
 				Assert.Equal(managerType, manager.GetType());
@@ -104,10 +103,6 @@ namespace FenvaVo.Tests
 				Assert.Equal(255, Fill(manager).A);
 				if (style != VisualStyle.Office2003)
 					Assert.NotEqual(office2003, Signature(manager));
-			}
-			finally
-			{
-				VisualManager.SetDefaultManager(VisualStyle.Default);
 			}
 		}
 
@@ -180,19 +175,14 @@ namespace FenvaVo.Tests
 		[Fact]
 		public void TemporaryManagerIsCachedPerStyleAndLeavesTheCurrentOne()
 		{
-			try
+			using (new Look(VisualStyle.Office2003))
 			{
-				VisualManager.SetDefaultManager(VisualStyle.Office2003);
 				VisualManager current = VisualManager.GetInstance();
 				VisualManager temporary = VisualManager.CreateTemporary(VisualStyle.VisualStudio2013_Light);
 
 				Assert.Same(temporary, VisualManager.CreateTemporary(VisualStyle.VisualStudio2013_Light));
 				Assert.Same(current, VisualManager.GetInstance());
 				Assert.Equal(VisualStyle.Office2003, VisualManager.CurrentVisualStyle);
-			}
-			finally
-			{
-				VisualManager.SetDefaultManager(VisualStyle.Default);
 			}
 		}
 

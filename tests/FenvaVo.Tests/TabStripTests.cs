@@ -207,8 +207,7 @@ namespace FenvaVo.Tests
 		[Fact]
 		public void CarbonFlatTabTextsReadOnTheirFace()
 		{
-			FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
-			try
+			using (new Look(FenvaVo.Visualization.VisualStyle.Carbon))
 			{
 				Strip strip = new Strip { Bounds = new Rectangle(0, 0, 300, 30), Style = TabStripStyle.Flat };
 				foreach (string label in new[] { "One", "Two" })
@@ -220,10 +219,6 @@ namespace FenvaVo.Tests
 					strip.DrawToBitmap(bitmap, strip.ClientRectangle);
 					Assert.True(RibbonTests.Contrast(bitmap, Rectangle.Inflate(strip.TabCollection[1].TabItemRect, -3, -3)) >= 3);
 				}
-			}
-			finally
-			{
-				FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
 			}
 		}
 

@@ -224,8 +224,7 @@ namespace FenvaVo.Tests
 				Box box = NewBox(ToolboxMode.VSDotNet2003Mode, out Form form);
 				using (form)
 				{
-					FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Carbon);
-					try
+					using (new Look(FenvaVo.Visualization.VisualStyle.Carbon))
 					{
 						ToolboxItem label = Group(box, 0).ItemCollection[3];
 						label.Highlighted = true;
@@ -237,10 +236,6 @@ namespace FenvaVo.Tests
 							box.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
 							Assert.True(RibbonTests.Contrast(bitmap, text) >= 3);
 						}
-					}
-					finally
-					{
-						FenvaVo.Visualization.VisualManager.SetDefaultManager(FenvaVo.Visualization.VisualStyle.Default);
 					}
 				}
 			}
