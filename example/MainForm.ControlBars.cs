@@ -72,9 +72,9 @@ namespace FenvaVo.Example
                     ToolbarMenuButton insert = (ToolbarMenuButton)standard.ItemCollection[3];
                     insert.PopupMenuButtons.Add(new ToolbarMenuButton("&Picture", 105));
                     insert.PopupMenuButtons.Add(new ToolbarMenuButton("&Table", 106));
-                    ((ToolbarButton)standard.ItemCollection[0]).ShortcutsCollection.Add(Shortcut.CtrlN);
-                    ((ToolbarButton)standard.ItemCollection[1]).ShortcutsCollection.Add(Shortcut.CtrlO);
-                    ((ToolbarButton)standard.ItemCollection[2]).ShortcutsCollection.Add(Shortcut.CtrlS);
+                    ((ToolbarButton)standard.ItemCollection[0]).AddShortcut(Shortcut.CtrlN);
+                    ((ToolbarButton)standard.ItemCollection[1]).AddShortcut(Shortcut.CtrlO);
+                    ((ToolbarButton)standard.ItemCollection[2]).AddShortcut(Shortcut.CtrlS);
 
                     ToolbarCheckBoxButton bold = new ToolbarCheckBoxButton { Text = "Bold", ID = 201 };
                     ToolbarEditBoxButton find = new ToolbarEditBoxButton { Text = "Find", ID = 202 };
