@@ -81,8 +81,11 @@ namespace FenvaVo.ControlBars
 				text = crossed ? "No Fill" : "Automatic";
 			}
 			Rectangle textRect = new Rectangle(swatch.Right + 6, rect.Top, rect.Right - swatch.Right - 6, rect.Height);
+			// The highlight and selection fills above are light in every look; otherwise the text
+			// lies on the face the look filled.
 			TextRenderer.DrawText(graphics, text, FenvaVo.Visualization.VisualManager.GetInstance().VisualData.FontRegular, textRect,
-				SystemColors.ControlText, TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
+				highlighted || selected ? SystemColors.ControlText : FenvaVo.Visualization.VisualManager.GetInstance().GetGalleryCaptionTextColor(),
+				TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
 		}
 
 		/// <summary>

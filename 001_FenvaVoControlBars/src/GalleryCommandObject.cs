@@ -116,7 +116,7 @@ namespace FenvaVo.ControlBars
 					Rectangle rectCaption = rect;
 					rectCaption.Inflate(-GroupNameTextMargin, 0);
 					TextRenderer.DrawText(graphics, caption, VisualManager.GetInstance().VisualData.FontBold, rectCaption,
-						VisualManager.GetInstance().VisualData.ClrWindowText,
+						VisualManager.GetInstance().GetGalleryCaptionTextColor(),
 						TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
 				}
 				return;

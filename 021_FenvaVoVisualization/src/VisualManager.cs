@@ -4566,6 +4566,15 @@ namespace FenvaVo.Visualization
 			return GetMenuItemTextColor(vd);
 		}
 
+		/// <summary>
+		/// Gets the text color of a gallery's group captions and of the color gallery's Automatic
+		/// and No Fill entries, drawn on the bar background the look fills under them
+		/// </summary>
+		public virtual Color GetGalleryCaptionTextColor()
+		{
+			return m_visualData.ClrWindowText;
+		}
+
 		public virtual int GetDockingBarCaptionExtraHeight()
 		{
 			return 0;

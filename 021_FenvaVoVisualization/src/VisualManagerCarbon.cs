@@ -1023,6 +1023,12 @@ namespace FenvaVo.Visualization
 			}
 		}
 
+		public override Color GetGalleryCaptionTextColor()
+		{
+			// The gallery's captions and entries lie on the dark bar and menu faces.
+			return m_visualData.ClrBarText;
+		}
+
 		public override int GetCascadeMenuArrowState(Color clrText,
 			 [MarshalAs(UnmanagedType.U1)]bool hightlight,
 			 [MarshalAs(UnmanagedType.U1)]bool pressed,

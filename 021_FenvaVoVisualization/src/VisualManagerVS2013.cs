@@ -501,6 +501,12 @@ namespace FenvaVo.Visualization
             return base.GetCascadeMenuArrowState(clrText, hightlight, pressed, disabled);
         }
 
+        public override Color GetGalleryCaptionTextColor()
+        {
+            // The dark look's gallery captions and entries lie on its dark bar and menu faces.
+            return m_VS2013Style == VisualStudio2013Style.Dark ? m_visualData.ClrBarText : base.GetGalleryCaptionTextColor();
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool IsAutoGrayscaleImages()
         {
