@@ -3069,6 +3069,16 @@ namespace FenvaVo.Visualization
             }
         }
 
+        public override Color GetPropListGroupColor([MarshalAs(UnmanagedType.U1)] bool useControlBarColors)
+        {
+            if (m_VS2013Style == VisualStudio2013Style.Dark)
+            {
+                return m_visualData.ClrBarLight;
+            }
+
+            return base.GetPropListGroupColor(useControlBarColors);
+        }
+
         public override Color GetPropListGroupTextColor([MarshalAs(UnmanagedType.U1)] bool useControlBarColors)
         {
             if (m_VS2013Style == VisualStudio2013Style.Dark)

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using FenvaVo.Controls.Design;
 using FenvaVo.Controls.PropertyList;
+using FenvaVo.Visualization;
 using Xunit;
 
 namespace FenvaVo.Tests
@@ -119,6 +120,26 @@ namespace FenvaVo.Tests
 				Assert.Equal(new[] { "Height", "Text", "Width" }, list.TerminalPropertiesCollection.Cast<PropertyListItem>().Select(i => i.ItemName));
 				Assert.True(layout.PropertyRect.IsEmpty);
 				Assert.Equal(list.ListRect.Top, height.PropertyRect.Top);
+			}
+		}
+
+		// In the dark look a group's name and its +/- box read on the group row.
+		[Fact]
+		public void DarkLookGroupNameAndExpandBoxRead()
+		{
+			using (new Look(VisualStyle.VisualStudio2013_Dark))
+			using (Form form = new Form())
+			{
+				PropertyListItem layout = Group("Layout", Item("Width", 100));
+				UserList list = Show(form, layout);
+				Rectangle row = layout.PropertyRect;
+				int box = (row.Height - 9) / 2 + 1;
+				using (Bitmap bitmap = new Bitmap(list.Width, list.Height))
+				{
+					list.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+					Assert.True(RibbonTests.Contrast(bitmap, new Rectangle(row.Left + row.Height, row.Top + 2, 40, row.Height - 4)) >= 4.5);
+					Assert.True(RibbonTests.Contrast(bitmap, new Rectangle(row.Left + box, row.Top + box, 7, 7)) >= 4.5);
+				}
 			}
 		}
 

@@ -570,12 +570,13 @@ namespace FenvaVo.Controls.PropertyList
 				DrawItem(g, item.SubItemsCollection[i]);
 		}
 
-		private static void DrawExpandBox(Graphics g, Rectangle rect, bool expanded, Color color)
+		private void DrawExpandBox(Graphics g, Rectangle rect, bool expanded, Color color)
 		{
 			Rectangle box = new Rectangle(rect.Left + (rect.Width - 9) / 2, rect.Top + (rect.Height - 9) / 2, 8, 8);
 			using (Pen pen = new Pen(color))
 			{
 				g.FillRectangle(SystemBrushes.Window, box);
+				VisualManager.GetInstance().OnFillPropListBackground(new ControlVisualDef(g, box, this));
 				g.DrawRectangle(pen, box);
 				int y = box.Top + 4;
 				g.DrawLine(pen, box.Left + 2, y, box.Right - 2, y);
