@@ -178,9 +178,12 @@ namespace FenvaVo.ControlBars.Ribbon
 
 		public override void OnDraw(Graphics grph, Rectangle clipRect)
 		{
-			base.OnDraw(grph, clipRect);
+			// The bar is drawn without its items (none meets an empty clip), then the frame, which fills
+			// the whole panel in some looks, and the items over it.
+			base.OnDraw(grph, Rectangle.Empty);
 			VisualizationDefBase frame = new VisualizationDefBase(grph, new Rectangle(0, 0, Width - 1, Height - 1), this);
 			VisualManager.GetInstance().OnDrawRibbonMainPanelFrame(frame);
+			DrawButtons(grph, Buttons);
 			if (m_customPanel == null)
 			{
 				VisualManager.GetInstance().OnDrawRibbonRecentFilesFrame(new VisualizationDefBase(grph, m_rectRight, this));
@@ -188,7 +191,8 @@ namespace FenvaVo.ControlBars.Ribbon
 				string header = LocalizeManager.GetResourceString("ID_RIBBONPANEL_RESENTDOCS_TEXT", culture);
 				using (Font bold = new Font(VisualManager.GetInstance().VisualData.FontRegular, FontStyle.Bold))
 				{
-					TextRenderer.DrawText(grph, header, bold, m_rectHeader, VisualManager.GetInstance().VisualData.ClrMenuText,
+					// Button text, as the menu items' text: light where a look's face is dark (VS2013 Dark).
+					TextRenderer.DrawText(grph, header, bold, m_rectHeader, VisualManager.GetInstance().VisualData.ClrBtnText,
 						TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
 				}
 				Rectangle separator = new Rectangle(m_rectHeader.Left, m_rectHeader.Bottom, m_rectHeader.Width, 2);

@@ -133,6 +133,21 @@ namespace FenvaVo.ControlBars.Ribbon
 			return false;
 		}
 
+		// The button has no image and no arrow area: it shows the down arrow alone, in the state
+		// the look gives the quick access toolbar's menu arrow.
+		public override void OnDraw(Graphics graphics, Rectangle rect)
+		{
+			if (!Visible)
+			{
+				return;
+			}
+			base.OnDraw(graphics, rect);
+			Size arrow = InternalImages.GetSize(true);
+			Point pt = new Point(rect.Left + (rect.Width - arrow.Width) / 2, rect.Top + (rect.Height - arrow.Height) / 2);
+			InternalImages.Draw(graphics, IMAGES_IDS.IdArrowDown, pt, (IMAGE_STATE)VisualManager.GetInstance().GetMenuDownArrowQATState(Highlighted, Pressed, !Enabled,
+				ParentCommandBar.IsPopupQAT(), ParentCommandBar.IsAboveRibbon()), true);
+		}
+
 		protected override void AddButtonsToPopupMenuBar()
 		{
 			QuickAccessToolbar parentQat = this.ParentCommandBar as QuickAccessToolbar;

@@ -287,6 +287,26 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// The quick access toolbar's customize button shows its down arrow in the default, 2007 and
+		// 2013 looks.
+		[Fact]
+		public void QuickAccessToolbarCustomizeButtonShowsItsArrow()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				foreach (VisualStyle style in new[] { VisualStyle.Default, VisualStyle.Office2007_Luna, VisualStyle.Office2013_White })
+				{
+					using (new Look(style))
+					{
+						f.Ribbon.AdjustLayout();
+						Rectangle button = f.Ribbon.QAT.CustomizeButton.Bounds;
+						button.Offset(f.Ribbon.QAT.Location);
+						Assert.True(Contrast(f.Ribbon, button) >= 3, style.ToString());
+					}
+				}
+			}
+		}
+
 		// On the dark looks' ribbons the title, a tab name, a button text (and a hovered one's) and a
 		// group caption read on the face drawn under them, and a hovered status bar pane on the status
 		// bar: their lightest and darkest pixels differ by a contrast of 3.
@@ -481,6 +501,29 @@ namespace FenvaVo.Tests
 				RecentlyUsedDocumentButton recent = Assert.IsType<RecentlyUsedDocumentButton>(Assert.Single(run));
 				Assert.Equal("&1 report.txt", recent.Text);
 				Assert.Equal("/tmp/report.txt", recent.RecentDocument.Path);
+			}
+		}
+
+		// In the 2013 and 2016 looks the application menu's frame fills the panel: its items read over
+		// it, at rest and hovered, and so does the recent documents' header (on VS2013 Dark's dark face).
+		[Theory]
+		[InlineData(VisualStyle.VisualStudio2013_Dark)]
+		[InlineData(VisualStyle.Office2013_White)]
+		[InlineData(VisualStyle.Office2016_Colorful)]
+		public void ApplicationMenuItemsAndHeaderReadOverItsFrame(VisualStyle style)
+		{
+			using (RibbonForm f = new RibbonForm())
+			using (new Look(style))
+			{
+				f.Ribbon.AdjustLayout();
+				Click(f.Ribbon, Center(f.Main.Bounds));
+				MainRibbonPanel panel = f.Main.MainPanel;
+				ToolbarButton item = panel.Buttons[0];
+				Rectangle recent = ((ToolbarButton)panel.RecentDocumentButtons[0]).Bounds;
+				Assert.True(Contrast(panel, new Rectangle(recent.Left, panel.TopBorder, recent.Width, recent.Top - MainRibbonPanel.Margin - panel.TopBorder)) >= 3);
+				Assert.True(Contrast(panel, item.Bounds) >= 3);
+				item.Highlighted = true;
+				Assert.True(Contrast(panel, item.Bounds) >= 3);
 			}
 		}
 
