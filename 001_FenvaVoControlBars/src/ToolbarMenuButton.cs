@@ -313,7 +313,7 @@ namespace FenvaVo.ControlBars
 				return;
 			}
 			ToolBarButtonMode mode = ButtonMode;
-			if ((mode == ToolBarButtonMode.Menu && !SmartMode) && !IsSeparator)
+			if (mode == ToolBarButtonMode.Menu && !IsSeparator)
 			{
 				DrawMenuItem(graphics, rect, DisplayImage);
 				return;

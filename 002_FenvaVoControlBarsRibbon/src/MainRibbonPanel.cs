@@ -90,6 +90,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			button.Text = (number < 10 ? "&" + number + " " : "") + docDef.Name;
 			button.ToolTipText = docDef.Path ?? docDef.Name;
 			button.Popup = false;
+			button.IgnoreImageArea = true;
 			m_recentButtons.Add(button);
 		}
 

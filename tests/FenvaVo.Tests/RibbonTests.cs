@@ -412,6 +412,40 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// Menus on a form with a ribbon are in smart mode: the quick access toolbar's customize
+		// menu and a context menu of the form draw their items as menu items (image column, check
+		// mark, text past the column), not as toolbar buttons.
+		[Fact]
+		public void SmartModeMenusDrawTheirItemsAsMenuItems()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				Action<ToolbarMenuButton> drawsAsMenuItem = item =>
+				{
+					Func<Action<Graphics, Rectangle>, int[]> draw = paint =>
+					{
+						using (Bitmap bitmap = new Bitmap(item.Bounds.Width, item.Bounds.Height))
+						{
+							using (Graphics graphics = Graphics.FromImage(bitmap))
+								paint(graphics, new Rectangle(Point.Empty, bitmap.Size));
+							return Enumerable.Range(0, bitmap.Width * bitmap.Height).Select(i => bitmap.GetPixel(i % bitmap.Width, i / bitmap.Width).ToArgb()).ToArray();
+						}
+					};
+					Assert.True(item.SmartMode);
+					Assert.Equal(draw((g, r) => item.DrawMenuItem(g, r, item.DisplayImage)), draw(item.OnDraw));
+				};
+				Click(f.Ribbon, Center(f.Ribbon.QAT.CustomizeButton.Bounds));
+				drawsAsMenuItem(Toolbar.CurrentPopupMenu.ItemCollection.OfType<ToolbarMenuButton>().First(b => b.Text == "Cut" && b.Checked));
+				Toolbar.CurrentPopupMenu.CloseChain(null, false);
+
+				using (ContextMenuButton menu = new ContextMenuButton { CommandBarManager = f.Manager })
+				{
+					menu.PopupMenuButtons.Add(new ToolbarMenuButton("&Copy", 112));
+					drawsAsMenuItem((ToolbarMenuButton)menu.ShowPopupMenu(f.Form.PointToScreen(new Point(200, 250))).ItemCollection[0]);
+				}
+			}
+		}
+
 		// Job 4: the main button opens its menu with the recent documents; in the 2010 look it
 		// opens the backstage view, its tabs laid out, which its close button leaves.
 		[Fact]
