@@ -403,8 +403,8 @@ namespace FenvaVo.ControlBars
 				checkDef.ButtonMode = ToolBarButtonMode.Menu;
 				manager.OnFillButtonInterior(checkDef);
 				manager.OnDrawButtonBorder(checkDef);
-				InternalImages.Draw(graphics, IMAGES_IDS.MENUCHECK_R, new Point(checkRect.Left + 3, checkRect.Top + 3),
-					Enabled ? IMAGE_STATE.ImageBlack : IMAGE_STATE.ImageGray, true);
+				checkDef.IsDisabled = !Enabled;
+				manager.OnDrawMenuCheck(checkDef, new Point(checkRect.Left + 3, checkRect.Top + 3), IMAGES_IDS.MENUCHECK_R);
 			}
 
 			int textLeft = rectImage.Right + m_textMargin + (IgnoreImageArea ? m_textMargin : 0);

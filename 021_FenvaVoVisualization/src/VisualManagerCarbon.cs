@@ -1029,6 +1029,13 @@ namespace FenvaVo.Visualization
 			return m_visualData.ClrBarText;
 		}
 
+		public override void OnDrawMenuCheck(DrawButtonDef vd, Point pointCheck, IMAGES_IDS checkType)
+		{
+			// The check mark lies on the dark menu face, as the cascade arrows do: it takes their state.
+			InternalImages.Draw(vd.Graphics, checkType, pointCheck,
+				(IMAGE_STATE)GetCascadeMenuArrowState(ColorMenuText, vd.Highlighted, vd.Pressed, vd.IsDisabled), true);
+		}
+
 		public override int GetCascadeMenuArrowState(Color clrText,
 			 [MarshalAs(UnmanagedType.U1)]bool hightlight,
 			 [MarshalAs(UnmanagedType.U1)]bool pressed,

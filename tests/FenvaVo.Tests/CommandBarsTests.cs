@@ -737,8 +737,9 @@ namespace FenvaVo.Tests
 		}
 
 		// Carbon's opened menu bar button, its hovered menu item and its hovered toolbar button keep a
-		// text that reads on the dark face drawn under them, and the combo field's text reads on the
-		// white field: the lightest and darkest pixels differ by a contrast of 3.
+		// text that reads on the dark face drawn under them, as does a checked item's check mark, and
+		// the combo field's text reads on the white field: the lightest and darkest pixels differ by a
+		// contrast of 3.
 		[Fact]
 		public void CarbonOpenedAndHoveredItemsTextsReadOnTheirFaces()
 		{
@@ -746,7 +747,9 @@ namespace FenvaVo.Tests
 			{
 				MenuBar menu = new MenuBar();
 				ToolbarMenuButton open = Menu("&Open", 101);
-				ToolbarMenuButton file = Menu("&File", 100, open);
+				ToolbarMenuButton saved = Menu("&AutoSave", 102);
+				saved.Checked = true;
+				ToolbarMenuButton file = Menu("&File", 100, open, saved);
 				menu.ItemCollection.Add(file);
 				bars.Manager.CommandBars.Add(menu);
 				bars.Manager.DockCommandBar(menu, DockEdge.Top, false);
@@ -763,6 +766,7 @@ namespace FenvaVo.Tests
 					Mouse(file.PopupMenuBar, "OnMouseMove", Center(open.Bounds));
 					Pump();
 					Assert.True(RibbonTests.Contrast(file.PopupMenuBar, inner(open)) >= 3);
+					Assert.True(RibbonTests.Contrast(file.PopupMenuBar, new Rectangle(saved.Bounds.X + 3, saved.Bounds.Y + 3, 16, saved.Bounds.Height - 6)) >= 3);
 					file.PopupMenuBar.CloseChain(null, false);
 					Mouse(bar, "OnMouseMove", Center(bold.Bounds));
 					Pump();
