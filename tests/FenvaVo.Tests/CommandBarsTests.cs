@@ -707,11 +707,13 @@ namespace FenvaVo.Tests
 		}
 
 		// The chevron's arrow and the colour button's drop-down arrow take the look's menu arrow
-		// state: white on the Carbon and Visual Studio 2013 Dark looks' dark bars.
+		// state: white on the Carbon and Visual Studio 2013 Dark looks' dark bars; the colour
+		// gallery's Automatic entry and its group captions take the look's text colour on its dark
+		// faces: their lightest and darkest pixels differ by a contrast of 3.
 		[Theory]
 		[InlineData(FenvaVo.Visualization.VisualStyle.Carbon)]
 		[InlineData(FenvaVo.Visualization.VisualStyle.VisualStudio2013_Dark)]
-		public void ChevronArrowTakesTheLooksArrowState(FenvaVo.Visualization.VisualStyle style)
+		public void ChevronArrowAndColorGalleryTextsTakeTheLooksColours(FenvaVo.Visualization.VisualStyle style)
 		{
 			using (Bars bars = new Bars())
 			{
@@ -731,6 +733,20 @@ namespace FenvaVo.Tests
 							}
 							Assert.Contains(Enumerable.Range(rect.Left, rect.Width), x => Enumerable.Range(rect.Top, rect.Height).Any(y => bitmap.GetPixel(x, y).ToArgb() == Color.White.ToArgb()));
 						}
+					}
+					Click(color.ParentCommandBar, new Point(color.Bounds.Right - 4, color.Bounds.Top + color.Bounds.Height / 2));
+					ColorGalleryControl gallery = (ColorGalleryControl)color.PopupGallery;
+					color.PopupMenuBar.Refresh();
+					Pump();
+					GalleryCommandObject[] objects = gallery.ItemCollection.OfType<GalleryCommandObject>().ToArray();
+					Rectangle automatic = objects.Single(o => o.RelatedGroup == color.m_groupAutomatic && o.DataIndex >= 0).Bounds;
+					Rectangle caption = objects.Single(o => o.RelatedGroup == color.m_groupThemeMain && o.DataIndex == -1).Bounds;
+					using (Bitmap bitmap = new Bitmap(gallery.Width, gallery.Height))
+					{
+						using (Graphics graphics = Graphics.FromImage(bitmap))
+							graphics.CopyFromScreen(gallery.PointToScreen(Point.Empty), Point.Empty, bitmap.Size);
+						Assert.True(RibbonTests.Contrast(bitmap, new Rectangle(automatic.Left + automatic.Height + 3, automatic.Top + 2, 40, automatic.Height - 4)) >= 3);
+						Assert.True(RibbonTests.Contrast(bitmap, caption) >= 3);
 					}
 				}
 			}
@@ -1041,38 +1057,6 @@ namespace FenvaVo.Tests
 				Click(gallery, Center(swatch.Bounds));
 				Assert.Equal(expected, color.CurrentColor);
 				Assert.Equal(new object[] { expected }, changes.ToArray());
-			}
-		}
-
-		// Issue 62: on Carbon's and VS2013 Dark's dark faces the colour gallery's Automatic entry
-		// and its group captions take the look's text colour: their lightest and darkest pixels
-		// differ by a contrast of 3.
-		[Theory]
-		[InlineData(FenvaVo.Visualization.VisualStyle.Carbon)]
-		[InlineData(FenvaVo.Visualization.VisualStyle.VisualStudio2013_Dark)]
-		public void ColorGalleryTextsReadOnTheDarkLooks(FenvaVo.Visualization.VisualStyle style)
-		{
-			using (Bars bars = new Bars())
-			{
-				ColorGalleryButton color = new ColorGalleryButton { Text = "Font Color", ID = 941 };
-				bars.AddToolbar("Format", DockEdge.Top, color);
-				using (new Look(style))
-				{
-					Click(color.ParentCommandBar, new Point(color.Bounds.Right - 4, color.Bounds.Top + color.Bounds.Height / 2));
-					ColorGalleryControl gallery = (ColorGalleryControl)color.PopupGallery;
-					color.PopupMenuBar.Refresh();
-					Pump();
-					GalleryCommandObject[] objects = gallery.ItemCollection.OfType<GalleryCommandObject>().ToArray();
-					Rectangle automatic = objects.Single(o => o.RelatedGroup == color.m_groupAutomatic && o.DataIndex >= 0).Bounds;
-					Rectangle caption = objects.Single(o => o.RelatedGroup == color.m_groupThemeMain && o.DataIndex == -1).Bounds;
-					using (Bitmap bitmap = new Bitmap(gallery.Width, gallery.Height))
-					{
-						using (Graphics graphics = Graphics.FromImage(bitmap))
-							graphics.CopyFromScreen(gallery.PointToScreen(Point.Empty), Point.Empty, bitmap.Size);
-						Assert.True(RibbonTests.Contrast(bitmap, new Rectangle(automatic.Left + automatic.Height + 3, automatic.Top + 2, 40, automatic.Height - 4)) >= 3);
-						Assert.True(RibbonTests.Contrast(bitmap, caption) >= 3);
-					}
-				}
 			}
 		}
 
