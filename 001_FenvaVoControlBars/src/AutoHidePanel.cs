@@ -402,8 +402,8 @@ namespace FenvaVo.ControlBars
 
 			// The index walks back to the group's first button so that the whole group is removed,
 			// even when a middle button was passed in.
-			while ((m_autoHideButtons[nFirstIndex] as AutoHideButton).FirstInGroup == false
-					&& nFirstIndex >= 0)
+			while (nFirstIndex > 0
+					&& (m_autoHideButtons[nFirstIndex] as AutoHideButton).FirstInGroup == false)
 			{
 				--nFirstIndex;
 			}
