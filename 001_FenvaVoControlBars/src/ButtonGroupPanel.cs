@@ -67,7 +67,7 @@ namespace FenvaVo.ControlBars
                 base.AdjustLayout();
 
                 // The flags are set again after every layout, so the ends stay right after adding,
-                // removing or reordering. A non-button item gives a null here and throws.
+                // removing or reordering. A non-button item is skipped.
                 for (int i = 0; i < ItemCollection.Count; i++)
                 {
                     ToolbarButton button = ItemCollection[i] as ToolbarButton;
@@ -75,8 +75,11 @@ namespace FenvaVo.ControlBars
                     bool fFirstInGoup = (i == 0);
                     bool fLastInGoup = (i == ItemCollection.Count - 1);
 
-                    button.FirstInGroup = fFirstInGoup;
-                    button.LastInGroup = fLastInGoup;
+                    if (button != null)
+                    {
+                        button.FirstInGroup = fFirstInGoup;
+                        button.LastInGroup = fLastInGoup;
+                    }
                 }
 
                 GC.KeepAlive(this); 
