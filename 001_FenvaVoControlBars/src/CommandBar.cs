@@ -487,9 +487,9 @@ namespace FenvaVo.ControlBars
 						if (ParentCommandBarManager != null)
 						{
 							if (ParentCommandBarManager.NextToolBarID <= value)
-								ParentCommandBarManager.NextButtonID = this.m_ID + 1;
+								ParentCommandBarManager.NextToolBarID = this.m_ID + 1;
 							else
-								this.m_ID = ParentCommandBarManager.NextButtonID++;
+								this.m_ID = ParentCommandBarManager.NextToolBarID++;
 						}
 						System.GC.KeepAlive(this);
 					}
@@ -3159,7 +3159,7 @@ namespace FenvaVo.ControlBars
 					{
 						System.Drawing.Point ptScreen;
 						ptScreen = this.PointToScreen(ptClient);
-						ResizeBar(ptScreen, m_resizeEdge);
+						ResizeBar(ptClient, m_resizeEdge);
 						m_trackingHotPointOld = m_trackingHotPoint;
 						System.Drawing.Point pt;
 						// ResizeBar can move or resize the bar, so the screen point is converted
