@@ -307,9 +307,10 @@ namespace FenvaVo.ControlBars
 					}
 					
 					// Shadow, faded and disabled images, including the disabled menu image, are
-					// derived from the hi-color image. Clearing here keeps the non-menu ones in
-					// step with it.
+					// derived from the hi-color image. Clearing here keeps them, menu ones
+					// included, in step with it.
 					CleanInternalImages(false);
+					CleanInternalImages(true);
 				}
 			}
 		}
@@ -687,6 +688,7 @@ namespace FenvaVo.ControlBars
 					{
 						m_hdpiHiColorImage.Dispose();
 						m_hdpiHiColorImage = null;
+						CleanInternalImages(true);
 					}
 
 					if (value != null)
