@@ -24,10 +24,10 @@ namespace FenvaVo.ControlBars.Design
 				return new Type[1] {typeof(ToolbarMenuButton) };
 			}
 
-			// Relies on the static designer host and assumes the root is a Form. A ribbon switches
-			// the combo and edit entries to their Smart variants.
-			System.Windows.Forms.Form pForm = DORVANEXCommandbarManagerDesigner.GetDesignerHost().RootComponent as System.Windows.Forms.Form;
-			for (int i = 0; i < pForm.Controls.Count; i++)
+			// Relies on the static designer host; a root that is not a control is not searched. A
+			// ribbon switches the combo and edit entries to their Smart variants.
+			System.Windows.Forms.Control pForm = DORVANEXCommandbarManagerDesigner.GetDesignerHost().RootComponent as System.Windows.Forms.Control;
+			for (int i = 0; pForm != null && i < pForm.Controls.Count; i++)
 			{
 				if (GlobalUtils.IsInstanceOfType(pForm.Controls[i],
 					ObjectName.RibbonControlName,false))
