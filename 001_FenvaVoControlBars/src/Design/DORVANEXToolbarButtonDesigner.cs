@@ -56,16 +56,16 @@ namespace FenvaVo.ControlBars.Design
 			base.PostFilterProperties(properties);
 			int i;
 			ToolbarLabelButton pLabel;
-			Form pForm;
+			Control pForm;
 			ToolbarEditBoxButton pEditBox;
 			ToolbarComboBoxButton pComboBox;
 
 			bool bRibbons = false;
 
-			// Assumes the root component is a Form. Any other root makes pForm null, and the loop
-			// then throws.
-			pForm = this.m_DesignerHost.RootComponent as System.Windows.Forms.Form;
-			for (i = 0; i < pForm.Controls.Count; i++)
+			// The root component may be any control, such as a form or a user control. A root that
+			// is not a control leaves pForm null, and the search is skipped.
+			pForm = this.m_DesignerHost.RootComponent as System.Windows.Forms.Control;
+			for (i = 0; pForm != null && i < pForm.Controls.Count; i++)
 			{
 				// A ribbon anywhere among the form's top-level controls enables the collapse-state
 				// properties. Nested ribbons are not searched.
@@ -218,7 +218,7 @@ namespace FenvaVo.ControlBars.Design
 				return;
 			}
 			int i;
-			for (i=0;i<button.PopupMenuButtons.Count;i++)
+			for (i=button.PopupMenuButtons.Count-1;i>=0;i--)
 			{
 				ToolbarMenuButton pMenu = button.PopupMenuButtons[i] as ToolbarMenuButton;
 				if (pMenu != null)
@@ -251,7 +251,9 @@ namespace FenvaVo.ControlBars.Design
 			if (_tolbarButton != null)
 			{
 				PropertyDescriptorCollection _ButtonPropertyDescriptors= TypeDescriptor.GetProperties(_tolbarButton);
-				this.PostFilterProperties((System.Collections.IDictionary) _ButtonPropertyDescriptors);
+				PropertyDescriptor[] _descriptors = new PropertyDescriptor[_ButtonPropertyDescriptors.Count];
+				_ButtonPropertyDescriptors.CopyTo(_descriptors, 0);
+				this.PostFilterProperties((System.Collections.IDictionary) new PropertyDescriptorCollection(_descriptors));
 			}
 		}
 		
