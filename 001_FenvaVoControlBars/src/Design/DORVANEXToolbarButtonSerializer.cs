@@ -39,7 +39,7 @@ namespace FenvaVo.ControlBars.Design {
 	    IDesignerHost host = DORVANEXCommandbarManagerDesigner.GetDesignerHost();
 	    if (host != null) {
 	      Form f = host.RootComponent as Form;
-			  for (int i=0;i<f.Controls.Count;i++) {
+			  for (int i=0;f != null && i<f.Controls.Count;i++) {
 		      if (GlobalUtils.IsInstanceOfType(f.Controls[i], ObjectName.RibbonControlName, false)) {
 			      hasRibbon = true;
 			      break;
@@ -141,10 +141,9 @@ namespace FenvaVo.ControlBars.Design {
       codeStatementCollection = new CodeStatementCollection();
       for (int i=0;i<oldStatements.Count;i++) {
         // The CmdBarManager assignment and the ID assignment are moved to position 4, so ID is set
-        // right after the manager and before the later properties. An index of 0 or -1 skips this,
-        // and the ID statement is then never emitted. With four or fewer statements it is skipped
-        // as well.
-        if (i == 4 && cmdBarStatementIndex > 0) {
+        // right after the manager and before the later properties. A manager at index 4 or lower
+        // keeps its place and ID follows it; with no manager, ID is added at the end.
+        if (i == 4 && cmdBarStatementIndex > 4) {
           codeStatementCollection.Add(oldStatements[cmdBarStatementIndex]);
           codeStatementCollection.Add(idStatement);
         }
@@ -153,6 +152,12 @@ namespace FenvaVo.ControlBars.Design {
         if (!codeStatementCollection.Contains(oldStatements[i])) {
           codeStatementCollection.Add(oldStatements[i]);
         }
+        if (i == cmdBarStatementIndex && !codeStatementCollection.Contains(idStatement)) {
+          codeStatementCollection.Add(idStatement);
+        }
+      }
+      if (!codeStatementCollection.Contains(idStatement)) {
+        codeStatementCollection.Add(idStatement);
       }
 
       // then the shortcuts method
