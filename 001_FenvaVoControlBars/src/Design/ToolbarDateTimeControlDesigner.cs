@@ -36,11 +36,10 @@ namespace FenvaVo.ControlBars.Design
             ClearProperty(properties, "MaxItemListItems");
             ClearProperty(properties, "NumberItemList");
 
-            // The form is not checked for null, so a designer root that is not a Form makes the
-            // loop throw.
+            // A designer root that is not a Form has no controls to scan, so the loop is skipped.
             Form form = DORVANEXCommandbarManagerDesigner.GetDesignerHost().RootComponent as Form;
             // The first ribbon control found is enough; the break stops a second removal pass.
-            for (int i = 0; i < form.Controls.Count; i++)
+            for (int i = 0; form != null && i < form.Controls.Count; i++)
             {
                 if (FenvaVo.Shared.GlobalUtils.IsInstanceOfType(form.Controls[i], FenvaVo.Shared.ObjectName.RibbonControlName))
                 {
