@@ -34,10 +34,10 @@ namespace FenvaVo.ControlBars.Design
 			ClearProperty(properties, "ArrowRect");
 			ClearProperty(properties, "LargeIconArea");
 
-			// The form is not checked for null, so a designer root that is not a Form makes the
-			// loop throw.
+			// A designer root that is not a Form is not searched for a ribbon, so the
+			// loop is skipped.
 			System.Windows.Forms.Form form = DORVANEXCommandbarManagerDesigner.GetDesignerHost().RootComponent as System.Windows.Forms.Form;
-			for (int i = 0; i < form.Controls.Count; i++)
+			for (int i = 0; form != null && i < form.Controls.Count; i++)
 			{
 				if (FenvaVo.Shared.GlobalUtils.IsInstanceOfType(form.Controls[i], FenvaVo.Shared.ObjectName.RibbonControlName))
 				{
