@@ -379,7 +379,7 @@ namespace FenvaVo.ControlBars
 			DockBarRow newRow;
 			int index;
 			index = m_rows.IndexOf(oldRow);
-			newRow = InsertNewRow(index);
+			newRow = InsertNewRow(index + 1);
 
 			if(newRow == null)
 			{
@@ -387,6 +387,10 @@ namespace FenvaVo.ControlBars
 			}
 
 			oldRow.RemoveCommandBar(bar);
+			if(oldRow.CommandBarCount == 0)
+			{
+				RemoveRow(oldRow);
+			}
 			newRow.AddCommandBar(bar);
 
 			GC.KeepAlive(this);
