@@ -142,7 +142,7 @@ namespace FenvaVo.ControlBars
                             // The signed wheel delta is in the high word of WParam, and one notch
                             // is 120. With one forward notch (120), 3 scroll lines and an item
                             // height of 24, lines is 3 and toScroll is -72.
-                            int zDelta = (int)((long)m.WParam >> 16);
+                            int zDelta = (short)((long)m.WParam >> 16);
                             int lines = SystemInformation.MouseWheelScrollLines * zDelta / 120;
 
                             // The sign is negated because turning the wheel forward moves the
