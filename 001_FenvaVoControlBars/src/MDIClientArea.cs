@@ -245,7 +245,7 @@ namespace FenvaVo.ControlBars
 		{
 			MDIContainer newContainer = new MDIContainer(this.Parent as Form);
 			newContainer.Parent = this;
-			newContainer.Active = true;
+			this.ActiveContainer = newContainer;
 			// The container starts hidden but active, so AdjustLayout below sizes this new
 			// container rather than the previous one.
 			newContainer.Visible = false;
@@ -410,7 +410,7 @@ namespace FenvaVo.ControlBars
 				{
 					m_activationIndex = m_activationHistory.Count - 1;
 				}
-				if (m_activationIndex == m_activationHistory.Count)
+				if (m_activationIndex >= m_activationHistory.Count)
 				{
 					m_activationIndex = 0;
 				}
