@@ -508,7 +508,7 @@ namespace FenvaVo.ControlBars
                 MdiTabsContextMenuEventArgs menuArgs = new MdiTabsContextMenuEventArgs(screenPoint, form, pane, this);
                 // Handlers may set Handled to suppress the built-in menu, unless the options ask
                 // to show it anyway.
-                options.Fire_MdiTabsContextMenu(menuArgs);
+                options?.Fire_MdiTabsContextMenu(menuArgs);
                 if (!menuArgs.Handled || options == null || options.ShowDefaultContextMenu)
                 {
                     // Get thread current culture
