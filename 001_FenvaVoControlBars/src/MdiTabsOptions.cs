@@ -222,7 +222,7 @@ namespace FenvaVo.ControlBars
 
 		[Browsable(true)]
 		[Category("FenvaVo")]
-		[DefaultValue (2)]
+		[DefaultValue (false)]
 		public bool RightImageMargin
         {
             get
@@ -237,7 +237,7 @@ namespace FenvaVo.ControlBars
 
 		[Browsable(true)]
 		[Category("FenvaVo")]
-		[DefaultValue (1)]
+		[DefaultValue (false)]
 		public bool TextMargin
         {
             get
