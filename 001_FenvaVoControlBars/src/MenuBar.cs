@@ -201,14 +201,15 @@ namespace FenvaVo.ControlBars
 			set
 			{
 				// The old container is unhooked before the field is replaced, because
-				// HookContainer works on m_mdiContainer. Assigning the same form again skips the
-				// unhook but hooks again.
-				if ((m_mdiContainer != null) && !ReferenceEquals(m_mdiContainer, value))
+				// HookContainer works on m_mdiContainer. Assigning the same form again neither
+				// unhooks nor hooks.
+				bool changed = !ReferenceEquals(m_mdiContainer, value);
+				if ((m_mdiContainer != null) && changed)
 				{
 					HookContainer(false);
 				}
 				m_mdiContainer = value;
-				if (value != null)
+				if (value != null && changed)
 				{
 					HookContainer(true);
 				}
@@ -276,7 +277,7 @@ namespace FenvaVo.ControlBars
 
 					// Each system button is added only if no button with that ID exists yet.
 					// Repeated calls from SizeChanged therefore never add duplicates.
-					if ((style & WS_MAXIMIZEBOX) != 0 && ((Toolbar)this).ButtonFromID(SC_MINIMIZE, false, false) == null)
+					if ((style & WS_MINIMIZEBOX) != 0 && ((Toolbar)this).ButtonFromID(SC_MINIMIZE, false, false) == null)
 					{
 						ToolbarSysMenuButton minButton = new ToolbarSysMenuButton(SC_MINIMIZE);
 						minButton.ToolTipText = LocalizeManager.GetResourceString("ID_CTRLBARS_MENUBAR_MIN_BTN", oldCulture);
@@ -284,7 +285,7 @@ namespace FenvaVo.ControlBars
 						ItemCollection.Add(minButton);
 					}
 
-					if ((style & WS_MINIMIZEBOX) != 0 && ((Toolbar)this).ButtonFromID(SC_RESTORE, false, false) == null)
+					if ((style & WS_MAXIMIZEBOX) != 0 && ((Toolbar)this).ButtonFromID(SC_RESTORE, false, false) == null)
 					{
 						ToolbarSysMenuButton restoreButton = new ToolbarSysMenuButton(SC_RESTORE);
 						restoreButton.ToolTipText = LocalizeManager.GetResourceString("ID_CTRLBARS_MENUBAR_RESTORE_BTN", oldCulture);
@@ -860,6 +861,7 @@ namespace FenvaVo.ControlBars
 				// Base disposal runs even if unhooking the container throws.
 				try
 				{
+					GlobalNotifier.GetInstance().LocaleChanged -= new LocaleChangedEventHandler(OnLocaleChanged);
 					UnHookContainers();
 				}
 				finally
