@@ -62,6 +62,7 @@ namespace FenvaVo.ControlBars
 		private void ReleaseResources()
 		{
 			this.SetupEventHandlers(false);
+			GlobalNotifier.GetInstance().LocaleChanged -= new LocaleChangedEventHandler(this.OnLocaleChanged);
 			if (this.m_panes != null)
 			{
 				this.m_panes.Dispose();
@@ -497,10 +498,10 @@ namespace FenvaVo.ControlBars
 					if (paneInfo.Images != null && paneInfo.Images.Images.Count > 0)
 					{
 						Rectangle rectangle3 = rectangle;
-						// The image is centred in the pane on both axes; text then starts
+						// The image is centred vertically at the left of the pane; text then starts
 						// TextMargin past the image width.
 						rectangle3.Y = rectangle.Y + (rectangle.Height - paneInfo.Images.ImageSize.Height) / 2;
-						rectangle3.X = rectangle.X + (rectangle.Width - paneInfo.Images.ImageSize.Width) / 2;
+						rectangle3.X = rectangle2.X;
 						rectangle3.Width = paneInfo.ImageWidth;
 						Point location = rectangle3.Location;
 						paneInfo.Images.Draw(grph, location, paneInfo.CurrFrame);
