@@ -214,8 +214,7 @@ namespace FenvaVo.ControlBars
 					return true;
 				}
 
-				return VisualState == CommandButtonVisualState.Full ||
-					VisualState == CommandButtonVisualState.ImageOnly;
+				return VisualState == CommandButtonVisualState.Full;
 			}
 		}
 
