@@ -52,6 +52,7 @@ namespace FenvaVo.ControlBars
          // receives no further ticks or messages.
          m_pageTimer.Tick -= new EventHandler(OnPageTimerTick);
          MessageFilter.GetInstance().UnRegisterObject(m_popupMenuBar);
+         MessageFilter.GetInstance().UnRegisterObject(this);
 
          System.GC.KeepAlive (this);
       }
@@ -88,7 +89,7 @@ namespace FenvaVo.ControlBars
                m_spinButtonHeight = (value.Height / 2) - 1;
 
                int cWidth = value.Right - GetEmbeddedControlWidth();
-               int x1 = m_spinButtonWidth + cWidth;
+               int x1 = cWidth;
 
                rc.X = ToolbarButton.m_textMargin + x1;
 
@@ -598,7 +599,7 @@ namespace FenvaVo.ControlBars
 				s = FocusableControl.Text.Trim();
 
          // remove the ending of the string
-         if (m_measureUnits != "" && s.EndsWith(m_measureUnits))
+         if (!string.IsNullOrEmpty(m_measureUnits) && s.EndsWith(m_measureUnits))
          {
             s = s.Substring(0, s.Length - m_measureUnits.Length).Trim();
          }
