@@ -207,6 +207,7 @@ namespace FenvaVo.ControlBars
 			else
 			{
 				((Control)m_placeMarker).Visible = false;
+				((Control)m_placeMarkerTab).Visible = false;
 				SDManager.GetInstance().HideMarkers();
 				m_dockManager.ParentForm.Focus();
 			}
