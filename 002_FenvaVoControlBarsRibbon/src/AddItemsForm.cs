@@ -557,6 +557,9 @@ namespace FenvaVo.ControlBars.Ribbon {
 
 			// A fresh component is created for each Add click, so the preview in m_button is never
 			// itself added; images are taken from the picture boxes rather than from m_button.
+			if (commandType == null) {
+				return;
+			}
 			newBtn = m_host.CreateComponent(commandType) as ToolbarButton;
 			newBtn.Text = textBoxText.Text;
 			newBtn.MessageString = textBoxMessageString.Text;
