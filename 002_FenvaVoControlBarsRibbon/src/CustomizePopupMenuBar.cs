@@ -66,7 +66,7 @@ namespace FenvaVo.ControlBars.Ribbon
             if (e.Clicks == 1)
             {
                 Point location = e.Location;
-                Rectangle bounds = this.Bounds;
+                Rectangle bounds = this.ClientRectangle;
                 if (bounds.Contains(location))
                 {
                     // A click on empty space inside the menu is swallowed and leaves the menu
