@@ -164,7 +164,15 @@ namespace FenvaVo.ControlBars.Ribbon
 			if (m_ribbon == null || m_keyTipContext == null || m_keyTipsDisplayed)
 				return;
 
-			m_keyTipsDisplayed = true;
+			// Keytips collected earlier without being shown are collected again before showing.
+			if (m_lstKeyTipPanels.Count > 0)
+			{
+				if (addOnly)
+					return;
+				ClearKeyTips();
+			}
+
+			m_keyTipsDisplayed = !addOnly;
 
 			// The backstage view replaces the normal contexts and shows only its own buttons'
 			// keytips.
@@ -401,7 +409,11 @@ namespace FenvaVo.ControlBars.Ribbon
 		public void ClearKeyTips()
 		{
 			for (int i = 0; i < m_lstKeyTipPanels.Count; i++)
+			{
 				((Form)m_lstKeyTipPanels[i]).Visible = false;
+				if (((KeyTipPanel)m_lstKeyTipPanels[i]).RelatedObject is CategoryPanel)
+					((Form)m_lstKeyTipPanels[i]).Dispose();
+			}
 
 			m_lstKeyTipPanels.Clear();
 			m_keyTipsDisplayed = false;
