@@ -623,14 +623,14 @@ namespace FenvaVo.ControlBars.Ribbon
 							for (int k = 0; k < ((CollectionBase)categoryPanel.CategoryItems).Count; k++)
 							{
 								CategoryItem categoryItem = categoryPanel.CategoryItems[k] as CategoryItem;
-								// The clone made for a matching category item is never added to
-								// originalState, so category items do not appear in the initial
-								// set.
+								// The clone made for a matching category item is added to
+								// originalState, so category items appear in the initial set.
 								if (((CommandBar)categoryItem).ID == toolbarButtonState.ID)
 								{
 									ToolbarButton toolbarButton = ((ToolbarButton)categoryItem.DefaultButton).Clone() as ToolbarButton;
 									((CommandObject)toolbarButton).Visible = toolbarButtonState.Visible;
 									toolbarButton.CollapseState = ToolbarButtonCollapseState.Large;
+									originalState.Add(toolbarButton);
 								}
 							}
 						}
