@@ -1833,9 +1833,16 @@ namespace FenvaVo.ControlBars.Ribbon
 					do
 					{
 						RibbonContextCategoryGroup cgroup = rib2.ContextCategoryGroupCollection[0] as RibbonContextCategoryGroup;
-						// Categories of each context group are only detached from the group here.
-						// They are destroyed by the CategoryCollection loop below if they are
-						// listed there.
+						// Categories of each context group are destroyed here and then detached
+						// from the group.
+						for (int k = cgroup.ContextCategories.Count - 1; k >= 0; k--)
+						{
+							CategoryPanel contextCategory = cgroup.ContextCategories[k] as CategoryPanel;
+							if (contextCategory != null)
+							{
+								designerHost.DestroyComponent(contextCategory);
+							}
+						}
 						cgroup.ContextCategories.Clear();
 						rib2.ContextCategoryGroupCollection.Remove(cgroup);
 						designerHost.DestroyComponent(cgroup);
@@ -2806,9 +2813,9 @@ namespace FenvaVo.ControlBars.Ribbon
 				// are removed.
 				if (ribbon.IsLook2010 && ribbon.BackStageView == null)
 				{
-					if (this.contextMainButttonMenuStrip.Items.Contains(this.createBackstageMainMenuItem))
+					if (!this.contextMainButttonMenuStrip.Items.Contains(this.createBackstageMainMenuItem))
 					{
-						this.contextMainButttonMenuStrip.Items.Remove(this.createBackstageMainMenuItem);
+						this.contextMainButttonMenuStrip.Items.Insert(1, this.createBackstageMainMenuItem);
 					}
 					if (this.contextMainButttonMenuStrip.Items.Contains(this.separatorMainButttonItem1))
 					{
