@@ -120,10 +120,10 @@ namespace FenvaVo.ControlBars.Ribbon
 			{
 				return m_bContextMenuMode;
 			}
-			// Any assignment turns context-menu mode on; the assigned value is ignored.
+			// Assignment sets context-menu mode to the given value.
 			set
 			{
-				m_bContextMenuMode = true;
+				m_bContextMenuMode = value;
 			}
 		}
 		#endregion
