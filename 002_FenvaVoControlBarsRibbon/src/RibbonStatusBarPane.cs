@@ -279,9 +279,8 @@ namespace FenvaVo.ControlBars.Ribbon
 				Color drawColorText = VisualManager.GetInstance().OnFillRibbonStatusBarPane(vsdef, IsExtendedElement);
 
 				Image imageToDraw = DisplayImage;
-				// While animating, the pane draws the first image in the list rather than the
-				// current frame; the same choice is made in OnCalculateSize so the drawn and
-				// measured widths agree.
+				// While animating, the pane draws the current frame of the list; OnCalculateSize
+				// measures the standard image slot, so the drawn and measured widths agree.
 				if (DisplayAnimation)
 				{
 					ImageList images = m_animationImages;
@@ -289,7 +288,8 @@ namespace FenvaVo.ControlBars.Ribbon
 					{
 						if (images.Images.Count > 0)
 						{
-							imageToDraw = m_animationImages.Images[0];
+							int frame = m_currentAnimationFrame < images.Images.Count ? m_currentAnimationFrame : 0;
+							imageToDraw = images.Images[frame];
 						}
 					}
 				}
