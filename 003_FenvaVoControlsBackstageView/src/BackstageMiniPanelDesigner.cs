@@ -180,7 +180,8 @@ namespace FenvaVo.Controls.BackstageView
                     }
                     else
                     {
-                        // Unlike AddButtonVerb, the button's Parent is not set in these modes.
+                        // As in AddButtonVerb, the button is parented directly in these modes.
+                        newButton.Parent = miniPanel;
                         if (miniPanel.Mode == PanelMode.List)
                         {
                             newButton.Mode = ButtonMode.LongButton;
@@ -446,8 +447,8 @@ namespace FenvaVo.Controls.BackstageView
                     m.Msg == Win32.WM_LBUTTONDBLCLK || m.Msg == Win32.WM_RBUTTONDOWN)
                 {
 
-                    short num = Win32.LOWORD(m.LParam.ToInt32());
-                    short num2 = Win32.HIWORD(m.LParam.ToInt32());
+                    short num = Win32.LOWORD(unchecked((int)m.LParam.ToInt64()));
+                    short num2 = Win32.HIWORD(unchecked((int)m.LParam.ToInt64()));
                     for (int i=0; i<miniPanel.Items.Count; i++)
                     {
                         BackstageTextItem textItem = miniPanel.Items[i] as BackstageTextItem;
