@@ -466,8 +466,8 @@ namespace FenvaVo.Controls.BackstageView
             {
                 Rectangle imageRect = this.ButtonRect;
                 imageRect.Size = this.DisplayButtonImage.Size;
-                // X is set from ContentPadding alone rather than offset by ButtonRect.X.
-                imageRect.X = ContentPadding;
+                // X is ButtonRect.X offset by ContentPadding.
+                imageRect.X = this.ButtonRect.X + ContentPadding;
                 // Centres the icon vertically, e.g. button height 40 and icon height 32 gives Y +
                 // 4.
                 imageRect.Y = this.ButtonRect.Y + this.ButtonRect.Height / 2 - this.DisplayButtonImage.Height / 2;
