@@ -487,7 +487,7 @@ namespace FenvaVo.Controls.BackstageView
 
             // Adjust current position to scroll offset
             curPos.Y = curPos.Y - ScrollOffset;
-            // Total height counts each button plus its 1 pixel gap, but not the separator band.
+            // Total height counts each button plus its 1 pixel gap, and the separator band.
             m_totalHeight = 0;
 
             m_rectSeparator = Rectangle.Empty;
@@ -501,6 +501,7 @@ namespace FenvaVo.Controls.BackstageView
                 {
                     m_rectSeparator = new Rectangle(curPos, new Size(r.Width, 10));
                     curPos.Y += 10;
+                    m_totalHeight += 10;
                 }
 
                 // Every row is 45 pixels high, with a 1 pixel gap after it, so each row takes 46
