@@ -281,6 +281,14 @@ namespace FenvaVo.Controls.BackstageView
 			Invalidate();
 		}
 
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+
+			if (Visible)
+				AdjustLayout();
+		}
+
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
 			base.OnPaintBackground(e);
@@ -300,8 +308,8 @@ namespace FenvaVo.Controls.BackstageView
 
 		public void AdjustLayout()
 		{
-			// A hidden panel is not laid out; layout runs again through OnSizeChanged or a
-			// property setter, so panes may keep stale bounds until one of those fires.
+			// A hidden panel is not laid out; layout runs again through OnSizeChanged,
+			// OnVisibleChanged or a property setter.
 			if (!Visible)
 				return;
 
