@@ -88,7 +88,8 @@ namespace FenvaVo.Controls.Grid
 					if (dlg.ShowDialog() == DialogResult.OK)
 					{
 						color = dlg.Color;
-						DataItem.ItemData = color;
+						if (DataItem != null)
+							DataItem.ItemData = color;
 						m_grid.Refresh();
 					}
 					GC.KeepAlive(this);
