@@ -114,7 +114,7 @@ namespace FenvaVo.Controls.Grid
 
                     // The frame and button are left out when printing or when the data item hides
                     // the button; the text is still drawn.
-                    if (!m_grid.IsPrintMode && !dataItem.HideDropDownButton)
+                    if (!m_grid.IsPrintMode && (dataItem == null || !dataItem.HideDropDownButton))
                     {
                         if (VisualManager.CanUseVisualStyle())
                         {
