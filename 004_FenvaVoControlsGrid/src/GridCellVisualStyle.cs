@@ -235,8 +235,8 @@ namespace FenvaVo.Controls.Grid
 		
 		/// <summary>
 		/// Fills every colour field and all six border slots with new objects, and marks this style
-		/// to destroy them on Dispose. The border array must already exist: the public constructor
-		/// creates it, but ClearBorderCellStyle can null it.
+		/// to destroy them on Dispose. The border array is created first if it does not exist, as
+		/// after deserialization without borders or after ClearBorderCellStyle.
 		/// </summary>
 		public void Allocate()
 		{
@@ -246,6 +246,8 @@ namespace FenvaVo.Controls.Grid
 			m_highBackColor = new GridElementColor();
 			m_markBackColor = new GridElementColor();
 			m_markHighBackColor = new GridElementColor();
+			if (m_borderStyles == null)
+				CreateBorderStyles();
 			int xx = 0;
 			do {
 				m_borderStyles[xx] = new GridCellBorderStyle();
