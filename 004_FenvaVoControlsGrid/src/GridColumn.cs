@@ -481,8 +481,8 @@ public class GridColumn : Component, INotifyPropertyChanged
 		get
 		{
 			// A tooltip is offered when forced, when the header text is cut off, or when the text
-			// is hidden but a non-empty name exists; ColumnName must not be null here.
-			bool result = ShowTooltipsAlways || TextTruncated || (!ShowText && ColumnName.Length > 0);
+			// is hidden but a non-empty name exists; a null ColumnName counts as empty.
+			bool result = ShowTooltipsAlways || TextTruncated || (!ShowText && !string.IsNullOrEmpty(ColumnName));
 			GC.KeepAlive(this);
 			return result;
 		}
