@@ -412,9 +412,10 @@ namespace FenvaVo.Controls.Grid
 			{
 				m_editedCell = cell;
 				AdjustTextBoxSize();
+				return true;
 			}
 
-			return true;
+			return false;
 		}
 
 		/// <summary>
