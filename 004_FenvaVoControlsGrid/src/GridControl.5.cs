@@ -132,9 +132,12 @@ namespace FenvaVo.Controls.Grid
 						if (AutoSizeColumnMode == GridAutoSizeColumnMode.Fill && 0 == m_autoResizingColumns)
 						{
 							int sizeToFill = m_rectHeader.Width - m_nonFillColumnWidth;
-							// Unlike the Width branch, this division has no divide-by-zero guard,
-							// so a zero fill size throws here.
-							changedColumn.Weight = changedColumn.Width * ushort.MaxValue / sizeToFill;
+							// As in the Width branch, a zero fill size leaves the weight at its
+							// previous value.
+							if (sizeToFill != 0)
+							{
+								changedColumn.Weight = changedColumn.Width * ushort.MaxValue / sizeToFill;
+							}
 
 							ResizeColumnsFill(ResizeColumnsFillMode.InitialPlacement, null);
 						}
