@@ -164,7 +164,7 @@ namespace FenvaVo.Controls.Grid
 						}
 					}
 					else
-						dataItem = (i < row.ItemCollection.Count)? row.ItemCollection[column.DataIndex]: null;
+						dataItem = (column.DataIndex < row.ItemCollection.Count)? row.ItemCollection[column.DataIndex]: null;
 
 					rectCell = new Rectangle();
 
@@ -659,17 +659,21 @@ namespace FenvaVo.Controls.Grid
 								// find out the left most column that fits the string
 								GridColumn column = m_editedCell.Column;
 								int totalWidth = column.Width;
-								// When no further column exists on the left, totalWidth stops
-								// growing. The loop only ends once the collected width covers the
-								// text.
+								// The loop ends once the collected width covers the text, or when
+								// no further column exists on the left.
 								while(totalWidth < stringSize.Width) {
 									column = GetNextVisibleColumn(column, false);
-									if (column != null)
-										totalWidth += column.Width;
+									if (column == null)
+									{
+										widthChanged = true;
+										break;
+									}
+
+									totalWidth += column.Width;
 								}
 
 								if (m_editedCell.EditControl.Right - totalWidth >
-									ClientRectangle.Left) {
+									ClientRectangle.Left && !widthChanged) {
 									// change text box left position
 									m_editedCell.EditControl.Width = totalWidth - 1;
 									m_editedCell.EditControl.Left = column.Bounds.X;
