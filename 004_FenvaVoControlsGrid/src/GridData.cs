@@ -428,6 +428,7 @@ namespace FenvaVo.Controls.Grid
 						GridDataRow row = m_rows[m_rows.Count - 1];
 						m_visibleRows.Add(m_groupIndex.Count);
 						row.VisibleIndex = count;
+						count++;
 					}
 				}
 				else
@@ -649,6 +650,12 @@ namespace FenvaVo.Controls.Grid
 			if (endColumnRangeIndex == -1)
 			{
 				endColumnRangeIndex = columnIndex;
+			}
+
+			if (m_rows.Count == 0)
+			{
+				GC.KeepAlive(this);
+				return;
 			}
 
 			if (startIndex > endIndex)
@@ -1043,7 +1050,7 @@ namespace FenvaVo.Controls.Grid
 				GridDataRow row;
 				if (this.IsGroupMode)
 				{
-					row = (GridDataRow)m_groupIndex[retVal];
+					row = this.GetSortedRow(retVal);
 				}
 				else if (m_sortedRows.Count > 0 && AccessRealDataOnly == false)
 				{
@@ -1594,9 +1601,9 @@ namespace FenvaVo.Controls.Grid
 				m_rootNodes.Remove(row);
 			}
 
-			// In group mode GetRowIndex returns a position counted over the visible entries in
-			// m_groupIndex before the row, not the raw position in m_groupIndex.
-			int index = this.GetRowIndex(row, true, -1, -1);
+			// The raw position in m_groupIndex is used, not the visible position that GetRowIndex
+			// returns in group mode.
+			int index = m_groupIndex.IndexOf(row);
 			if (index != -1)
 			{
 				m_groupIndex.RemoveAt(index);
