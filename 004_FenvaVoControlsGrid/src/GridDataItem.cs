@@ -29,6 +29,7 @@ namespace FenvaVo.Controls.Grid
 			private object m_data;
 
 			private Image m_image;
+			private bool m_ownsImage;
 			private bool m_selected;
 			private bool m_focused;
 			private bool m_disabled;
@@ -167,10 +168,10 @@ namespace FenvaVo.Controls.Grid
 						}
 						else
 						{
-							// A null value disposes the cached image, so any caller still holding
-							// DataImage is left with a disposed image.
+							// A null value disposes a cached image decoded here, so any caller still
+							// holding DataImage is left with a disposed image.
 							Image dataImage = m_image;
-							if( dataImage != null )
+							if( dataImage != null && m_ownsImage )
 							{
 								dataImage.Dispose();
 							}
@@ -523,13 +524,14 @@ namespace FenvaVo.Controls.Grid
 						if (img != null) 
 						{
 							Image itemImage = m_image;
-							// The old image is not disposed when it is the value object itself,
-							// because the caller still owns that object.
-							if( itemImage != null && itemImage != m_data )
+							// The old image is disposed only when it was decoded here, because
+							// the caller still owns an image given as the value.
+							if( itemImage != null && m_ownsImage )
 							{
 								itemImage.Dispose();
 							}
 							m_image = img;
+							m_ownsImage = img != m_data;
 						}
 					}
 				}
