@@ -331,7 +331,7 @@ namespace FenvaVo.Controls.Grid
 			visualStyleWrap = new GridCellVisualStyle();
 
             m_descripstions = new ArrayList();
-            this.gridControl1.GridVisualStyle = m_gridControl.GridVisualStyle;
+            this.gridControl1.GridVisualStyle = m_gridControl.GridVisualStyle.Clone() as GridVisualStyleDef;
             
             this.gridControl1.BeginEditType = BeginEditType.ReadOnly;
             this.gridControl2.GridVisualStyle = this.gridControl1.GridVisualStyle;
@@ -444,7 +444,7 @@ namespace FenvaVo.Controls.Grid
 
         private void btnApplyGrid_Click(object sender, System.EventArgs e)
         {
-            this.m_gridControl.GridVisualStyle = this.gridControl1.GridVisualStyle;
+            this.m_gridControl.GridVisualStyle = this.gridControl1.GridVisualStyle.Clone() as GridVisualStyleDef;
             this.m_gridControl.AdjustLayout();
             this.m_gridControl.Invalidate();
         }
