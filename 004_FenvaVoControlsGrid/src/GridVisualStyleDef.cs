@@ -695,9 +695,8 @@ namespace FenvaVo.Controls.Grid
 		/// </summary>
 		public virtual object Clone()
 		{
-			// Starts from a default instance, so fields CopyFrom does not touch keep constructor
-			// defaults: the filter button style and sorted column color here revert to defaults in
-			// the clone.
+			// Starts from a default instance, so any field CopyFrom does not touch keeps its
+			// constructor default in the clone.
 			GridVisualStyleDef clonedGridVisualStyle = new GridVisualStyleDef();
 			clonedGridVisualStyle.CopyFrom(this);
 			return clonedGridVisualStyle;
@@ -724,6 +723,10 @@ namespace FenvaVo.Controls.Grid
 			m_groupBoxFont = src.m_groupBoxFont;
 			m_groupAreaPadding = src.m_groupAreaPadding;
 			m_borderColor = src.m_borderColor;
+			m_sortedColumnBackColor = src.m_sortedColumnBackColor;
+			m_hyperlinkColor = src.m_hyperlinkColor;
+			m_groupBoxTextColor = src.m_groupBoxTextColor;
+			m_groupBoxBackColor = src.m_groupBoxBackColor;
 
 			// Cell styles are cloned so edits on one definition do not show in the other; src must
 			// have non-null cell styles, or Clone throws.
@@ -734,10 +737,11 @@ namespace FenvaVo.Controls.Grid
 			m_newRowVisualStyle = (GridCellVisualStyle)src.m_newRowVisualStyle.Clone();
 			m_groupNodeVisualStyle = (GridCellVisualStyle)src.m_groupNodeVisualStyle.Clone();
 			m_previewPaneVisualStyle = (GridCellVisualStyle)src.m_previewPaneVisualStyle.Clone();
-			// The select-all and expand box styles are shared by reference, so editing them
-			// through either definition changes both.
+			// The select-all, expand box and filter button styles are shared by reference, so
+			// editing them through either definition changes both.
 			m_selectAllVisualStyle = src.m_selectAllVisualStyle;
 			m_expandBoxStyle = src.m_expandBoxStyle;
+			m_filterButtonStyle = src.m_filterButtonStyle;
 
 			// The existing list object is refilled instead of replaced, so references held to it
 			// stay valid; items are shared with src, not cloned.
