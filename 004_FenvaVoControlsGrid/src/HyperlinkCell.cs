@@ -121,9 +121,12 @@ namespace FenvaVo.Controls.Grid
 		{
 			if (DataItem != null && DataItem.ItemData != null)
 			{
-				// Non-string data gives a null here, so Split throws; the stored data must be a
-				// string.
+				// Non-string data has no navigation string.
 				string str = DataItem.ItemData as string;
+				if (str == null)
+				{
+					return "";
+				}
 				string[] items = str.Split(new char[] {'#'});
 				int len = items.Length;
 				// Data without '#' serves as both the display text and the target. For example,
