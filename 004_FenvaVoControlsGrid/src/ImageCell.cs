@@ -24,7 +24,7 @@ namespace FenvaVo.Controls.Grid
                 Image img = CellImage;
                 if (img != null)
                 {
-                    Rectangle rect = base.CalcContentRect();
+                    Rectangle rect = CalcContentRect();
                     rect.Intersect(bounds);
 
                     GridContentAlignmentFlags contentFlags;
