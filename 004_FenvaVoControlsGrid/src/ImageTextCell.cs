@@ -463,7 +463,7 @@ namespace FenvaVo.Controls.Grid
 			GridImageTextItem str;
 
 			if (DataItem != null && DataItem.ItemData != null)
-				str = DataItem.ItemData as GridImageTextItem;
+				str = DataItem.ItemData as GridImageTextItem ?? new GridImageTextItem();
 			else
 				str = new GridImageTextItem();
 
