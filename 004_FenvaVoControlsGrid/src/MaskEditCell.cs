@@ -75,7 +75,9 @@ namespace FenvaVo.Controls.Grid
 			if (obj == null)
 				return "";
 
-			GridMaskedEditData data = m_dataItem.ItemData as GridMaskedEditData;
+			GridMaskedEditData data = m_dataItem?.ItemData as GridMaskedEditData;
+			if (data == null)
+				return base.FormatData(obj);
 
 			// A throwaway masked box applies the mask to the stored text so the displayed string
 			// matches what the editor would show.
