@@ -79,7 +79,7 @@ namespace FenvaVo.Controls.Grid
 				return objGetEditData1;
 			}
 
-			GridSpinBoxData data = DataItem.ItemData as GridSpinBoxData;
+			GridSpinBoxData data = (DataItem != null) ? DataItem.ItemData as GridSpinBoxData : null;
 
 			if (data == null)
 			{
