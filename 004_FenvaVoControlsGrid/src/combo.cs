@@ -544,8 +544,8 @@ namespace FenvaVo.Controls.Grid
 				Color color1, color2, color3, color4, color5;
 				if (sc.Contains("Style")) 
 				{
-					// Style is not written for None or NotSet, so a None style comes back as
-					// NotSet after a restore, and IsEmpty then becomes true.
+					// Style is not written for NotSet, so a missing Style leaves the border
+					// NotSet after a restore.
 					CellBorderStyle CellBorderStyle1 = (CellBorderStyle) info.GetValue("Style", typeof(CellBorderStyle));
 					m_style = CellBorderStyle1;
 				}
@@ -727,7 +727,7 @@ namespace FenvaVo.Controls.Grid
 				Color color5, color4, color3, color2, color1, color6, color7, color8, color9;
 				CellBorderStyle CellBorderStyle1;
 				CellBorderStyle CellBorderStyle2 = m_style;
-				if ((CellBorderStyle2 != CellBorderStyle.None) && (CellBorderStyle2 != CellBorderStyle.NotSet))
+				if (CellBorderStyle2 != CellBorderStyle.NotSet)
 				{
 					CellBorderStyle1 = CellBorderStyle2;
 					info.AddValue("Style", CellBorderStyle1, typeof(CellBorderStyle));
