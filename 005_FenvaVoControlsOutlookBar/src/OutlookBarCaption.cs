@@ -245,6 +245,14 @@ namespace FenvaVo.Controls.OutlookBar
         protected virtual void OnPaintSeparator(PaintEventArgs e)
         {
         }
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                GlobalNotifier.GetInstance().LocaleChanged -= new LocaleChangedEventHandler(OnLocaleChanged);
+            }
+            base.Dispose(disposing);
+        }
         protected virtual void OnLocaleChanged(object sender, LocaleChangedEventArgs e)
         {
             // allow to localize the text
