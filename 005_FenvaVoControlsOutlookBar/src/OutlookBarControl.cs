@@ -87,15 +87,14 @@ namespace FenvaVo.Controls.OutlookBar
 			// Setting IsLook2003 through the property also toggles toolbar visibility and runs
 			// RecalcLayout, so the toolbar must already exist at this point.
 			IsLook2003 = info.GetBoolean("IsLook2003");
-			VisiblePageButtons = info.GetInt32("VisiblePageButtons");
 			OutlookBarPane pane = null;
 			
 			int cntOutlookPanes = info.GetInt32("OutlookPanesCount");
 			// Replaces the collection created by Init so the restored panes start from an empty
 			// list.
 			m_OutlookPanes = new OutlookBarPanesCollection(this);
-            // Events stay off while panes are re-added, so OnAddPane does not run for them; no
-            // page buttons or toolbar buttons are created during restore.
+            // Events stay off while panes are re-added; OnAddPane is called directly for each
+            // pane so its page button and toolbar button are created.
             m_OutlookPanes.DisableEvents = true;
 			for (int i=0; i < cntOutlookPanes; i++)
 			{
@@ -107,8 +106,10 @@ namespace FenvaVo.Controls.OutlookBar
                 // deserialized object directly.
                 pane.Recreate(oldPane);
                 m_OutlookPanes.Add(pane);
+                OnAddPane(pane);
 			}
             m_OutlookPanes.DisableEvents = false;
+            VisiblePageButtons = info.GetInt32("VisiblePageButtons");
 			#region Protect
             success = true;
             }
@@ -561,19 +562,18 @@ namespace FenvaVo.Controls.OutlookBar
                 // whole space left below the caption and toolbar.
                 if (CalcVisibleButtonsHeight() > ((h << 1) / 2) )
                 {
-                    // Removes one visible button at a time until the buttons take at least half of
-                    // the remaining height. Example: h = 400, buttons of 32, 10 visible (320 > 400
-                    // is false) means nothing changes; with h = 300, buttons shrink until the
-                    // visible height is at least 150.
+                    // Removes one visible button at a time until the buttons fit in the remaining
+                    // height. Example: h = 400, buttons of 32, 10 visible (320 > 400 is false)
+                    // means nothing changes; with h = 300, buttons shrink until the visible
+                    // height is at most 300.
                     for (int i = 0; i < m_Buttons.Count - 1; ++i)
                     {
                         if (this.CanShowFewerPageButtons())
                         {
                             m_nVisiblePageButtons--;
-                            // This stops once the buttons still use at least half the space, so
-                            // the loop hides at most as many buttons as needed to fall below the
-                            // full space, not below half.
-                            if (CalcVisibleButtonsHeight() >= (h / 2) )
+                            // This stops once the buttons fit in the space, so the loop hides
+                            // only as many buttons as needed.
+                            if (CalcVisibleButtonsHeight() <= h)
                             {
                                 break;
                             }
