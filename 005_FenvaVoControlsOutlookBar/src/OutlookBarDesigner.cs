@@ -182,6 +182,21 @@ namespace FenvaVo.Controls.OutlookBar
 		{
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing)
+			{
+				IComponentChangeService changeService = GetService( typeof( IComponentChangeService ) ) as IComponentChangeService;
+				if(changeService != null)
+				{
+					changeService.ComponentRemoving -= new ComponentEventHandler( OnComonentRemoving );
+					changeService.ComponentRemoved -= new ComponentEventHandler( OnComonentRemoved );
+					changeService.ComponentAdded   -= new ComponentEventHandler( OnComonentAdded );
+				}
+			}
+			base.Dispose(disposing);
+		}
+
 		/// <summary>
 		/// Builds the context menu once; the Delete and Properties items call the designer's
 		/// standard commands, so they act on the current selection.
