@@ -358,7 +358,7 @@ namespace FenvaVo.Controls.OutlookBar
             {
                 // Items are components of their own, so they are destroyed together with the pane,
                 // which stops them from being left behind in the designer file.
-                for (int i = 0; i < pane.ItemCollection.Count; i++)
+                for (int i = pane.ItemCollection.Count - 1; i >= 0; i--)
                 {
                     OutlookBarItem item = pane.ItemCollection[i] as OutlookBarItem;
                     if (item != null)
