@@ -272,7 +272,7 @@ namespace FenvaVo.Controls.OutlookBar
     public virtual Rectangle GetScreenRect()
     {
       var bounds = this.Bounds;
-      return this.RectangleToScreen(bounds);
+      return this.RectangleToScreen(new Rectangle(Point.Empty, bounds.Size));
     }
   }
 }
