@@ -96,9 +96,8 @@ namespace FenvaVo.Controls.OutlookBar
       {
         VisualManager.GetInstance().OnFillButtonInterior(buttonDef);
       }
-      // Unlike DisplayImage, this reads the pane directly, so a button built without a pane throws
-      // here.
-      var image = this.m_OutlookPane.DisplayImageToolbar;
+      // Reads the image through DisplayImage, which yields null when no pane is set.
+      var image = this.DisplayImage;
       if (image != null && this.ShowImage)
       {
         var bounds = this.Bounds;
