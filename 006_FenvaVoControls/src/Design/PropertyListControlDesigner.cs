@@ -286,7 +286,7 @@ namespace FenvaVo.Controls.Design
          get
          {
             // The control can be moved and resized from all four sides.
-            return (SelectionRules.Moveable | SelectionRules.TopSizeable | SelectionRules.BottomSizeable | SelectionRules.LeftSizeable | SelectionRules.RightSizeable);
+            return (SelectionRules.Visible | SelectionRules.Moveable | SelectionRules.TopSizeable | SelectionRules.BottomSizeable | SelectionRules.LeftSizeable | SelectionRules.RightSizeable);
          }
       }
 
