@@ -246,12 +246,12 @@ namespace FenvaVo.Controls.Design
 
 			protected override object CreateInstance(Type itemType)
 			{
-				PropertyGroupItem groupItem = Context.Instance as PropertyGroupItem;
+				FenvaVo.Controls.PropertyList.PropertyListItem groupItem = Context.Instance as FenvaVo.Controls.PropertyList.PropertyListItem;
 				FenvaVo.Controls.PropertyList.PropertyListControl propParent = Context.Instance as FenvaVo.Controls.PropertyList.PropertyListControl;
-				// New items are allowed only when the edited instance is a PropertyGroupItem or a
+				// New items are allowed only when the edited instance is a group PropertyListItem or a
 				// PropertyListControl. In any other context nothing is created and null is
 				// returned.
-				if (groupItem == null && propParent == null)
+				if ((groupItem == null || !groupItem.IsGroup) && propParent == null)
 				{
 					MessageBox.Show("Can't add subItems to Non-Group property");
 					return null;
@@ -277,6 +277,7 @@ namespace FenvaVo.Controls.Design
 						newItem.ParentProp = parentProp;
 						parentProp.ParentPropList.AdjustLayout();
 					}
+					return newItem;
 				}
 				return base.CreateInstance(typeof(FenvaVo.Controls.PropertyList.PropertyListItem));
 			}
@@ -582,7 +583,8 @@ namespace FenvaVo.Controls.Design
 			private			void button2_Click(object sender, System.EventArgs e)
 			{
 				// Clearing first makes OK replace the options instead of appending. If a
-				// conversion below throws, the list holds only the lines converted before it.
+				// conversion below throws, the previous options are restored.
+				ArrayList oldOptions = (ArrayList)m_listOptions.Clone();
 				m_listOptions.Clear();
 
 				if (radioBool.Checked)
@@ -598,6 +600,8 @@ namespace FenvaVo.Controls.Design
 				// example, "3\r\n\r\n5" gives "3", "" and "5", so two options are stored.
 				char[] achSep = {'\n'};
 				string [] itemText = strText.Split(achSep);
+				try
+				{
 				foreach (string txt in itemText)
 				{
 					string trimText = txt;
@@ -639,6 +643,14 @@ namespace FenvaVo.Controls.Design
 							m_listOptions.Add(trimText);
 						}
 					}
+				}
+				}
+				catch (Exception ex)
+				{
+					m_listOptions.Clear();
+					m_listOptions.AddRange(oldOptions);
+					MessageBox.Show(ex.Message);
+					return;
 				}
 
 				if (m_dorvanexProp.ParentPropList != null)
@@ -824,7 +836,7 @@ namespace FenvaVo.Controls.Design
 				if (item != null && item.IsGroup)
 				{
 					MessageBox.Show("No options for group property!");
-					return null;
+					return value;
 				}
 
 				if ((context != null) && (context.Instance != null) && (provider != null))
@@ -839,7 +851,7 @@ namespace FenvaVo.Controls.Design
 					// The modal form writes straight into the passed list.
 					edSvc.ShowDialog(form);
 				}
-				return null;
+				return value;
 			}
 
 			public override UITypeEditorEditStyle GetEditStyle(
