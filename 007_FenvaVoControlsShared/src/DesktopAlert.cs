@@ -294,10 +294,8 @@ namespace FenvaVo.Controls.Shared
             }
             set
             {
-                // With no menu attached the assignment is dropped, so set PopupAlertMenu before
-                // HasCaptionButton or the value is lost.
-                if (this.m_alertMenu != null)
-                    this.m_captionButton = value;
+                // The value is kept even with no menu attached, so it applies once a menu is set.
+                this.m_captionButton = value;
             }
         }
 
@@ -523,11 +521,10 @@ namespace FenvaVo.Controls.Shared
             m_alertControl.TransparentHeaderColor = this.TransparentHeaderColor;
             m_alertControl.CurrentIcon = this.CurrentIcon;
             m_alertControl.HeaderIcon = this.HeaderIcon;
-            // Always takes the shared VisualManager instance, not CurrentVisualManager, so the
-            // value assigned to that property is not what the window receives here.
-            m_alertControl.CurrentVisualManager = VisualManager.GetInstance();
-            // Subscribes on every call, so calling this n times attaches n handlers and each
-            // visibility change is reported n times.
+            // Takes CurrentVisualManager when one is assigned, else the shared VisualManager instance.
+            m_alertControl.CurrentVisualManager = this.m_currentVisualManager ?? VisualManager.GetInstance();
+            // Removes any earlier subscription first, so the handler is attached only once.
+            m_alertControl.VisibleChanged -= new EventHandler(this.OnAlertControlVisibilityChanged);
             m_alertControl.VisibleChanged += new EventHandler(this.OnAlertControlVisibilityChanged);
 
             // Passes null explicitly when no menu is set, so a menu attached by an earlier show is
