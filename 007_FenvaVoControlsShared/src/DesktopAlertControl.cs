@@ -905,6 +905,11 @@ namespace FenvaVo.Controls.Shared
 				// The previously embedded control is disposed when replaced, so the alert owns
 				// whatever control it is given.
 				Control ctrl = this.m_embeddedControl;
+				if (ctrl == value)
+				{
+					GC.KeepAlive(this);
+					return;
+				}
 				if (ctrl != null)
 				{
 					ctrl.Dispose();
@@ -1852,7 +1857,7 @@ namespace FenvaVo.Controls.Shared
 				// Elapsed milliseconds since the last frame divided by AnimationSpeed, plus 0.5,
 				// so growth follows real time rather than tick count. For example, 25 ms elapsed
 				// at speed 50 gives a step of 1.0.
-				float step = (float)(dt - m_lastAnimTime).TotalMilliseconds / m_animationSpeed + 0.5f;
+				float step = (float)(dt - m_lastAnimTime).TotalMilliseconds / Math.Max(1, m_animationSpeed) + 0.5f;
 				this.SuspendLayout();
 
 				ANIMATION_TYPE animationType = this.m_AnimationType;
