@@ -629,7 +629,7 @@ namespace FenvaVo.Controls.Shared
 					if (nFreeLength > 0 && nAddedSpace != 0)
 					{
 						// Calculate the scale at which to adjust cell widths
-						double nScale = (nAddedSpace * 100) / nFreeLength;
+						double nScale = (nAddedSpace * 100.0) / nFreeLength;
 
 						int nFillerInAllCells = 0;
 						SplitContainerCell cellFillerMax = null;
