@@ -208,8 +208,8 @@ namespace FenvaVo.Controls.Shared
 
         public void LoadState(string fileName)
         {
-            string dirName = System.IO.Directory.GetCurrentDirectory() + "\\";
-            dirName += fileName;
+            string dirName = System.IO.Directory.GetCurrentDirectory();
+            dirName = System.IO.Path.Combine(dirName, fileName);
 
             if (!System.IO.File.Exists(dirName))
             {
