@@ -33,6 +33,23 @@ namespace FenvaVo.Controls.Design
 
 		private void Cleanup()
 		{
+			IComponentChangeService objComponentChangeService = this.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+			if (objComponentChangeService != null)
+			{
+				objComponentChangeService.ComponentRemoving -= new System.ComponentModel.Design.ComponentEventHandler(this.OnComonentRemoving);
+				objComponentChangeService.ComponentAdded -= new System.ComponentModel.Design.ComponentEventHandler(this.OnComonentAdded);
+			}
+			ISelectionService objSelectionService = this.GetService(typeof(ISelectionService)) as ISelectionService;
+			if (objSelectionService != null)
+			{
+				objSelectionService.SelectionChanged -= new EventHandler(this.OnSelectionChanged);
+			}
+			TabControlEx objTabCtrl = this.Control as TabControlEx;
+			if (objTabCtrl != null)
+			{
+				objTabCtrl.SizeChanged -= new EventHandler(this.OnTabControlSizeChanged);
+				objTabCtrl.TabCollection.CollectionChanged -= new CollectionChangedHandler(this.OnTabItemCollectionChanged);
+			}
 		}
 
 		/// <summary>
