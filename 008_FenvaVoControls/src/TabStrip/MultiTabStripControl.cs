@@ -94,7 +94,10 @@ namespace FenvaVo.Controls.TabStrip
     /// </summary>
     public virtual void AdjustLayout()
     {
-      this.m_tabStrips[3].AdjustLayout();
+      for ( int i=0; i<4; i++ )
+      {
+        this.m_tabStrips[i].AdjustLayout();
+      }
     }
     /// <summary>
     /// Initializes the control
