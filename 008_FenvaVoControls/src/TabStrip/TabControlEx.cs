@@ -131,6 +131,9 @@ namespace FenvaVo.Controls.TabStrip
 			{
 				m_tabStrip = new TabStrip();
 
+				m_controlAreaBorderSize = new Padding(1);
+				m_controlAreaBorderColor = Color.Empty;
+
 				m_tabStrip.UseGlobalVisualManager = true;
 
 				try
@@ -192,6 +195,11 @@ namespace FenvaVo.Controls.TabStrip
 				// items.
 				m_tabStrip.TabCollection.CollectionChanged += new CollectionChangedHandler(OnTabItemCollectionChanged);
 				m_tabStrip.TabCollection.ItemPropertyChanged += new PropertyChangedHandler(OnTabItemPropertyChanged);
+				m_tabStrip.NewTabClicked += new NewTabClickedEventHandler(OnNewTabClicked);
+				m_tabStrip.VisibleChanged += new EventHandler(OnTabStripVisibleChanged);
+
+				//Start localization
+				GlobalNotifier.GetInstance().LocaleChanged += new LocaleChangedEventHandler(OnLocaleChanged);
 
 				GC.KeepAlive(this);
 				constructed = true;
