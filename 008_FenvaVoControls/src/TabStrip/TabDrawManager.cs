@@ -516,7 +516,7 @@ namespace FenvaVo.Controls.TabStrip
 							Rectangle rc = new Rectangle 
 							(
 								textRect.X + xrightOffset,
-								imageLeft.Height / 2 + yrightOffset, 
+								textRect.Y + imageLeft.Height / 2 + yrightOffset, 
 								imageLeft.Width,
 								imageLeft.Height
 							);
@@ -1964,6 +1964,8 @@ namespace FenvaVo.Controls.TabStrip
 					// Mirror button around horizontal axis:
 					bitmap.RotateFlip (RotateFlipType.Rotate180FlipNone);
 					m_graphics.DrawImage (bitmap, rect);
+					gr.Dispose ();
+					bitmap.Dispose ();
 				}
 			}
 			else if (m_tabStrip.DockAlignment == DockStyle.Left ||
@@ -2010,6 +2012,8 @@ namespace FenvaVo.Controls.TabStrip
 						bitmap.RotateFlip (RotateFlipType.Rotate270FlipNone);
 					}
 					m_graphics.DrawImage (bitmap, rect);
+					gr.Dispose ();
+					bitmap.Dispose ();
 				}
 			}
 			else
