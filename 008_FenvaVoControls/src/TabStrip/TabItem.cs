@@ -68,6 +68,9 @@ namespace FenvaVo.Controls.TabStrip
 			// rethrown, so a half-built item is never left alive.
 			try 
 			{
+				// Init base members
+				DefaultInit();
+
 				// Make sure member are the real ones
 				m_selected		= false;
 				m_disposed		= false;
@@ -340,9 +343,10 @@ namespace FenvaVo.Controls.TabStrip
 					// Release image
 					if (image != null)
 					{
-                        // The old image is disposed whatever CloneImages is, even when it was the
-                        // caller's own image.
-                        image.Dispose();
+                        // The old image is only disposed when cloning is on, because with cloning
+                        // off the caller still owns it.
+                        if (CloneImages)
+                            image.Dispose();
 						m_imageLeft = null;
 					}
 					
@@ -383,7 +387,8 @@ namespace FenvaVo.Controls.TabStrip
 					// Release image
 					if (image != null)
 					{
-                        image.Dispose();
+                        if (CloneImages)
+                            image.Dispose();
                         m_imageRight = null;
 					}
 					
