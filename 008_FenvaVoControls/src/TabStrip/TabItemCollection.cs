@@ -334,9 +334,15 @@ namespace FenvaVo.Controls.TabStrip
             {
                 if (value >= 0 && value < List.Count)
                 {
-                    // Earlier selected tabs are not cleared here, so more than one tab can end up
-                    // with Selected true.
                     this[value].Selected = true;
+                    // Other selected tabs are cleared here, so only one tab ends up with Selected true.
+                    for (int nIndex = 0; nIndex < List.Count; ++nIndex)
+                    {
+                        if (nIndex != value && this[nIndex].Selected == true)
+                        {
+                            this[nIndex].Selected = false;
+                        }
+                    }
 
                     GC.KeepAlive(this);
                 }
