@@ -1666,20 +1666,30 @@ return retVal;
 		
 		private void OnTabItemCollectionItemPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
-			// A "Selected" change keeps exactly one active tab. The previous one is deselected,
-			// which raises this handler again with a false value for that tab.
+			// A "Selected" change keeps exactly one active tab. The new tab becomes active before
+			// the previous one is deselected, so that tab's "Unselected" leaves it in place.
 			if(e.PropertyName == "Selected")
 			{
-				//Clear active tab
 				TabItem actveTabItem = m_actveTabItem;
+
+				//Set new active tab
+				m_actveTabItem	= sender as TabItem;
+
+				//Clear active tab
 				if(actveTabItem != null && actveTabItem != sender )
 				{
 					actveTabItem.Selected = false;
 				}
-
-				//Set new active tab
-				m_actveTabItem	= sender as TabItem;
 				this.OnSelectedTabItemChanged(new System.EventArgs());
+			}
+			else if(e.PropertyName == "Unselected")
+			{
+				//Active tab deselected
+				if(sender == m_actveTabItem)
+				{
+					m_actveTabItem = null;
+					this.OnSelectedTabItemChanged(new System.EventArgs());
+				}
 			}
 			else if(e.PropertyName == "Visible")
 			{
@@ -1693,7 +1703,7 @@ return retVal;
 					if(tabItem == tabActive)
 					{
 						tabActive.Selected = false;
-						TabItem tabNext = FindNextVisibleTab(m_actveTabItem);
+						TabItem tabNext = FindNextVisibleTab(tabActive);
 						if(tabNext != null)
 						{
 							tabNext.Selected = true;
@@ -2572,6 +2582,7 @@ int i = m_tabs.IndexOf(item);
 
 		protected override void OnMouseLeave(EventArgs e)
 		{
+			base.OnMouseLeave(e);
 			if(null != m_hotTabItem)
 			{
 				m_hotTabItem.Highlighted = false;
