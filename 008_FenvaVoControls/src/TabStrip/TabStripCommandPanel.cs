@@ -112,10 +112,13 @@ namespace FenvaVo.Controls.TabStrip
 			get {return FindButton(IMAGES_IDS.Close) != null;}
 			set
 			{
-				// Setting true always inserts a new button, even when one is already present, so
-				// repeated true assignments add duplicate close buttons.
+				// Setting true inserts a new button only when none carries the close command, so
+				// repeated true assignments keep a single close button.
 				if (value == true)
-					InsertCommandButton (-1, IMAGES_IDS.Close, TabStripCommand.Close);
+				{
+					if (FindButton (TabStripCommand.Close) == null)
+						InsertCommandButton (-1, IMAGES_IDS.Close, TabStripCommand.Close);
+				}
 				else
 					RemoveCommandButton (TabStripCommand.Close);
 
