@@ -289,7 +289,7 @@ public class TaskItem : CommandButton
     {
         m_control = control;
 
-        TasksPage.Controls.Add(control);
+        TasksPage?.Controls.Add(control);
 
         GC.KeepAlive(this);
     }
