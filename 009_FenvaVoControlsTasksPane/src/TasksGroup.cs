@@ -704,8 +704,9 @@ namespace FenvaVo.Controls.TasksPane
 							Font ft = m_parentTaskPage.GetVisualManager().VisualData.FontRegular;
 
 							// Find out the height needed to put the text in.
+							using (Graphics gw = m_parentTaskPage.CreateGraphics())
 							sizeTemp = TextRenderer.MeasureText (
-								m_parentTaskPage.CreateGraphics(),
+								gw,
 								item.Text,
 								ft,
 								size,
@@ -758,6 +759,7 @@ namespace FenvaVo.Controls.TasksPane
 									font,
 									sizePriv,
 									TextFormatFlags.VerticalCenter);
+							g.Dispose();
 
 							nHeight = Math.Max (sizeText.Height, m_parentTaskPage.ImageSize.Height);
 
