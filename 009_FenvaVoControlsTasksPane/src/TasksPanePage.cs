@@ -1630,10 +1630,10 @@ namespace FenvaVo.Controls.TasksPane
 					this.m_scrollButtonDown.Height	= 0;
 				}
 				
-				// Clamps the offset to 0..(total - page + 1). With page 10 and total 25 the offset
-				// can reach 16. The same bound is applied in OnVScroll, so both paths must change
-				// together.
-				this.m_nVertScrollOffset = Math.Min(Math.Max(0, m_nVertScrollOffset), 1- m_nVertScrollPage + m_nVertScrollTotal);
+				// Clamps the offset to 0..(total - page + 1), and never above total. With page 10
+				// and total 25 the offset can reach 16. The same bound is applied in OnVScroll, so
+				// both paths must change together.
+				this.m_nVertScrollOffset = Math.Min(Math.Max(0, m_nVertScrollOffset), Math.Min(m_nVertScrollTotal, 1- m_nVertScrollPage + m_nVertScrollTotal));
 
 				// The buttons only take their height when they can move the view. A button at the
 				// end of the range collapses to zero height.
@@ -1661,8 +1661,7 @@ namespace FenvaVo.Controls.TasksPane
 				}
 			}
 
-			// The offset was clamped first, so Value falls inside Minimum..Maximum. It can still
-			// exceed Maximum by one when page is 0, because the clamp allows total + 1.
+			// The offset was clamped first, so Value falls inside Minimum..Maximum.
 			this.m_vScrollBar.Maximum = this.m_nVertScrollTotal;
 			this.m_vScrollBar.Minimum = 0;
 			this.m_vScrollBar.SmallChange = 1;
@@ -1768,7 +1767,7 @@ namespace FenvaVo.Controls.TasksPane
 
 			// Same clamp as in AdjustScroll. The scroll bar events can push the offset out of
 			// range, for example LargeIncrement near the end.
-			int nTemp = Math.Min(Math.Max(0, this.m_nVertScrollOffset), 1 - this.m_nVertScrollPage + this.m_nVertScrollTotal);
+			int nTemp = Math.Min(Math.Max(0, this.m_nVertScrollOffset), Math.Min(this.m_nVertScrollTotal, 1 - this.m_nVertScrollPage + this.m_nVertScrollTotal));
 			this.m_nVertScrollOffset = nTemp;
 
 			// The view is only rebuilt when the clamped offset really moved.
