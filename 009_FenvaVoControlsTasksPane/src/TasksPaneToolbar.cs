@@ -246,8 +246,9 @@ public class TasksPaneToolBar : CommandPanel, IScreenRectProvider
                 state = false;
 
             button.HasPopup = state;
-            // For a button hit the base handler runs twice, once here and once below.
+            // For a button hit the base handler runs once here and the method returns.
             base.OnMouseDown(e);
+            return;
         }
 
         base.OnMouseDown(e);
