@@ -236,6 +236,7 @@ public class TasksPaneToolbarButton : CommandButton
         if (srcImage != null)
         {
             var crBackColor = GetVisualManager().GetToolbarDisabledColor();
+            m_disabledImage?.Dispose();
             m_disabledImage = DrawManager.CreateDisabledImage(
                 srcImage,
                 GetVisualManager().GetGrayPercentage(),
