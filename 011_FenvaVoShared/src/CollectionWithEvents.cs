@@ -353,11 +353,10 @@ namespace FenvaVo.Shared
 		/// </summary>
 		protected override void OnInsert(int index, Object value) 
 		{
-			// With Unique set, a duplicate Insert returns here and the value is still inserted;
-			// this check does not block the insert.
+			// With Unique set, a duplicate Insert throws here and the value is not inserted.
 			if (this.Unique && List.Contains(value))
 			{
-				return;
+				throw new ArgumentException("The collection already contains this element.", "value");
 			}
 			base.OnInsert(index, value);
 		}
@@ -369,10 +368,10 @@ namespace FenvaVo.Shared
 		{
 			int actIndex = List.IndexOf(newValue);
 			// Assigning a value to the slot it already occupies passes this check; a duplicate
-			// elsewhere returns here, and the set still goes ahead.
+			// elsewhere throws here, and the set does not go ahead.
 			if (this.Unique && actIndex != -1 && actIndex != index) 
 			{
-				return;
+				throw new ArgumentException("The collection already contains this element.", "newValue");
 			}
             
 			base.OnSet(index, oldValue, newValue);
