@@ -109,6 +109,7 @@ namespace FenvaVo.Shared
 							this.m_bitmap.MakeTransparent(this.m_transparentColor);
 						}
 						this.m_hBitmap = GlobalUtils.CreateHBitmap(this.m_bitmap);
+						CheckOrientation();
 					}
 				}
 			}
@@ -127,6 +128,8 @@ namespace FenvaVo.Shared
 				if (bmp != null)
 				{
 					bmp.MakeTransparent(value);
+					Win32API.DeleteObject(this.m_hBitmap);
+					this.m_hBitmap = GlobalUtils.CreateHBitmap(bmp);
 					CheckOrientation();
 				}
 			}
@@ -288,6 +291,7 @@ namespace FenvaVo.Shared
 
 			case ImageAlignVert.Bottom:
 				rectangle.Y = rectangle.Bottom - srcRect.Height;
+				rectangle.Height = srcRect.Height;
 				break;
 
 			case ImageAlignVert.Center:
@@ -463,7 +467,7 @@ namespace FenvaVo.Shared
 				{
 					Color pixel = bitmap.GetPixel(num, num2);
 					byte a = pixel.A;
-					if (!pixel.Equals(color))
+					if (pixel.ToArgb() != color.ToArgb())
 					{
 						// This overwrites num5 and num4 with the pixel's own saturation and
 						// lightness. The tone deltas were already taken into num12 and num11.
