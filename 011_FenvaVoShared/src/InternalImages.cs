@@ -67,7 +67,7 @@ namespace FenvaVo.Shared
 
                  // The large lists are chosen only when large icons are on and the caller has not
                  // opted out.
-                 if (GlobalVisualSettings.UseLargeIcons && !ignoreLargeIconsMode)
+                 if (GlobalVisualSettings.UseLargeIcons && m_ImagesBlackLarge != null && !ignoreLargeIconsMode)
                  {
 					switch (state)
 					{
@@ -179,15 +179,17 @@ namespace FenvaVo.Shared
             else
             { 
                 m_ImagesBlack.Images.Clear();
-                // Assumes the large lists exist whenever the small ones do.
-                m_ImagesBlackLarge.Images.Clear();
+                // The large lists exist only when the large strip was found.
+                if (m_ImagesBlackLarge != null)
+                    m_ImagesBlackLarge.Images.Clear();
 
                 m_ImagesBlack.Images.AddStrip(m_internalImages);
-                m_ImagesBlackLarge.Images.AddStrip(m_internalImagesLarge);
+                if (m_ImagesBlackLarge != null)
+                    m_ImagesBlackLarge.Images.AddStrip(m_internalImagesLarge);
             }
 
-            // In each case the new copy is built before the old list is disposed, because the copy
-            // is read from that old list.
+            // In each case the new copy is built before the old list is disposed, because in the
+            // black case the copy is read from that old list.
             switch (state)
             {
                 case IMAGE_STATE.ImageBlack:
@@ -211,13 +213,13 @@ namespace FenvaVo.Shared
                 case IMAGE_STATE.ImageGray :
                     {
                         ImageList pImages = null;
-                        CreateCopy(ref pImages, m_ImagesGray, color);
+                        CreateCopy(ref pImages, m_ImagesBlack, color);
                         if (m_ImagesGray != null)
                             m_ImagesGray.Dispose();
                         m_ImagesGray = pImages;
 
                         pImages = null;
-                        CreateCopy(ref pImages, m_ImagesGrayLarge, color);
+                        CreateCopy(ref pImages, m_ImagesBlackLarge, color);
                         if (m_ImagesGrayLarge != null)
                             m_ImagesGrayLarge.Dispose();
                         m_ImagesGrayLarge = pImages;
@@ -227,13 +229,13 @@ namespace FenvaVo.Shared
                 case IMAGE_STATE.ImageDkGray :
                     {
                         ImageList pImages = null;
-                        CreateCopy(ref pImages, m_ImagesDkGray, color);
+                        CreateCopy(ref pImages, m_ImagesBlack, color);
                         if (m_ImagesDkGray != null)
                             m_ImagesDkGray.Dispose();
                         m_ImagesDkGray = pImages;
 
                         pImages = null;
-                        CreateCopy(ref pImages, m_ImagesDkGrayLarge, color);
+                        CreateCopy(ref pImages, m_ImagesBlackLarge, color);
                         if (m_ImagesDkGrayLarge != null)
                             m_ImagesDkGrayLarge.Dispose();
                         m_ImagesDkGrayLarge = pImages;
@@ -243,13 +245,13 @@ namespace FenvaVo.Shared
                 case IMAGE_STATE.ImageLtGray :
                     {
                         ImageList pImages = null;
-                        CreateCopy(ref pImages, m_ImagesLtGray, color);
+                        CreateCopy(ref pImages, m_ImagesBlack, color);
                         if (m_ImagesLtGray != null)
                             m_ImagesLtGray.Dispose();
                         m_ImagesLtGray = pImages;
 
                         pImages = null;
-                        CreateCopy(ref pImages, m_ImagesLtGrayLarge, color);
+                        CreateCopy(ref pImages, m_ImagesBlackLarge, color);
                         if (m_ImagesLtGrayLarge != null)
                             m_ImagesLtGrayLarge.Dispose();
                         m_ImagesLtGrayLarge = pImages;
@@ -259,13 +261,13 @@ namespace FenvaVo.Shared
                 case IMAGE_STATE.ImageWhite :
                     {
                         ImageList pImages = null;
-                        CreateCopy(ref pImages, m_ImagesWhite, color);
+                        CreateCopy(ref pImages, m_ImagesBlack, color);
                         if (m_ImagesWhite != null)
                             m_ImagesWhite.Dispose();
                         m_ImagesWhite = pImages;
 
                         pImages = null;
-                        CreateCopy(ref pImages, m_ImagesWhiteLarge, color);
+                        CreateCopy(ref pImages, m_ImagesBlackLarge, color);
                         if (m_ImagesWhiteLarge != null)
                             m_ImagesWhiteLarge.Dispose();
                         m_ImagesWhiteLarge = pImages;
@@ -355,6 +357,8 @@ namespace FenvaVo.Shared
 
 			if (externAssembly == null)
 			{
+				m_ImagesBlack.Dispose();
+				m_ImagesBlack = null;
 				return false;
 			}
 
@@ -365,6 +369,8 @@ namespace FenvaVo.Shared
 
             if (m_internalImages == null)
 			{
+				m_ImagesBlack.Dispose();
+				m_ImagesBlack = null;
 				return false;
 			}
 
@@ -413,6 +419,12 @@ namespace FenvaVo.Shared
 			{
 				images.Images.Clear();
 				images.Dispose();
+            }
+
+            if (orgImages == null)
+            {
+                images = null;
+                return;
             }
 
             images = new ImageList();
