@@ -480,11 +480,21 @@ namespace FenvaVo.Silverlight.Calculator
             double v = (double)obj.GetValue(ValueProperty);
             // The double is only pushed into the engine when it differs from the engine's own
             // value, so setting the same number again neither rebuilds the display nor raises
-            // ValueChanged. The cast to decimal throws for NaN, infinities and magnitudes beyond
-            // the decimal range.
+            // ValueChanged. NaN, infinities and magnitudes beyond the decimal range cannot be
+            // converted, so Value is reset to the engine's own value instead.
             if (!v.Equals(((DORVANEXCalculator)obj)._impl.GetValue()))
             {
-                ((DORVANEXCalculator)obj)._impl.SetValue((decimal)v);
+                decimal d;
+                try
+                {
+                    d = (decimal)v;
+                }
+                catch (OverflowException)
+                {
+                    ((DORVANEXCalculator)obj).UpdateDisplay();
+                    return;
+                }
+                ((DORVANEXCalculator)obj)._impl.SetValue(d);
                 ((DORVANEXCalculator)obj).UpdateDisplay();
 
                 // ValueChanged is raised only for values set from outside; changes made by key
