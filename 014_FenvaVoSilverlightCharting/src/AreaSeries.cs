@@ -127,10 +127,9 @@ namespace FenvaVo.Silverlight.Charting
         {
             for (int i = startIndex; i <= endIndex; i++)
             {
-                // With reverse, the index runs endIndex - i, which walks from endIndex -
-                // startIndex down to 0, so with startIndex above 0 the reversed run does not cover
-                // the same indices as the forward run.
-                int index = reverse ? endIndex - i : i;
+                // With reverse, the index walks from endIndex down to startIndex, so the reversed
+                // run covers the same indices as the forward run.
+                int index = reverse ? startIndex + endIndex - i : i;
                 LineSegment ls = new LineSegment();
                 ls.Point = ChartAxis.PointFromDataPoint(_dataSeries.DataPoints[index], index, _dataSeries.XAxis, _dataSeries.YAxis, mode, double.NaN);
                 pf.Segments.Add(ls);
