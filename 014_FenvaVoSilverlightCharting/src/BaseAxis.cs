@@ -1165,7 +1165,7 @@ namespace FenvaVo.Silverlight.Charting
 
             if (dTemp < 0 && dTemp1 < 0)
             {
-                if (Math.Abs(dTemp - dTemp1) > 2)
+                if (dTemp1 - dTemp > 2)
                 {
                     val = 0;
                 }
@@ -1253,7 +1253,7 @@ namespace FenvaVo.Silverlight.Charting
             if (mode == UIUpdateMode.Add)
             {
                 if (_relatedAxis != null && _relatedAxis.AxisName != null && _relatedAxis.AxisName.Length != 0 
-                    && _relatedAxis.AxisNameVisibility == Visibility.Visible)
+                    && _relatedAxis.AxisNameVisibility == Visibility.Visible && !uiElements.Contains(_axisName))
                 {
                     uiElements.Add(_axisName);
                 }
@@ -1691,7 +1691,7 @@ namespace FenvaVo.Silverlight.Charting
 
                 if (IsVertical())
                 {
-                    geometry.RadiusX = geometry.RadiusY = (screenValue - _startPos.Y);
+                    geometry.RadiusX = geometry.RadiusY = (_startPos.Y - screenValue);
                 }
                 else
                 {
