@@ -286,11 +286,11 @@ namespace FenvaVo.Silverlight.Charting
       if (newItems == null)
       {
         InitMinMaxValues();
+        // Reset only on a full recalculation, so an incremental call keeps the existing distance.
+        _minDPDistance = double.MaxValue;
         newItems = _dataSeries.DataPoints;
       }
       int idx = 0;
-      // Reset on every call, so after an incremental call it reflects only the newly passed items.
-      _minDPDistance = double.MaxValue;
 
       double prevDP = double.NaN;
       foreach (DataPoint dataPoint in newItems)
@@ -314,8 +314,8 @@ namespace FenvaVo.Silverlight.Charting
               {
                 if (!double.IsNaN(minDPValue))
                 {
-                  // Compares absolute values, so X values -3 then 5 give a difference of 2, not 8.
-                  double diff = Math.Abs(Math.Abs(minDPValue) - Math.Abs(prevDP));
+                  // Compares the signed values, so X values -3 then 5 give a difference of 8.
+                  double diff = Math.Abs(minDPValue - prevDP);
                   // Equal X values are ignored, so duplicates cannot force the distance to zero.
                   if (diff > double.Epsilon)
                   {
@@ -1460,6 +1460,7 @@ namespace FenvaVo.Silverlight.Charting
           // fixed maximum, and a NaN X value never triggers either test.
           if (_dataSeries.UseRangeForMinMax && (xAxis.IsFixedMaximumDisplayValue || xAxis.IsFixedMinimumDisplayValue))
           {
+            _maxDisplayedDataPointIndex = -1;
             bool firstFound = false;
             bool fixedMin = xAxis.IsFixedMinimumDisplayValue;
             foreach (DataPoint dp in _dataSeries.DataPoints)
