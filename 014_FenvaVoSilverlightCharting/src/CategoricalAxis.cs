@@ -43,6 +43,7 @@ namespace FenvaVo.Silverlight.Charting
             }
 
             _maxDataPointCount = 0;
+            _maxTotalLines = 1;
             int visibleSeriesCount = 0;
 
             foreach (DataSeries ds in RelatedAxisControl.ParentChart.VisibleSeries)
