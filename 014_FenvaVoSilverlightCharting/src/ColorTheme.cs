@@ -110,17 +110,22 @@ namespace FenvaVo.Silverlight.Charting
                 // The index is passed on, so the generated colors depend on the series position,
                 // not on how many entries are cached.
                 GenerateSeriesColors(ref sc, index);
-                // Insert needs index to be no greater than Count; asking for a series further than
-                // one past the cached ones throws after the colors are generated.
-                _seriesColors.Insert(index, sc);
+                // Gaps before the index are padded with null slots, which are filled on first access.
+                StoreSeriesColors(index, sc);
                 return sc;
             }
             set
             {
-                // This inserts rather than replaces, so setting an existing index shifts the later
-                // entries up by one.
-                _seriesColors.Insert(index, value);
+                // An existing index is replaced, so the later entries keep their positions.
+                StoreSeriesColors(index, value);
             }
+        }
+
+        private void StoreSeriesColors(int index, SeriesColors sc)
+        {
+            while (_seriesColors.Count < index) _seriesColors.Insert(_seriesColors.Count, null);
+            if (index < _seriesColors.Count) _seriesColors[index] = sc;
+            else _seriesColors.Insert(index, sc);
         }
 
         /// <summary>
