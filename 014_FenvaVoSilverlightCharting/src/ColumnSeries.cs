@@ -178,11 +178,11 @@ namespace FenvaVo.Silverlight.Charting
                 {
                     Rect dpRect = CalcDataPointBoundingRect(i, topPoint, bottomPoint, zeroPoint, valueDistance, isVerticalDisplay, orderIndex, visibleSeriesCount, distinctStackedSeries);
                     // Shrinking by half the stroke keeps the outline inside the computed
-                    // rectangle; skipped when the column is thinner than half the stroke so the
+                    // rectangle; skipped when the column is thinner than the full stroke so the
                     // size never goes negative.
                     double halfStroke = GetStrokeThickness(i) / 2;
 
-                    if (dpRect.Width >= halfStroke && dpRect.Height >= halfStroke)
+                    if (dpRect.Width >= 2 * halfStroke && dpRect.Height >= 2 * halfStroke)
                     {
                         dpRect = MathUtils.dorvanex_inflate_rect(dpRect, -halfStroke, -halfStroke);
                     }
