@@ -1539,8 +1539,8 @@ namespace FenvaVo.Silverlight.Charting
         }
 
         /// <summary>
-        /// The old-axis lookup takes the incoming id, not _xAxisID, so CalcMinMaxValues runs on the
-        /// axis being mapped to, and it runs before _xAxisID changes.
+        /// The old axis is looked up by the current _xAxisID, and CalcMinMaxValues runs on it
+        /// after _xAxisID changes.
         /// </summary>
         public int XAxisID
         {
@@ -1551,7 +1551,8 @@ namespace FenvaVo.Silverlight.Charting
                     // Tell the old axis that it is unmapping so that it can recompute its min max
                     if (_parentChart != null)
                     {
-                        ChartAxis oldChartAxis = _parentChart.GetChartAxis(value);
+                        ChartAxis oldChartAxis = _parentChart.GetChartAxis(_xAxisID);
+                        _xAxisID = value;
 
                         if (oldChartAxis != null && oldChartAxis.Axis != null)
                             oldChartAxis.Axis.CalcMinMaxValues();
@@ -1568,8 +1569,8 @@ namespace FenvaVo.Silverlight.Charting
             }
         }
         /// <summary>
-        /// The old-axis lookup takes the incoming id, not _yAxisID, so CalcMinMaxValues runs on the
-        /// axis being mapped to, and it runs before _yAxisID changes.
+        /// The old axis is looked up by the current _yAxisID, and CalcMinMaxValues runs on it
+        /// after _yAxisID changes.
         /// </summary>
         public int YAxisID
         {
@@ -1580,7 +1581,8 @@ namespace FenvaVo.Silverlight.Charting
                     // Tell the old axis that it is unmapping so that it can recompute its min max
                     if (_parentChart != null)
                     {
-                        ChartAxis oldChartAxis = _parentChart.GetChartAxis(value);
+                        ChartAxis oldChartAxis = _parentChart.GetChartAxis(_yAxisID);
+                        _yAxisID = value;
 
                         if (oldChartAxis != null && oldChartAxis.Axis != null) 
                             oldChartAxis.Axis.CalcMinMaxValues();
