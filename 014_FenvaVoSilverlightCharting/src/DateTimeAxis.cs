@@ -114,7 +114,10 @@ namespace FenvaVo.Silverlight.Charting
 			{
 				foreach (DataSeries ds in this.RelatedAxisControl.ParentChart.VisibleSeries)
 				{
-					this._minDataPointDistance = Math.Min(this._minDataPointDistance, ds.MinDataPointDistance);
+					if (this.RelatedAxisControl.IsSeriesDisplayedOnAxis(ds))
+					{
+						this._minDataPointDistance = Math.Min(this._minDataPointDistance, ds.MinDataPointDistance);
+					}
 				}
 			}
 		}
@@ -189,7 +192,7 @@ namespace FenvaVo.Silverlight.Charting
 					return;
 				}
 
-				if (double.MaxValue != this._minDataPointDistance)
+				if (double.MaxValue != this._minDataPointDistance && this._minDataPointDistance != 0.0)
 				{
 					// The major unit becomes the smallest gap between points, so each point can
 					// fall on its own line.
