@@ -36,10 +36,9 @@ namespace FenvaVo.Silverlight.Charting
                 if (isTypeValue)
                 {
                     double dblValue = Math.Abs(dp.GetRelatedDataPoint().YValue);
-                    // In value mode, each segment whose absolute Y value is below the running neck
-                    // height is folded into the neck. The neck starts at zero, so with
-                    // non-negative values nothing is ever below it and the neck stays empty.
-                    if (dblValue < this._neckSize.Height)
+                    // In value mode, each segment whose absolute Y value is below the configured
+                    // neck height value (in data space) is folded into the neck.
+                    if (dblValue < _dataSeries.FunnelNeckHeightValue)
                     {
                         this._neckSize.Height += dp.GetData().Height;
                         this._neckSize.Height += this._allowedGap;
