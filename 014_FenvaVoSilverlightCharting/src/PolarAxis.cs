@@ -58,9 +58,8 @@ namespace FenvaVo.Silverlight.Charting
 		/// <param name="unitsToDisplay">Current estimate of the number of units to display.</param>
 		protected override void CalcMajorMinorUnits(int unitsToDisplay)
 		{
-			// RelatedAxisControl is read here before the null check below, so that check never
-			// protects this line.
-			this._majorUnit = (this.RelatedAxisControl.IsFixedMajorUnit) ? this.RelatedAxisControl.FixedMajorUnit : 30;
+			// RelatedAxisControl may not be set yet, so it is checked here as well as below.
+			this._majorUnit = (this.RelatedAxisControl != null && this.RelatedAxisControl.IsFixedMajorUnit) ? this.RelatedAxisControl.FixedMajorUnit : 30;
 
 			if (this.RelatedAxisControl != null)
 			{
@@ -102,6 +101,11 @@ namespace FenvaVo.Silverlight.Charting
 		/// </summary>
 		protected override void ArrangeTickMarks()
 		{
+			if (this._majorUnit == 0)
+			{
+				return;
+			}
+
 			this._polarAxisImpl.ArrangeTickMarks(ref this._tickMarks, this._majorUnit);
 		}
 
@@ -144,6 +148,11 @@ namespace FenvaVo.Silverlight.Charting
 		/// <param name="rectFinal">The rect final.</param>
 		protected override void ArrangeLabels(Rect rectFinal)
 		{
+			if (this._majorUnit == 0)
+			{
+				return;
+			}
+
 			this._polarAxisImpl.ArrangeLabels(rectFinal, ref this._labels, this._majorUnit, this._maxLabelSize);
 		}
 	}
