@@ -202,6 +202,7 @@ namespace FenvaVo.Silverlight.Charting
             if (dataPointValue == 0)
             {
                 _chartDataPoints.Clear();
+                _dpSorted.Clear();
                 return;
             }
 
