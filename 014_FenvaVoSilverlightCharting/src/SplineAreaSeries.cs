@@ -51,7 +51,7 @@ namespace FenvaVo.Silverlight.Charting
 			{
 				// With reverse set, points are added from the other end so that the area outline
 				// can return along this edge.
-				n = (!reverse) ? i : endIndex - i;
+				n = (!reverse) ? i : endIndex - (i - startIndex);
 				arrPoints.Add(
 					ChartAxis.PointFromDataPoint(
 						this._dataSeries.DataPoints[n],
