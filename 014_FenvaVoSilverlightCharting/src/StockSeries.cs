@@ -154,7 +154,7 @@ namespace FenvaVo.Silverlight.Charting
                 // Draw the shape.
 
                 prevX = x;
-                p.Data = gPath;
+                if (p != null) p.Data = gPath;
             }
         }
 
