@@ -59,6 +59,7 @@ namespace FenvaVo.Silverlight.Common
             // The given figure is wrapped as it is, not copied, so changes show in the caller's
             // object.
             _figure = path;
+            _isEmpty = path == null || path.Segments.Count == 0;
         }
         #endregion
 
@@ -226,6 +227,7 @@ namespace FenvaVo.Silverlight.Common
                 });
 
                 nextPoint += 3;
+                _isEmpty = false;
             }
         }
         #endregion
