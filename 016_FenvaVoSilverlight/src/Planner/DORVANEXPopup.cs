@@ -252,7 +252,23 @@ namespace FenvaVo.Silverlight.Planner
         {
             //такое окно уже создано?
             if (_popup != null)
+            {
+                _popup.Opened -= OnPopupOpened;
+                _popup.Closed -= OnPopupClosed;
+                _popup.Opened += OnPopupOpened;
+                _popup.Closed += OnPopupClosed;
+
+                if (_canvas != null)
+                {
+                    _canvas.MouseLeftButtonDown -= OnClickOutside;
+                    _canvas.MouseLeftButtonDown += OnClickOutside;
+                }
+
+                if (_content != null)
+                    PrepareAnimation();
+
                 return true;
+            }
 
             // The style is fixed at creation. It decides whether the dimming canvas exists and
             // which brush it uses.
