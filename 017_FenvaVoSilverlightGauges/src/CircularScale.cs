@@ -650,7 +650,7 @@ namespace FenvaVo.Silverlight.Gauges
 			double dblRadius = impl.GetRadius() - OffsetFromFrame - 5.0;
 			double dblLen = GetPointerLen(pointer, dblRadius) / 2.0;
 
-			double rot = GetAngleDelta() * (pointer.Value - ValueFrom) / (ValueTo - ValueFrom);
+			double rot = MathUtils.dorvanex_deg2rad(AngleFrom + (Closed ? -1.0 : 1.0) * GetAngleDelta() * (pointer.Value - ValueFrom) / (ValueTo - ValueFrom));
 
 			pointerCenter.X = (center.X + Math.Cos(rot) * dblLen);
 			pointerCenter.Y = (center.Y - Math.Sin(rot) * dblLen);
