@@ -159,7 +159,7 @@ namespace FenvaVo.Silverlight.Gauges
 
 			for (int i = 0; i < _indicators.Count; i++)
 			{
-				StaticIndicatorImpl indicator = _indicators[i];
+				StateIndicatorImpl indicator = _indicators[i];
 				indicator.SetParent(this);
 
 				Collection<UIElement> cnv = indicator.Rebuild(new Rect(indicator.Offset, indicator.Size));
