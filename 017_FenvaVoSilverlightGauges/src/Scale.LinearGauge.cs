@@ -95,17 +95,17 @@ namespace FenvaVo.Silverlight.Gauges
             if (impl._isVertical)
             {
                 double dblHeight = rect.Height;
-                dblResult = ValueFrom + (rect.Bottom - pt.Y) * Math.Abs(ValueTo - ValueFrom) / dblHeight;
+                dblResult = ValueFrom + (rect.Bottom - pt.Y) * (ValueTo - ValueFrom) / dblHeight;
             }
             else
             {
                 double dblWidth = rect.Width;
-                dblResult = ValueFrom + (pt.X - rect.Left) * Math.Abs(ValueTo - ValueFrom) / dblWidth;
+                dblResult = ValueFrom + (pt.X - rect.Left) * (ValueTo - ValueFrom) / dblWidth;
             }
 
             // Points outside the track (when bInsideGauge is false) are pulled back to the scale's
             // end values.
-            dblResult = dblResult.dorvanex_clamp(ValueFrom, ValueTo);
+            dblResult = dblResult.dorvanex_clamp(Math.Min(ValueFrom, ValueTo), Math.Max(ValueFrom, ValueTo));
             return dblResult;
         }
 
