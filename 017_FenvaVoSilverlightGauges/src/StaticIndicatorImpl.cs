@@ -171,7 +171,7 @@ namespace FenvaVo.Silverlight.Gauges
         _FlashingTime = value;
 
         // Toggling off and on restarts the timer with the new interval. The off step also briefly
-        // resets opacity to 1.
+        // resets opacity to match the visible flag.
         if (_flashing == true)
         {
           this.IsFlashing = false;
@@ -211,8 +211,8 @@ namespace FenvaVo.Silverlight.Gauges
           }
           else
           {
-            // Stopping always leaves the indicator fully opaque, whatever phase the blink was in.
-            _tmr.Stop(); SetOpacity(1.0);
+            // Stopping leaves the indicator fully opaque if visible, or hidden otherwise, whatever phase the blink was in.
+            _tmr.Stop(); SetOpacity(_visible == true ? 1.0 : 0.0);
           }
         }
       }
@@ -233,7 +233,7 @@ namespace FenvaVo.Silverlight.Gauges
         _opacity = 255.0f;
       }
 
-      this.SetOpacity(_opacity / 255.0);
+      this.SetOpacity(_visible == true ? _opacity / 255.0 : 0.0);
     }
 
 
