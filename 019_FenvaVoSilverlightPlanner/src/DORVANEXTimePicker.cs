@@ -129,7 +129,11 @@ namespace FenvaVo.Silverlight.Planner
       for (int i = 0; i < this.Text.Length; ++i)
       {
         if ((i == (this.Text.Length - 1)) && (TextDesignator != ""))
-          return Part.Designator;
+        {
+          if (MathUtils.dorvanex_in_range(pt.X, this.GetRectFromCharacterIndex(i).Left, this.GetRectFromCharacterIndex(i, true).Left))
+            return Part.Designator;
+          break;
+        }
         double left = this.GetRectFromCharacterIndex(i).Left;
         double right = this.GetRectFromCharacterIndex(i + 1).Left;
 
