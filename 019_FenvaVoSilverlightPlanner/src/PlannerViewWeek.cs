@@ -96,7 +96,7 @@ namespace FenvaVo.Silverlight.Planner
 			// Minimum view size: two rows wide and six rows plus the header tall, so the cells
 			// keep a positive size on small controls.
 			szView.Width = Math.Max((2 * _heightRow + 2), szView.Width);
-			szView.Height = _heightHeader + Math.Max(((_heightRow + 1) * 6 + 2), szView.Height);
+			szView.Height = Math.Max(_heightHeader + ((_heightRow + 1) * 6 + 2), szView.Height);
 
 			if (options == null)
 			{
