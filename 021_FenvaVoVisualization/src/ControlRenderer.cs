@@ -31,10 +31,10 @@ namespace FenvaVo.Visualization {
             m_images.ImageSize = m_params.RectImage.Size;
             if(@params.TransparentColor != Color.Empty)
                 m_images.TransparentColor = @params.TransparentColor;
-            // The horizontal flip is applied to the loaded bitmap itself, so it must run after the
+            // The vertical flip is applied to the loaded bitmap itself, so it must run after the
             // image is assigned and before any slicing rectangles are used.
             if(flipvert)
-                m_images.Image.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                m_images.Image.RotateFlip(RotateFlipType.RotateNoneFlipY);
 
             // When no side widths are given, the sides default to the corner sizes, so edge strips
             // match the corners they join.
@@ -55,7 +55,7 @@ namespace FenvaVo.Visualization {
                   m_params.RectInterior = rectInterior_c;
                 }
             // Swaps top and bottom values on local copies of Corners, Sides and RectInterior; the
-            // copies are never written back to m_params.
+            // copies are then written back to m_params.
             if(flipvert)
                 {   int tempCorner;
 
@@ -66,6 +66,9 @@ namespace FenvaVo.Visualization {
 
                     Rectangle rectInterior_d = m_params.RectInterior;
                     rectInterior_d.Y = m_params.RectImage.Height - m_params.RectInterior.Bottom;
+                    m_params.Corners = corners;
+                    m_params.Sides = sides;
+                    m_params.RectInterior = rectInterior_d;
                 }
             // Set last, after the image, size and transparency are in place.
             m_images.UseSDKDraw = true;
