@@ -38,9 +38,9 @@ namespace FenvaVo.Visualization {
                     m_clrBase = visualManager.VisualData.ClrBarFace;
                 }
             }
-            // The mask is built from the clrBase argument, not from m_clrBase, so the fallback
-            // colour above does not reach it.
-            IntPtr bitmap = DrawManager.PrepareShadowMaskEx(nDepth, clrBase, iMinBrightness, iMaxBrightness);
+            // The mask is built from m_clrBase, so the fallback
+            // colour above reaches it.
+            IntPtr bitmap = DrawManager.PrepareShadowMaskEx(nDepth, m_clrBase, iMinBrightness, iMaxBrightness);
             if(bitmap == IntPtr.Zero)
                 { GC.KeepAlive(this); return false; }
 
