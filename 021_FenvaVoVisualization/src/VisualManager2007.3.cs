@@ -84,9 +84,8 @@ namespace FenvaVo.Visualization
 				}
 				else
 				{
-                    // Check frames: 0 to 3 unchecked (normal, hover, disabled), 4 to 7 checked
-                    // (normal, hover, pressed, disabled). A press uses frame 6 whether checked or
-                    // not.
+                    // Check frames: 0 to 3 unchecked (normal, hover, pressed, disabled), 4 to 7 checked
+                    // (normal, hover, pressed, disabled).
                     int nState = 0;
 
                     if (!vd.Checked)
@@ -94,7 +93,7 @@ namespace FenvaVo.Visualization
                         if (vd.IsDisabled)
                             nState = 3;
                         else if (vd.Pressed)
-                            nState = 6;
+                            nState = 2;
                         else if (vd.Highlighted)
                             nState = 1;
                     }
