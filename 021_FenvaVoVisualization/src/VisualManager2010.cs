@@ -223,6 +223,10 @@ namespace FenvaVo.Visualization
 								{
 									this.ContextCategoryRendererCollectionEx.Add(ctxCategoryRendersEx.ContextColor, ctxCategoryRendersEx);
 								}
+								else
+								{
+									this.ContextCategoryRendererCollectionEx[ctxCategoryRendersEx.ContextColor] = ctxCategoryRendersEx;
+								}
 							}
 
 							// Ribbon panel
@@ -1495,7 +1499,7 @@ namespace FenvaVo.Visualization
 
 			using (Pen dark = new Pen(this.ColorBsSeparator1), highlight = new Pen(this.ColorBsSeparator2))
 			{
-				this.DrawSeparator(graphics, rect, dark, highlight, true);
+				this.DrawSeparator(graphics, rect, dark, highlight, horz);
 			}
 		}
 
