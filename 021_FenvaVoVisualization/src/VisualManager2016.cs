@@ -1205,8 +1205,12 @@ namespace FenvaVo.Visualization
 
             if (vd.IsInstanceOfType(FenvaVo.Shared.ObjectName.RibbonControlName, false))
             {
-                // The cast assumes the ribbon control's parent is a Form and throws otherwise.
-                FenvaVo.Shared.GlobalUtils.GetCaptionHeight((Form)((Control)vd.UIObject).Parent);
+                // The caption height is queried only when the ribbon control's parent is a Form.
+                Form parentForm = ((Control)vd.UIObject).Parent as Form;
+                if (parentForm != null)
+                {
+                    FenvaVo.Shared.GlobalUtils.GetCaptionHeight(parentForm);
+                }
                 // The backstage ribbon bar is white. Colorful uses a light gray and DarkGray the
                 // dialog background.
                 if (FenvaVo.Shared.GlobalSettings.IsBackStageMode)
