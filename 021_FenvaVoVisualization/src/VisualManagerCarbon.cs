@@ -106,6 +106,7 @@ namespace FenvaVo.Visualization
 					// Each top-level child is one section; sections are matched by exact,
 					// case-sensitive name, and unknown names are skipped. A section that appears
 					// twice is applied twice, the later one winning.
+					bool outlookRead = false;
 					do
 					{
 						string nodeName = firstChild.Name;
@@ -511,11 +512,14 @@ namespace FenvaVo.Visualization
 
 						// They should go in 'ON INITIAL' instead of TABS section. But for
 						// the sake of the polymorpsim of css style
-						ColorOutlookCaptionTextNormal = ColorCaptionBarText;
+						if (!outlookRead)
+						{
+							ColorOutlookCaptionTextNormal = ColorCaptionBarText;
 
-						ColorOutlookPageTextNormal = ColorOutlookCaptionTextNormal;
-						ColorOutlookPageTextHighlighted = ColorOutlookPageTextNormal;
-						ColorOutlookPageTextPressed = ColorOutlookPageTextNormal;
+							ColorOutlookPageTextNormal = ColorOutlookCaptionTextNormal;
+							ColorOutlookPageTextHighlighted = ColorOutlookPageTextNormal;
+							ColorOutlookPageTextPressed = ColorOutlookPageTextNormal;
+						}
 
 						// Obsidian style dynamic update. For now, it is generated outlook bar and page button renderers.
 						CtrlOutlookBar.CleanUp();
@@ -537,6 +541,7 @@ namespace FenvaVo.Visualization
 							ColorOutlookPageTextNormal = GlobalUtils.ReadColorValue(pageButtonNode, "TextNormal", ColorOutlookPageTextNormal);
 							ColorOutlookPageTextHighlighted = GlobalUtils.ReadColorValue(pageButtonNode, "TextHighlighted", ColorOutlookPageTextHighlighted);
 							ColorOutlookPageTextPressed = GlobalUtils.ReadColorValue(pageButtonNode, "TextPressed", ColorOutlookPageTextPressed);
+							outlookRead = true;
 						}
 
 						// TABS
