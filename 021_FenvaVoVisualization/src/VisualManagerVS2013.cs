@@ -635,7 +635,7 @@ namespace FenvaVo.Visualization
         {
             Rectangle rectBounds = vd.RectArea;
 
-            vd.Graphics.FillRectangle(Brushes.Green, rectBounds);
+            vd.Graphics.FillRectangle(m_visualData.BrushBarFace, rectBounds);
         }
 
         public virtual void OnFillBackground(ControlVisualDef vd)
@@ -784,7 +784,7 @@ namespace FenvaVo.Visualization
 
                 if (bIsStatusBarItem)
                 {
-                    vd.Graphics.FillRectangle(Brushes.Red, rect);
+                    vd.Graphics.FillRectangle(BrushAccentHighlight, rect);
                     return;
                 }
 
@@ -799,10 +799,12 @@ namespace FenvaVo.Visualization
                         {
                             vd.Graphics.FillRectangle(brushHighlight, rect);
                         }
+                        return;
                     }
                     else if (brush == BrushHighlightDn)
                     {
                         vd.Graphics.FillRectangle(BrushHighlight, rect);
+                        return;
                     }
                     else if (brush == BrushHighlightChecked)
                     {
