@@ -931,8 +931,7 @@ namespace FenvaVo.ControlBars
 
       /// <summary>
       /// The getter maps null to an empty string, but the field itself can still be null. Code that
-      /// reads m_measureUnits directly, such as EndEdit and the message filter, is not covered by
-      /// this.
+      /// reads m_measureUnits directly, such as EndEdit and the message filter, checks for null.
       /// </summary>
       [DefaultValue(""),
       Category("Behavior")]
@@ -1240,7 +1239,7 @@ namespace FenvaVo.ControlBars
                      s = FocusableControl.Text.Trim();
 
                   // remove the ending of the string
-                  if (m_measureUnits != "" && s.EndsWith(m_measureUnits))
+                  if (!string.IsNullOrEmpty(m_measureUnits) && s.EndsWith(m_measureUnits))
                   {
                      s = s.Substring(0, s.Length - m_measureUnits.Length).Trim();
                   }
