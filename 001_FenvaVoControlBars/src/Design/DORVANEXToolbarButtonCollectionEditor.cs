@@ -156,7 +156,7 @@ namespace FenvaVo.ControlBars.Design
 				}
 
 				System.Windows.Forms.Form pForm = DORVANEXCommandbarManagerDesigner.GetDesignerHost().RootComponent as System.Windows.Forms.Form;
-				for (int i = 0; i < pForm.Controls.Count; i++)
+				for (int i = 0; pForm != null && i < pForm.Controls.Count; i++)
 				{
 					if (GlobalUtils.IsInstanceOfType(pForm.Controls[i],
 						ObjectName.RibbonControlName,false))
