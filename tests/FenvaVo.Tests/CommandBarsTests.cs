@@ -1144,6 +1144,109 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A toolbar made to take its row alone moves to a new row after its own, and leaves no
+		// empty row behind.
+		[Fact]
+		public void ExclusiveRowMovesTheBarToTheNextRow()
+		{
+			using (Bars bars = new Bars())
+			{
+				Toolbar a = bars.AddToolbar("A", DockEdge.Top, Button("One", 1001));
+				Toolbar b = bars.AddToolbar("B", DockEdge.Top, Button("Two", 1002));
+				bars.Manager.DockCommandBar(b, DockEdge.Top, 0);
+				Pump();
+				DockBar top = bars.Manager.GetDockBar(DockEdge.Top);
+				Assert.Same(a.CurrentDockRow, b.CurrentDockRow);
+
+				a.ExclusiveRow = true;
+				Pump();
+				Assert.Equal(2, top.DORVANEXDockRows.Count);
+				Assert.Equal(0, b.CurrentDockRowIndex);
+				Assert.Equal(1, a.CurrentDockRowIndex);
+
+				b.ExclusiveRow = true;
+				Pump();
+				Assert.Equal(2, top.DORVANEXDockRows.Count);
+				Assert.All(top.DORVANEXDockRows.Cast<DockBarRow>(), r => Assert.Equal(1, r.CommandBarCount));
+			}
+		}
+
+		// A spin button with no measure units takes a typed value.
+		[Fact]
+		public void SpinButtonWithNoMeasureUnitsTakesATypedValue()
+		{
+			using (Bars bars = new Bars())
+			{
+				ToolbarSpinButton size = new ToolbarSpinButton { ID = 1011, MeasureUnits = null };
+				bars.AddToolbar("Size", DockEdge.Top, size);
+				size.Maximum = 100;
+				size.Value = 5;
+				size.BeginEdit(false);
+				Pump();
+				size.FocusableControl.Text = "12";
+				Key(size.FocusableControl, Keys.Enter);
+				Assert.Equal(12, size.Value);
+			}
+		}
+
+		// An edit box in image-only mode hides its text.
+		[Fact]
+		public void ImageOnlyEditBoxHidesItsText()
+		{
+			using (Bars bars = new Bars())
+			{
+				ToolbarEditBoxButton find = new ToolbarEditBoxButton { Text = "Find", ID = 1021, VisualState = CommandButtonVisualState.ImageOnly };
+				ToolbarEditBoxButton replace = new ToolbarEditBoxButton { Text = "Replace", ID = 1022, VisualState = CommandButtonVisualState.Full };
+				bars.AddToolbar("Find", DockEdge.Top, find, replace);
+				Assert.False(find.ShowText);
+				Assert.True(replace.ShowText);
+			}
+		}
+
+		// A new hi-color image gives new menu images too, not those of the old picture.
+		[Fact]
+		public void NewHiColorImageRenewsTheMenuImages()
+		{
+			using (ToolbarButton button = Button("Paste", 1031))
+			using (Bitmap white = new Bitmap(16, 16), black = new Bitmap(16, 16))
+			{
+				using (Graphics graphics = Graphics.FromImage(white))
+					graphics.Clear(Color.White);
+				using (Graphics graphics = Graphics.FromImage(black))
+					graphics.Clear(Color.Black);
+				CommandEntry entry = new CommandEntry(button);
+				entry.HiColorImage = white;
+				Color before = entry.DisabledMenuImage.GetPixel(8, 8);
+				entry.HiColorImage = black;
+				Assert.NotEqual(before, entry.DisabledMenuImage.GetPixel(8, 8));
+			}
+		}
+
+		// A menu bar takes its caption from a new locale, and no longer once it is disposed.
+		[Fact]
+		public void DisposedMenuBarNoLongerFollowsTheLocale()
+		{
+			TestLicense.Grant();
+			string before = GlobalNotifier.LocaleXML;
+			MenuBar menu = new MenuBar { ID = 1041, Text = "Menu" };
+			try
+			{
+				GlobalNotifier.LocaleXML = "<root><MenuBar ID=\"1041\"><Text>Datei</Text></MenuBar></root>";
+				GlobalNotifier.GetInstance().FireLocaleChanged();
+				Assert.Equal("Datei", menu.Text);
+
+				menu.Dispose();
+				GlobalNotifier.LocaleXML = "<root><MenuBar ID=\"1041\"><Text>Fichier</Text></MenuBar></root>";
+				GlobalNotifier.GetInstance().FireLocaleChanged();
+				Assert.Equal("Datei", menu.Text);
+			}
+			finally
+			{
+				GlobalNotifier.LocaleXML = before;
+				menu.Dispose();
+			}
+		}
+
 		// A designer host that only holds components, as the buttons editor uses it (Mono's
 		// DesignSurface cannot host a component root).
 		sealed class Host : System.ComponentModel.Container, System.ComponentModel.Design.IDesignerHost

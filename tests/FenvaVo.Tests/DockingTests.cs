@@ -613,6 +613,40 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A tab group added to the MDI area becomes the active one.
+		[Fact]
+		public void AddedMdiTabGroupBecomesActive()
+		{
+			TestLicense.Grant();
+			Form form = new Form();
+			MdiTabsOptions options = new MdiTabsOptions();
+			try
+			{
+				form.IsMdiContainer = true;
+				form.ClientSize = new Size(800, 600);
+				options.ParentForm = form;
+				form.Show();
+				Pump();
+				MDIClientArea area = null;
+				foreach (Control control in form.Controls)
+					if (control is MDIClientArea)
+						area = (MDIClientArea)control;
+				Assert.NotNull(area);
+				MDIContainer first = area.ActiveContainer;
+				Assert.NotNull(first);
+
+				MDIContainer added = area.AddMDIContainer();
+				Assert.Same(added, area.ActiveContainer);
+				Assert.False(first.Active);
+			}
+			finally
+			{
+				options.Dispose();
+				form.Dispose();
+				Pump();
+			}
+		}
+
 		[Fact]
 		public void SavedLayoutIsRestored()
 		{
