@@ -99,8 +99,8 @@ namespace FenvaVo.Controls.BackstageView
                 {
 
                     // LParam holds client coordinates, x in the low word and y in the high word.
-                    short num = Win32.LOWORD(m.LParam.ToInt32());
-                    short num2 = Win32.HIWORD(m.LParam.ToInt32());
+                    short num = Win32.LOWORD(unchecked((int)m.LParam.ToInt64()));
+                    short num2 = Win32.HIWORD(unchecked((int)m.LParam.ToInt64()));
                     Rectangle rect1 = (this.Control as BackstageMenuButton).CalcDesignModeArrowRect();
                     Point point = new Point(num, num2);
                     if (rect1.Contains(point))
