@@ -229,8 +229,8 @@ namespace FenvaVo.Controls.BackstageView
                 if (m.Msg == Win32.WM_LBUTTONDOWN || m.Msg == WM_LBUTTONUP)
                 {
                     // The low and high words of lParam are signed client coordinates.
-                    short lowWord = (short)m.LParam.ToInt32();
-                    short highWord = (short)(m.LParam.ToInt32() >> 16);
+                    short lowWord = (short)unchecked((int)m.LParam.ToInt64());
+                    short highWord = (short)(unchecked((int)m.LParam.ToInt64()) >> 16);
 
                     Point p = new Point(lowWord, highWord);
 
