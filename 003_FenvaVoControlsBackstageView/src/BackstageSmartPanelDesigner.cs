@@ -245,8 +245,8 @@ namespace FenvaVo.Controls.BackstageView
 			{
 				// Only the low word of LParam is the x coordinate; xPos and yPos are read but
 				// never used for the decision.
-				int xPos = m.LParam.ToInt32();
-				int yPos = ((m.LParam.ToInt32()>>16) & 0xffff);
+				int xPos = unchecked((int)m.LParam.ToInt64());
+				int yPos = ((unchecked((int)m.LParam.ToInt64())>>16) & 0xffff);
 
 				// Assumes the control is always a BackstageSmartPanel with a created scroll bar;
 				// any other control would fail here.
