@@ -221,8 +221,8 @@ namespace FenvaVo.Controls.BackstageView
 			{
 				// The coordinates are cast to short so negative positions from LParam keep their
 				// sign.
-				short xPos = (short)m.LParam.ToInt32();
-				short yPos = (short)((m.LParam.ToInt32()>>16));
+				short xPos = (short)unchecked((int)m.LParam.ToInt64());
+				short yPos = (short)((unchecked((int)m.LParam.ToInt64())>>16));
 
 				Point pt = new Point((int)xPos, (int)yPos);
 
