@@ -556,9 +556,9 @@ namespace FenvaVo.Controls.BackstageView
                 // LParam packs client X in the low 16 bits and Y in the high 16 bits; the short
                 // cast keeps negative values, e.g. 0xFFFF becomes -1.
                 short x = 
-                    ( short )( m.LParam.ToInt32() & 0x0000FFFF );
+                    ( short )( unchecked((int)m.LParam.ToInt64()) & 0x0000FFFF );
                 short y = 
-                    ( short )( ( m.LParam.ToInt32() >> 16 ) & 0x0000FFFF );
+                    ( short )( ( unchecked((int)m.LParam.ToInt64()) >> 16 ) & 0x0000FFFF );
                 Point pt = new Point( x, y );
 
                 BackstageTabItem item = (control as CommandPanel).ObjectFromPoint( pt ) as BackstageTabItem;
@@ -580,9 +580,9 @@ namespace FenvaVo.Controls.BackstageView
                 (m.Msg == (int)WindowsMessages.WM_RBUTTONUP))
             {
                 short x =
-                    (short)(m.LParam.ToInt32() & 0x0000FFFF);
+                    (short)(unchecked((int)m.LParam.ToInt64()) & 0x0000FFFF);
                 short y =
-                    (short)((m.LParam.ToInt32() >> 16) & 0x0000FFFF);
+                    (short)((unchecked((int)m.LParam.ToInt64()) >> 16) & 0x0000FFFF);
                 Point pt = new Point(x, y);
 
                 BackstageTabItem item = (control as CommandPanel).ObjectFromPoint(pt) as BackstageTabItem;
@@ -618,9 +618,9 @@ namespace FenvaVo.Controls.BackstageView
             if (m.Msg == (int)WindowsMessages.WM_LBUTTONDBLCLK)
             {
                 short x =
-                    (short)(m.LParam.ToInt32() & 0x0000FFFF);
+                    (short)(unchecked((int)m.LParam.ToInt64()) & 0x0000FFFF);
                 short y =
-                    (short)((m.LParam.ToInt32() >> 16) & 0x0000FFFF);
+                    (short)((unchecked((int)m.LParam.ToInt64()) >> 16) & 0x0000FFFF);
                 Point pt = new Point(x, y);
 
                 BackstageTabItem item = (control as CommandPanel).ObjectFromPoint(pt) as BackstageTabItem;
