@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Reflection;
+using System.Linq;
 using System.Windows.Forms;
 using FenvaVo.ControlBars;
 using FenvaVo.ControlBars.Ribbon;
@@ -482,6 +483,69 @@ namespace FenvaVo.Tests
 				buttons[3].PinOn = false;
 				Assert.Equal(new object[] { buttons[2], buttons[0], buttons[1], buttons[3] }, ToArray(panel.ItemCollection));
 				Assert.False(buttons[3].RecentDocument.Enabled);
+			}
+		}
+
+		// The separator band counts in the scroll range: rows that overflow the panel by less
+		// than the band still get a scroll bar reaching the last row.
+		[Fact]
+		public void Pin_panel_scroll_range_counts_the_separator_band()
+		{
+			using (Form form = new Form { ClientSize = new Size(500, 600) })
+			{
+				BackstagePinPanel panel = new BackstagePinPanel { Bounds = new Rectangle(0, 0, 400, 100) };
+				form.Controls.Add(panel);
+				form.Show();
+				BackstagePinButton pinned = new BackstagePinButton(new BackstageRecentDocumentDef("Pinned", null, null, false));
+				BackstagePinButton other = new BackstagePinButton(new BackstageRecentDocumentDef("Other", null, null, false));
+				panel.AddPinButton(other);
+				panel.AddPinButton(pinned);
+				pinned.PinOn = true;
+
+				Assert.True(panel.ScrollBar.Enabled);
+				Assert.Equal(2 * 46 + 10, panel.ScrollBar.Maximum);
+			}
+		}
+
+		// A tab panel hidden while its panes are added lays them out when it is shown.
+		[Fact]
+		public void Tab_panel_lays_out_its_panes_when_shown()
+		{
+			using (Form form = new Form { ClientSize = new Size(700, 500) })
+			{
+				BackstageTabPanel page = new BackstageTabPanel { Bounds = new Rectangle(0, 0, 610, 400), Visible = false };
+				form.Controls.Add(page);
+				form.Show();
+				Panel leftTop = new Panel();
+				page.AddLeftTopPane(leftTop);
+				page.Visible = true;
+				Pump();
+
+				Assert.Equal(new Rectangle(0, 0, 610, 400), leftTop.Bounds);
+			}
+		}
+
+		// A menu button added by the designer to a mini panel in list mode stands on the panel.
+		[Fact]
+		public void Mini_panel_designer_puts_a_menu_button_on_a_list_panel()
+		{
+			try
+			{
+				using (DesignSurface surface = new DesignSurface(typeof(UserControl)))
+				{
+					IDesignerHost host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
+					BackstageMiniPanel mini = (BackstageMiniPanel)host.CreateComponent(typeof(BackstageMiniPanel));
+					mini.Mode = PanelMode.List;
+					BackstageMiniPanelDesigner designer = Assert.IsType<BackstageMiniPanelDesigner>(host.GetDesigner(mini));
+					designer.AddMenuButtonVerb(null, EventArgs.Empty);
+
+					BackstageMenuButton button = Assert.Single(mini.Controls.OfType<BackstageMenuButton>());
+					Assert.Equal(ButtonMode.LongButton, button.Mode);
+				}
+			}
+			finally
+			{
+				FenvaVo.Shared.GlobalSettings.DesignMode = false;
 			}
 		}
 

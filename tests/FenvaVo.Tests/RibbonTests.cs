@@ -29,7 +29,7 @@ namespace FenvaVo.Tests
 			public readonly List<int> Executed = new List<int>();
 			public CategoryItem Clipboard, Font, Paragraph;
 
-			public RibbonForm()
+			public RibbonForm(params int[] moreQat)
 			{
 				// The bars' tooltips are licensed: the grant comes before any bar is made.
 				TestLicense.Grant();
@@ -60,6 +60,8 @@ namespace FenvaVo.Tests
 				Format.CategoryItems.Add(Item("Picture", 300, Button("Crop", 301, true)));
 				Tools.Visible = false;
 				Ribbon.QATInitialStateCollection.Add(new ToolbarButtonState(102, true));
+				foreach (int id in moreQat)
+					Ribbon.QATInitialStateCollection.Add(new ToolbarButtonState(id, true));
 				Form.Controls.Add(Ribbon);
 				Manager.ExecuteCommand += (s, e) => Executed.Add(e.CommandID);
 				Form.Show();
@@ -734,6 +736,35 @@ namespace FenvaVo.Tests
 				bar = Toolbar.m_currentMiniToolbar;
 				Assert.True(f.Form.ClientRectangle.Contains(bar.Parent.Bounds));
 				Assert.False(bar.Parent.RectangleToScreen(bar.Parent.ClientRectangle).IntersectsWith(context.Parent.Bounds));
+			}
+		}
+
+		// A key typed while Alt is still held, before the key tips show, does not keep them from
+		// showing when Alt is released.
+		[Fact]
+		public void KeyTipsShowAfterAKeyTypedWhileAltIsHeld()
+		{
+			using (RibbonForm f = new RibbonForm())
+			{
+				KeyTipManager keys = f.Ribbon.KeyTipManager;
+				f.Form.Activate();
+				Pump();
+				Key(keys, f.Form, 0x0104, Keys.Menu);
+				Key(keys, f.Form, 0x0104, Keys.Q);
+				Key(keys, f.Form, 0x0105, Keys.Menu);
+				Assert.True(keys.KeyTipMode);
+				Assert.Contains(Application.OpenForms.OfType<KeyTipPanel>(), p => p.Visible && p.KeyTipText == "H");
+			}
+		}
+
+		// A group of a category named in the toolbar's initial state stands on the toolbar.
+		[Fact]
+		public void QuickAccessToolbarInitialStateShowsACategoryGroup()
+		{
+			using (RibbonForm f = new RibbonForm(110))
+			{
+				Assert.Equal(2, f.Ribbon.QAT.ItemCollection.Count);
+				Assert.Equal("Font", ((ToolbarButton)f.Ribbon.QAT.ItemCollection[1]).Text);
 			}
 		}
 
