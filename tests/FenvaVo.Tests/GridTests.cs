@@ -507,7 +507,9 @@ namespace FenvaVo.Tests
 			Assert.True(reportGrid.GridControlData.IsGroupMode);
 			Assert.Equal(12, reportGrid.ColumnCollection.Count);
 			AllControls(editor).OfType<Button>().Single(b => b.Text == "Apply Style To Grid").PerformClick();
-			Assert.Same(styleGrid.GridVisualStyle, grid.GridVisualStyle);
+			// The grid gets a copy of the editor's style, not the style the editor goes on editing.
+			Assert.NotSame(styleGrid.GridVisualStyle, grid.GridVisualStyle);
+			Assert.Equal(styleGrid.GridVisualStyle.StyleName, grid.GridVisualStyle.StyleName);
 			editor.Dispose();
 			grid.SetVisualStyle(VisualStyle.Office2003);
 			Assert.Equal("Office2003", grid.GridVisualStyle.StyleName);
@@ -735,6 +737,111 @@ namespace FenvaVo.Tests
 			EditCell(grid, 0, 0, "Green tea");
 			Assert.Equal("Tea", table.Rows[0]["Product"]);
 			Assert.Equal(2, table.Rows.Count);
+		}
+
+		[Fact]
+		public void CellsHoldingDataOfAnotherTypeDrawAndGiveTheirTip()
+		{
+			Grid grid = NewGrid(400);
+			AddColumn(grid, "Combo", GridDataType.ComboBox).Width = 90;
+			AddColumn(grid, "Mask", GridDataType.MaskEdit).Width = 90;
+			AddColumn(grid, "Link", GridDataType.Hyperlink).Width = 90;
+			AddRow(grid, "Red", "12-34", 42);
+			grid.AdjustLayout();
+			grid.Draw();
+			Assert.Equal("", CellAt(grid, 2, 0).GetTipText());
+			GridColumn unnamed = new GridColumn();
+			unnamed.ShowText = false;
+			Assert.False(unnamed.ShowTooltips);
+		}
+
+		[Fact]
+		public void ImagesGivenAsItemDataStayTheCallersAfterTheValueChanges()
+		{
+			GridDataItem item = new GridDataItem();
+			Bitmap first = new Bitmap(8, 8), second = new Bitmap(8, 8);
+			item.ItemData = first;
+			item.ItemData = second;
+			Assert.Equal(8, first.Width);
+			item.ItemData = null;
+			Assert.Equal(8, second.Width);
+		}
+
+		[Fact]
+		public void TheStylesEditorEditsACopyUntilItsStyleIsApplied()
+		{
+			Grid grid = People();
+			GridStylesEditorForm editor = new GridStylesEditorForm(grid, null);
+			editor.Show();
+			GridControl styleGrid = (GridControl)Field(editor, "gridControl1");
+			styleGrid.GridVisualStyle.GridLineColor = Color.Red;
+			Assert.NotEqual(Color.Red, grid.GridVisualStyle.GridLineColor);
+			AllControls(editor).OfType<Button>().Single(b => b.Text == "Apply Style To Grid").PerformClick();
+			Assert.Equal(Color.Red, grid.GridVisualStyle.GridLineColor);
+			styleGrid.GridVisualStyle.GridLineColor = Color.Blue;
+			Assert.Equal(Color.Red, grid.GridVisualStyle.GridLineColor);
+			editor.Dispose();
+		}
+
+		[Fact]
+		public void StylesKeepTheirColorsWhenClonedAndTheirBordersWhenSavedOrReallocated()
+		{
+			GridVisualStyleDef def = new GridVisualStyleDef();
+			def.SortedColumnBackColor = Color.Red;
+			def.HyperlinkColor = Color.Green;
+			def.GroupBoxTextColor = Color.Blue;
+			def.GroupBoxBackColor = Color.Yellow;
+			GridVisualStyleDef copy = (GridVisualStyleDef)def.Clone();
+			Assert.Equal(new[] { Color.Red, Color.Green, Color.Blue, Color.Yellow },
+				new[] { copy.SortedColumnBackColor, copy.HyperlinkColor, copy.GroupBoxTextColor, copy.GroupBoxBackColor });
+			Assert.Same(def.FilterButtonStyle, copy.FilterButtonStyle);
+
+			GridCellBorderStyle none = new GridCellBorderStyle();
+			none.Style = CellBorderStyle.None;
+			using (System.IO.MemoryStream saved = new System.IO.MemoryStream())
+			{
+				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+				formatter.Serialize(saved, none);
+				saved.Position = 0;
+				Assert.Equal(CellBorderStyle.None, ((GridCellBorderStyle)formatter.Deserialize(saved)).Style);
+			}
+
+			GridCellVisualStyle cellStyle = new GridCellVisualStyle();
+			cellStyle.ClearBorderCellStyle();
+			cellStyle.Allocate();
+			Assert.Equal(6, cellStyle.CellBorderStyles.Length);
+		}
+
+		[Fact]
+		public void GroupedDataCountsTheNewRowRemovesTheRightRowAndSortsNoRows()
+		{
+			Grid grid = People();
+			grid.AllowUserToAddRows = true;
+			grid.AddGroupByColumn(grid.ColumnCollection[1], true);
+			GridData data = grid.GridControlData;
+			// 3 cities, 5 rows and the new row
+			Assert.Equal(9, data.VisibleRowCount);
+
+			data.Collapse((GroupNode)data.RootNodes[0], true, false);
+			GridDataRow david = data.RowCollection.Cast<GridDataRow>().First(r => "David".Equals(r.ItemCollection[0].ItemData));
+			data.RowCollection.Remove(david);
+			data.Collapse((GroupNode)data.RootNodes[0], false, false);
+			// Tromso goes with its only row.
+			List<object> shown = Column(grid, 0);
+			Assert.Equal(new object[] { "[Bergen]", "[Oslo]" }, shown.OfType<string>().Where(v => v.StartsWith("[")));
+			Assert.Equal(new[] { "Anna", "Ben", "Clara", "Eva" }, shown.OfType<string>().Where(v => !v.StartsWith("[")).OrderBy(v => v));
+
+			Grid empty = NewGrid(300, "N");
+			empty.GridControlData.SortData(0, true, -1, -1, -1);
+		}
+
+		[Fact]
+		public void AFillGridWithNoRoomLetsAColumnBeHidden()
+		{
+			Grid grid = NewGrid(0, "A", "B");
+			grid.AutoSizeColumnMode = GridAutoSizeColumnMode.Fill;
+			grid.ColumnCollection[1].Visible = false;
+			Assert.False(grid.ColumnCollection[1].Visible);
 		}
 	}
 }
