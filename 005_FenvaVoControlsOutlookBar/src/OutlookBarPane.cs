@@ -1290,6 +1290,14 @@ namespace FenvaVo.Controls.OutlookBar
 
 		#endregion Drag and Drop with insert mark
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                GlobalNotifier.GetInstance().LocaleChanged -= new FenvaVo.Shared.LocaleChangedEventHandler(this.OnLocaleChanged);
+            }
+            base.Dispose(disposing);
+        }
         /// <summary>
         /// Handles the locale change.
         /// </summary>
