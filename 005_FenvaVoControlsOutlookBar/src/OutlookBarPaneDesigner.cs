@@ -60,6 +60,18 @@ namespace FenvaVo.Controls.OutlookBar
             CreateOutlookBarPaneContextMenu();
             CreateOutlookBarItemContextMenu();
         }
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (m_SelectionService != null)
+                    m_SelectionService.SelectionChanged -= OnSelectionChanged;
+                IComponentChangeService changeService = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+                if (changeService != null)
+                    changeService.ComponentRemoving -= OnComonentRemoving;
+            }
+            base.Dispose(disposing);
+        }
         protected override void WndProc(ref Message m)
         {
             // Any exception thrown while handling a message is swallowed, and that message is then
@@ -272,7 +284,7 @@ namespace FenvaVo.Controls.OutlookBar
                     return SelectionRules.None;
                 }
                 else
-                    return SelectionRules.Moveable |
+                    return SelectionRules.Visible | SelectionRules.Moveable |
                            SelectionRules.TopSizeable | SelectionRules.BottomSizeable |
                            SelectionRules.LeftSizeable | SelectionRules.RightSizeable;
             }
