@@ -33,6 +33,16 @@ namespace FenvaVo.Controls.OutlookBar
 			// the two stay equal.
 			oBItem.ComponentName = oBItem.Site.Name;
 		}
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				IComponentChangeService changeService = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+				if (changeService != null)
+					changeService.ComponentRename -= new ComponentRenameEventHandler( OnComponentRenamed );
+			}
+			base.Dispose(disposing);
+		}
 		#region Private
 		protected void OnComponentRenamed( Object sender, ComponentRenameEventArgs e )
 		{
