@@ -92,6 +92,23 @@ namespace FenvaVo.Controls.Design
 			CreatePropertyItemContextMenu();
       }
 
+      protected override void Dispose(bool disposing)
+      {
+         if (disposing)
+         {
+            if (m_SelectionService != null)
+               m_SelectionService.SelectionChanging -= new EventHandler(this.OnSelectionChanged);
+            IComponentChangeService iccs = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+            if (iccs != null)
+            {
+               iccs.ComponentRemoving -= new ComponentEventHandler(this.OnComonentRemoving);
+               iccs.ComponentAdded -= new ComponentEventHandler(this.OnComonentAdded);
+               iccs.ComponentRemoved -= new ComponentEventHandler(this.OnComonentRemoved);
+            }
+         }
+         base.Dispose(disposing);
+      }
+
       public override void DoDefaultAction()
       {
       }
