@@ -55,6 +55,17 @@ namespace FenvaVo.Controls.Design
 			prop.ComponentName = prop.Site.Name;
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				IComponentChangeService iCompSvr = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+				if (iCompSvr != null)
+					iCompSvr.ComponentRename -= new ComponentRenameEventHandler(OnComponentRenamed);
+			}
+			base.Dispose(disposing);
+		}
+
 		public virtual void EditOptionsCollection()
 		{
 			PropertyListItem prop = Component as PropertyListItem;
