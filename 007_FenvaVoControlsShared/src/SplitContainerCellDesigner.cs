@@ -31,6 +31,16 @@ internal class SplitContainerCellDesigner : ComponentDesigner
         (GetService(typeof(IComponentChangeService)) as IComponentChangeService).ComponentRemoved += new ComponentEventHandler(OnComponentRemoved);
         System.GC.KeepAlive(this);
     }
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing)
+        {
+            IComponentChangeService changeService = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+            if (changeService != null)
+                changeService.ComponentRemoved -= new ComponentEventHandler(OnComponentRemoved);
+        }
+        base.Dispose(disposing);
+    }
     private DesignerVerbCollection m_Verbs = null;
     /// <summary>
     /// Gets the design-time action lists for the associated component.
