@@ -284,7 +284,8 @@ namespace FenvaVo.Controls.OutlookBar
 		{
 			get
 			{
-				return SelectionRules.Moveable 
+				return SelectionRules.Visible
+							| SelectionRules.Moveable 
 							| SelectionRules.TopSizeable
 							| SelectionRules.BottomSizeable
 							| SelectionRules.LeftSizeable
