@@ -342,7 +342,8 @@ namespace FenvaVo.Controls.OutlookBar
 			get 
 			{ 
 				// In the designer the caption can be moved and resized from all four sides.
-				return 	SelectionRules.Moveable 
+				return 	SelectionRules.Visible
+					|	SelectionRules.Moveable 
 					|	SelectionRules.TopSizeable 
 					|	SelectionRules.BottomSizeable  
 					|	SelectionRules.LeftSizeable
