@@ -263,6 +263,73 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A saved bar, read back and shown on its own, has its page buttons and shows its panes.
+		[Fact]
+		public void RestoredBarShownOnItsOwnHasItsPageButtons()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			MemoryStream saved = new MemoryStream();
+			using (form)
+			{
+				bar.OutlookPanes[1].Hidden = true;
+				new BinaryFormatter().Serialize(saved, bar);
+			}
+
+			saved.Position = 0;
+			OutlookBarControl restored = (OutlookBarControl)new BinaryFormatter().Deserialize(saved);
+			using (form = new Form { ClientSize = new Size(200, 500) })
+			{
+				restored.Dock = DockStyle.Fill;
+				form.Controls.Add(restored);
+				form.Show();
+				restored.ActivePage = 0;
+				Application.DoEvents();
+				Assert.Equal(4, restored.VisiblePageButtons);
+				Assert.All(restored.OutlookPanes.Cast<OutlookBarPane>(), p => Assert.Same(restored, p.ParentButton.Parent));
+				Assert.True(restored.OutlookPanes[0].Height > 100);
+			}
+		}
+
+		// A bar too short for all its page buttons hides as many as needed to fit them below the
+		// caption and above the toolbar.
+		[Fact]
+		public void ShortBarHidesPageButtonsUntilTheyFit()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				bar.Dock = DockStyle.None;
+				bar.Size = new Size(200, 100);
+				// All four buttons asked back, then one layout pass.
+				bar.VisiblePageButtons = 4;
+				bar.RecalcLayout();
+				// The active page sits below the caption; the first button follows it.
+				OutlookBarPane mail = bar.OutlookPanes[0];
+				Assert.True(mail.ParentButton.Top >= mail.Top, mail.ParentButton.Bounds + " " + mail.Bounds);
+				OutlookBarPane last = bar.OutlookPanes[bar.VisiblePageButtons - 1];
+				Assert.True(last.ParentButton.Bottom <= ToolBar(bar).Top);
+			}
+		}
+
+		// The toolbar's screen rectangle is where it shows on screen; a toolbar button without a pane
+		// paints without its image.
+		[Fact]
+		public void ToolBarReportsItsScreenRectAndPaintsAButtonWithoutAPane()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				OutlookToolBar toolbar = ToolBar(bar);
+				OutlookToolbarButton plain = new OutlookToolbarButton { ID = 9, Text = "Notes" };
+				toolbar.ItemCollection.Add(plain);
+				using (Bitmap bitmap = new Bitmap(40, 40))
+				using (Graphics g = Graphics.FromImage(bitmap))
+					plain.OnDraw(g, new Rectangle(0, 0, 30, 30));
+
+				Assert.Equal(bar.RectangleToScreen(toolbar.Bounds), toolbar.GetScreenRect());
+			}
+		}
+
 		// The designer's serialization manager, reduced to what the serializers ask of it: the
 		// serializer of the control's base type, which records the statements it is given.
 		sealed class Manager : IDesignerSerializationManager
