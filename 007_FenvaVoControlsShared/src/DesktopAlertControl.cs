@@ -469,7 +469,10 @@ namespace FenvaVo.Controls.Shared
 			}
 			if (m_popupMenu != null)
 			{
-				// The popup menu handlers are attached on each Init call.
+				// Any earlier subscription is removed first, so each Init call leaves the popup
+				// menu handlers attached once.
+				m_popupMenu.Closed -= new ToolStripDropDownClosedEventHandler(this.OnPopupMenuClosed);
+				m_popupMenu.Opened -= new EventHandler(this.OnPopupMenuOpened);
 				m_popupMenu.Closed += new ToolStripDropDownClosedEventHandler(this.OnPopupMenuClosed);
 				m_popupMenu.Opened += new EventHandler(this.OnPopupMenuOpened);
 			}
