@@ -279,6 +279,65 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// Shown twice, the alert keeps the control it embeds and reports each visibility change once.
+		[Fact]
+		public void DesktopAlertShownTwiceKeepsItsEmbeddedControlAndReportsEachChangeOnce()
+		{
+			TestLicense.Grant();
+			using (DesktopAlert alert = new DesktopAlert())
+			using (alert.DesktopAlertWindow) // the component leaves its window open: closed here
+			{
+				Label details = new Label { Text = "Details" };
+				alert.EmbeddedControl = details;
+				int changes = 0;
+				alert.DesktopAlertVisibilityChanged += (s, e) => changes++;
+				alert.ShowPopupAlert();
+				alert.HidePopupAlert();
+				alert.ShowPopupAlert();
+				Assert.False(details.IsDisposed);
+				Assert.Same(details, alert.DesktopAlertWindow.EmbeddedControl);
+				changes = 0;
+				alert.HidePopupAlert();
+				Assert.Equal(1, changes);
+			}
+		}
+
+		// The alert hands its window the caption button setting made before the menu and the look
+		// it was given.
+		[Fact]
+		public void DesktopAlertHandsItsCaptionButtonSettingAndLookToItsWindow()
+		{
+			TestLicense.Grant();
+			using (DesktopAlert alert = new DesktopAlert())
+			using (alert.DesktopAlertWindow) // the component leaves its window open: closed here
+			using (ContextMenuStrip menu = new ContextMenuStrip())
+			{
+				alert.HasCaptionButton = false;
+				alert.PopupAlertMenu = menu;
+				Assert.False(alert.HasCaptionButton);
+				VisualManager look = VisualManager.CreateTemporary(VisualStyle.Carbon);
+				alert.CurrentVisualManager = look;
+				alert.ShowPopupAlert();
+				Assert.False(alert.DesktopAlertWindow.HasCaptionButton);
+				Assert.Same(look, alert.DesktopAlertWindow.CurrentVisualManager);
+			}
+		}
+
+		// An alert window used on its own, with no animation speed set, slides in and stays shown.
+		[Fact]
+		public void DesktopAlertWindowOnItsOwnSlidesInAndStaysShown()
+		{
+			TestLicense.Grant();
+			using (DesktopAlertControl window = new DesktopAlertControl { AnimationType = ANIMATION_TYPE.SLIDE, Caption = "Build", Message = "Done" })
+			{
+				window.CurrentVisualManager = VisualManager.GetInstance();
+				window.Init();
+				Pump(() => false, 500);
+				Assert.True(window.Visible);
+				Assert.True(window.Height > 0);
+			}
+		}
+
 		// Job 3: PanelEx paints through the visual manager (without the Paint event) or plainly.
 		[Fact]
 		public void PanelExPaintsWithTheVisualManagerOrPlainly()
@@ -337,6 +396,21 @@ namespace FenvaVo.Tests
 					copy.LoadState(new SoapFormatter(), stream);
 					Assert.Equal(2, copy.RootCell.CellCollection.Count);
 					Assert.Equal(new Rectangle(95, 0, 205, 200), copy.RootCell.CellCollection[1].Bounds);
+				}
+
+				// A file named by its full path loads too.
+				string file = Path.Combine(Path.GetTempPath(), "FenvaVo.SplitState." + Guid.NewGuid().ToString("N") + ".xml");
+				try
+				{
+					split.SaveState(file);
+					SplitContainerEx loaded = new SplitContainerEx { Bounds = new Rectangle(0, 0, 300, 200) };
+					form.Controls.Add(loaded);
+					loaded.LoadState(file);
+					Assert.Equal(2, loaded.RootCell.CellCollection.Count);
+				}
+				finally
+				{
+					File.Delete(file);
 				}
 			}
 		}
