@@ -489,5 +489,30 @@ namespace FenvaVo.Tests
 				Assert.Equal(Enumerable.Reverse(Names), bar.OutlookButtons.Cast<OutlookPageButton>().Select(b => b.Text));
 			}
 		}
+
+		// Deleting a pane in the designer deletes every one of its items with it.
+		[Fact]
+		public void DeletingAPaneInTheDesignerDeletesAllItsItems()
+		{
+			TestLicense.Grant();
+			bool design = FenvaVo.Shared.GlobalSettings.DesignMode;
+			try
+			{
+				using (DesignSurface surface = new DesignSurface(typeof(UserControl)))
+				{
+					IDesignerHost host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
+					OutlookBarPane pane = (OutlookBarPane)host.CreateComponent(typeof(OutlookBarPane));
+					OutlookBarItem[] items = Enumerable.Range(0, 4).Select(i => (OutlookBarItem)host.CreateComponent(typeof(OutlookBarItem))).ToArray();
+					foreach (OutlookBarItem item in items)
+						pane.ItemCollection.Add(item);
+					host.DestroyComponent(pane);
+					Assert.All(items, item => Assert.Null(item.Site));
+				}
+			}
+			finally
+			{
+				FenvaVo.Shared.GlobalSettings.DesignMode = design;
+			}
+		}
 	}
 }
