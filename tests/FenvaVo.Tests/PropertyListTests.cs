@@ -345,5 +345,31 @@ namespace FenvaVo.Tests
 				Assert.Null(group.Site);
 			}
 		}
+
+		// The property grid's context and its dialog service; the dialog is closed at once.
+		class GridContext : ITypeDescriptorContext, IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
+		{
+			public object Instance { get; set; }
+			public IContainer Container => null;
+			public PropertyDescriptor PropertyDescriptor => null;
+			public void OnComponentChanged() { }
+			public bool OnComponentChanging() => true;
+			public object GetService(Type serviceType) => serviceType == typeof(System.Windows.Forms.Design.IWindowsFormsEditorService) ? this : null;
+			public void CloseDropDown() { }
+			public void DropDownControl(Control control) { }
+			public DialogResult ShowDialog(Form dialog) { dialog.Dispose(); return DialogResult.Cancel; }
+		}
+
+		// Editing an item's options in the property grid hands the grid back the item's list.
+		[Fact]
+		public void OptionsEditorGivesTheGridBackTheOptionsList()
+		{
+			PropertyListItem item = Item("Size", 3);
+			item.OptionsCollection.Add(3);
+			item.OptionsCollection.Add(5);
+			GridContext grid = new GridContext { Instance = item };
+			object edited = new PropertyOptionsCollectionEditor().EditValue(grid, grid, item.OptionsCollection);
+			Assert.Same(item.OptionsCollection, edited);
+		}
 	}
 }
