@@ -814,12 +814,8 @@ namespace FenvaVo.Visualization
                                 context_resourceName,
                                 GlobalUtils.ResourceName_Ribbon_Context_Default));
 
-                            // If a colour already has renderers in the collection, that entry is
-                            // kept and the set built in this pass is discarded.
-                            if (!ContextCategoryRendererCollection.ContainsKey(contextRenderers.ContextColor))
-                            {
-                                ContextCategoryRendererCollection.Add(contextRenderers.ContextColor, contextRenderers);
-                            }
+                            // The set built in this pass replaces any entry of an earlier load.
+                            ContextCategoryRendererCollection[contextRenderers.ContextColor] = contextRenderers;
                         }
 
 
