@@ -261,6 +261,28 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// In the Visual Studio 2013 looks the alert window stands on the look's bar face, not on green.
+		[Fact]
+		public void VisualStudio2013DesktopAlertStandsOnTheBarFace()
+		{
+			TestLicense.Grant();
+			using (new Look(VisualStyle.VisualStudio2013_Blue))
+			using (DesktopAlert alert = new DesktopAlert())
+			using (alert.DesktopAlertWindow) // the component leaves its window open: closed here
+			{
+				alert.AnimationType = ANIMATION_TYPE.NO_ANIMATION;
+				alert.ShowPopupAlert();
+				DesktopAlertControl window = alert.DesktopAlertWindow;
+				Pump(() => false, 300);
+				using (Bitmap bitmap = new Bitmap(window.Width, window.Height))
+				{
+					window.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+					Assert.Equal(VisualManager.GetInstance().VisualData.ClrBarFace.ToArgb(), bitmap.GetPixel(2, window.Height - 3).ToArgb());
+				}
+				alert.HidePopupAlert();
+			}
+		}
+
 		[Fact]
 		public void DesktopAlertWithoutAnimationShowsAtFullSizeAndStaysOpen()
 		{

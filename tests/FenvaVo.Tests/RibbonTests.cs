@@ -344,6 +344,25 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// In the Office 2016 looks a ribbon whose parent is not the form (here a panel) draws its face.
+		[Fact]
+		public void Office2016RibbonInsideAPanelDrawsItsFace()
+		{
+			TestLicense.Grant();
+			using (Form form = new Form())
+			using (Panel panel = new Panel { Dock = DockStyle.Fill })
+			{
+				RibbonControl ribbon = new RibbonControl();
+				form.Controls.Add(panel);
+				panel.Controls.Add(ribbon);
+				form.Show();
+				using (new Look(VisualStyle.Office2016_Colorful))
+				using (Bitmap bitmap = new Bitmap(ribbon.Width, ribbon.Height))
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+					ribbon.OnDraw(graphics, new Rectangle(Point.Empty, bitmap.Size));
+			}
+		}
+
 		// The contrast of the lightest to the darkest pixel of a rectangle in a drawn bar or image.
 		internal static double Contrast(Toolbar bar, Rectangle rect)
 		{
