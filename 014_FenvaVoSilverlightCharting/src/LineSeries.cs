@@ -37,7 +37,7 @@ namespace FenvaVo.Silverlight.Charting
         {
             // The fill is added before the base adds the segments, and it gets the same z-index,
             // so it sits underneath the lines and markers.
-            if (_additionalShape != null)
+            if (_additionalShape != null && !uiElements.Contains(_additionalShape))
             {
                 uiElements.Add(_additionalShape);
                 Canvas.SetZIndex(_additionalShape, GetZIndex());
