@@ -602,7 +602,7 @@ namespace FenvaVo.Silverlight.Gauges
 			}
 
 			// The result is always inside the value range.
-			val = MathUtils.dorvanex_clamp(val, ValueFrom, ValueTo);
+			val = MathUtils.dorvanex_clamp(val, Math.Min(ValueFrom, ValueTo), Math.Max(ValueFrom, ValueTo));
 
 			return val;
 		}
