@@ -162,7 +162,7 @@ namespace FenvaVo.Silverlight.Planner
 
 			// Minimum size: eight rows wide, and eleven rows plus the header tall.
 			szView.Width = Math.Max(szView.Width, 8 * _heightRow + 2);
-			szView.Height = _heightHeader + Math.Max(szView.Height, (_heightRow + 1) * 11 + 2);
+			szView.Height = Math.Max(szView.Height, _heightHeader + (_heightRow + 1) * 11 + 2);
 
 			if (options == null)
 			{
