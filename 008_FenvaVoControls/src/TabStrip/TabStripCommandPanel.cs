@@ -141,8 +141,11 @@ namespace FenvaVo.Controls.TabStrip
 				// The scroll buttons go before the close button.
 				if (value == true)
 				{
-					InsertCommandButton (0, IMAGES_IDS.IdArrowLeft, TabStripCommand.ScrollBack);
-					InsertCommandButton (1, IMAGES_IDS.IdArrowRight, TabStripCommand.ScrollForward);
+					if (FindButton (TabStripCommand.ScrollBack) == null)
+					{
+						InsertCommandButton (0, IMAGES_IDS.IdArrowLeft, TabStripCommand.ScrollBack);
+						InsertCommandButton (1, IMAGES_IDS.IdArrowRight, TabStripCommand.ScrollForward);
+					}
 				}
 				else
 				{
