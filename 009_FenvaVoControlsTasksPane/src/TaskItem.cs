@@ -169,7 +169,8 @@ public class TaskItem : CommandButton
                 // from the page, so it still has a parent afterwards.
                 if (m_control is not null)
                 {
-                    m_control.Parent = TasksPage.TopLevelControl;
+                    if (TasksPage is not null)
+                        m_control.Parent = TasksPage.TopLevelControl;
                     RemoveControl(m_control);
                 }
 
@@ -296,7 +297,7 @@ public class TaskItem : CommandButton
 
     public void RemoveControl(Control control)
     {
-        TasksPage.Controls.Remove(control);
+        TasksPage?.Controls.Remove(control);
         m_control = null;
     }
 
