@@ -1277,12 +1277,12 @@ namespace FenvaVo.Controls.TasksPane
 				Rectangle	captionArea;
 				
 				Font	  regularFont = this.GetVisualManager().VisualData.FontRegular;
-				// The Graphics from CreateGraphics is never disposed here.
 				Graphics	g = this.CreateGraphics();
 
 				Size s	= new Size(0, 0);
 				Size size = TextRenderer.MeasureText(g, this.Text, regularFont, s,
 					TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+				g.Dispose();
 
 				// The row height follows the page text or the image height, whichever is larger.
 				// Scroll offsets and page counts are measured in these rows.
