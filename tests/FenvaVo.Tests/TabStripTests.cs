@@ -23,6 +23,7 @@ namespace FenvaVo.Tests
 			public void Move(Point p) => OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0));
 			public void Up(Point p) => OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
 			public void Click(Point p) { Down(p); Up(p); }
+			public void Leave() => OnMouseLeave(EventArgs.Empty);
 		}
 
 		static Point Center(Rectangle r) => new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
@@ -148,6 +149,92 @@ namespace FenvaVo.Tests
 				strip.EnableScrollButtons = false;
 				Assert.Null(panel.FindButton(TabStripCommand.ScrollBack));
 				Assert.NotNull(panel.FindButton(TabStripCommand.Close));
+			}
+		}
+
+		// Selecting a tab clears the one selected before, also in a collection of its own; clearing
+		// the selection leaves no active tab.
+		[Fact]
+		public void OnlyOneTabIsSelectedAndMinusOneLeavesNone()
+		{
+			TabItemCollection tabs = new TabItemCollection();
+			tabs.Add(new TabItem());
+			tabs.Add(new TabItem());
+			tabs.SelectedIndex = 0;
+			tabs.SelectedIndex = 1;
+			Assert.False(tabs[0].Selected);
+			Assert.Equal(1, tabs.SelectedIndex);
+
+			TabStripContainerControl container;
+			Form form;
+			Strip strip = NewStrip(out container, out form, 3);
+			using (form)
+			{
+				strip.SelectedIndex = -1;
+				Assert.Equal(-1, strip.SelectedIndex);
+				Assert.Null(strip.SelectedTabItem);
+			}
+		}
+
+		[Fact]
+		public void MouseLeaveReachesItsSubscribers()
+		{
+			using (Strip strip = new Strip())
+			{
+				int left = 0;
+				strip.MouseLeave += delegate { left++; };
+				strip.Leave();
+				Assert.Equal(1, left);
+			}
+		}
+
+		// Turning the buttons on twice adds them once, so turning them off removes them.
+		[Fact]
+		public void CommandButtonsTurnedOnTwiceGoWhenTurnedOff()
+		{
+			using (Strip strip = new Strip())
+			{
+				strip.EnableCloseButton = true;
+				strip.EnableCloseButton = true;
+				strip.EnableScrollButtons = true;
+				strip.EnableScrollButtons = true;
+				strip.EnableCloseButton = false;
+				strip.EnableScrollButtons = false;
+				Assert.False(strip.EnableCloseButton);
+				Assert.False(strip.EnableScrollButtons);
+				Assert.Null(strip.CommandPanel.FindButton(TabStripCommand.ScrollForward));
+			}
+		}
+
+		// Without cloning the tab uses the caller's images: replacing one leaves it usable.
+		[Fact]
+		public void TabItemKeepsTheCallersImageWhenNotCloning()
+		{
+			using (Bitmap first = new Bitmap(8, 8))
+			using (Bitmap second = new Bitmap(8, 8))
+			using (TabItem item = new TabItem())
+			{
+				item.CloneImages = false;
+				item.ImageLeft = first;
+				item.ImageLeft = second;
+				item.ImageRight = first;
+				item.ImageRight = second;
+				Assert.Equal(8, first.Width);
+			}
+		}
+
+		// A tab read back from its serialized form has its close button, as a new one has.
+		[Fact]
+		public void DeserializedTabItemHasItsCloseButton()
+		{
+			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+			{
+				formatter.Serialize(stream, new TabItem { Label = "One" });
+				stream.Position = 0;
+				TabItem copy = (TabItem)formatter.Deserialize(stream);
+				Assert.Equal("One", copy.Label);
+				Assert.NotNull(copy.CloseButton);
 			}
 		}
 
