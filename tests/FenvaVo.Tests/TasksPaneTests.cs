@@ -160,6 +160,53 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// One click on a toolbar button is one mouse press.
+		[Fact]
+		public void ToolbarButtonClickRaisesOneMouseDown()
+		{
+			TasksPaneControl pane = Build(out Form form);
+			using (form)
+			{
+				int pressed = 0;
+				pane.Toolbar.MouseDown += delegate { pressed++; };
+				Click(pane.Toolbar, Center(pane.buttonHome.Bounds));
+				Assert.Equal(1, pressed);
+			}
+		}
+
+		// A task not yet in a group takes and replaces its embedded control.
+		[Fact]
+		public void TaskWithoutPageTakesAnEmbeddedControl()
+		{
+			TaskItem item = new TaskItem();
+			using (Button first = new Button())
+			using (Button second = new Button())
+			{
+				item.EmbeddedControl = first;
+				item.EmbeddedControl = second;
+				Assert.Same(second, item.EmbeddedControl);
+			}
+		}
+
+		// A page less than two rows high scrolls to its end without throwing.
+		[Fact]
+		public void LowPageScrollsToItsEnd()
+		{
+			TasksPaneControl pane = Build(out Form form);
+			using (form)
+			{
+				TasksPanePage page = pane.TasksActivePage;
+				page.UseScrollButtons = false;
+				form.ClientSize = new Size(260, form.ClientSize.Height - page.ClientSize.Height + 24);
+				Application.DoEvents();
+				page.AdjustScroll();
+				MethodInfo scroll = typeof(TasksPanePage).GetMethod("OnVScroll", BindingFlags.Instance | BindingFlags.NonPublic);
+				for (int i = 0; i < 20; i++)
+					scroll.Invoke(page, new object[] { page, new ScrollEventArgs(ScrollEventType.SmallIncrement, 0) });
+				Assert.True(page.CanScrollUp);
+			}
+		}
+
 		// With collapsing turned off on the pane, a collapsed group opens again and its caption no
 		// longer collapses it.
 		[Fact]
