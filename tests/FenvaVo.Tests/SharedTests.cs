@@ -418,6 +418,75 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A strip set after the image size is still cut by its orientation; an image higher than
+		// the bottom-aligned target shows its lower part; the background keeps its colour when
+		// the colours are adapted.
+		[Fact]
+		public void ImageListExCutsALaterStripAlignsToTheBottomAndKeepsTheBackground()
+		{
+			using (ImageListEx column = new ImageListEx { ImageSize = new Size(5, 5) })
+			{
+				column.Image = Strip(5, 20, Color.Red, Color.Lime, Color.Blue, Color.White);
+				Assert.True(column.Vertical);
+				Assert.Equal(4, column.Count);
+			}
+
+			using (ImageListEx list = new ImageListEx { ImageSize = new Size(4, 8) })
+			using (Bitmap target = new Bitmap(4, 2))
+			using (Graphics g = Graphics.FromImage(target))
+			{
+				g.Clear(Color.White);
+				list.Image = Strip(4, 8, Color.Red, Color.Blue);
+				list.Draw(g, new Rectangle(0, 0, 4, 2), 0, ImageAlignHorz.Left, ImageAlignVert.Bottom, Rectangle.Empty, 255);
+				Assert.Equal(Color.Blue.ToArgb(), target.GetPixel(1, 1).ToArgb());
+			}
+
+			using (ImageListEx list = new ImageListEx { ImageSize = new Size(4, 4) })
+			{
+				list.Image = Strip(8, 4, Color.White, Color.White);
+				using (Bitmap adapted = list.CreateAdaptedImage(Color.White, Color.Red, Color.White))
+					Assert.Equal(Color.White.ToArgb(), adapted.GetPixel(1, 1).ToArgb());
+			}
+		}
+
+		// A shade given a new colour draws its glyphs in that colour.
+		[Fact]
+		public void InternalImagesShadeTakesItsNewColour()
+		{
+			using (Bitmap target = new Bitmap(9, 9))
+			using (Graphics g = Graphics.FromImage(target))
+			{
+				try
+				{
+					InternalImages.SetColor(IMAGE_STATE.ImageGray, Color.Red);
+					InternalImages.Draw(g, IMAGES_IDS.ImageMdiClose, Point.Empty, IMAGE_STATE.ImageGray, true);
+				}
+				finally
+				{
+					InternalImages.SetColor(IMAGE_STATE.ImageGray, Color.FromArgb(128, 128, 128));
+				}
+				bool red = false;
+				for (int x = 0; x < 9; x++)
+					for (int y = 0; y < 9; y++)
+						red |= target.GetPixel(x, y).ToArgb() == Color.Red.ToArgb();
+				Assert.True(red);
+			}
+		}
+
+		// A unique collection stores an element once.
+		[Fact]
+		public void UniqueCollectionStoresAnElementOnce()
+		{
+			CollectionWithEvents items = new CollectionWithEvents();
+			object one = new object();
+			items.Add(one);
+			items.Add(new object());
+			Assert.Throws<ArgumentException>(() => items.Add(one));
+			Assert.Throws<ArgumentException>(() => items[1] = one);
+			Assert.Equal(2, items.Count);
+			Assert.NotSame(one, items[1]);
+		}
+
 		[Fact]
 		public void ImageListExTransparentColourIsNotDrawn()
 		{
