@@ -471,6 +471,6 @@ public class TasksPaneToolBar : CommandPanel, IScreenRectProvider
     public virtual Rectangle GetScreenRect()
     {
         var rect = Bounds;
-        return RectangleToScreen(rect);
+        return RectangleToScreen(new Rectangle(Point.Empty, rect.Size));
     }
 }
