@@ -84,7 +84,7 @@ namespace FenvaVo.Tests
 			return new BackstageTabItem { Text = text, SubPanel = new BackstageTabPanel() };
 		}
 
-		// Job 1: a tab click shows its page; a command click raises the command and closes the
+		// A tab click shows its page; a command click raises the command and closes the
 		// backstage through the ribbon.
 		[Fact]
 		public void Tab_click_shows_its_page_and_command_click_runs_and_closes()
@@ -172,7 +172,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 1: a tab control's page buttons show their pages.
+		// A tab control's page buttons show their pages.
 		[Fact]
 		public void Tab_control_button_click_shows_its_page()
 		{
@@ -200,7 +200,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 1: a backstage button raises its click and leaves the backstage; Escape leaves it too.
+		// A backstage button raises its click and leaves the backstage; Escape leaves it too.
 		[Fact]
 		public void Backstage_button_click_raises_it_and_escape_closes()
 		{
@@ -241,7 +241,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 2: the recent documents panel lists documents and places; a pin click pins one to the
+		// The recent documents panel lists documents and places; a pin click pins one to the
 		// top, a click on one raises ExecuteRecentDocument (or ExecuteRecentPlace) with it.
 		[Fact]
 		public void Recent_documents_pin_to_top_and_click_raises_the_document()
@@ -285,7 +285,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 1 and 2: quick access puts the recent documents among the commands; a click on one
+		// Quick access puts the recent documents among the commands; a click on one
 		// leaves the backstage and raises ExecuteRecentDocument.
 		[Fact]
 		public void Quick_access_commands_open_recent_documents()
@@ -314,7 +314,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 3: a smart panel stacks its mini panels at full width; a mini panel puts its button at
+		// A smart panel stacks its mini panels at full width; a mini panel puts its button at
 		// the left and its text items beside it, bullet items after their bullet.
 		[Fact]
 		public void Smart_panel_stacks_mini_panels_and_lays_out_their_contents()
@@ -351,7 +351,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 3: a tab panel lays out its four panes in two columns, the bottom panes at their fixed
+		// A tab panel lays out its four panes in two columns, the bottom panes at their fixed
 		// height; control panels take the theme's colours.
 		[Fact]
 		public void Tab_panel_lays_out_two_columns_of_panes()
@@ -381,7 +381,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 4: the designers work in a design surface: the smart panel's verb adds a mini panel
+		// The designers work in a design surface: the smart panel's verb adds a mini panel
 		// with a menu button whose menu holds the backstage "type here" entry.
 		[Fact]
 		public void Designer_verb_adds_a_mini_panel_with_a_menu_button()

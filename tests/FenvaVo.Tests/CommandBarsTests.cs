@@ -103,7 +103,7 @@ namespace FenvaVo.Tests
 
 		static void Click(ToolbarButton button) => Click(button.ParentCommandBar, Center(button.Bounds));
 
-		// Job 1: a MenuBar's menu opens as a PopupMenuBar holding the menu's items.
+		// A MenuBar's menu opens as a PopupMenuBar holding the menu's items.
 		[Fact]
 		public void MenuBarOpensItsMenuAsPopupMenuBar()
 		{
@@ -147,7 +147,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 1: a click on a toolbar button and its shortcut (the command's CommandEntry) both
+		// A click on a toolbar button and its shortcut (the command's CommandEntry) both
 		// raise the button's ExecuteCommand and the manager's.
 		[Fact]
 		public void ButtonClickAndShortcutRaiseExecuteCommand()
@@ -211,7 +211,7 @@ namespace FenvaVo.Tests
 			Pump();
 		}
 
-		// Job 1: check box, edit box, spin, label, track bar and combo buttons keep their values
+		// Check box, edit box, spin, label, track bar and combo buttons keep their values
 		// and report changes.
 		[Fact]
 		public void ValueButtonsKeepAndReportTheirValues()
@@ -278,7 +278,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Issue 23 job 1: a press on a button that hosts a control (the zoom slider) reaches the
+		// A press on a button that hosts a control (the zoom slider) reaches the
 		// control through the toolbar: its "+" steps the value, and its thumb follows a drag.
 		[Fact]
 		public void HostedTrackBarTakesTheToolbarsMouse()
@@ -351,7 +351,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 2: toolbars share or take rows of a dock bar, float in a CommandBarFrame, and a
+		// Toolbars share or take rows of a dock bar, float in a CommandBarFrame, and a
 		// floating toolbar dragged over another edge of the form docks there.
 		[Fact]
 		public void ToolbarsDockInRowsFloatAndDockAtAnotherEdge()
@@ -450,7 +450,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 3: a status bar's panes keep their text, take their widths (the stretch pane the
+		// A status bar's panes keep their text, take their widths (the stretch pane the
 		// rest of the bar), and a double-click on a pane reports that pane.
 		[Fact]
 		public void StatusBarPanesShowTextTakeWidthsAndReportDoubleClick()
@@ -493,7 +493,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 4: a ContextMenuManager holds a control's context menu (a ContextMenuButton); a
+		// A ContextMenuManager holds a control's context menu (a ContextMenuButton); a
 		// right click on the control shows it there, and its items run their commands. A
 		// BeforeShowPopupMenu handler may cancel it.
 		[Fact]
@@ -869,7 +869,7 @@ namespace FenvaVo.Tests
 			Application.Idle += drive;
 		}
 
-		// Job 5: the customize dialog lists the commands, puts a command's button on a toolbar,
+		// The customize dialog lists the commands, puts a command's button on a toolbar,
 		// moves it and takes it off; in customize mode a button dragged onto another toolbar
 		// moves there and one dropped off the toolbars is removed.
 		[Fact]
@@ -918,7 +918,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 5: CRemoveForm lists the toolbars and names the chosen one; the customize dialog
+		// CRemoveForm lists the toolbars and names the chosen one; the customize dialog
 		// deletes it.
 		[Fact]
 		public void RemoveFormPicksTheToolbarToDelete()
@@ -952,7 +952,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 5: the customize dialog gives a button another shortcut with the shortcuts editor
+		// The customize dialog gives a button another shortcut with the shortcuts editor
 		// (DORVANEXShortcutsEditorForm); the shortcut then runs the button.
 		[Fact]
 		public void ShortcutsEditorGivesAButtonAShortcut()
@@ -982,7 +982,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 5 and 6: the customize dialog edits a button's image in the ImageEditor: the Fill
+		// The customize dialog edits a button's image in the ImageEditor: the Fill
 		// tool of its tools panel (ToolsPanel) and a colour of its palette fill the image, and OK
 		// gives the button the new image.
 		[Fact]
@@ -1020,9 +1020,9 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 6: a colour button opens its ColorGalleryControl; clicking a standard colour
-		// makes it the current colour and raises CurrentColorChanged. Issue 23 job 3: the open
-		// popup shows the swatch in its colour. Issue 32: its ten standard colours share one row.
+		// A colour button opens its ColorGalleryControl; clicking a standard colour
+		// makes it the current colour and raises CurrentColorChanged. The open
+		// popup shows the swatch in its colour. Its ten standard colours share one row.
 		[Fact]
 		public void ColorGalleryButtonPicksAColour()
 		{
@@ -1060,7 +1060,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 6: a gallery of two groups lists each group's caption and items (items numbered
+		// A gallery of two groups lists each group's caption and items (items numbered
 		// from 1, a caption taking a number too), its down and up scroll buttons scroll by whole
 		// rows, and a clicked item is checked and reported.
 		[Fact]
@@ -1111,9 +1111,9 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 6: a button group puts its buttons side by side in a ButtonGroupPanel that fills the
-		// group on the toolbar, and marks the first and the last (for the shared border); issue 23
-		// job 2: a click on each of them through the toolbar runs its command.
+		// A button group puts its buttons side by side in a ButtonGroupPanel that fills the
+		// group on the toolbar, and marks the first and the last (for the shared border);
+		// a click on each of them through the toolbar runs its command.
 		[Fact]
 		public void ButtonGroupPanelHoldsItsButtons()
 		{
@@ -1286,7 +1286,7 @@ namespace FenvaVo.Tests
 			public void RemoveService(Type type, bool promote) => throw new NotSupportedException();
 		}
 
-		// Job 5 and 7: the buttons editor of the designer (DORVANEXButtonsEditorForm) lists the
+		// The buttons editor of the designer (DORVANEXButtonsEditorForm) lists the
 		// toolbars and buttons of the designer host, and its Add button creates a button of the
 		// chosen type as a component of the host and puts it on the chosen toolbar, before the
 		// chevron.

@@ -56,7 +56,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 1: the command panel lays its buttons out in rows, highlights the one under the mouse and
+		// The command panel lays its buttons out in rows, highlights the one under the mouse and
 		// executes the clicked one.
 		[Fact]
 		public void CommandPanelLaysOutHighlightsAndExecutesTheClickedButton()
@@ -232,7 +232,7 @@ namespace FenvaVo.Tests
 			Assert.Null(picked);
 		}
 
-		// Job 2: the desktop alert slides in, reports its visibility and closes on its timer.
+		// The desktop alert slides in, reports its visibility and closes on its timer.
 		[Fact]
 		public void DesktopAlertSlidesInReportsItsVisibilityAndClosesOnItsTimer()
 		{
@@ -360,7 +360,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 3: PanelEx paints through the visual manager (without the Paint event) or plainly.
+		// PanelEx paints through the visual manager (without the Paint event) or plainly.
 		[Fact]
 		public void PanelExPaintsWithTheVisualManagerOrPlainly()
 		{
@@ -437,7 +437,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 4: the track bar's value moves by keys, buttons and thumb and stays in its range.
+		// The track bar's value moves by keys, buttons and thumb and stays in its range.
 		[Fact]
 		public void TrackBarValueMovesByKeysButtonsAndThumbWithinItsRange()
 		{
@@ -492,7 +492,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 5: the tooltip takes its title and text from a control that provides them.
+		// The tooltip takes its title and text from a control that provides them.
 		class InfoControl : Control, IToolTipInfoProvider
 		{
 			public string Description;
@@ -560,7 +560,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 6: the renderer paints a standard menu strip through the visual manager it is given.
+		// The renderer paints a standard menu strip through the visual manager it is given.
 		class CountingProvider : IVisualizationProvider
 		{
 			public int Calls;
@@ -624,7 +624,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 7: a calendar draw handler gets the element's bounds and colors and paints with them.
+		// A calendar draw handler gets the element's bounds and colors and paints with them.
 		[Fact]
 		public void CalendarDrawHandlerPaintsTheElementWithItsColors()
 		{

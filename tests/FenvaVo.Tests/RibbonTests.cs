@@ -142,7 +142,7 @@ namespace FenvaVo.Tests
 			Pump();
 		}
 
-		// Job 1: a tab click selects its category; a click on a ribbon button raises its command.
+		// A tab click selects its category; a click on a ribbon button raises its command.
 		[Fact]
 		public void TabClickSelectsCategoryAndButtonClickRunsCommand()
 		{
@@ -160,7 +160,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 1: a narrow window collapses groups into buttons that open them in a popup; a wide
+		// A narrow window collapses groups into buttons that open them in a popup; a wide
 		// one restores them, and takes back a scroll made while it was narrower.
 		[Fact]
 		public void NarrowWindowCollapsesGroupsAndWideWindowRestoresThem()
@@ -217,7 +217,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 2: a contextual category's tab shows and hides with its group, under the group's
+		// A contextual category's tab shows and hides with its group, under the group's
 		// coloured caption.
 		[Fact]
 		public void ContextualCategoryShowsAndHidesWithItsGroup()
@@ -244,7 +244,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 3: the quick access toolbar takes a command from the ribbon's context menu and
+		// The quick access toolbar takes a command from the ribbon's context menu and
 		// gives it back; its customize menu moves it below the ribbon.
 		[Fact]
 		public void QuickAccessToolbarAddsRemovesAndMovesBelow()
@@ -467,7 +467,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 4: the main button opens its menu with the recent documents; in the 2010 look it
+		// The main button opens its menu with the recent documents; in the 2010 look it
 		// opens the backstage view, its tabs laid out, which its close button leaves.
 		[Fact]
 		public void MainButtonOpensMenuOrBackstageView()
@@ -582,7 +582,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 5: Alt starts key tips; a category's key tip selects it and a button's runs it.
+		// Alt starts key tips; a category's key tip selects it and a button's runs it.
 		[Fact]
 		public void KeyTipsSelectCategoryAndRunCommand()
 		{
@@ -630,7 +630,7 @@ namespace FenvaVo.Tests
 			}
 		}
 
-		// Job 5: the mini toolbar shows the ribbon's commands over a point and runs them; the
+		// The mini toolbar shows the ribbon's commands over a point and runs them; the
 		// options dialog shows the customize page, laid out on it; the status bar keeps extended
 		// panes right.
 		[Fact]
