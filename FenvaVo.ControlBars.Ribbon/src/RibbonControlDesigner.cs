@@ -3598,7 +3598,7 @@ namespace FenvaVo.ControlBars.Ribbon
 				short x16 = (short)unchecked((int)m.LParam.ToInt64());
 				// The int is shifted right by 16 to bring the high word down. The cast to short
 				// then drops any sign-extension bits, so a y of 0xFFFF reads as -1.
-				short y16 = (short)((int)unchecked((int)m.LParam.ToInt64()) >> 16);
+				short y16 = (short)(unchecked((int)m.LParam.ToInt64()) >> 16);
 
 				// The designer would otherwise show its move or size cursor over the ribbon.
 				// SelectionRules is None, so nothing can be dragged anyway.
@@ -3816,7 +3816,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			else if (m.Msg == WM_LBUTTONDBLCLK)
 			{
 				short x16 = (short)unchecked((int)m.LParam.ToInt64());
-				short y16 = (short)((int)unchecked((int)m.LParam.ToInt64()) >> 16);
+				short y16 = (short)(unchecked((int)m.LParam.ToInt64()) >> 16);
 
 				RibbonObjectType rwType = RibbonObjectType.None;
 				ToolbarButton button = ribbon.RibbonObjectFromPoint(new Point(x16, y16), ref rwType) as ToolbarButton;
@@ -3840,7 +3840,7 @@ namespace FenvaVo.ControlBars.Ribbon
 			else if (m.Msg == WM_RBUTTONDOWN || m.Msg == WM_RBUTTONUP)
 			{
 				short x16 = (short)unchecked((int)m.LParam.ToInt64());
-				short y16 = (short)((int)unchecked((int)m.LParam.ToInt64()) >> 16);
+				short y16 = (short)(unchecked((int)m.LParam.ToInt64()) >> 16);
 
 				// The context menus are shared by every object on the ribbon. Every entry a
 				// previous right-click may have disabled is enabled again here, before the hit

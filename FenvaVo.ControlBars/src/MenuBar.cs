@@ -277,7 +277,7 @@ namespace FenvaVo.ControlBars
 
 					// Each system button is added only if no button with that ID exists yet.
 					// Repeated calls from SizeChanged therefore never add duplicates.
-					if ((style & WS_MINIMIZEBOX) != 0 && ((Toolbar)this).ButtonFromID(SC_MINIMIZE, false, false) == null)
+					if ((style & WS_MINIMIZEBOX) != 0 && ButtonFromID(SC_MINIMIZE, false, false) == null)
 					{
 						ToolbarSysMenuButton minButton = new ToolbarSysMenuButton(SC_MINIMIZE);
 						minButton.ToolTipText = LocalizeManager.GetResourceString("ID_CTRLBARS_MENUBAR_MIN_BTN", oldCulture);
@@ -285,7 +285,7 @@ namespace FenvaVo.ControlBars
 						ItemCollection.Add(minButton);
 					}
 
-					if ((style & WS_MAXIMIZEBOX) != 0 && ((Toolbar)this).ButtonFromID(SC_RESTORE, false, false) == null)
+					if ((style & WS_MAXIMIZEBOX) != 0 && ButtonFromID(SC_RESTORE, false, false) == null)
 					{
 						ToolbarSysMenuButton restoreButton = new ToolbarSysMenuButton(SC_RESTORE);
 						restoreButton.ToolTipText = LocalizeManager.GetResourceString("ID_CTRLBARS_MENUBAR_RESTORE_BTN", oldCulture);
@@ -293,7 +293,7 @@ namespace FenvaVo.ControlBars
 						ItemCollection.Add(restoreButton);
 					}
 					
-					if (((Toolbar)this).ButtonFromID(SC_CLOSE, false, false) == null)
+					if (ButtonFromID(SC_CLOSE, false, false) == null)
 					{
 						ToolbarSysMenuButton closeButton = new ToolbarSysMenuButton(SC_CLOSE);
 						closeButton.ToolTipText = LocalizeManager.GetResourceString("ID_CTRLBARS_MENUBAR_CLOSE_BTN", oldCulture);
@@ -314,7 +314,7 @@ namespace FenvaVo.ControlBars
 			// The layout pass runs after events are re-enabled so the new or removed system
 			// buttons are positioned in the same call.
 			AdjustLayout();
-			((Toolbar)this).Stretch(-1, true, false);
+			Stretch(-1, true, false);
 			Invalidate();
 		}
 		
@@ -344,17 +344,17 @@ namespace FenvaVo.ControlBars
 				// Default value is the end of the toolbar.
 				if (IsHorizontal)
 				{
-					pos = ((CommandBar)this).InternalClientRect.Right - 1;
+					pos = InternalClientRect.Right - 1;
 				}
 				else
 				{
-					pos = ((CommandBar)this).InternalClientRect.Bottom - 1;
+					pos = InternalClientRect.Bottom - 1;
 				}
 				
 				// This code treats the customize button as the last item in the collection. When
 				// it is visible, the system buttons are placed before it instead of at the bar's
 				// end.
-				if (((Toolbar)this).HasCustomizeButton && !base.DesignMode)
+				if (HasCustomizeButton && !base.DesignMode)
 				{
 					ToolbarButton customizeButton = (ToolbarButton)ItemCollection[ItemCollection.Count - 1];
 					if (((CommandObject)customizeButton).Visible)
@@ -375,7 +375,7 @@ namespace FenvaVo.ControlBars
 				// gets X = 283 and pos becomes 282, so a 16-wide restore button gets X = 266.
 				for (int index = 0; index < SysMenuButtonCount; index++)
 				{
-					ToolbarButton sysMenuButton = ((Toolbar)this).ButtonFromID(SysMenuIDs[index], false, false);
+					ToolbarButton sysMenuButton = ButtonFromID(SysMenuIDs[index], false, false);
 					if (sysMenuButton != null)
 					{
 						Rectangle bounds = ((CommandObject)sysMenuButton).Bounds;
@@ -443,7 +443,7 @@ namespace FenvaVo.ControlBars
 			ItemCollection.DisableEvents = false;
 
 			AdjustLayout();
-			((Toolbar)this).Stretch(-1, true, false);
+			Stretch(-1, true, false);
 			Refresh();
 		}
 
@@ -490,8 +490,8 @@ namespace FenvaVo.ControlBars
 				else
 				{
 					m_bAltDown = true;
-					((Toolbar)this).ClearCaptureState();
-					((Toolbar)this).ChangeHighlightedButton(null);
+					ClearCaptureState();
+					ChangeHighlightedButton(null);
 
 					if (CurrentPopupMenu != null)
 					{
@@ -552,7 +552,7 @@ namespace FenvaVo.ControlBars
 				ToolbarButton button = ItemCollection[0] as ToolbarButton;
 				m_capturedButton = button;
 				m_capturedHere = true;
-				((Toolbar)this).ChangeHighlightedButton(button);
+				ChangeHighlightedButton(button);
 				InitiatedByKeyboard = true;
 				m_startTrackFromRegularButton = false;
 				// Keyboard tracking begins in customize-button mode when the first item is the
@@ -675,7 +675,7 @@ namespace FenvaVo.ControlBars
 		protected override bool CanDisplayCutsomizeButton()
 		{
 			// The customize button is never shown while floating or docked on the left edge.
-			return !IsFloating && ((Toolbar)this).HasCustomizeButton && (CurrentDockEdge != DockEdge.Left);
+			return !IsFloating && HasCustomizeButton && (CurrentDockEdge != DockEdge.Left);
 		}
 
 		/// <summary>
@@ -809,8 +809,8 @@ namespace FenvaVo.ControlBars
 			{
 				if (m_capturedButton != null)
 				{
-					((Toolbar)this).ClearCaptureState();
-					((Toolbar)this).ChangeHighlightedButton(null);
+					ClearCaptureState();
+					ChangeHighlightedButton(null);
 					AltPressCount = 0;
 				}
 				return false;

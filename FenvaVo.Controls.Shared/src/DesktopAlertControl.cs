@@ -514,7 +514,7 @@ namespace FenvaVo.Controls.Shared
                     this.m_formActive = Form.ActiveForm;
                 }
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
             // Returning false lets every message continue to its normal target. The filter only
             // observes.
             return false;

@@ -107,159 +107,159 @@ public class WinXPThemeManager : IDisposable
             case 4:
                 {
                     Color result = SystemColors.Menu;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 5:
                 {
                     Color result = SystemColors.Window;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 6:
                 {
                     Color result = SystemColors.WindowFrame;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 7:
                 {
                     Color result = SystemColors.MenuText;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 8:
                 {
                     Color result = SystemColors.WindowText;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 9:
                 {
                     Color result = SystemColors.ActiveCaptionText;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 10:
                 {
                     Color result = SystemColors.ActiveBorder;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 11:
                 {
                     Color result = SystemColors.InactiveBorder;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 12:
                 {
                     Color result = SystemColors.AppWorkspace;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 13:
                 {
                     Color result = SystemColors.Highlight;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 14:
                 {
                     Color result = SystemColors.HighlightText;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 15:
                 {
                     Color result = SystemColors.Control;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 16:
                 {
                     Color result = SystemColors.ControlDark;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 17:
                 {
                     Color result = SystemColors.GrayText;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 18:
                 {
                     Color result = SystemColors.ControlText;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 19:
                 {
                     Color result = SystemColors.InactiveCaptionText;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 20:
                 {
                     Color result = SystemColors.ControlLightLight;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 21:
                 {
                     Color result = SystemColors.ControlDarkDark;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 22:
                 {
                     Color result = SystemColors.ControlLight;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 23:
                 {
                     Color result = SystemColors.InfoText;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 24:
                 {
                     Color result = SystemColors.Info;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
 
             case 26:
                 {
                     Color result = SystemColors.HotTrack;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 27:
                 {
                     Color result = SystemColors.GradientActiveCaption;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 28:
                 {
                     Color result = SystemColors.GradientInactiveCaption;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 29:
                 {
                     // Index 29 gives the same color as index 13.
                     Color result = SystemColors.Highlight;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
             case 30:
                 {
                     Color result = SystemColors.MenuBar;
-                    GC.KeepAlive((object)this);
+                    GC.KeepAlive(this);
                     return result;
                 }
         }
