@@ -208,10 +208,9 @@ namespace FenvaVo.Controls.Shared
 
         public void LoadState(string fileName)
         {
-            string dirName = System.IO.Directory.GetCurrentDirectory();
-            dirName = System.IO.Path.Combine(dirName, fileName);
+            string filePath = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), fileName);
 
-            if (!System.IO.File.Exists(dirName))
+            if (!System.IO.File.Exists(filePath))
             {
                 GC.KeepAlive(this);
 
