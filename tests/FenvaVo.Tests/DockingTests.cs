@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
@@ -627,11 +628,7 @@ namespace FenvaVo.Tests
 				options.ParentForm = form;
 				form.Show();
 				Pump();
-				MDIClientArea area = null;
-				foreach (Control control in form.Controls)
-					if (control is MDIClientArea)
-						area = (MDIClientArea)control;
-				Assert.NotNull(area);
+				MDIClientArea area = form.Controls.OfType<MDIClientArea>().Single();
 				MDIContainer first = area.ActiveContainer;
 				Assert.NotNull(first);
 
