@@ -52,7 +52,6 @@ namespace FenvaVo.ControlBars
          // receives no further ticks or messages.
          m_pageTimer.Tick -= new EventHandler(OnPageTimerTick);
          MessageFilter.GetInstance().UnRegisterObject(m_popupMenuBar);
-         MessageFilter.GetInstance().UnRegisterObject(this);
 
          System.GC.KeepAlive (this);
       }
