@@ -1549,16 +1549,10 @@ namespace FenvaVo.Silverlight.Charting
                 if (_xAxisID != value)
                 {
                     // Tell the old axis that it is unmapping so that it can recompute its min max
-                    if (_parentChart != null)
-                    {
-                        ChartAxis oldChartAxis = _parentChart.GetChartAxis(_xAxisID);
-                        _xAxisID = value;
-
-                        if (oldChartAxis != null && oldChartAxis.Axis != null)
-                            oldChartAxis.Axis.CalcMinMaxValues();
-                    }
-
+                    ChartAxis oldChartAxis = _parentChart != null ? _parentChart.GetChartAxis(_xAxisID) : null;
                     _xAxisID = value;
+                    if (oldChartAxis != null && oldChartAxis.Axis != null)
+                        oldChartAxis.Axis.CalcMinMaxValues();
                     OnPropertyChanged("XAxisID");
                     OnChartElementPropertyChanged(this,PropertyChangedEffectType.Layout);
                 }
@@ -1579,15 +1573,10 @@ namespace FenvaVo.Silverlight.Charting
                 if (_yAxisID != value)
                 {
                     // Tell the old axis that it is unmapping so that it can recompute its min max
-                    if (_parentChart != null)
-                    {
-                        ChartAxis oldChartAxis = _parentChart.GetChartAxis(_yAxisID);
-                        _yAxisID = value;
-
-                        if (oldChartAxis != null && oldChartAxis.Axis != null) 
-                            oldChartAxis.Axis.CalcMinMaxValues();
-                    }
+                    ChartAxis oldChartAxis = _parentChart != null ? _parentChart.GetChartAxis(_yAxisID) : null;
                     _yAxisID = value;
+                    if (oldChartAxis != null && oldChartAxis.Axis != null)
+                        oldChartAxis.Axis.CalcMinMaxValues();
                     OnPropertyChanged("YAxisID");
                     OnChartElementPropertyChanged(this,PropertyChangedEffectType.Layout);
                 }
