@@ -38,8 +38,7 @@ namespace FenvaVo.Visualization {
                     m_clrBase = visualManager.VisualData.ClrBarFace;
                 }
             }
-            // The mask is built from m_clrBase, so the fallback
-            // colour above reaches it.
+            // The mask is built from m_clrBase, so the fallback colour above reaches it.
             IntPtr bitmap = DrawManager.PrepareShadowMaskEx(nDepth, m_clrBase, iMinBrightness, iMaxBrightness);
             if(bitmap == IntPtr.Zero)
                 { GC.KeepAlive(this); return false; }

@@ -219,14 +219,7 @@ namespace FenvaVo.Visualization
 								ctxCategoryRendersEx.CtrlPanelBack.Create(GlobalUtils.ConstructControlRendererParams(data_RIBBON_CONTEXT_CATEGORY, "PANEL", this.m_currentStyleAssembly, ctxResource, "Panel"));
 
 								// Do not forget to do the following to add any Context Category Colour style
-								if (!this.ContextCategoryRendererCollectionEx.ContainsKey(ctxCategoryRendersEx.ContextColor))
-								{
-									this.ContextCategoryRendererCollectionEx.Add(ctxCategoryRendersEx.ContextColor, ctxCategoryRendersEx);
-								}
-								else
-								{
-									this.ContextCategoryRendererCollectionEx[ctxCategoryRendersEx.ContextColor] = ctxCategoryRendersEx;
-								}
+								this.ContextCategoryRendererCollectionEx[ctxCategoryRendersEx.ContextColor] = ctxCategoryRendersEx;
 							}
 
 							// Ribbon panel
