@@ -78,13 +78,13 @@ namespace FenvaVo.Silverlight.Gauges
 
         /// <summary>
         /// Animates To (or From when animateTo is false) to the given value. AnimationStyle.NoAnimation
-        /// assigns To directly, even when animateTo is false.
+        /// assigns the value to that end directly.
         /// </summary>
         public void AnimateRange(double value, bool animateTo = true, AnimationStyle style = AnimationStyle.BounceEaseOut_4)
         {
             if (style == AnimationStyle.NoAnimation)
             {
-                To = value;
+                SetValue(animateTo ? ToProperty : FromProperty, value);
                 return;
             }
 
