@@ -178,7 +178,7 @@ namespace FenvaVo.Silverlight.Charting
         /// <summary>
         /// Returns the DataSeries of the event
         /// </summary>
-        private DataSeries Series
+        public DataSeries Series
         {
             get { return _series; }
         }
@@ -186,11 +186,11 @@ namespace FenvaVo.Silverlight.Charting
         /// <summary>
         /// Returns the actual DataPoints associated with the DataSeries
         /// </summary>
-        private DataPointCollection DataPoints
+        public DataPointCollection DataPoints
         {
             get { return _dataPoints; }
         }
-        private NotifyCollectionChangedEventArgs EventData
+        public NotifyCollectionChangedEventArgs EventData
         {
             get { return _eventData; }
         }
