@@ -222,6 +222,7 @@ namespace FenvaVo.Controls.Shared
             try
             {
                 IFormatter formatter = new SoapFormatter();
+                formatter.Binder = new StateBinder(this.GetType());
                 stream = new FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 this.LoadState(formatter, stream);
             }
@@ -260,6 +261,28 @@ namespace FenvaVo.Controls.Shared
                 stream.Close();
 
             GC.KeepAlive(this);
+        }
+
+        // A state file holds only what SaveState writes: the container, its cells and their
+        // rectangles and paddings. Any other type the file names is refused, not created.
+        private sealed class StateBinder : SerializationBinder
+        {
+            private Type m_containerType;
+
+            public StateBinder(Type containerType)
+            {
+                this.m_containerType = containerType;
+            }
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in new Type[] { this.m_containerType, typeof(SplitContainerEx), typeof(SplitContainerCell), typeof(Rectangle), typeof(Padding) })
+                {
+                    if (type.FullName == typeName && type.Assembly.GetName().Name == new System.Reflection.AssemblyName(assemblyName).Name)
+                        return type;
+                }
+                throw new SerializationException("A split container state cannot hold " + typeName + ".");
+            }
         }
 		
         #endregion

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Soap;
 using System.Windows.Forms;
 using FenvaVo.Controls.Shared;
@@ -429,12 +430,39 @@ namespace FenvaVo.Tests
 					form.Controls.Add(loaded);
 					loaded.LoadState(file);
 					Assert.Equal(2, loaded.RootCell.CellCollection.Count);
+
+					// A state file naming another type is refused (with its message box) before
+					// that type is made, and the container keeps its cells.
+					using (Stream stream = File.Create(file))
+						new SoapFormatter().Serialize(stream, new NotAState());
+					using (Timer closer = new Timer { Interval = 50 })
+					{
+						closer.Tick += delegate
+						{
+							foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+								if (open.Modal)
+									open.DialogResult = DialogResult.OK;
+						};
+						closer.Start();
+						loaded.LoadState(file);
+					}
+					Assert.Equal(0, NotAState.Made);
+					Assert.Equal(2, loaded.RootCell.CellCollection.Count);
 				}
 				finally
 				{
 					File.Delete(file);
 				}
 			}
+		}
+
+		[Serializable]
+		class NotAState : ISerializable
+		{
+			public static int Made;
+			public NotAState() { }
+			protected NotAState(SerializationInfo info, StreamingContext context) { Made++; }
+			public void GetObjectData(SerializationInfo info, StreamingContext context) { }
 		}
 
 		// The track bar's value moves by keys, buttons and thumb and stays in its range.
