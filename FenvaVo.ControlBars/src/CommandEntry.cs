@@ -1411,10 +1411,10 @@ namespace FenvaVo.ControlBars
 			Bitmap fadedImage;
 			if (FenvaVo.Visualization.VisualManager.GetInstance().IsFadeInactiveImage ())
 			{
-				// Only 8bpp and 4bpp indexed sources get a faded image. Any other pixel format,
-				// such as 32bpp ARGB, leaves the faded image null even when fading is on.
-				if (srcImage.PixelFormat == PixelFormat.Format8bppIndexed ||
-					srcImage.PixelFormat == PixelFormat.Format4bppIndexed)
+				// Indexed sources get no faded image, because CreateFadedImage sets pixels, which
+				// indexed formats refuse; others, such as the 32bpp ARGB that the setters'
+				// transparency makes, get one.
+				if ((srcImage.PixelFormat & PixelFormat.Indexed) == 0)
 				{
 					fadedImage = FenvaVo.Shared.DrawManager.CreateFadedImage (srcImage);
 				}

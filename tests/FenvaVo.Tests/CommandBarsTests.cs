@@ -1222,6 +1222,22 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// Under a look that fades inactive images, an assigned image gets its faded copy.
+		[Fact]
+		public void FadingLookGivesAnAssignedImageItsFadedImage()
+		{
+			using (new Look(FenvaVo.Visualization.VisualStyle.OfficeXP))
+			using (ToolbarButton button = Button("Cut", 1032))
+			using (Bitmap image = new Bitmap(16, 16))
+			{
+				using (Graphics graphics = Graphics.FromImage(image))
+					graphics.Clear(Color.FromArgb(100, 0, 200));
+				CommandEntry entry = new CommandEntry(button);
+				entry.HiColorImage = image;
+				Assert.Equal(Color.FromArgb(130, 77, 255).ToArgb(), entry.FadedImage.GetPixel(8, 8).ToArgb());
+			}
+		}
+
 		// A menu bar takes its caption from a new locale, and no longer once it is disposed.
 		[Fact]
 		public void DisposedMenuBarNoLongerFollowsTheLocale()
