@@ -289,11 +289,11 @@ namespace FenvaVo.ControlBars
 
 			if (b != null)
 			{
-				// The value is assigned before the range, so the slider may clamp it against this
-				// button's old minimum and maximum.
-				Value = b.Value;
+				// The range is copied before the value, so the value is clamped against the copied
+				// minimum and maximum, not this button's old ones.
 				Minimum = b.Minimum;
 				Maximum = b.Maximum;
+				Value = b.Value;
 			}
 			GC.KeepAlive (this);
 		}

@@ -305,6 +305,19 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A track bar button copied from another takes its range and its value within it.
+		[Fact]
+		public void TrackBarButtonCopiesTheRangeAndTheValue()
+		{
+			using (ToolbarTrackBarButton zoom = new ToolbarTrackBarButton { ID = 406, Maximum = 200, Value = 150 })
+			using (ToolbarTrackBarButton copy = new ToolbarTrackBarButton())
+			{
+				copy.CopyFrom(zoom);
+				Assert.Equal(200, copy.Maximum);
+				Assert.Equal(150, copy.Value);
+			}
+		}
+
 		// Rule: a toolbar narrower than its buttons hides exactly the buttons that do not fit
 		// before its chevron; the chevron lists them, runs them, and they come back when the bar
 		// is wide enough.
