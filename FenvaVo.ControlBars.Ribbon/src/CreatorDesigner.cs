@@ -190,8 +190,9 @@ namespace FenvaVo.ControlBars.Ribbon
 
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			// Without a context, an instance or a provider no editing happens, and the stored
-			// result is returned.
+			// Without a context, an instance or a provider no editing happens, and the incoming
+			// value is returned; so is it when the drop-down closes without a choice.
+			m_retValue = value;
 			if (context !=null && context.Instance != null && provider != null)
 			{
 				editorService = provider.GetService(typeof(System.Windows.Forms.Design.IWindowsFormsEditorService)) as System.Windows.Forms.Design.IWindowsFormsEditorService;
@@ -243,8 +244,6 @@ namespace FenvaVo.ControlBars.Ribbon
 				}
 			}
             GC.KeepAlive(this);
-            // m_retValue is a field, so a drop-down closed without a choice returns whatever the
-            // previous edit stored, not the incoming value.
             return m_retValue;
 		}
 

@@ -797,5 +797,51 @@ namespace FenvaVo.Tests
 			Assert.Throws<ArgumentOutOfRangeException>(() => panel.KeyTip = "abc");
 			Assert.Equal("AB", panel.KeyTip);
 		}
+
+		// The property grid's context for the ribbon's BackStageView: its drop-down picks Pick,
+		// or closes without a choice when Pick is null.
+		class BackstageViewGrid : System.ComponentModel.ITypeDescriptorContext, IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
+		{
+			public object Instance { get; set; }
+			public System.ComponentModel.Design.IDesignerHost Host;
+			public object Pick;
+			public System.ComponentModel.IContainer Container => null;
+			public System.ComponentModel.PropertyDescriptor PropertyDescriptor => null;
+			public void OnComponentChanged() { }
+			public bool OnComponentChanging() => true;
+			public object GetService(Type serviceType) => serviceType == typeof(System.ComponentModel.Design.IDesignerHost) ? Host : (object)this;
+			public void CloseDropDown() { }
+			public void DropDownControl(Control control) { if (Pick != null) ((ListBox)control).SelectedItem = Pick; }
+			public DialogResult ShowDialog(Form dialog) => DialogResult.Cancel;
+		}
+
+		// The BackStageView editor keeps the property's value when its drop-down closes without a
+		// choice, on a first edit and after an edit that chose "(none)".
+		[Fact]
+		public void BackstageViewEditorKeepsTheValueWhenNothingIsChosen()
+		{
+			TestLicense.Grant();
+			try
+			{
+				using (System.ComponentModel.Design.DesignSurface surface = new System.ComponentModel.Design.DesignSurface(typeof(UserControl)))
+				using (RibbonControl ribbon = new RibbonControl())
+				using (new Look(VisualStyle.Office2010_Blue))
+				{
+					System.ComponentModel.Design.IDesignerHost host = (System.ComponentModel.Design.IDesignerHost)surface.GetService(typeof(System.ComponentModel.Design.IDesignerHost));
+					BackstageViewControl view = (BackstageViewControl)host.CreateComponent(typeof(BackstageViewControl));
+					BackstageViewGrid grid = new BackstageViewGrid { Instance = ribbon, Host = host };
+					BackstageViewPropertyEditor editor = new BackstageViewPropertyEditor();
+					Assert.Same(view, editor.EditValue(grid, grid, view));
+					grid.Pick = "(none)";
+					Assert.Null(editor.EditValue(grid, grid, view));
+					grid.Pick = null;
+					Assert.Same(view, editor.EditValue(grid, grid, view));
+				}
+			}
+			finally
+			{
+				GlobalSettings.DesignMode = false;
+			}
+		}
 	}
 }
