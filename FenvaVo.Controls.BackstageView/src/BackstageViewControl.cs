@@ -1183,12 +1183,11 @@ namespace FenvaVo.Controls.BackstageView
             tabItemQuickAccess2.KeyTip = (i + 1).ToString();
             tabItemQuickAccess2.HiColorImage = this.m_quickAccessIcon;
             this.InsertCommand(quickAccessCommandsIndex, tabItemQuickAccess2);
-            // Items are inserted at one position that advances only when it is above 0; at index 0
-            // each new entry lands in front of the previous one, and inserting into the tracking
-            // list at 0 keeps that list in the same order as the collection.
+            // The position advances after each entry, so the entries keep the panel's order;
+            // at -1 (no page) InsertCommand appends. The tracking list only serves removal.
             this.m_quickAccessRecentDocs.Insert(0, tabItemQuickAccess2);
 
-            if (quickAccessCommandsIndex > 0)
+            if (quickAccessCommandsIndex >= 0)
             {
               quickAccessCommandsIndex++;
             }
@@ -1209,6 +1208,11 @@ namespace FenvaVo.Controls.BackstageView
             tabItemQuickAccess.HiColorImage = this.m_quickAccessIcon;
             this.InsertCommand(quickAccessCommandsIndex, tabItemQuickAccess);
             this.m_quickAccessRecentDocs.Add(tabItemQuickAccess);
+
+            if (quickAccessCommandsIndex >= 0)
+            {
+              quickAccessCommandsIndex++;
+            }
           }
         }
       }

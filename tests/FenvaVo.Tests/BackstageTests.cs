@@ -579,14 +579,33 @@ namespace FenvaVo.Tests
 					view.Backstage.AddRecentDocument(new BackstageRecentDocumentDef("Doc" + i));
 				view.Backstage.UpdateQuickAccessCommands();
 
-				// The entries go above the first page, Info.
-				Assert.Equal(new[] { "Doc1", "Doc0", "Info", "Recent" }, Texts(view.Backstage));
+				// The entries go above the first page, Info, in the documents' order.
+				Assert.Equal(new[] { "Doc0", "Doc1", "Info", "Recent" }, Texts(view.Backstage));
 				Assert.Equal(3, view.Backstage.RecentDocumentsPanel.RecentDocsPinPanel.ItemCollection.Count);
 
 				view.Backstage.ClearRecentDocuments();
 				Assert.Equal(new[] { "Info", "Recent" }, Texts(view.Backstage));
 				Assert.Equal(0, view.Backstage.RecentDocumentsPanel.RecentDocsPinPanel.ItemCollection.Count);
 				Assert.Equal(0, view.Backstage.RecentDocuments.Count);
+			}
+		}
+
+		// Without the recent documents panel the quick entries also stand in the documents' order,
+		// numbered from 1, between the commands' separator and the first page.
+		[Fact]
+		public void Quick_access_entries_without_the_panel_keep_the_documents_order()
+		{
+			using (View view = new View())
+			{
+				view.Backstage.AddCommand(new BackstageTabItem { Text = "Save" });
+				view.Backstage.AddPage(Page("Info"));
+				view.Backstage.UseRecentDocumentPanel = false;
+				view.Backstage.EnableQuickAccessForRecentDocs = true;
+				for (int i = 0; i < 3; i++)
+					view.Backstage.AddRecentDocument(new BackstageRecentDocumentDef("Doc" + i));
+
+				Assert.Equal(new[] { "Save", "separator", "Doc0", "Doc1", "Doc2", "Info" }, Texts(view.Backstage));
+				Assert.Equal(new[] { "1", "2", "3" }, view.Backstage.ItemCollection.OfType<QuickAccessTabItem>().Where(q => !q.IsSeparator).Select(q => q.KeyTip));
 			}
 		}
 
