@@ -159,6 +159,10 @@ namespace FenvaVo.Controls.BackstageView
                     {
                         panel.Parent = this;
                     }
+                    else if (e.Action == System.ComponentModel.CollectionChangeAction.Remove)
+                    {
+                        this.Controls.Remove(panel);
+                    }
                     else if (e.Action == System.ComponentModel.CollectionChangeAction.Refresh)
                     {
                         for (int i = 0; i < m_items.Count; i++)

@@ -315,7 +315,8 @@ namespace FenvaVo.Tests
 		}
 
 		// A smart panel stacks its mini panels at full width; a mini panel puts its button at
-		// the left and its text items beside it, bullet items after their bullet.
+		// the left and its text items beside it, bullet items after their bullet; one removed
+		// from its items leaves it.
 		[Fact]
 		public void Smart_panel_stacks_mini_panels_and_lays_out_their_contents()
 		{
@@ -348,6 +349,11 @@ namespace FenvaVo.Tests
 				Assert.Equal(new Rectangle(0, 0, 500, first.CalcFixedHeight()), first.Bounds);
 				Assert.True(first.Height >= 81 + 30);
 				Assert.Equal(new Rectangle(0, first.Bottom, 500, 120), second.Bounds);
+
+				// A mini panel taken out of Items leaves the smart panel; the next moves up.
+				smart.Items.Remove(first);
+				Assert.Null(first.Parent);
+				Assert.Equal(new Point(0, 0), second.Location);
 			}
 		}
 
