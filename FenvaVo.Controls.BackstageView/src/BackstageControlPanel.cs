@@ -23,8 +23,8 @@ namespace FenvaVo.Controls.BackstageView
 			try
 			{
 				GlobalNotifier globalNotifier = GlobalNotifier.GetInstance();
-				// The global notifier keeps a reference to this panel through this handler; it is
-				// never removed here.
+				// The global notifier keeps a reference to this panel through this handler until
+				// Dispose removes it.
 				globalNotifier.VisualManagerChanged += new EventHandler(OnVisualManagerChanged); 
 			}
 			catch
@@ -39,6 +39,13 @@ namespace FenvaVo.Controls.BackstageView
 		{
 			BackColor = VisualManager.GetInstance().GetBackstageControlPanelBackColor();
 			ForeColor = VisualManager.GetInstance().GetBackstageControlPanelTextColor();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				GlobalNotifier.GetInstance().VisualManagerChanged -= new EventHandler(OnVisualManagerChanged);
+			base.Dispose(disposing);
 		}
 
 		protected override void OnCreateControl()

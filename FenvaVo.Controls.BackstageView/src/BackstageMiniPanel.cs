@@ -59,7 +59,7 @@ namespace FenvaVo.Controls.BackstageView
 			m_textItemsVertOffset = 10;
 			m_listModeVertOffset = 0;
 			// The panel subscribes to a global notifier, so it re-reads its back and fore colours
-			// whenever the visual manager changes.
+			// whenever the visual manager changes, until Dispose unsubscribes it.
 			FenvaVo.Shared.GlobalNotifier.GetInstance().VisualManagerChanged += OnVisualManagerChanged;
 		}
 
@@ -344,6 +344,13 @@ namespace FenvaVo.Controls.BackstageView
 		{
 			BackColor = Visualization.VisualManager.GetInstance().GetBackstageMiniPanelBackColor();
 			ForeColor = Visualization.VisualManager.GetInstance().GetBackstageMiniPanelTextColor();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				FenvaVo.Shared.GlobalNotifier.GetInstance().VisualManagerChanged -= OnVisualManagerChanged;
+			base.Dispose(disposing);
 		}
 
 		#endregion Event Handlers

@@ -85,8 +85,8 @@ namespace FenvaVo.Controls.BackstageView
             m_items.CollectionChanged += new CollectionChangedHandler(this.OnItemsCollectionChanged);
 
 
-            // This subscribes to a global notifier and is never unsubscribed here, so the notifier
-            // keeps a reference to this panel.
+            // This subscribes to a global notifier, which keeps a reference to this panel until
+            // Dispose unsubscribes it.
             GlobalNotifier.GetInstance().VisualManagerChanged += new System.EventHandler(this.OnVisualManagerChanged);
         }
 
@@ -184,6 +184,13 @@ namespace FenvaVo.Controls.BackstageView
             Color clrForeColor = VisualManager.GetInstance().GetBackstageSmartPanelTextColor();
             ForeColor = clrForeColor;
 
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                GlobalNotifier.GetInstance().VisualManagerChanged -= new System.EventHandler(this.OnVisualManagerChanged);
+            base.Dispose(disposing);
         }
 
         /// <summary>

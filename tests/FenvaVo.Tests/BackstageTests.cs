@@ -357,6 +357,26 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// Disposed with their form, a smart panel, its mini panel and a control panel no longer
+		// hang on the global notifier.
+		[Fact]
+		public void Disposed_panels_leave_the_global_notifier()
+		{
+			BackstageSmartPanel smart = new BackstageSmartPanel();
+			BackstageMiniPanel mini = new BackstageMiniPanel();
+			BackstageControlPanel pane = new BackstageControlPanel();
+			using (Form form = new Form())
+			{
+				smart.AddMiniPanel(mini);
+				form.Controls.Add(smart);
+				form.Controls.Add(pane);
+			}
+
+			FieldInfo field = typeof(FenvaVo.Shared.GlobalNotifier).GetField("VisualManagerChanged", BindingFlags.Instance | BindingFlags.NonPublic);
+			Delegate handlers = (Delegate)field.GetValue(FenvaVo.Shared.GlobalNotifier.GetInstance());
+			Assert.DoesNotContain(handlers == null ? new Delegate[0] : handlers.GetInvocationList(), h => h.Target == smart || h.Target == mini || h.Target == pane);
+		}
+
 		// A tab panel lays out its four panes in two columns, the bottom panes at their fixed
 		// height; control panels take the theme's colours.
 		[Fact]
