@@ -80,8 +80,8 @@ namespace FenvaVo.Controls.OutlookBar
         #region Public methods
         #region Constructor Destructor
         /// <summary>
-        /// This constructor does not create the scroll buttons, so AdjustLayout and the drag
-        /// handlers, which use them, need a pane built by the default constructor.
+        /// This constructor creates the scroll buttons as the default constructor does, since
+        /// AdjustLayout and the drag handlers use them.
         /// </summary>
         public OutlookBarPane( SerializationInfo info, StreamingContext context)
         {
@@ -90,6 +90,17 @@ namespace FenvaVo.Controls.OutlookBar
             bool success = false;
             try
             {
+                m_ButtonScrollUp = new OutlookScrollButton();
+                m_ButtonScrollUp.Size = new Size(15,15);
+                m_ButtonScrollUp.Visible = false;
+                m_ButtonScrollUp.Click += new EventHandler(OnScrollUp);
+                Controls.Add(m_ButtonScrollUp);
+                m_ButtonScrollDown = new OutlookScrollButton();
+                m_ButtonScrollDown.Size = new Size(15,15);
+                m_ButtonScrollDown.Visible = false;
+                m_ButtonScrollDown.UpButton = false;
+                m_ButtonScrollDown.Click += new EventHandler(OnScrollDown);
+                Controls.Add(m_ButtonScrollDown);
                 FromSerializationInfo( info, context);
                 success = true;
             }

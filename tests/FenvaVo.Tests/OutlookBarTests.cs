@@ -514,5 +514,25 @@ namespace FenvaVo.Tests
 				FenvaVo.Shared.GlobalSettings.DesignMode = design;
 			}
 		}
+
+		// A pane read back from a saved stream lays out like a new one: shown lower than its items,
+		// it offers its scroll-down button.
+		[Fact]
+		public void PaneReadBackFromAStreamShowsItsScrollButton()
+		{
+			OutlookBarControl bar = Build(out Form form);
+			using (form)
+			{
+				MemoryStream saved = new MemoryStream();
+				new BinaryFormatter().Serialize(saved, bar.OutlookPanes[0]);
+				saved.Position = 0;
+				OutlookBarPane pane = (OutlookBarPane)new BinaryFormatter().Deserialize(saved);
+				form.Controls.Add(pane);
+				pane.BringToFront();
+				pane.Size = new Size(200, 61);
+				Assert.Single(pane.Controls.OfType<OutlookScrollButton>(), b => b.Visible);
+			}
+		}
+
 	}
 }
