@@ -199,17 +199,12 @@ namespace FenvaVo.Controls.OutlookBar
 
                         nActualHeight += sizeWanted.Height;
 
-                        // The first visible item always sits at y = 2. Each later one moves down
-                        // by its own height, not by the height of the item above. This only lines
-                        // up when all rows are the same height. For example, three 20-pixel rows
-                        // land at y = 2, 22 and 42.
-                        if (nIndex > 0)
-                        {
-                            nVerticalOffset.Y += sizeWanted.Height;
-                        }
-
+                        // The first visible item sits at y = 2 and each later one right below the
+                        // one above it, hidden items taking no room. For example, three 20-pixel
+                        // rows land at y = 2, 22 and 42.
                         rectangle = new Rectangle(nVerticalOffset, sizeWanted);
                         button.Bounds = rectangle;
+                        nVerticalOffset.Y += sizeWanted.Height;
 
                         nMaxWidth = Math.Max(sizeWanted.Width, nMaxWidth);
                     }

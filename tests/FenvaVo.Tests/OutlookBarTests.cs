@@ -534,5 +534,22 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// The menu bar stacks its visible items from the top and is as tall as they are.
+		[Fact]
+		public void MenuBarStacksItsVisibleItemsFromTheTop()
+		{
+			using (OutlookMenuBar menu = new OutlookMenuBar())
+			{
+				OutlookMenuItem[] items = Enumerable.Range(0, 3).Select(i => new OutlookMenuItem { Text = "Item " + i }).ToArray();
+				foreach (OutlookMenuItem item in items)
+					menu.ItemCollection.Add(item);
+				items[0].Visible = false;
+				menu.AdjustLayout();
+				Assert.Equal(2, items[1].Bounds.Top);
+				Assert.Equal(items[1].Bounds.Bottom, items[2].Bounds.Top);
+				Assert.Equal(items[2].Bounds.Bottom + 2, menu.Height);
+			}
+		}
+
 	}
 }
