@@ -927,8 +927,7 @@ IsClone=(bool)info.GetBoolean("IsClone");
 		/// <returns>String[]</returns>
 		public virtual String[] GetFormats(bool autoConvert) 
 		{
-			// The overload with autoConvert reports no formats, unlike the one without it.
-			return null;
+			return GetFormats();
 		}
 		
 		/// <summary>

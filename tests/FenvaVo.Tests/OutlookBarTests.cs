@@ -551,5 +551,13 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// An Alt-dragged item is its own drag data: the drag lists its formats with GetFormats(true),
+		// and a pane takes it under "OutlookBarItem".
+		[Fact]
+		public void DraggedItemListsTheFormatPanesAccept()
+		{
+			IDataObject item = new OutlookBarItem();
+			Assert.Equal(new[] { "OutlookBarItem" }, item.GetFormats(true));
+		}
 	}
 }
