@@ -409,6 +409,7 @@ namespace FenvaVo.Controls.Grid
                 SoapFormatter sf = new SoapFormatter();
 
                 sf.AssemblyFormat = FormatterAssemblyStyle.Simple;
+                sf.Binder = new StyleFileBinder();
 
                 myStream = new FileStream(
                     openFile1.FileName,
@@ -644,6 +645,28 @@ namespace FenvaVo.Controls.Grid
 				this.gridControl2.AdjustLayout();
 				this.gridControl2.Visible = true;
 				this.gridControl2.Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// Admits only the types a saved GridVisualStyleDef holds, so a style file names no other type to create.
+		/// </summary>
+		private sealed class StyleFileBinder : System.Runtime.Serialization.SerializationBinder
+		{
+			private static readonly Type[] s_types = { typeof(GridVisualStyleDef), typeof(GridCellVisualStyle),
+				typeof(SelectAllCellVisualStyle), typeof(ExpandBoxVisualStyle), typeof(FilterButtonVisualStyle),
+				typeof(GridElementColor), typeof(GridElementFillMode), typeof(GridCellBorderStyle), typeof(GridCellBorderStyle[]),
+				typeof(CellBorderStyle), typeof(GridContentAlignmentFlags), typeof(GridTextWrapMode), typeof(TextFormatFlags),
+				typeof(Padding), typeof(Color), typeof(Font), typeof(FontStyle), typeof(GraphicsUnit), typeof(ArrayList), typeof(object[]) };
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				foreach (Type type in s_types)
+				{
+					if (type.FullName == typeName)
+						return type;
+				}
+				throw new System.Runtime.Serialization.SerializationException("A grid style file does not hold the type " + typeName + ".");
 			}
 		}
 	}

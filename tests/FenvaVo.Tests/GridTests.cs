@@ -784,6 +784,36 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void TheStylesEditorLoadsASavedStyleFileButNoOtherType()
+		{
+			Grid grid = People();
+			grid.SetVisualStyle(VisualStyle.Office2003, false, false);
+			GridCellVisualStyle red = new GridCellVisualStyle();
+			red.ForeColor = Color.Red;
+			grid.GridVisualStyle.VisualStylesCollection.Add(red);
+			// The formatter that the editor's Load Style button reads a file with.
+			System.Runtime.Serialization.Formatters.Soap.SoapFormatter formatter = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
+			formatter.AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple;
+			formatter.Binder = (System.Runtime.Serialization.SerializationBinder)Activator.CreateInstance(
+				typeof(GridStylesEditorForm).GetNestedType("StyleFileBinder", System.Reflection.BindingFlags.NonPublic));
+			using (System.IO.MemoryStream saved = new System.IO.MemoryStream())
+			{
+				grid.SerializeVisualStyles(formatter, saved);
+				saved.Position = 0;
+				grid.DeserializeVisualStyles(formatter, saved);
+			}
+			Assert.Equal("Office2003", grid.GridVisualStyle.StyleName);
+			Assert.Equal(Color.Red.ToArgb(), ((GridCellVisualStyle)grid.GridVisualStyle.VisualStylesCollection[0]).ForeColor.ToArgb());
+
+			using (System.IO.MemoryStream other = new System.IO.MemoryStream())
+			{
+				formatter.Serialize(other, new Point(3, 4));
+				other.Position = 0;
+				Assert.Throws<System.Runtime.Serialization.SerializationException>(() => formatter.Deserialize(other));
+			}
+		}
+
+		[Fact]
 		public void StylesKeepTheirColorsWhenClonedAndTheirBordersWhenSavedOrReallocated()
 		{
 			GridVisualStyleDef def = new GridVisualStyleDef();
