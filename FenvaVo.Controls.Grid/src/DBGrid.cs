@@ -252,7 +252,9 @@ namespace FenvaVo.Controls.Grid
         {
             if ((dataView != null) && (GridControlData != null))
             {
-                IEnumerator curRow = dataView.Rows.GetEnumerator();
+                // The rows come through the grid's view when it shows this table, so its filter and sort hold.
+                DataView view = GetDataView();
+                IEnumerator curRow = (view != null && view.Table == dataView ? (IEnumerable)view : dataView.Rows).GetEnumerator();
                 // Row events stay off for the bulk load; totals and page counts are recomputed
                 // once, after the loop.
                 GridControlData.RowCollection.DisableEvents = true;
@@ -261,7 +263,7 @@ namespace FenvaVo.Controls.Grid
                     while (curRow.MoveNext())
                     {
                         // add this data row to our collection:
-                        DataRow dataRow = curRow.Current as DataRow;
+                        DataRow dataRow = curRow.Current is DataRowView ? ((DataRowView)curRow.Current).Row : curRow.Current as DataRow;
                         // A row deleted from the table stays in it, unreadable, until its changes are accepted;
                         // a deleted row the table never accepted is detached, though still listed while the delete is announced.
                         if (dataRow != null && dataRow.RowState != DataRowState.Deleted && dataRow.RowState != DataRowState.Detached)

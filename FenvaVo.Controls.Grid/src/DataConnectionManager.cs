@@ -77,13 +77,14 @@ namespace FenvaVo.Controls.Grid
 		{
 			if (e.ListChangedType == ListChangedType.Reset)
 				m_owner.RefreshColumnsAndRows();
-			// Rows added, changed or deleted in the list are reloaded, save for the owner's own
-			// write back of a cell.
+			// Rows added, changed (or moved by a sorted view) or deleted in the list are reloaded, save for
+			// the owner's own write back of a cell.
 			else if (!m_owner.WritingBack && (e.ListChangedType == ListChangedType.ItemAdded ||
-				e.ListChangedType == ListChangedType.ItemChanged || e.ListChangedType == ListChangedType.ItemDeleted))
+				e.ListChangedType == ListChangedType.ItemChanged || e.ListChangedType == ListChangedType.ItemDeleted ||
+				e.ListChangedType == ListChangedType.ItemMoved))
 			{
 				m_owner.RefreshRows();
-				// The rows come back in table order, so the grid's sort is made again.
+				// The rows come back in the view's order, so the grid's sort is made again.
 				if (m_owner.SortedColumn != null && m_owner.ColumnCollection.IndexOf(m_owner.SortedColumn) != -1)
 					m_owner.GridControlData.Sort(m_owner.SortedColumn.DataIndex, m_owner.SortedColumn.SortedAZ);
 				m_owner.AdjustLayout();

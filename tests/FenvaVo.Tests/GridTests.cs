@@ -495,6 +495,22 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void ADBGridShowsTheRowsOfItsViewInTheViewsOrder()
+		{
+			DataTable table = Products();
+			table.Rows.Add("Juice", 0.5m);
+			DataView view = new DataView(table, "Price > 1", "Price", DataViewRowState.CurrentRows);
+			DB grid = new DB();
+			grid.Size = new Size(400, 200);
+			grid.DataSource = view;
+			Assert.Equal(new object[] { "Tea", "Coffee" }, Column(grid, 0));
+			table.Rows[0]["Price"] = 5m;
+			Assert.Equal(new object[] { "Coffee", "Tea" }, Column(grid, 0));
+			view.RowFilter = "";
+			Assert.Equal(new object[] { "Juice", "Coffee", "Tea" }, Column(grid, 0));
+		}
+
+		[Fact]
 		public void VisualStylesLoadTheStylesEditorAppliesAndPagesPrint()
 		{
 			Grid grid = People();
