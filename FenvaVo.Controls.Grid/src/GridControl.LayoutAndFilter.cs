@@ -764,11 +764,12 @@ namespace FenvaVo.Controls.Grid
 			{
 				gridRow = GridControlData.IsGroupMode && (range == null || range.IsColumnRange) ? GridControlData.RowCollection[i] : GridControlData.GetRow(i, m_sortedColumn);
 
-				//clear related data
+				//clear related data; a row with no item in the column has no filter to clear there, as SetFilter skips it
 				if (GridControlData.SingleFilterMode == false
 					&& dataIndex != -1)
 				{
-					gridRow.ItemCollection[dataIndex].Filtered = false;
+					if (gridRow.ItemCollection[dataIndex] != null)
+						gridRow.ItemCollection[dataIndex].Filtered = false;
 				}
 				else
 				{

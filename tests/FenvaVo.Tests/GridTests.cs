@@ -716,6 +716,29 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void AnItemFilterClearsOnAColumnSomeRowsHaveNoItemIn()
+		{
+			Grid grid = NewGrid(600, "Name", "Age");
+			// Rows made before the data reaches the grid keep the items they were given.
+			GridData data = new GridData();
+			foreach (object[] values in new[] { new object[] { "Anna", 34 }, new object[] { "Ben" } })
+			{
+				GridDataRow row = new GridDataRow();
+				foreach (object value in values)
+					row.ItemCollection.Add(new GridDataItem { ItemData = value });
+				data.RowCollection.Add(row);
+			}
+			grid.GridControlData = data;
+			data.SingleFilterMode = false;
+			grid.Filter += (s, e) => e.Filtered = true;
+			grid.SetFilter(grid.ColumnCollection[1], true);
+			Assert.Equal(new object[] { "Ben" }, Column(grid, 0));
+			grid.ClearFilter(1, true);
+			Assert.Equal(new object[] { "Anna", "Ben" }, Column(grid, 0));
+			Assert.False(data.RowCollection.DisableEvents);
+		}
+
+		[Fact]
 		public void ClearingTheSelectionSkipsReadOnlyCellsAndRowRangesSpanAllColumns()
 		{
 			Grid grid = People();
