@@ -243,10 +243,11 @@ namespace FenvaVo.Controls.Grid
 								doRefresh = true ;
 							}
 
-							// The selection was already cleared above, and
-							// m_enableSelectionChangedEvent is left false on this path.
+							// The selection was already cleared above; the change events are
+							// turned back on before this path returns.
 							if (SelectionType == GridSelectionType.None)
 							{
+								m_enableSelectionChangedEvent = true ;
 								return ;
 							}
 

@@ -435,6 +435,7 @@ namespace FenvaVo.Controls.Grid
                                                     Refresh();
                                                 }
 
+                                                m_enableSelectionChangedEvent = true;
                                                 return;
                                             }
                                         }
@@ -475,10 +476,11 @@ namespace FenvaVo.Controls.Grid
                                     
                                             // With non-row selection, dragging over a group row
                                             // leaves the selection unchanged. The early return
-                                            // also skips raising SelectionChanged;
-                                            // m_enableSelectionChangedEvent is still false here.
+                                            // also skips raising SelectionChanged, but turns its
+                                            // events back on.
                                             if ((cell.Row is GroupNode) && SelectionType != GridSelectionType.Row)
                                             {
+                                                m_enableSelectionChangedEvent = true;
                                                 return;
                                             }
 

@@ -301,6 +301,35 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void SelectionChangedStaysOnAfterDragsOverAGroupRowOrTheHeadersAndAHeaderPressWithoutSelection()
+		{
+			Grid grid = People();
+			grid.AddGroupByColumn(grid.ColumnCollection[1], true);
+			grid.AdjustLayout();
+			int changes = 0;
+			grid.SelectionChanged += (s, e) => changes++;
+			Point cell = Center(grid.Cells.Cast<Cell>().First(c => !(c.Row is GroupNode)).Bounds);
+			Point[] overs = { Center(grid.Cells.Cast<Cell>().Last(c => c.Row is GroupNode).Bounds), Center(grid.ColumnCollection[0].Bounds) };
+			foreach (Point over in overs)
+			{
+				grid.Down(cell);
+				grid.Move(over);
+				grid.Up(over);
+				changes = 0;
+				grid.SelectAll();
+				Assert.Equal(1, changes);
+			}
+
+			grid.SelectionType = GridSelectionType.None;
+			grid.HeaderClickAction = GridColumnHeaderClickAction.None;
+			grid.Click(overs[1]);
+			grid.SelectionType = GridSelectionType.Cell;
+			changes = 0;
+			grid.SelectAll();
+			Assert.Equal(1, changes);
+		}
+
+		[Fact]
 		public void EnterAfterAnEditInAGroupedGridGoesToTheNextRowShownPastGroupRows()
 		{
 			Grid grid = People();
