@@ -197,8 +197,8 @@ namespace FenvaVo.Controls.Grid
                 {
                     IDesignerHost host = this.GetService(typeof(IDesignerHost)) as IDesignerHost;
                     // Design-time columns are created through the host, so they become components
-                    // that the designer can serialize.
-                    if (!host.Loading)
+                    // that the designer can serialize; as at run time, only into an empty collection.
+                    if (!host.Loading && ColumnCollection.Count == 0)
                     {
                         for (int j = 0; j < table.Columns.Count; j++)
                         {

@@ -540,6 +540,24 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void ADBGridInTheDesignerBuildsItsColumnsOnceForASourcePickedAgain()
+		{
+			using (System.ComponentModel.Design.DesignSurface surface = new System.ComponentModel.Design.DesignSurface())
+			{
+				surface.BeginLoad(typeof(Form));
+				System.ComponentModel.Design.IDesignerHost host = (System.ComponentModel.Design.IDesignerHost)surface.GetService(typeof(System.ComponentModel.Design.IDesignerHost));
+				DBGrid grid = (DBGrid)host.CreateComponent(typeof(DBGrid));
+				DataTable table = Products();
+				grid.DataSource = table;
+				grid.DataSource = null;
+				grid.DataSource = table;
+				Assert.Equal(new[] { "Product", "Price" }, grid.ColumnCollection.Cast<GridColumn>().Select(c => c.ColumnName));
+				grid.RefreshColumns();
+				Assert.Equal(2, grid.ColumnCollection.Count);
+			}
+		}
+
+		[Fact]
 		public void VisualStylesLoadTheStylesEditorAppliesAndPagesPrint()
 		{
 			Grid grid = People();
