@@ -99,6 +99,7 @@ namespace FenvaVo.Shared
 						disposable3.Dispose();
 					}
 					Win32API.DeleteObject(this.m_hBitmap);
+					this.m_hBitmap = IntPtr.Zero;
 					this.m_bitmap = value;
 					if (value != null)
 					{

@@ -487,6 +487,19 @@ namespace FenvaVo.Tests
 			Assert.NotSame(one, items[1]);
 		}
 
+		// An emptied list lets go of the GDI bitmap it deleted, so neither a later image nor
+		// Dispose deletes that handle again, when it may already belong to another object.
+		[Fact]
+		public void ImageListExEmptiedKeepsNoDeletedBitmap()
+		{
+			using (ImageListEx list = new ImageListEx { Image = Strip(4, 4, Color.Red) })
+			{
+				Assert.NotEqual(IntPtr.Zero, list.HBitmap);
+				list.Image = null;
+				Assert.Equal(IntPtr.Zero, list.HBitmap);
+			}
+		}
+
 		[Fact]
 		public void ImageListExTransparentColourIsNotDrawn()
 		{
