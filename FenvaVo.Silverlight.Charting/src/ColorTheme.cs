@@ -185,9 +185,8 @@ namespace FenvaVo.Silverlight.Charting
             if (theme == null) theme = _currentThemeDef;
 
             _mergedThemeDef = new ColorThemeDefinition();
-            // parentChart must be set before this runs; there is no null check here, unlike
-            // ApplyColorTheme.
-            _mergedThemeDef.Merge(theme, parentChart.CustomThemeColors);
+            // A theme not attached to a chart has no custom colors and no chart opacities.
+            _mergedThemeDef.Merge(theme, parentChart != null ? parentChart.CustomThemeColors : null);
 
             Brush foreground = _mergedThemeDef.Foreground;
             // Text falls back to the theme stroke when the theme gives no foreground.
@@ -209,7 +208,7 @@ namespace FenvaVo.Silverlight.Charting
                 ColorEx.MakeLighter(ref _axisInterlaceFill, 0.1);
                 // CloneBrush returns null for null input, so a theme without a Stroke fails here
                 // when no interlace fill is defined.
-                _axisInterlaceFill.Opacity = parentChart.AxisInterlaceBandOpacity;
+                if (parentChart != null) _axisInterlaceFill.Opacity = parentChart.AxisInterlaceBandOpacity;
             }
 
             _plotFill = CloneBrush(_mergedThemeDef.PlotFill);
@@ -305,7 +304,7 @@ namespace FenvaVo.Silverlight.Charting
                 sc.OriginalGradientColor = sti.GradientColor;
             }
             // This fails with a null reference if the theme entry and its defaults give no Fill.
-            fillBrush.Opacity = parentChart.SeriesThemeOpacity;
+            if (parentChart != null) fillBrush.Opacity = parentChart.SeriesThemeOpacity;
             sc.Fill = fillBrush;
             //Create series Stroke and MarkerStroke
             Brush tmpFill = ColorTheme.CloneBrush(sti.Fill);
