@@ -1174,9 +1174,8 @@ namespace FenvaVo.Controls.BackstageView
             BackstageRecentDocumentDef doc = ((BackstagePinButton) pinPanel.ItemCollection[i]).RecentDocument;
             QuickAccessTabItem tabItemQuickAccess2 = new QuickAccessTabItem(doc);
             tabItemQuickAccess2.ParentBackstageControl = this;
-            // Reads the ribbon's command manager, so ParentRibbon must be set before quick-access
-            // entries are built.
-            tabItemQuickAccess2.CmdBarManager = this.m_ribbonControl.ParentCommandBarManager;
+            // The view's own command manager, which ParentRibbon sets to the ribbon's.
+            tabItemQuickAccess2.CmdBarManager = this.ParentCommandBarManager;
             tabItemQuickAccess2.HashedCommand = false;
             tabItemQuickAccess2.CanAddToCustomizeList = false;
             tabItemQuickAccess2.Text = doc.Name;
@@ -1200,7 +1199,7 @@ namespace FenvaVo.Controls.BackstageView
             BackstageRecentDocumentDef document = this.m_recentDocumentsCollection[j] as BackstageRecentDocumentDef;
             QuickAccessTabItem tabItemQuickAccess = new QuickAccessTabItem(document);
             tabItemQuickAccess.ParentBackstageControl = this;
-            tabItemQuickAccess.CmdBarManager = this.m_ribbonControl.ParentCommandBarManager;
+            tabItemQuickAccess.CmdBarManager = this.ParentCommandBarManager;
             tabItemQuickAccess.HashedCommand = false;
             tabItemQuickAccess.CanAddToCustomizeList = false;
             tabItemQuickAccess.Text = document.Name;

@@ -635,6 +635,24 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A view with no ribbon yet, with or without the recent documents panel, still builds the
+		// quick entry of a document added to it.
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void Quick_access_entry_is_built_before_the_ribbon_is_set(bool usePanel)
+		{
+			using (View view = new View())
+			{
+				view.Backstage.ParentRibbon = null;
+				view.Backstage.AddPage(Page("Info"));
+				view.Backstage.UseRecentDocumentPanel = usePanel;
+				view.Backstage.EnableQuickAccessForRecentDocs = true;
+				view.Backstage.AddRecentDocument(new BackstageRecentDocumentDef("Report.docx"));
+				Assert.Equal("Report.docx", Texts(view.Backstage)[0]);
+			}
+		}
+
 		// The view's designer starts a dropped view with a command; its Add Page verb adds a page
 		// with a left pane and shows it.
 		[Fact]
