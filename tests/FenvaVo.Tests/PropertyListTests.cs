@@ -168,6 +168,30 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A value list shows its sub-items joined by ", "; its text taken back unchanged
+		// leaves every sub-item's value as it was, a leading space of its own included. No public
+		// call makes an item a value list, so its flag is set directly.
+		[Fact]
+		public void ValueListTextTakenBackKeepsTheSubItemValues()
+		{
+			using (Form form = new Form())
+			{
+				PropertyListItem a = Item("A", "x"), b = Item("B", " y");
+				PropertyListItem pair = Group("Pair", a, b);
+				typeof(PropertyListItem).GetField("m_isValueList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pair, true);
+				UserList list = Show(form, Group("Misc", pair));
+				pair.Value = pair.ToString();
+
+				for (int i = 0; i < 2; i++)
+				{
+					list.Click(ValuePoint(pair));
+					Assert.Equal("x,  y", pair.m_controlInPlace.Text);
+					list.Key(Keys.Enter);
+				}
+				Assert.Equal(new object[] { "x", " y" }, new[] { a.Value, b.Value });
+			}
+		}
+
 		[Fact]
 		public void TextThatDoesNotConvertKeepsTheValueAndBooleansStepThroughTheirOptions()
 		{

@@ -1142,10 +1142,11 @@ namespace FenvaVo.Controls.PropertyList
 			{
 				if (IsValueList)
 				{
-					// A value-list item splits the edited text on the list's delimiter and gives
-					// each part to the sub-item at the same position. Sub-items with no matching
-					// part get an empty string. Extra parts are ignored.
-					string[] values = m_controlInPlace.Text.Split(new string[] { m_parentPropList.ValueListDelimiter }, StringSplitOptions.None);
+					// A value-list item splits the edited text on the list's delimiter, with the
+					// space that ToString puts after it where there is one, and gives each part to
+					// the sub-item at the same position. Sub-items with no matching part get an
+					// empty string. Extra parts are ignored.
+					string[] values = m_controlInPlace.Text.Split(new string[] { m_parentPropList.ValueListDelimiter + " ", m_parentPropList.ValueListDelimiter }, StringSplitOptions.None);
 
 					for (int i = 0; i < m_lstSubItems.Count; i++)
 					{
