@@ -827,10 +827,14 @@ namespace FenvaVo.Controls.Grid
                                 {
                                     // In Fill mode the width becomes a weight scaled to 65535 over
                                     // the space left after non-fill columns; for example 100
-                                    // pixels out of 400 free pixels gives a weight of 16383. A
-                                    // zero or negative free width makes this division fail.
-                                    column1.Weight = nWidth * 65535 /
-                                        (m_rectHeader.Width - m_nonFillColumnWidth);
+                                    // pixels out of 400 free pixels gives a weight of 16383. With
+                                    // no free width left the weight is kept, as ResizeColumnsFill
+                                    // then places no fill column.
+                                    int sizeToFill = m_rectHeader.Width - m_nonFillColumnWidth;
+                                    if (sizeToFill > 0)
+                                    {
+                                        column1.Weight = nWidth * 65535 / sizeToFill;
+                                    }
                                 }
                                 else
                                 {

@@ -952,6 +952,24 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
+		public void ADeferredColumnResizeInAFillGridWithNoRoomLeftKeepsItsWeight()
+		{
+			Grid grid = NewGrid(300, "A", "B");
+			grid.AutoSizeColumnMode = GridAutoSizeColumnMode.Fill;
+			GridColumn a = grid.ColumnCollection[0], b = grid.ColumnCollection[1];
+			b.IsFixedSize = true;
+			// The fixed column takes the whole header width, then more.
+			foreach (int width in new[] { grid.ClientSize.Width - 2 - GridControl.MarginWidth, 500 })
+			{
+				b.Width = width;
+				grid.AdjustLayout();
+				float weight = a.Weight;
+				grid.Click(new Point(a.Bounds.Right - 1, Center(a.Bounds).Y));
+				Assert.Equal(weight, a.Weight);
+			}
+		}
+
+		[Fact]
 		public void AFillGridWithNoRoomLetsAColumnBeHidden()
 		{
 			Grid grid = NewGrid(0, "A", "B");
