@@ -75,7 +75,11 @@ namespace FenvaVo.Controls.Grid
 
                             this.GridControlData = new GridData();
                             this.GridControlData.AutoExpandItemCollection = true;
-                            this.SetColumnFromDataTable(view.Table, false);
+                            // A list that is no DataView has no table to build columns from.
+                            if (view != null)
+                            {
+                                this.SetColumnFromDataTable(view.Table, false);
+                            }
                         }
                     }
                     else

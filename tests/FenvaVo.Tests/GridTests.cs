@@ -540,7 +540,7 @@ namespace FenvaVo.Tests
 		}
 
 		[Fact]
-		public void ADBGridInTheDesignerBuildsItsColumnsOnceForASourcePickedAgain()
+		public void ADBGridInTheDesignerBuildsItsColumnsOnceForASourcePickedAgainAndNoneForAListThatIsNoDataView()
 		{
 			using (System.ComponentModel.Design.DesignSurface surface = new System.ComponentModel.Design.DesignSurface())
 			{
@@ -554,6 +554,10 @@ namespace FenvaVo.Tests
 				Assert.Equal(new[] { "Product", "Price" }, grid.ColumnCollection.Cast<GridColumn>().Select(c => c.ColumnName));
 				grid.RefreshColumns();
 				Assert.Equal(2, grid.ColumnCollection.Count);
+
+				DBGrid other = (DBGrid)host.CreateComponent(typeof(DBGrid));
+				other.DataSource = new List<string> { "Tea" };
+				Assert.Empty(other.ColumnCollection);
 			}
 		}
 
