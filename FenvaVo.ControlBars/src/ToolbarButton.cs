@@ -5,6 +5,7 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.Drawing;
 using System.Drawing.Design;
+using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
@@ -53,6 +54,8 @@ namespace FenvaVo.ControlBars
         private static object EventParentCommandBarChanged = new object();
 
         protected Bitmap m_customImage = null;
+        // Grayscale and simplified copies, made once for each source image and kept while it lives.
+        static readonly ConditionalWeakTable<Image, Bitmap> m_grayImages = new ConditionalWeakTable<Image, Bitmap>(), m_simpleImages = new ConditionalWeakTable<Image, Bitmap>();
         protected Bitmap m_customDisabledImage = null;
         protected Bitmap m_customFadedImage = null;
         protected Bitmap m_customShadowImage = null;
@@ -3055,7 +3058,7 @@ namespace FenvaVo.ControlBars
                     dnd.IsDisabled = !Enabled;
 
                     if (VisualManager.GetInstance().IsSimplifiedRibbonQATIcon(dnd) && canSimplify && ParentCommandBar.IsQAT() && !ParentCommandBar.IsPopupQAT()) {
-                        Bitmap simple = VisualManager.GetInstance().Simplify(m_customImage);
+                        Bitmap simple = m_simpleImages.GetValue(m_customImage, i => VisualManager.GetInstance().Simplify((Bitmap)i));
                         GC.KeepAlive(this);
                         return simple;
                     }
@@ -3136,8 +3139,7 @@ namespace FenvaVo.ControlBars
 
             // Create grayscale image
             if (image != null && Toolbar.UseAutoGrayedImages && VisualManager.GetInstance().IsAutoGrayscaleImages()) {
-                // Auto grayscale creates a new bitmap on every call.
-                image = DrawManager.CreateGrayscaleImage(image as Bitmap);
+                image = m_grayImages.GetValue(image, i => DrawManager.CreateGrayscaleImage(i as Bitmap));
             }
 
             if (ParentCommandBar != null) {
@@ -3148,7 +3150,7 @@ namespace FenvaVo.ControlBars
                 dnd.IsDisabled = !Enabled;
                 if (VisualManager.GetInstance().IsSimplifiedRibbonQATIcon(dnd) && canSimplify && image != null) {
                     if (ParentCommandBar.IsQAT() && !ParentCommandBar.IsPopupQAT()) {
-                        Bitmap simple = VisualManager.GetInstance().Simplify(image as Bitmap);
+                        Bitmap simple = m_simpleImages.GetValue(image, i => VisualManager.GetInstance().Simplify(i as Bitmap));
                         GC.KeepAlive(this);
                         return simple;
                     }

@@ -1251,6 +1251,24 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// Under a look that grays images itself, each paint gets the same grayed copy of an image,
+		// not a new bitmap.
+		[Fact]
+		public void AutoGrayedImageIsMadeOncePerImage()
+		{
+			using (new Look(FenvaVo.Visualization.VisualStyle.VisualStudio2013_Dark))
+			using (Bars bars = new Bars())
+			using (Bitmap image = new Bitmap(16, 16))
+			{
+				ToolbarButton button = Button("Copy", 1033);
+				bars.AddToolbar("A", DockEdge.Top, button);
+				button.HiColorImage = image;
+				Assert.NotNull(button.DisplayImage);
+				Assert.NotSame(image, button.DisplayImage);
+				Assert.Same(button.DisplayImage, button.DisplayImage);
+			}
+		}
+
 		// A menu bar takes its caption from a new locale, and no longer once it is disposed.
 		[Fact]
 		public void DisposedMenuBarNoLongerFollowsTheLocale()

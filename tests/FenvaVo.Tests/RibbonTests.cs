@@ -289,6 +289,20 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// The Office 2016 dark look draws quick access icons simplified: each paint gets the same
+		// simplified copy, not a new bitmap.
+		[Fact]
+		public void QuickAccessToolbarIconIsSimplifiedOnce()
+		{
+			using (RibbonForm f = new RibbonForm())
+			using (new Look(VisualStyle.Office2016_DarkGray))
+			{
+				ToolbarButton cut = f.Ribbon.QAT.ItemCollection.Cast<ToolbarButton>().Single();
+				Assert.NotNull(cut.DisplayImage);
+				Assert.Same(cut.DisplayImage, cut.DisplayImage);
+			}
+		}
+
 		// The quick access toolbar's customize button shows its down arrow in the default, 2007 and
 		// 2013 looks.
 		[Fact]
