@@ -169,9 +169,10 @@ namespace FenvaVo.Controls.OutlookBar
             HighlightMode = CommandPanelHighlightMode.PressedRect;
             m_useGlobalVisualManager = false;
             m_visualStyle = VisualStyle.Default;
-            // The pane subscribes to a process-wide notifier, and Init runs again on each
-            // deserialization, so every such call adds one more handler and each locale change is
-            // then handled once more per call.
+            // The pane subscribes to a process-wide notifier until Dispose unsubscribes it; Init runs
+            // again on each deserialization and Recreate, so the handler is first taken off to be
+            // added only once.
+            GlobalNotifier.GetInstance().LocaleChanged -= new FenvaVo.Shared.LocaleChangedEventHandler(this.OnLocaleChanged);
             GlobalNotifier.GetInstance().LocaleChanged += new FenvaVo.Shared.LocaleChangedEventHandler(this.OnLocaleChanged);
         }
         #endregion Constructor Destructor

@@ -534,6 +534,21 @@ namespace FenvaVo.Tests
 			}
 		}
 
+		// A pane copied from another stays on the global notifier once, and leaves it when disposed.
+		[Fact]
+		public void RecreatedPaneFollowsTheLocaleOnceUntilDisposed()
+		{
+			TestLicense.Grant();
+			OutlookBarPane source = new OutlookBarPane(), pane = new OutlookBarPane();
+			pane.Recreate(source);
+			FieldInfo field = typeof(FenvaVo.Shared.GlobalNotifier).GetField("LocaleChanged", BindingFlags.Instance | BindingFlags.NonPublic);
+			Func<int> count = () => ((Delegate)field.GetValue(FenvaVo.Shared.GlobalNotifier.GetInstance()))?.GetInvocationList().Count(h => h.Target == pane) ?? 0;
+			Assert.Equal(1, count());
+			pane.Dispose();
+			source.Dispose();
+			Assert.Equal(0, count());
+		}
+
 		// The menu bar stacks its visible items from the top and is as tall as they are.
 		[Fact]
 		public void MenuBarStacksItsVisibleItemsFromTheTop()
