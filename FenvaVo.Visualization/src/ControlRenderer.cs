@@ -186,7 +186,7 @@ namespace FenvaVo.Visualization {
 
                             Rectangle rectSrc;
                             if(m_mirror)
-                                { Rectangle rectSrc_a = new Rectangle(m_params.Corners.Left + rectImage.X, rectImage.Y, (rectImage.Width - m_params.Corners.Right) - m_params.Corners.Left, m_params.Sides.Top);
+                                { Rectangle rectSrc_a = new Rectangle(m_params.Corners.Right + rectImage.X, rectImage.Y, (rectImage.Width - m_params.Corners.Left) - m_params.Corners.Right, m_params.Sides.Top);
                                     rectSrc = rectSrc_a;
                                 }
                             else

@@ -579,6 +579,34 @@ namespace FenvaVo.Tests
 			Assert.Null(GlobalUtils.ConstructControlRendererParams(null, "A", null, "Res", "Obj"));
 		}
 
+		class MirroredRenderer : ControlRenderer
+		{
+			public MirroredRenderer(Bitmap image, ControlRendererParams p)
+			{
+				m_mirror = true;
+				m_params = p;
+				m_images.Image = image;
+				m_images.ImageSize = p.RectImage.Size;
+			}
+		}
+
+		[Fact]
+		public void MirroredFrameTakesTopAndBottomEdgesFromTheSameColumns()
+		{
+			// Left corner 2 wide, right corner 4 wide: mirrored, the right corner comes from the
+			// red columns 0-3, so both edges take the lime columns 4-7 between the corners.
+			ControlRendererParams p = new ControlRendererParams { RectImage = new Rectangle(0, 0, 10, 10) };
+			p.Corners = p.Sides = new Padding(2, 2, 4, 2);
+			using (MirroredRenderer renderer = new MirroredRenderer(Strip(10, 10, Color.Red, Color.Red, Color.Lime, Color.Lime, Color.Blue), p))
+			using (Bitmap bmp = new Bitmap(10, 20))
+			using (Graphics g = Graphics.FromImage(bmp))
+			{
+				renderer.DrawFrame(g, new Rectangle(0, 0, 10, 20), 0, 255);
+				Assert.Equal(Color.Lime.ToArgb(), bmp.GetPixel(2, 0).ToArgb());
+				Assert.Equal(Color.Lime.ToArgb(), bmp.GetPixel(2, 19).ToArgb());
+			}
+		}
+
 		class OwnControl : Control { }
 
 		[Fact]
