@@ -72,8 +72,8 @@ namespace FenvaVo.Shared
             }
         }
         /// <summary>
-        /// Draws image turned a quarter turn into rectDst, pixel by pixel. The source is read
-        /// transposed, so image must be at least rectDst.Height wide and rectDst.Width tall.
+        /// Draws image turned a quarter turn into rectDst, pixel by pixel. The source's columns
+        /// become rows, so image must be at least rectDst.Height wide and rectDst.Width tall.
         /// </summary>
         public void DrawImageRotated(Rectangle rectDst, Bitmap image, [MarshalAs(UnmanagedType.U1)]bool clockwise)
         {
@@ -87,6 +87,7 @@ namespace FenvaVo.Shared
                     for (x = 0; x < rectDst.Width; ++x)
                     {
                         int x3;
+                        int y3 = y;
                         if (clockwise)
                         {
                             x3 = rectDst.Width - 1 - x;
@@ -94,10 +95,11 @@ namespace FenvaVo.Shared
                         else
                         {
                             x3 = x;
+                            y3 = rectDst.Height - 1 - y;
                         }
-                        // Destination (x, y) takes source column y, row x3. Example: with rectDst
+                        // Destination (x, y) takes source column y3, row x3. Example: with rectDst
                         // 3 wide and clockwise, x 0 reads source row 2.
-                        bitmap.SetPixel(x, y, image.GetPixel(y, x3));
+                        bitmap.SetPixel(x, y, image.GetPixel(y3, x3));
                     }
                 }
                 m_graphics.DrawImage(bitmap, rectDst);
@@ -465,6 +467,8 @@ namespace FenvaVo.Shared
             IntPtr pBits;
 
             bitmap = System.Drawing.Image.FromHbitmap(pBuf);
+            // FromHbitmap copies the pixels, so the GDI bitmap can be deleted right after.
+            Win32API.DeleteObject(pBuf);
             if (bitmap == null)
             {
                 return null;
@@ -861,7 +865,8 @@ namespace FenvaVo.Shared
                         rect.Y = rect.Y + nFlatOffsetStart;
                         rect.Height = rect.Height - nFlatOffsetStart;
                     }
-                    SolidBrush br3 = new SolidBrush(colorStart);
+                    // Each band takes the color of the gradient end it joins; see the swap below.
+                    SolidBrush br3 = new SolidBrush(bHorz ? colorFinish : colorStart);
                     try
                     {
                         m_graphics.FillRectangle(br3, rectFlat);
@@ -890,7 +895,7 @@ namespace FenvaVo.Shared
                         rect.Height = rect.Height - nFlatOffsetEnd;
                     }
 
-                    SolidBrush br = new SolidBrush(colorFinish);
+                    SolidBrush br = new SolidBrush(bHorz ? colorStart : colorFinish);
                     try
                     {
                         m_graphics.FillRectangle(br, rectFlat);
@@ -899,6 +904,11 @@ namespace FenvaVo.Shared
                     {
                         if (br != null) ((IDisposable)br).Dispose();
                     }
+                }
+                // Bands that exactly fill the rect leave it empty, and the brush would throw.
+                if (rect.Width <= 0 || rect.Height <= 0)
+                {
+                    return;
                 }
 
                 LinearGradientMode mode;
@@ -1274,10 +1284,13 @@ namespace FenvaVo.Shared
                     // The next ring lies one pixel inside on every side.
                     rect.Inflate(-1, -1);
                 }
-                Rectangle rectCombo = new Rectangle(xOrigin, yOrigin, bitmap.Width, bitmap.Height);
-                m_graphics.DrawImage(bitmap, rectCombo);
+                // With nWidth 0 or less no pass ran, so nothing was captured or drawn.
                 if (bitmap != null)
+                {
+                    Rectangle rectCombo = new Rectangle(xOrigin, yOrigin, bitmap.Width, bitmap.Height);
+                    m_graphics.DrawImage(bitmap, rectCombo);
                     ((IDisposable)bitmap).Dispose();
+                }
                 return true;
             }
             return false;

@@ -532,6 +532,31 @@ namespace FenvaVo.Tests
 				// Horizontal bars: finish at the top, start at the bottom.
 				dm.FillGradient(new Rectangle(0, 0, 100, 100), Color.Black, Color.White, true);
 				Assert.True(bmp.GetPixel(50, 2).R > 225 && bmp.GetPixel(50, 97).R < 30);
+				// The flat bands take the colour of the gradient end they join: finish on top.
+				dm.FillGradient(new Rectangle(0, 0, 100, 100), Color.Black, Color.White, true, 20, 20);
+				Assert.True(bmp.GetPixel(50, 5).R > 225 && bmp.GetPixel(50, 95).R < 30);
+				// Bands that fill the rect between them leave no gradient to draw.
+				dm.FillGradient(new Rectangle(0, 0, 100, 100), Color.Black, Color.White, false, 60, 40);
+				Assert.True(bmp.GetPixel(55, 50).R < 30 && bmp.GetPixel(65, 50).R > 225);
+				// A ring of no width draws nothing and does not throw.
+				Assert.True(dm.DrawGradientRing(new Rectangle(0, 0, 20, 20), Color.Red, Color.Blue, Color.Empty, 0, 0, Color.Empty));
+			}
+		}
+
+		[Fact]
+		public void DrawImageRotatedTurnsBothWays()
+		{
+			using (Bitmap src = Strip(10, 10, Color.Red, Color.Blue))
+			using (Bitmap bmp = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bmp))
+			{
+				DrawManager dm = new DrawManager(g);
+				// Counter-clockwise, the source's right (blue) half comes to the top.
+				dm.DrawImageRotated(new Rectangle(0, 0, 10, 10), src, false);
+				Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(5, 1).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(5, 8).ToArgb());
+				dm.DrawImageRotated(new Rectangle(0, 0, 10, 10), src, true);
+				Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(5, 1).ToArgb());
 			}
 		}
 
